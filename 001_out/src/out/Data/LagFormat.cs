@@ -1,0 +1,10 @@
+namespace ILOG.Views.Gantt.Data
+{
+    public enum LagFormat
+    {
+        Duration,
+        EllapsedDuration,
+        Percentage,
+        EllapsedPercentage
+    }
+}

@@ -1,0 +1,10 @@
+namespace ILOG.Views.Gantt.Data
+{
+    public enum ReservationsAction
+    {
+        Add,
+        Delete,
+        PropertyChange,
+        Reset
+    }
+}

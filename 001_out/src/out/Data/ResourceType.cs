@@ -1,0 +1,8 @@
+namespace ILOG.Views.Gantt.Data
+{
+    public enum ResourceType
+    {
+        Work,
+        Material
+    }
+}

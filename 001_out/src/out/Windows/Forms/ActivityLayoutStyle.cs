@@ -1,0 +1,9 @@
+namespace ILOG.Views.Gantt.Windows.Forms
+{
+    public enum ActivityLayoutStyle
+    {
+        Simple,
+        Cascade,
+        Pretty
+    }
+}

@@ -1,0 +1,8 @@
+namespace ILOG.Views.Gantt.Windows.Forms
+{
+    public enum CalendarBarFillStyle
+    {
+        Hatch,
+        Solid
+    }
+}

@@ -1,0 +1,9 @@
+namespace ILOG.Views.Gantt.Windows.Forms
+{
+    public enum MoveReservationMode
+    {
+        Free,
+        Automatic,
+        WithKeyboardOnly
+    }
+}

@@ -1,0 +1,11 @@
+namespace ILOG.Views.Gantt.Windows.Forms
+{
+    using System;
+
+    internal enum SelectionType
+    {
+        Period,
+        DayOfWeek,
+        None
+    }
+}

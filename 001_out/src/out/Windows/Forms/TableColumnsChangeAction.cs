@@ -1,0 +1,11 @@
+namespace ILOG.Views.Windows.Forms
+{
+    public enum TableColumnsChangeAction
+    {
+        ColumnsCleared,
+        ColumnsAdded,
+        ColumnsRemoved,
+        ColumnReplaced,
+        ColumnMoved
+    }
+}

@@ -1,0 +1,4 @@
+namespace ILOG.Views.Gantt.Windows.Forms
+{
+    internal delegate void TimeGridChangeHandler(TimeGrid grid);
+}

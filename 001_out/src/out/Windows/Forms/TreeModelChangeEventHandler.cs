@@ -1,0 +1,4 @@
+namespace ILOG.Views.Windows.Forms
+{
+    public delegate void TreeModelChangeEventHandler(object sender, TreeModelChangeEventArgs e);
+}

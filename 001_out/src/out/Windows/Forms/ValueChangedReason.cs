@@ -1,0 +1,16 @@
+namespace ILOG.Views.Windows.Forms
+{
+    using System;
+
+    [Serializable]
+    public enum ValueChangedReason
+    {
+        UITypeEditor,
+        UpDownButton,
+        MouseWheel,
+        ArrowKeys,
+        Validation,
+        Return,
+        Unknown
+    }
+}

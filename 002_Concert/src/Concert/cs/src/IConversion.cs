@@ -1,0 +1,5 @@
+namespace ILOG.CONCERT {
+    public interface IConversion : IAddable, ICopyable {
+        NumVarType GetType (INumVar var);
+    }
+}

@@ -1,0 +1,5 @@
+namespace ILOG.Concert {
+    public interface IConversion : IAddable, ICopyable {
+        NumVarType GetType(INumVar @var);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ILOG.Concert {
+    public interface ISemiContVar : INumVar, INumExpr, ICopyable, IAddable {
+        double SemiContLB {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ILOG.Concert {
+ 
+  public interface IloIntToIntFunction {
+    int Value(int element);
+  }
+  
+}

@@ -1,0 +1,7 @@
+namespace ILOG.Concert {
+  
+  public interface IloIntToNumFunction {
+    double Value(int element);
+  }
+  
+}

@@ -1,0 +1,19 @@
+namespace ILOG.SELVATO
+{
+	internal class CpxDisjunctiveCutInfoCallback : CpxMIPInfoCallback
+	{
+		internal CpxDisjunctiveCutInfoCallback(Selvato.Callback usercb) : base(usercb)
+		{
+		}
+
+		internal override int GetCBType()
+		{
+			return 20;
+		}
+
+		internal double GetProgress()
+		{
+			return GetDoubleInfo(118);
+		}
+	}
+}

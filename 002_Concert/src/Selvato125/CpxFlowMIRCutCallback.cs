@@ -1,0 +1,19 @@
+namespace ILOG.SELVATO
+{
+	internal class CpxFlowMIRCutCallback : CpxMIPCallback
+	{
+		internal CpxFlowMIRCutCallback(Selvato.Callback usercb) : base(usercb)
+		{
+		}
+
+		internal override int GetCBType()
+		{
+			return 9;
+		}
+
+		internal double GetProgress()
+		{
+			return GetDoubleInfo(121);
+		}
+	}
+}

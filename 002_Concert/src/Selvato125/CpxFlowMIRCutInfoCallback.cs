@@ -1,0 +1,19 @@
+namespace ILOG.SELVATO
+{
+	internal class CpxFlowMIRCutInfoCallback : CpxMIPInfoCallback
+	{
+		internal CpxFlowMIRCutInfoCallback(Selvato.Callback usercb) : base(usercb)
+		{
+		}
+
+		internal override int GetCBType()
+		{
+			return 21;
+		}
+
+		internal double GetProgress()
+		{
+			return GetDoubleInfo(121);
+		}
+	}
+}

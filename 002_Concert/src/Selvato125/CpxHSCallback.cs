@@ -1,0 +1,61 @@
+namespace ILOG.SELVATO
+{
+	internal abstract class CpxHSCallback : CpxControlCallback
+	{
+		internal CpxHSCallback(Selvato.Callback usercb) : base(usercb)
+		{
+		}
+
+		internal bool IsPfeas()
+		{
+			if (SelvatoStubs.CPXsolninfo(GetEnv(), GetNodeLP(), null, null, null, _intAux) != 0)
+			{
+				return false;
+			}
+			return _intAux[0] == 1;
+		}
+
+		internal bool IsDfeas()
+		{
+			if (SelvatoStubs.CPXsolninfo(GetEnv(), GetNodeLP(), null, null, _intAux, null) != 0)
+			{
+				return false;
+			}
+			return _intAux[0] == 1;
+		}
+
+		internal int GetSelvatoStatus()
+		{
+			return SelvatoStubs.CPXgetstat(GetEnv(), GetNodeLP());
+		}
+
+		internal void SolveAlg(int alg)
+		{
+			int num = 0;
+			switch (alg)
+			{
+				case 1:
+					num = SelvatoStubs.CPXprimopt(GetEnv(), GetNodeLP());
+					break;
+				case 4:
+					num = SelvatoStubs.CPXhybbaropt(GetEnv(), GetNodeLP(), 0);
+					break;
+				case 3:
+					num = SelvatoStubs.CPXhybnetopt(GetEnv(), GetNodeLP(), 100);
+					break;
+				default:
+					num = SelvatoStubs.CPXdualopt(GetEnv(), GetNodeLP());
+					break;
+			}
+
+			switch (num)
+			{
+				case 1101:
+				case 0:
+					break;
+				default:
+					throw new CpxException(num, GetSelvatoI().GetErrorMessage(num));
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using ILOG.Concert;
+
+
+namespace ILOG.SELVATO
+{
+	/// <summary>
+	/// Class that represent a goals.
+	/// </summary>
+	public abstract class CpxGoal: Selvato.Goal
+	{
+	}
+}

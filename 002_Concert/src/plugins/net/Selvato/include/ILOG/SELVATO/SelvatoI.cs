@@ -1,0 +1,1257 @@
+namespace ILOG.SELVATO
+{
+    using ILOG.Concert;
+    using System.Collections;
+    using System;
+
+    public partial class SelvatoI : SelvatoStubs
+    {
+        public virtual void SetRHS(SelvatoIndex ind, double bound)
+        {
+            if (bound >= Infinity)
+            {
+                bound = Infinity;
+            }
+            this._setRHS(ind._index, bound);
+        }
+
+        public virtual void SetLRHS(SelvatoIndex ind, double lb, double ub)
+        {
+            if (lb <= -Infinity)
+            {
+                lb = -Infinity;
+            }
+            if (ub >= Infinity)
+            {
+                ub = Infinity;
+            }
+            this._setLRHS(ind._index, lb, ub);
+        }
+
+        public virtual void AddNZs(int[] row, int[] col, double[] val, int num)
+        {
+            this._addNZs(num, row, col, val);
+        }
+
+        public virtual void AddNZ(SelvatoIndex row, SelvatoIndex col, double val)
+        {
+            double[] numArray = new double[1];
+            int[] numArray2 = new int[1];
+            int[] numArray3 = new int[1];
+            numArray2[0] = row._index;
+            numArray3[0] = col._index;
+            numArray[0] = val;
+            this._addNZs(1, numArray2, numArray3, numArray);
+        }
+
+        public virtual void DelColumn(SelvatoIndex ind)
+        {
+            this.FlushNames();
+            this._cols.DeleteIndices(ind, ind);
+            this._ord.DeleteColumn(ind);
+            this.RemoveFromFilters(ind);
+            this._delColumns(ind.GetValue(), ind.GetValue());
+        }
+
+        public virtual void DelColumns(CpxNumVar[] which, int beg, int num)
+        {
+            int index;
+            this.FlushNames();
+            int[] numArray = new int[this.GetNcols()];
+            int num2 = beg + num;
+            for (index = beg; index < num2; index++)
+            {
+                if (((which[index] != null) && (which[index].GetVarIndex() != null)) && (which[index].GetVarIndexValue() >= 0))
+                {
+                    numArray[which[index].GetVarIndexValue()] = 1;
+                    which[index].SetIndex(null, null);
+                }
+            }
+            this._cols.DeleteIndices(numArray);
+            this._ord.DeleteColumns(numArray);
+            this.RemoveFromFilters(numArray);
+            this._delColumns(numArray);
+        }
+
+        public virtual void DelRows(SelvatoIndex ind)
+        {
+            this.FlushNames();
+            this._rows.DeleteIndices(ind._index, ind._index);
+            this._delRows(ind._index, ind._index);
+        }
+
+        public virtual void DelRows(SelvatoIndex[] ind, int start, int num)
+        {
+            int num3;
+            this.FlushNames();
+            int num2 = start + num;
+            int[] numArray = new int[this.GetNrows()];
+            for (num3 = start; num3 < num2; num3++)
+            {
+                numArray[ind[num3].GetValue()] = 1;
+            }
+            this._rows.DeleteIndices(numArray);
+            this._delRows(numArray);
+        }
+
+        public virtual void DelRows(CpxRange[] rng, int start, int num)
+        {
+            int num3;
+            this.FlushNames();
+            int num2 = start + num;
+            int[] numArray = new int[this.GetNrows()];
+            for (num3 = start; num3 < num2; num3++)
+            {
+                numArray[rng[num3].GetIndexValue()] = 1;
+            }
+            this._rows.DeleteIndices(numArray);
+            this._delRows(numArray);
+        }
+
+        public virtual void DelQC(SelvatoIndex ind)
+        {
+            this.Invalidate();
+            this._qcs.DeleteIndices(ind._index, ind._index);
+            this._delQCs(ind._index, ind._index);
+            if (this.GetNQCs() <= 0)
+            {
+                if (this.IsMIP())
+                {
+                    if (this.IsQO())
+                    {
+                        this.CALL(SelvatoStubs.CPXchgprobtype(this._env, this._lp, 7));
+                    }
+                    else
+                    {
+                        this.CALL(SelvatoStubs.CPXchgprobtype(this._env, this._lp, 1));
+                    }
+                }
+                else if (this.IsQO())
+                {
+                    this.CALL(SelvatoStubs.CPXchgprobtype(this._env, this._lp, 5));
+                }
+                else
+                {
+                    this.CALL(SelvatoStubs.CPXchgprobtype(this._env, this._lp, 0));
+                }
+            }
+        }
+
+        public virtual void DelSOSs(SelvatoIndex[] which, int beg, int num)
+        {
+            int num3;
+            int[] numArray = new int[this.GetNSOSs()];
+            num += beg;
+            for (num3 = beg; num3 < num; num3++)
+            {
+                if (which[num3]._index >= 0)
+                {
+                    numArray[which[num3]._index] = 1;
+                }
+            }
+            this._soss.DeleteIndices(numArray);
+            this._delSOSs(numArray);
+        }
+
+        internal virtual void ClearModel()
+        {
+            int count = this._cols.GetNum();
+            for (int i = 0; i < count; i++)
+            {
+                ((CpxNumVar) this._cols.GetObject(i))._varIndex = null;
+            }
+            this._clearModel();
+            this._soss.Clear();
+            this._rows.Clear();
+            this._qcs.Clear();
+            this._cols.Clear();
+            this._filter.Clear();
+            this._filters.Clear();
+            this._ord.Clear();
+            this._status = 0;
+        }
+
+        internal virtual void EndModel()
+        {
+            this._clearModel();
+            for (int i = 0; i < 10; i++)
+            {
+                this._gcs[i] = new IndexManager();
+            }
+            this._rows = this._gcs[3];
+            this._qcs = this._gcs[4];
+            this._soss = this._gcs[5];
+            this._cols = new IndexManager();
+            this._filter = new ArrayList();
+            this._filters = new IndexManager();
+            this._ord = new CpxOrder();
+        }
+
+        public virtual void SetNZ(SelvatoIndex row, SelvatoIndex col, double val)
+        {
+            this._setNZ(row._index, col._index, val);
+        }
+
+        internal virtual void SetNZs(int[] row, int[] col, double[] val, int num)
+        {
+            this._setNZs(num, row, col, val);
+        }
+
+        public virtual void SetNZs(SelvatoIndex[] row, SelvatoIndex[] col, double[] val, int start, int num)
+        {
+            int[] numArray = new int[num];
+            int[] numArray2 = new int[num];
+            int index = 0;
+            while (index < num)
+            {
+                numArray[index] = row[index+start]._index;
+                numArray2[index] = col[index+start]._index;
+                index++;
+            }
+            if (start == 0)
+            {
+                this._setNZs(num, numArray, numArray2, val);
+            }
+            else
+            {
+                double[] numArray3 = new double[num];
+                Array.Copy(val, start, numArray3, 0, num);
+                this._setNZs(num, numArray, numArray2, numArray3);
+            }
+        }
+
+        public virtual void SetObjCoef(SelvatoIndex col, double val)
+        {
+            this._setObjCoef(col._index, val);
+        }
+
+        public virtual void SetObjQCoef(SelvatoIndex row, SelvatoIndex col, double val)
+        {
+            this._setObjQCoef(row._index, col._index, val);
+        }
+
+        public virtual void SetObjCoefs(SelvatoIndex[] col, double[] val, int start, int num)
+        {
+            int[] numArray = new int[num];
+            for (int i = 0; i < num; i++)
+            {
+                numArray[i] = col[i+start].GetIndex();
+            }
+            if (start > 0)
+            {
+                double[] destinationArray = new double[num];
+                Array.Copy(val, start, destinationArray, 0, num);
+                this._setObjCoefs(num, numArray, destinationArray);
+            }
+            else
+            {
+                this._setObjCoefs(num, numArray, val);
+            }
+        }
+
+        internal virtual CpxNumVar[] GetVars(int[] ind, int start, int num)
+        {
+            CpxNumVar[] varArray = new CpxNumVar[num];
+            for (int i = 0; i < num; i++)
+            {
+                varArray[i] = (CpxNumVar) this._cols.GetObject(ind[i + start]);
+            }
+            return varArray;
+        }
+
+        public virtual void GetQC(CpxRange which, double[] lb, double[] ub, int[][] ind, double[][] lval, int[][] ind1, int[][] ind2, double[][] qval)
+        {
+            this.GetQC(which.GetIndexValue(), lb, ub, ind, lval, ind1, ind2, qval);
+        }
+
+        public virtual void GetQC(int qc, double[] lb, double[] ub, int[][] ind, double[][] lval, int[][] ind1, int[][] ind2, double[][] qval)
+        {
+            int[] numArray = new int[1];
+            int[] numArray2 = new int[1];
+            int[] numArray3 = new int[1];
+            int[] numArray4 = new int[1];
+            double[] numArray5 = new double[1];
+            byte[] numArray6 = new byte[1];
+            int num = numArray[0];
+            int num2 = numArray2[0];
+            int status = SelvatoStubs.CPXgetqconstr(this._env, this._lp, numArray3, numArray4, numArray5, numArray6, null, null, 0, numArray, null, null, null, 0, numArray2, qc);
+            if ((status != 0) && (status != 0x4b7))
+            {
+                this.CALL(status);
+            }
+            this.ClearErrorMessage();
+            if (((ind != null) || (lval != null)) || ((((ind1 != null) || (ind2 != null)) || (qval != null))))
+            {
+                int[] numArray7 = null;
+                int[] numArray8 = null;
+                int[] numArray9 = null;
+                double[] numArray10 = null;
+                double[] numArray11 = null;
+                num = -numArray[0];
+                num2 = -numArray2[0];
+                if (((num > 0) && (ind != null)) && (lval != null))
+                {
+                    numArray7 = ind[0] = new int[num];
+                    numArray10 = lval[0] = new double[num];
+                }
+                if ((((num2 > 0) && (ind1 != null)) && (ind2 != null)) && (qval != null))
+                {
+                    numArray8 = ind1[0] = new int[num2];
+                    numArray9 = ind2[0] = new int[num2];
+                    numArray11 = qval[0] = new double[num2];
+                }
+                this.CALL(SelvatoStubs.CPXgetqconstr(this._env, this._lp, numArray3, numArray4, numArray5, numArray6, numArray7, numArray10, num, numArray, numArray8, numArray9, numArray11, num2, numArray2, qc));
+            }
+            if (numArray6[0] == 0x4c)
+            {
+                if (lb != null)
+                {
+                    lb[0] = double.MinValue;
+                }
+                if (ub != null)
+                {
+                    ub[0] = numArray5[0];
+                }
+            }
+            else if (numArray6[0] == 0x47)
+            {
+                if (lb != null)
+                {
+                    lb[0] = numArray5[0];
+                }
+                if (ub != null)
+                {
+                    ub[0] = double.MaxValue;
+                }
+            }
+            else
+            {
+                if (lb != null)
+                {
+                    lb[0] = numArray5[0];
+                }
+                if (ub != null)
+                {
+                    ub[0] = numArray5[0];
+                }
+            }
+        }
+
+        public virtual CpxQC GetCpxQC(CpxRange which)
+        {
+            CpxQC cqc = new CpxQC();
+            int[][] numArray = null;
+            int[][] numArray2 = null;
+            int[][] numArray3 = null;
+            if ((cqc.lvar != null) && (cqc.lval != null))
+            {
+                numArray = new int[1][];
+            }
+            if (((cqc.var1 != null) && (cqc.var2 != null)) && (cqc.lval != null))
+            {
+                numArray2 = new int[1][];
+                numArray3 = new int[1][];
+            }
+            this.GetQC(which, cqc.lb, cqc.ub, numArray, cqc.lval, numArray2, numArray3, cqc.qval);
+            if ((numArray != null) && (numArray[0] != null))
+            {
+                cqc.lvar[0] = this.GetVars(numArray[0], 0, numArray[0].Length);
+            }
+            if ((numArray2 != null) && (numArray2[0] != null))
+            {
+                cqc.var1[0] = this.GetVars(numArray2[0], 0, numArray2[0].Length);
+            }
+            if ((numArray3 != null) && (numArray3[0] != null))
+            {
+                cqc.var2[0] = this.GetVars(numArray3[0], 0, numArray3[0].Length);
+            }
+            return cqc;
+        }
+
+        public virtual void GetRows(CpxRange[] which, int start, int num, double[] lb, double[] ub, int[][] ind, CpxNumVar[][] var, double[][] val)
+        {
+            int index;
+            int num4;
+            int num5;
+            double[] numArray5;
+            int[] numArray6;
+            int[] numArray7;
+            double[] numArray8;
+            double[] numArray9;
+            bool flag = (ind != null) || (var != null);
+            int nrows = this.GetNrows();
+            int num2 = -1;
+            int num3 = start + num;
+            for (index = start; index < num3; index++)
+            {
+                int indexValue = which[index].GetIndexValue();
+                if (indexValue >= 0)
+                {
+                    if (indexValue < nrows)
+                    {
+                        nrows = indexValue;
+                    }
+                    if (indexValue > num2)
+                    {
+                        num2 = indexValue;
+                    }
+                }
+            }
+            numArray5 = null;
+            numArray6 = null;
+            numArray7 = null;
+            numArray8 = null;
+            numArray9 = null;
+            if ((lb != null) || (ub != null))
+            {
+                numArray8 = new double[(num2 - nrows) + 1];
+                numArray9 = new double[(num2 - nrows) + 1];
+            }
+            if (flag && (val != null))
+            {
+                int num9 = this._getRowNZnum(nrows, num2);
+                numArray6 = new int[(num2 - nrows) + 2];
+                numArray7 = new int[num9];
+                numArray5 = new double[num9];
+            }
+            this._getRows(nrows, num2, numArray8, numArray9, numArray6, numArray7, numArray5);
+            if (lb != null)
+            {
+                for (num4 = start; num4 < num3; num4++)
+                {
+                    int num10 = which[num4].GetIndexValue();
+                    if (num10 >= 0)
+                    {
+                        lb[num4 - start] = numArray8[num10 - nrows];
+                    }
+                }
+            }
+            if (ub != null)
+            {
+                for (num4 = start; num4 < num3; num4++)
+                {
+                    int num11 = which[num4].GetIndexValue();
+                    if (num11 >= 0)
+                    {
+                        ub[num4 - start] = numArray9[num11 - nrows];
+                    }
+                }
+            }
+            if (flag && (val != null))
+            {
+                for (int num12 = start; num12 < num3; num12++)
+                {
+                    int num14 = which[num12].GetIndexValue() - nrows;
+                    if (num14 >= 0)
+                    {
+                        int num15 = numArray6[num14];
+                        int length = numArray6[num14 + 1] - num15;
+                        val[num12 - start] = new double[length];
+                        Array.Copy(numArray5, num15, val[num12 - start], 0, length);
+                        if (ind != null)
+                        {
+                            ind[num12 - start] = new int[length];
+                            for (num5 = 0; num5 < length; num5++)
+                            {
+                                ind[num12 - start][num5] = numArray7[num5 + num15];
+                            }
+                        }
+                        if (var != null)
+                        {
+                            var[num12 - start] = new CpxNumVar[length];
+                            for (num5 = 0; num5 < length; num5++)
+                            {
+                                var[num12 - start][num5] = (CpxNumVar) this._cols.GetObject(numArray7[num5 + num15]);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        internal virtual void GetColumns(int min, int max, int[] beg, int[][] ind, double[][] val)
+        {
+            int num2 = this._getColumnNZnum(min, max);
+            ind[0] = new int[num2];
+            val[0] = new double[num2];
+            this._getColumns(min, max, beg, ind[0], val[0]);
+        }
+
+        internal virtual void GetSOSs(int min, int max, byte[] type, int[] beg, int[][] ind, double[][] val)
+        {
+            int num2 = this._getSOSNZnum(min, max);
+            ind[0] = new int[num2];
+            val[0] = new double[num2];
+            this._getSOSs(min, max, type, beg, ind[0], val[0]);
+        }
+
+        internal virtual void GetCpxSOSs(int min, int max, byte[] type, CpxNumVar[][] var, double[][] val)
+        {
+            int num3;
+            int num = (max - min) + 1;
+            int[] numArray = new int[num + 1];
+            int[][] numArray2 = new int[1][];
+            double[][] numArray3 = new double[1][];
+            this.GetSOSs(min, max, type, numArray, numArray2, numArray3);
+            for (int i = 0; i < num; i++)
+            {
+                num3 = numArray[i + 1] - numArray[i];
+                if (val != null)
+                {
+                    val[i] = new double[num3];
+                    Array.Copy(numArray3[0], numArray[i], val[i], 0, num3);
+                }
+                if (var != null)
+                {
+                    var[i] = new CpxNumVar[num3];
+                    for (int j = 0; j < num3; j++)
+                    {
+                        var[i][j] = (CpxNumVar) this._cols.GetObject(numArray2[0][numArray[i] + j]);
+                    }
+                }
+            }
+        }
+
+        public virtual int GetParamType(int param)
+        {
+            int[] numArray = new int[1];
+            this._getParamType(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual void SetIntParam(int param, int val)
+        {
+            if (param == 0x426)
+            {
+                if (val == 5)
+                {
+                    this._setIntParam(0x426, 5);
+                    this._setIntParam(0x427, 0);
+                    this._setIntParam(0x7e9, 5);
+                }
+                else if (val == 6)
+                {
+                    this._setIntParam(0x426, 6);
+                    this._setIntParam(0x427, 0);
+                    this._setIntParam(0x7e9, 0);
+                }
+                else
+                {
+                    this._setIntParam(0x426, val);
+                    this._setIntParam(0x427, val);
+                    this._setIntParam(0x7e9, val);
+                }
+            }
+            else
+            {
+                this._setIntParam(param, val);
+            }
+        }
+
+        internal virtual int GetIntParam(int param)
+        {
+            int[] numArray = new int[1];
+            this._getIntParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual int MinIntParam(int param)
+        {
+            int[] numArray = new int[1];
+            this._minIntParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual int MaxIntParam(int param)
+        {
+            int[] numArray = new int[1];
+            this._maxIntParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual int DefIntParam(int param)
+        {
+            int[] numArray = new int[1];
+            this._defIntParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual void SetLongParam(int param, long val)
+        {
+            this._setLongParam(param, val);
+        }
+
+        internal virtual long GetLongParam(int param)
+        {
+            long[] numArray = new long[1];
+            this._getLongParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual long MinLongParam(int param)
+        {
+            long[] numArray = new long[1];
+            this._minLongParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual long MaxLongParam(int param)
+        {
+            long[] numArray = new long[1];
+            this._maxLongParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual long DefLongParam(int param)
+        {
+            long[] numArray = new long[1];
+            this._defLongParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal static int BoolToInt(bool val)
+        {
+            if (!val)
+            {
+                return 0;
+            }
+            return 1;
+        }
+
+        internal static bool IntToBool(int val)
+        {
+            return (val != 0);
+        }
+
+        internal virtual bool IsBoolParam(int param)
+        {
+            Selvato.Param param2 = Selvato.Param.FindParam(param);
+            if (param2 == null)
+            {
+                return false;
+            }
+            return (param2 is Selvato.BooleanParam);
+        }
+
+        internal virtual void SetBoolParam(int param, bool val)
+        {
+            this.SetIntParam(param, BoolToInt(val));
+        }
+
+        internal virtual bool GetBoolParam(int param)
+        {
+            return IntToBool(this.GetIntParam(param));
+        }
+
+        internal virtual void SetDoubleParam(int param, double val)
+        {
+            this._setDoubleParam(param, val);
+        }
+
+        internal virtual double GetDoubleParam(int param)
+        {
+            double[] numArray = new double[1];
+            this._getDoubleParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual double MinDoubleParam(int param)
+        {
+            double[] numArray = new double[1];
+            this._minDoubleParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual double MaxDoubleParam(int param)
+        {
+            double[] numArray = new double[1];
+            this._maxDoubleParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual double DefDoubleParam(int param)
+        {
+            double[] numArray = new double[1];
+            this._defDoubleParam(param, numArray);
+            return numArray[0];
+        }
+
+        internal virtual void SetStringParam(int param, string val)
+        {
+            this._setStringParam(param, val);
+        }
+
+        internal virtual string GetStringParam(int param)
+        {
+            string[] strArray = new string[1];
+            this._getStringParam(param, strArray);
+            return strArray[0];
+        }
+
+        internal virtual string DefStringParam(int param)
+        {
+            string[] strArray = new string[1];
+            this._defStringParam(param, strArray);
+            return strArray[0];
+        }
+
+        internal virtual Selvato.ParameterSet GetParameterSet()
+        {
+            Selvato.ParameterSet set = new Selvato.ParameterSet();
+            set.ExtractFrom(this);
+            return set;
+        }
+
+        internal virtual void SetParameterSet(Selvato.ParameterSet set)
+        {
+            set.ApplyTo(this);
+        }
+
+        internal virtual void WriteParameterSet(Selvato.ParameterSet set, string filename)
+        {
+            ParamSet set2 = new ParamSet(this);
+            try
+            {
+                set2.Apply(set);
+                set2.Write(filename);
+            }
+            finally
+            {
+                set2.End();
+            }
+        }
+
+        internal virtual Selvato.ParameterSet ReadParameterSet(string filename)
+        {
+            Selvato.ParameterSet set = new Selvato.ParameterSet();
+            ParamSet set2 = new ParamSet(this);
+            try
+            {
+                set2.Read(filename);
+                int[] iDs = set2.GetIDs();
+                foreach (int num in iDs)
+                {
+                    switch (this.GetParamType(num))
+                    {
+                        case 1:
+                            if (this.IsBoolParam(num))
+                            {
+                                set._setParam(num, set2.GetBoolean(num));
+                            }
+                            else
+                            {
+                                set._setParam(num, set2.GetInt(num));
+                            }
+                            continue;
+
+                        case 4:
+                            set._setParam(num, set2.GetLong(num));
+                            continue;
+
+                        case 2:
+                            set._setParam(num, set2.GetDouble(num));
+                            continue;
+
+                        case 3:
+                            set._setParam(num, set2.GetString(num));
+                            continue;
+                    }
+                    throw new CpxRuntimeException();
+                }
+            }
+            finally
+            {
+                set2.End();
+            }
+            return set;
+        }
+
+        internal virtual void FillXcache()
+        {
+            double[] numArray = new double[1];
+            string str = this._error;
+            if (SelvatoStubs.CPXgetobjval(this._env, this._lp, numArray) == 0)
+            {
+                int ncols = this.GetNcols();
+                if ((this._xCache == null) || (this._xCache.Length < ncols))
+                {
+                    this._xCache = new double[ncols];
+                }
+                this.CALL(SelvatoStubs.CPXgetx(this._env, this._lp, this._xCache, 0, ncols - 1));
+            }
+            this._error = str;
+        }
+
+        internal virtual double[] GetXcache()
+        {
+            double[] numArray = new double[1];
+            this.CALL(SelvatoStubs.CPXgetobjval(this._env, this._lp, numArray));
+            return this._xCache;
+        }
+
+        private void Invalidate()
+        {
+            this._slack.Invalidate();
+            this._qcslack.Invalidate();
+            this._solnpoolX.Invalidate();
+            this._solnpoolSlack.Invalidate();
+            this._solnpoolQCSlack.Invalidate();
+        }
+
+        private double[] GetSlackArray()
+        {
+            if (!this._slack.IsValid(-1))
+            {
+                int nrows = this.GetNrows();
+                this._slack.Resize(nrows + 1);
+                this.CALL(SelvatoStubs.CPXgetslack(this._env, this._lp, this._slack.GetArray(), 0, nrows - 1));
+                this._slack.Validate(-1);
+            }
+            return this._slack.GetArray();
+        }
+
+        private double[] GetQCSlackArray()
+        {
+            if (!this._qcslack.IsValid(-1))
+            {
+                int nQCs = this.GetNQCs();
+                this._qcslack.Resize(nQCs + 1);
+                this.CALL(SelvatoStubs.CPXgetqconstrslack(this._env, this._lp, this._qcslack.GetArray(), 0, nQCs - 1));
+                this._qcslack.Validate(-1);
+            }
+            return this._qcslack.GetArray();
+        }
+
+        private double[] GetSolnPoolXArray(int soln)
+        {
+            if (!this._solnpoolX.IsValid(soln))
+            {
+                int ncols = this.GetNcols();
+                this._solnpoolX.Resize(ncols + 1);
+                this.CALL(SelvatoStubs.CPXgetsolnpoolx(this._env, this._lp, soln, this._solnpoolX.GetArray(), 0, ncols - 1));
+                this._solnpoolX.Validate(soln);
+            }
+            return this._solnpoolX.GetArray();
+        }
+
+        private double[] GetSolnPoolSlackArray(int soln)
+        {
+            if (!this._solnpoolSlack.IsValid(soln))
+            {
+                int nrows = this.GetNrows();
+                this._solnpoolSlack.Resize(nrows + 1);
+                this.CALL(SelvatoStubs.CPXgetsolnpoolslack(this._env, this._lp, soln, this._solnpoolSlack.GetArray(), 0, nrows - 1));
+                this._solnpoolSlack.Validate(soln);
+            }
+            return this._solnpoolSlack.GetArray();
+        }
+
+        private double[] GetSolnPoolQCSlackArray(int soln)
+        {
+            if (!this._solnpoolQCSlack.IsValid(soln))
+            {
+                int nQCs = this.GetNQCs();
+                this._solnpoolQCSlack.Resize(nQCs + 1);
+                this.CALL(SelvatoStubs.CPXgetsolnpoolqconstrslack(this._env, this._lp, soln, this._solnpoolQCSlack.GetArray(), 0, nQCs - 1));
+                this._solnpoolQCSlack.Validate(soln);
+            }
+            return this._solnpoolQCSlack.GetArray();
+        }
+
+        private bool GetStatusAfterSolve()
+        {
+            return this.IsPfeas();
+        }
+
+        internal virtual bool Solve()
+        {
+            return this.Solve(null);
+        }
+
+        internal virtual bool Solve(Selvato.ParameterSet[] paramsets)
+        {
+            SolveHandle handle = new SolveHandle(this);
+            try
+            {
+                handle.SetParams(paramsets);
+                handle.Start();
+                handle.Stop();
+            }
+            finally
+            {
+                handle.Finit();
+            }
+            return this.IsPfeas();
+        }
+
+        private static int GetArrayLength<T>(T[] array)
+        {
+            if (array == null)
+            {
+                return -1;
+            }
+            return array.Length;
+        }
+
+        private static void CheckInputOutputArrayPair(int inputArrayLength, int outputArrayLength, string inputArrayName, string outputArrayName)
+        {
+            if (((inputArrayLength >= 0) && (outputArrayLength >= 0)) && (inputArrayLength > outputArrayLength))
+            {
+                throw new ILOG.Concert.Exception(string.Format("the length of the '{0}' output array ({1}) must be greater than or equal to the length of the '{2}' input array ({3})", outputArrayName, outputArrayLength, inputArrayName, inputArrayLength));
+            }
+        }
+
+        internal virtual void BasicPresolve(INumVar[] var, double[] redlb, double[] redub, IRange[] rng, bool[] rstat)
+        {
+            int index;
+            CheckInputOutputArrayPair(GetArrayLength<INumVar>(var), GetArrayLength<double>(redlb), "var", "redlb");
+            CheckInputOutputArrayPair(GetArrayLength<INumVar>(var), GetArrayLength<double>(redub), "var", "redub");
+            CheckInputOutputArrayPair(GetArrayLength<IRange>(rng), GetArrayLength<bool>(rstat), "rng", "rstat");
+            int ncols = this.GetNcols();
+            int nrows = this.GetNrows();
+            double[] numArray = new double[ncols];
+            double[] numArray2 = new double[ncols];
+            int[] numArray3 = new int[nrows];
+            this.CALL(SelvatoStubs.CPXbasicpresolve(this._env, this._lp, numArray, numArray2, numArray3));
+            if ((var != null) && (redlb != null))
+            {
+                for (index = 0; index < var.Length; index++)
+                {
+                    int varIndexValue = ((CpxNumVar) var[index]).GetVarIndexValue();
+                    redlb[index] = numArray[varIndexValue];
+                }
+            }
+            if ((var != null) && (redub != null))
+            {
+                for (index = 0; index < var.Length; index++)
+                {
+                    int varIndexValue = ((CpxNumVar) var[index]).GetVarIndexValue();
+                    redub[index] = numArray2[varIndexValue];
+                }
+            }
+            if ((rng != null) && (rstat != null))
+            {
+                for (index = 0; index < rng.Length; index++)
+                {
+                    int num5 = ((CpxRange) rng[index]).GetIndexValue();
+                    rstat[index] = numArray3[num5] != 0;
+                }
+            }
+        }
+
+        internal virtual void Populate()
+        {
+            PopulateHandle handle = new PopulateHandle(this);
+            try
+            {
+                handle.Start();
+                handle.Stop();
+            }
+            finally
+            {
+                handle.Finit();
+            }
+        }
+
+        internal virtual void SolveFixed(int soln)
+        {
+            SolveFixedHandle handle = new SolveFixedHandle(this);
+            try
+            {
+                handle.Start(soln);
+                handle.Stop();
+            }
+            finally
+            {
+                handle.Finit();
+            }
+        }
+
+        internal static int TruncateLong(long l)
+        {
+            if (l > 0x7fffffffL)
+            {
+                return 0x7fffffff;
+            }
+            if (l < -2147483648L)
+            {
+                return -2147483648;
+            }
+            return (int) l;
+        }
+
+        internal virtual CpxTuneArg GetCpxTuneArg(Selvato.ParameterSet fixedset)
+        {
+            int num2;
+            int num3;
+            int num = num2 = num3 = 0;
+            if (fixedset != null)
+            {
+                foreach (Selvato.Parameter parameter in fixedset)
+                {
+                    switch (parameter.GetType())
+                    {
+                        case 1:
+                            num++;
+                            break;
+
+                        case 0:
+                            num2++;
+                            break;
+
+                        case 4:
+                            num2++;
+                            break;
+
+                        case 2:
+                            num2++;
+                            break;
+
+                        case 3:
+                            num3++;
+                            break;
+                    }
+                }
+            }
+            CpxTuneArg arg = new CpxTuneArg(num, num2, num3);
+            num = num2 = num3 = 0;
+            if (fixedset != null)
+            {
+                foreach (Selvato.Parameter parameter2 in fixedset)
+                {
+                    switch (parameter2.GetType())
+                    {
+                        case 1:
+                            arg.dnum[num] = ((Selvato.DoubleParameter) parameter2).GetKey().GetValue();
+                            arg.dval[num] = ((Selvato.DoubleParameter) parameter2).GetValue();
+                            num++;
+                            break;
+
+                        case 0:
+                            arg.inum[num2] = ((Selvato.IntParameter) parameter2).GetKey().GetValue();
+                            arg.ival[num2] = ((Selvato.IntParameter) parameter2).GetValue();
+                            num2++;
+                            break;
+
+                        case 4:
+                            arg.inum[num2] = ((Selvato.LongParameter) parameter2).GetKey().GetValue();
+                            arg.ival[num2] = TruncateLong(((Selvato.LongParameter) parameter2).GetValue());
+                            num2++;
+                            break;
+
+                        case 2:
+                            arg.inum[num2] = ((Selvato.BooleanParameter) parameter2).GetKey().GetValue();
+                            arg.ival[num2] = BoolToInt(((Selvato.BooleanParameter) parameter2).GetValue());
+                            num2++;
+                            break;
+
+                        case 3:
+                            arg.snum[num3] = ((Selvato.StringParameter) parameter2).GetKey().GetValue();
+                            arg.sval[num3] = GetBytes(((Selvato.StringParameter) parameter2).GetValue());
+                            num3++;
+                            break;
+                    }
+                }
+            }
+            if (((arg.dcnt != num) || (arg.icnt != num2)) || (arg.scnt != num3))
+            {
+                throw new CpxRuntimeException();
+            }
+            return arg;
+        }
+
+        public virtual int TuneParam(Selvato.ParameterSet fixedSet)
+        {
+            TuneParamHandle handle = new TuneParamHandle(this);
+            try
+            {
+                handle.Start(fixedSet);
+                return handle.Stop();
+            }
+            finally
+            {
+                handle.Finit();
+            }
+        }
+
+        internal virtual int TuneParam(string[] filenames, Selvato.ParameterSet fixedset)
+        {
+            CpxTuneArg arg = this.GetCpxTuneArg(fixedset);
+            int length = filenames.Length;
+            byte[][] filename = new byte[length][];
+            for (int i = 0; i < length; i++)
+            {
+                filename[i] = GetBytes(filenames[i]);
+            }
+            int[] termstat = new int[1];
+            this.CALL(SelvatoStubs.CPXtuneparamprobset(this._env, length, filename, null, arg.icnt, arg.inum, arg.ival, arg.dcnt, arg.dnum, arg.dval, arg.scnt, arg.snum, arg.sval, termstat));
+            return termstat[0];
+        }
+
+        public virtual double GetObjValue()
+        {
+            double[] numArray = new double[1];
+            this._getObjValue(numArray);
+            return numArray[0];
+        }
+
+        public virtual double GetBestObjValue()
+        {
+            double[] numArray = new double[1];
+            this._getBestObjValue(numArray);
+            return numArray[0];
+        }
+
+        public virtual double GetMIPRelativeGap()
+        {
+            double[] numArray = new double[1];
+            this._getMIPRelativeGap(numArray);
+            return numArray[0];
+        }
+
+        public virtual double GetCutoff()
+        {
+            double[] numArray = new double[1];
+            this._getCutoff(numArray);
+            return numArray[0];
+        }
+
+        public virtual double[] GetX(int start, int end)
+        {
+            double[] xCache = this.GetXcache();
+            double[] destinationArray = new double[(end - start) + 1];
+            Array.Copy(xCache, start, destinationArray, 0, (end - start) + 1);
+            return destinationArray;
+        }
+
+        public virtual double[] GetPi(int start, int end)
+        {
+            double[] destinationArray = new double[(end - start) + 1];
+            this._getPi(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual double[] GetRowInfeasibilities(int start, int end)
+        {
+            double[] destinationArray = new double[(end-start)+1];
+            this._getRowInfeasibilities(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual double[] GetQCInfeasibilities(int start, int end)
+        {
+            double[] destinationArray = new double[(end-start)+1];
+            this._getQCInfeasibilities(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual double[] GetIndInfeasibilities(int start, int end)
+        {
+            double[] destinationArray = new double[(end-start)+1];
+            this._getIndInfeasibilities(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual double[] GetSOSInfeasibilities(int start, int end)
+        {
+            double[] destinationArray = new double[(end-start)+1];
+            this._getSOSInfeasibilities(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual double[] GetColInfeasibilities(int start, int end)
+        {
+            double[] destinationArray = new double[(end-start)+1];
+            this._getColInfeasibilities(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual double[] GetInfeasibilities(IConstraint[] con, int start, int num)
+        {
+            int index;
+            int num3 = 0;
+            int size = 0;
+            int num7 = 0;
+            double[] numArray3 = new double[num];
+            int nrows = this.GetNrows();
+            double[] numArray4 = this.GetRowInfeasibilities(0, nrows - 1);
+            for (num7 = 0; num7 < num; num7++)
+            {
+                index = num7 + start;
+                IntArray indexArray = new IntArray();
+                ByteArray typeArray = new ByteArray();
+                this.FillGroup(con[index], indexArray, typeArray);
+                size = indexArray.GetSize();
+                numArray3[num7] = 0.0;
+                double[] numArray2 = new double[1];
+                for (num3 = 0; num3 < size; num3++)
+                {
+                    if ((typeArray.GetArray()[num3] == 1) || (typeArray.GetArray()[num3] == 2))
+                    {
+                        numArray2 = this.GetColInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                    }
+                    else if (typeArray.GetArray()[num3] == 3)
+                    {
+                        numArray2[0] = numArray4[indexArray.GetArray()[num3]];
+                    }
+                    else if (typeArray.GetArray()[num3] == 4)
+                    {
+                        numArray2 = this.GetQCInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                    }
+                    else if (typeArray.GetArray()[num3] == 5)
+                    {
+                        numArray2 = this.GetSOSInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                    }
+                    else if (typeArray.GetArray()[num3] == 6)
+                    {
+                        numArray2 = this.GetIndInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                    }
+                    if (size > 1)
+                    {
+                        numArray3[num7] = Math.Max(Math.Abs(numArray2[0]), numArray3[num7]);
+                    }
+                    else
+                    {
+                        numArray3[num7] = numArray2[0];
+                    }
+                }
+            }
+            return numArray3;
+        }
+
+        public virtual double[] GetReducedCosts(int start, int end)
+        {
+            double[] destinationArray = new double[(end-start)+1];
+            this._getReducedCosts(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual double[] GetAX(int start, int end)
+        {
+            double[] destinationArray = new double[(end-start)+1];
+            this._getAX(start, end, destinationArray);
+            return destinationArray;
+        }
+
+        public virtual Selvato.BasisStatus GetColumnBasis(SelvatoIndex ind)
+        {
+            int[] cstat = new int[this.GetNcols()];
+            this._getBase(cstat, null);
+            switch (cstat[ind.GetIndex()])
+            {
+                case 0:
+                    return Selvato.BasisStatus.AtLower;
+
+                case 1:
+                    return Selvato.BasisStatus.Basic;
+
+                case 2:
+                    return Selvato.BasisStatus.AtUpper;
+
+                case 3:
+                    return Selvato.BasisStatus.FreeOrSuperbasic;
+            }
+            return Selvato.BasisStatus.NotABasicStatus;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ILOG.CONCERT
+{
+	public interface ICopyable
+	{
+		void VisitChildren(ICopyableVisitor visitor);
+		ICopyable MakeClone(CloneManager copy);
+	}
+}

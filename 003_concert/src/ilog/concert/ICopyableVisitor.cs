@@ -1,0 +1,9 @@
+namespace ILOG.CONCERT
+{
+	public interface ICopyableVisitor
+	{
+		void BeginVisit(ICopyable copyable);
+		void VisitChild(ICopyable parent, ICopyable child);
+		void EndVisit(ICopyable copyable);
+	}
+}

@@ -1,0 +1,17 @@
+namespace ILOG.CONCERT
+{
+	public interface IIntVar : IIntExpr, INumVar, IIntCollectionVar
+	{
+		int Min
+		{
+			set;
+			get;
+		}
+
+		int Max
+		{
+			set;
+			get;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+namespace ILOG.CONCERT
+{
+	public interface ILinearIntExprEnumerator : System.Collections.IEnumerator
+	{
+		IIntVar IntVar
+		{
+			set;
+			get;
+		}
+
+		int Value
+		{
+			set;
+			get;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+namespace ILOG.CONCERT
+{
+	public interface ILinearNumExprEnumerator : System.Collections.IEnumerator
+	{
+		INumVar NumVar
+		{
+			set;
+			get;
+		}
+
+		double Value
+		{
+			set;
+			get;
+		}
+	}
+}
