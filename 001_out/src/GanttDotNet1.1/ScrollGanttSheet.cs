@@ -2264,7 +2264,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         }
         #endregion
 
-        int ILOG.Views.Gantt.Windows.Forms.ITimeScrollable.VisibleWidth
+        int ILOG.Views.Gantt.ITimeScrollable.VisibleWidth
         {
             get
             {

@@ -1387,7 +1387,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         private void TimeLineIsChanging(object sender, TimeLineChangeEventArgs e)
         {
-            if (e.EventType == TimeLineEventType.ViewChanged)
+            if (e.EventType == TimeLineEventType.FirstVisibleTimeChanged)
             {
                 DateTime nloc = e.FirstVisibleTime;
                 double results = (double)nloc.Ticks + VisibleDuration.Ticks;

@@ -924,7 +924,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     }
 
     protected override void OnTimeLineChanged(TimeLineChangeEventArgs e) {
-      if (e.EventType != ChangeEventType.RowChange) {
+      if (e.EventType != TimeLineEventType.FirstVisibleTimeChanged) {
         OnAdjustRows(EventArgs.Empty);
       }
       base.OnTimeLineChanged(e);

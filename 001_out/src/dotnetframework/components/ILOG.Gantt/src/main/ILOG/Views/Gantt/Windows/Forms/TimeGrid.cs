@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ILOG.Views.Gantt.Calendar;
 using ILOG.Views.Windows.Forms;
 
 namespace ILOG.Views.Gantt.Windows.Forms
