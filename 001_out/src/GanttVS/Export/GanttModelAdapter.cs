@@ -183,6 +183,8 @@ namespace ILOG.Views.Gantt.Data {
             r.Name = resource.Name;
             r.Info = resource.Info;
             r.MaxUnits = Convert.ToSingle(resource.MaxUnits);
+            r.IndexInParent = index;
+            r.ParentID = (resource.Parent!=null) ? resource.Parent.ID : "";
             GanttModelAdapterEventArgs e =
                 new GanttModelAdapterEventArgs(row, resource);
             OnRowFilled(e);

@@ -26,5 +26,12 @@ namespace ILOG.Views.Gantt.Data
         public DateTime AddLag(DateTime time) {
             return time.AddMinutes(_lag);
         }
+
+        /// <summary>
+        /// Returns the length of the lag, without its sign, in minutes.
+        /// </summary>
+        public string LagToString() {
+            return Math.Abs(_lag).ToString("0.##", System.Globalization.CultureInfo.CurrentCulture) + " min";
+        }
     }
 }
