@@ -86,6 +86,11 @@ namespace Gantt.Tests
             Assert.Equal(new[] { "Reset::", "SReset", "CReset", "RReset" }, log);
             Assert.Empty(r2.Reservations);
             Assert.Equal("b", b.Name);
+
+            m.CustomActivityProperties.Add("Cost", typeof(int), 0);
+            ((BaseActivity)auto)["Cost"] = 5;
+            GanttModelUtil.SortActivities(m.Activities, "Cost", false, 0);
+            Assert.Equal("A0,A", Ids(m.Activities));
         }
 
         [Fact]
