@@ -28,6 +28,11 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
         }
 
+        public static string GetString(string name)
+        {
+            return GetString(null, name);
+        }
+
         public static string GetString(CultureInfo culture, string name)
         {
             return _resources.GetString(name, culture);
