@@ -899,7 +899,7 @@ public partial class SelvatoI : SelvatoStubs
             cbu = _cb[12];
             ilocplex.Use(new CpxGoalBranchCallback(this));
             ilocplex.Use(new CpxGoalNodeCallback(this));
-            ilocplex.Use(new CpxGoalIncumbentCallback(this, GetDoubleParam(Selvato.DoubleParam.EpRHS)));
+            ilocplex.Use(new CpxGoalIncumbentCallback(this, GetDoubleParam(Selvato.DoubleParam.EpRHS.GetValue())));
             ilocplex.Use(new CpxGoalLazyConstraintCallback(this));
             ilocplex.Use(new CpxGoalUserCutCallback(this));
             _rootNode = new CpxNode(ilocplex, Infinity);

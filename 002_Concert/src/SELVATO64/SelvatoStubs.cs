@@ -356,6 +356,13 @@ namespace ILOG.SELVATO {
       };
       return retval_;
     }
+
+    internal static int CPXgetcallbacksosinfo (IntPtr env_, IntPtr cbdata_, int wherefrom_, int sosindex_, int member_, int whichinfo_, Array result_p_) {
+      object[] result_p__ = new object[1];
+      int retval_ = SelvatoStubs.CPXgetcallbacksosinfo(env_, cbdata_, wherefrom_, sosindex_, member_, whichinfo_, result_p__);
+      SelvatoStubs.SetResult(result_p_, result_p__[0]);
+      return retval_;
+    }
     #pragma warning restore 3002
 
     public static int CPXgetdeletenodecallbackfunc (IntPtr env_, ref DeleteNodeCallbackFunction myfunction_p0_, ref object cbhandle_p_) {

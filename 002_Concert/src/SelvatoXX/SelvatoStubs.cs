@@ -76,6 +76,17 @@ CPXSgetcallbacknodeinfo (IntPtr env_, IntPtr cbdata_, int wherefrom_,
     return status;
 }
 
+internal static int
+CPXSgetcallbacknodeinfo (IntPtr env_, IntPtr cbdata_, int wherefrom_,
+			 long nodeindex_, int whichinfo_, Array result_p_)
+{
+    object[] temp = new object[1];
+    int status = CPXSgetcallbacknodeinfo (env_, cbdata_, wherefrom_,
+					  nodeindex_, whichinfo_, temp);
+    SetResult(result_p_, temp[0]);
+    return status;
+}
+
 public static int
 CPXSgetcallbackseqinfo (IntPtr env_, IntPtr cbdata_, int wherefrom_,
 			long seqid_, int whichinfo_, ref object result_p_) 
@@ -106,6 +117,17 @@ CPXSgetcallbackseqinfo (IntPtr env_, IntPtr cbdata_, int wherefrom_,
     if (ptr != IntPtr.Zero) {
 	result_p_[0] = ((GCHandle) ptr).Target;
     }
+    return status;
+}
+
+internal static int
+CPXSgetcallbackseqinfo (IntPtr env_, IntPtr cbdata_, int wherefrom_,
+			long seqid_, int whichinfo_, Array result_p_)
+{
+    object[] temp = new object[1];
+    int status = CPXSgetcallbackseqinfo (env_, cbdata_, wherefrom_,
+					 seqid_, whichinfo_, temp);
+    SetResult(result_p_, temp[0]);
     return status;
 }
 

@@ -7,18 +7,6 @@ namespace ILOG.SELVATO
 {
     public partial class SelvatoI : SelvatoStubs
     {
-        internal class CpxBounds
-        {
-            public CpxBounds(double lb, double ub)
-            {
-                this.lb = lb;
-                this.ub = ub;
-            }
-
-            internal readonly double lb;
-            internal readonly double ub;
-        }
-
         public class CpxQC
         {
             public CpxQC()

@@ -112,28 +112,28 @@ namespace ILOG.SELVATO
                 if (vtype[i] == 'C') // Continuous
                 {
                     vres[i] = (numpts[i] == 1) ? new CpxPWLVar(lb[i], ub[i], NumVarType.Float, null) :
-                                      ilocpx.NumVar(lb[i], ub[i]);
+                                      (CpxNumVar)ilocpx.NumVar(lb[i], ub[i]);
                 }
                 else if (vtype[i] == 'B') // Boolean
                 {
                     vres[i] = (numpts[i] == 1) ?
                       new CpxPWLVar(lb[i], ub[i], NumVarType.Bool, null) :
-                      ilocpx.NumVar(lb[i], ub[i], NumVarType.Bool, null);
+                      (CpxNumVar)ilocpx.NumVar(lb[i], ub[i], NumVarType.Bool, null);
                 }
                 else if (vtype[i] == 'I') // Integer
                 {
                     vres[i] = numpts[i] == 1 ? new CpxPWLVar(lb[i], ub[i], NumVarType.Int, null) :
-                                       ilocpx.NumVar(lb[i], ub[i], NumVarType.Int, null);
+                                       (CpxNumVar)ilocpx.NumVar(lb[i], ub[i], NumVarType.Int, null);
                 }
                 else if (vtype[i] == 'S') // Semi-continuous
                 {
                     numpts[i] = int.MaxValue; // Cannot determine float vs. int
-                    vres[i] = ilocpx.SemiContVar(lb[i], ub[i], NumVarType.Float);
+                    vres[i] = (CpxNumVar)ilocpx.SemiContVar(lb[i], ub[i], NumVarType.Float);
                 }
                 else if (vtype[i] == 'N') // Semi-integer
                 {
                     numpts[i] = int.MaxValue; // Cannot determine float vs. int
-                    vres[i] = ilocpx.SemiContVar(lb[i], ub[i], NumVarType.Int);
+                    vres[i] = (CpxNumVar)ilocpx.SemiContVar(lb[i], ub[i], NumVarType.Int);
                 }
                 else
                 {
@@ -488,7 +488,7 @@ namespace ILOG.SELVATO
             CpxAbstractObjective iloobj = null;
             if (!cpx.IsMultiObj())
             {
-                var expr = ilocpx.ScalProd(vres, obj);
+                INumExpr expr = ilocpx.ScalProd(vres, obj);
                 double offset = cpx._getObjOffset();
 
                 if (offset != 0.0) expr = ilocpx.Sum(expr, offset);

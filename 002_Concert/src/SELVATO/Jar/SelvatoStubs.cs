@@ -771,6 +771,22 @@ namespace ILOG.SELVATO {
             return retVal;
         }
 
+        // Typed results (int[], long[] or double[]).
+        internal static int CPXgetcallbackinfo(IntPtr env_, IntPtr cbdata_,
+                                            int wherefrom_, int whichinfo_,
+                                            Array result_p_) {
+            Object[] temp = new Object[1];
+            int retVal = CPXgetcallbackinfo(env_, cbdata_, wherefrom_, whichinfo_, temp);
+            SetResult(result_p_, temp[0]);
+            return retVal;
+        }
+
+        internal static void SetResult(Array result_p_, Object value) {
+            if (value != null) {
+                result_p_.SetValue(Convert.ChangeType(value, result_p_.GetType().GetElementType()), 0);
+            }
+        }
+
         unsafe public static String[] CPXgetcolname(IntPtr env_, IntPtr lp_,
                                                         int begin, int end, int[] status) {
             int nameCount = end - begin + 1;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using ILOG.Concert;
-using ILOG.SELVATO.Native;
 namespace ILOG.SELVATO
 {
     #region CpxLPMatrix

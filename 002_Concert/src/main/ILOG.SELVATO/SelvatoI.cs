@@ -202,7 +202,7 @@ private string ProbName() {
    try {
       ret = _modeler._model.GetName();
    }
-   catch (Exception) {} // if we have an exception just revert to the default
+   catch (System.Exception) {} // if we have an exception just revert to the default
       
    if (ret == null || ret.Length == 0) ret = dformat;
 		

@@ -1,4 +1,4 @@
-namespace ILOG.CONCERT
+namespace ILOG.Concert
 {
 	public interface ICopyable
 	{

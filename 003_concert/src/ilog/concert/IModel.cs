@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace ILOG.CONCERT
+namespace ILOG.Concert
 {
 	public interface IModel : IAddable
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace ILOG.CONCERT
+namespace ILOG.Concert
 {
 	public interface IModeler : IModel
 	{
@@ -60,8 +60,17 @@ namespace ILOG.CONCERT
 		INumExpr Prod(INumExpr e, double v);
 		INumExpr Prod(INumExpr expr1, INumExpr expr2);
 		INumExpr Prod(double v, INumExpr e1);
+		INumExpr Prod(double v, INumVar var1, INumVar var2);
 
 		INumExpr Square(INumExpr e);
+
+		INumExpr Max(INumExpr[] exprs);
+		INumExpr Max(INumExpr expr1, double expr2);
+		INumExpr Min(INumExpr[] exprs);
+		INumExpr Min(INumExpr expr1, double expr2);
+
+		IAnd And(IConstraint[] cons);
+		IConstraint IfThen(IConstraint con1, IConstraint con2);
 
 		INumExpr Constant(double x);
 

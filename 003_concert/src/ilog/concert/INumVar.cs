@@ -1,6 +1,6 @@
 using System;
 
-namespace ILOG.CONCERT
+namespace ILOG.Concert
 {
 	public interface INumVar : INumExpr, ICopyable
 	{

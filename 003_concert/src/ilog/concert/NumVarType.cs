@@ -1,6 +1,6 @@
 using System;
 
-namespace ILOG.CONCERT
+namespace ILOG.Concert
 {
 	public abstract class NumVarType
 	{

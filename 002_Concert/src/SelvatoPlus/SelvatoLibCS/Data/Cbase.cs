@@ -33,6 +33,7 @@ namespace ILOG.SELVATO
             public const Int32 Tuning = 22;
             public const Int32 _Number = 23;
         }
+        internal const Int32 NETWORK = Type.Network, BRANCH = Type.Branch, USERCUT = Type.UserCut, LAZYCON = Type.LazyConstraint, NODE = Type.Node, HEURISTIC = Type.Heuristic, INCUMBENT = Type.Incumbent, SOLVE = Type.Solve, TUNING = Type.Tuning;
 
         internal IntPtr _env; // CPXENVptr
         internal IntPtr _cbdata; // void *

@@ -1,5 +1,6 @@
 using System;
 using ILOG.Concert;
+using static ILOG.SELVATO.SelvatoStubs;
 
 namespace ILOG.SELVATO {
    /// <summary>

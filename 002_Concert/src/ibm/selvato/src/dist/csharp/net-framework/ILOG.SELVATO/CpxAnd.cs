@@ -1,6 +1,7 @@
 namespace ILOG.SELVATO
 {
    using System;
+   using ILOG.Concert;
 
    [Serializable]
    public class CpxAnd : CpxLogical, IAnd

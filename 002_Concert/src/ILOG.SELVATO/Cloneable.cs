@@ -1,0 +1,7 @@
+namespace ILOG.SELVATO {
+    /// <summary>
+    /// Marks the classes whose objects copy themselves with MakeClone.
+    /// </summary>
+    public interface Cloneable {
+    }
+}

@@ -1,0 +1,78 @@
+// Stands in for the native SELVATO callable library: its status codes and
+// error strings (CPXgeterrorstring).
+using System;
+using System.Collections;
+using System.Text;
+
+namespace ILOG.SELVATO
+{
+    public partial class SelvatoStubs
+    {
+        internal const int CPXERR_NO_ENVIRONMENT = 1002;
+        internal const int CPXERR_BAD_ARGUMENT = 1003;
+        internal const int CPXERR_NO_PROBLEM = 1009;
+        internal const int CPXERR_BAD_PARAM_NUM = 1013;
+        internal const int CPXERR_PRESLV_INForUNBD = 1101;
+        internal const int CPXERR_INDEX_RANGE = 1200;
+        internal const int CPXERR_NEGATIVE_SURPLUS = 1207;
+        internal const int CPXERR_NAME_NOT_FOUND = 1210;
+        internal const int CPXERR_NO_NAMES = 1219;
+        internal const int CPXERR_NO_ORDER = 3016;
+        // The stand-in's own status: the entry point belongs to a part of the
+        // engine that the stand-in does not provide (yet).
+        internal const int CPXERR_NOT_IN_STANDIN = 9001;
+
+        private static readonly Hashtable _errorStrings = MakeErrorStrings();
+
+        private static Hashtable MakeErrorStrings()
+        {
+            Hashtable t = new Hashtable();
+            t[CPXERR_NO_ENVIRONMENT] = "No environment exists.";
+            t[CPXERR_BAD_ARGUMENT] = "Invalid argument.";
+            t[Selvato.CPXERR_CALLBACK] = "Error during callback.";
+            t[CPXERR_NO_PROBLEM] = "No problem exists.";
+            t[CPXERR_BAD_PARAM_NUM] = "Invalid parameter number.";
+            t[CPXERR_PRESLV_INForUNBD] = "Problem infeasible or unbounded after presolve.";
+            t[CPXERR_INDEX_RANGE] = "Index is outside range of valid values.";
+            t[CPXERR_NEGATIVE_SURPLUS] = "Insufficient array length.";
+            t[CPXERR_NAME_NOT_FOUND] = "Name not found.";
+            t[CPXERR_NO_NAMES] = "No names exist.";
+            t[CPXERR_NO_ORDER] = "No priority order exists.";
+            return t;
+        }
+
+        // Name of the last entry point that answered CPXERR_NOT_IN_STANDIN.
+        [ThreadStatic]
+        private static string _notInStandIn;
+
+        // Answers for the entry points that the stand-in does not provide.
+        internal static int NotInStandIn(string entry)
+        {
+            _notInStandIn = entry;
+            return CPXERR_NOT_IN_STANDIN;
+        }
+
+        internal static string ErrorString(int status)
+        {
+            if (status == CPXERR_NOT_IN_STANDIN)
+                return "SELVATO stand-in: " + _notInStandIn
+                       + " is not available in the managed stand-in of the SELVATO engine.";
+            string s = (string)_errorStrings[status];
+            return s != null ? "SELVATO Error " + status + ": " + s : null;
+        }
+
+        // Writes the message as a zero-terminated UTF-16 string.
+        internal static int CPXgeterrorstring(IntPtr env, int errcode, byte[] buffer)
+        {
+            string s = ErrorString(errcode);
+            if (s == null)
+                return CPXERR_BAD_ARGUMENT;
+            byte[] b = Encoding.Unicode.GetBytes(s);
+            int n = Math.Min(b.Length, buffer.Length - 2) & ~1;
+            Array.Copy(b, buffer, n);
+            buffer[n] = 0;
+            buffer[n + 1] = 0;
+            return 0;
+        }
+    }
+}

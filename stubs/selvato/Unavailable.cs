@@ -1,0 +1,799 @@
+// Stands in for the native SELVATO callable library: the entry points of the
+// parts of the engine the stand-in does not provide (yet): solving and the
+// solution, files, MIP starts, cuts, the solution pool, sensitivity analysis,
+// conflict refiner, feasopt, tuning and annotations. They answer
+// CPXERR_NOT_IN_STANDIN; counters answer 0, as nothing was solved.
+using System;
+
+namespace ILOG.SELVATO
+{
+    public partial class SelvatoStubs
+    {
+        // ---- solution and status queries
+
+        internal static int CPXEcangetbase(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static long CPXSgetbaritcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetcrossdexchcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetcrossdpushcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetcrosspexchcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetcrossppushcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetitcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetmipitcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetnodecnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetnodeleftcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetphase1cnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetsiftitcnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static long CPXSgetsiftphase1cnt(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static int CPXcrushpi(IntPtr env, IntPtr lp, double[] a3, double[] a4)
+        {
+            return NotInStandIn("CPXcrushpi");
+        }
+
+        internal static int CPXcrushx(IntPtr env, IntPtr lp, double[] a3, double[] a4)
+        {
+            return NotInStandIn("CPXcrushx");
+        }
+
+        internal static int CPXdualfarkas(IntPtr env, IntPtr lp, double[] a3, double[] a4)
+        {
+            return NotInStandIn("CPXdualfarkas");
+        }
+
+        internal static int CPXgetax(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXgetax");
+        }
+
+        internal static int CPXgetbase(IntPtr env, IntPtr lp, int[] a3, int[] a4)
+        {
+            return NotInStandIn("CPXgetbase");
+        }
+
+        internal static int CPXgetbestobjval(IntPtr env, IntPtr lp, double[] a3)
+        {
+            return NotInStandIn("CPXgetbestobjval");
+        }
+
+        internal static int CPXgetcolinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetcolinfeas");
+        }
+
+        internal static int CPXgetcutoff(IntPtr env, IntPtr lp, double[] a3)
+        {
+            return NotInStandIn("CPXgetcutoff");
+        }
+
+        internal static int CPXgetdblquality(IntPtr env, IntPtr lp, double[] a3, int a4)
+        {
+            return NotInStandIn("CPXgetdblquality");
+        }
+
+        internal static int CPXgetdj(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXgetdj");
+        }
+
+        internal static int CPXgetdsbcnt(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetijdiv(IntPtr env, IntPtr lp, int[] a3, int[] a4)
+        {
+            return NotInStandIn("CPXgetijdiv");
+        }
+
+        internal static int CPXgetindconstrinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetindconstrinfeas");
+        }
+
+        internal static int CPXgetmethod(IntPtr env, IntPtr lp)
+        {
+            return CPX_ALG_NONE;
+        }
+
+        internal static int CPXgetmiprelgap(IntPtr env, IntPtr lp, double[] a3)
+        {
+            return NotInStandIn("CPXgetmiprelgap");
+        }
+
+        internal static long CPXgetnodeint(IntPtr env, IntPtr lp)
+        {
+            return 0L;
+        }
+
+        internal static int CPXgetnumcuts(IntPtr env, IntPtr lp, int a3, int[] a4)
+        {
+            return NotInStandIn("CPXgetnumcuts");
+        }
+
+        internal static int CPXgetobjval(IntPtr env, IntPtr lp, double[] a3)
+        {
+            return NotInStandIn("CPXgetobjval");
+        }
+
+        internal static int CPXgetpi(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXgetpi");
+        }
+
+        internal static int CPXgetprestat(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6, int[] a7)
+        {
+            return NotInStandIn("CPXgetprestat");
+        }
+
+        internal static int CPXgetpsbcnt(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetqconstrinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetqconstrinfeas");
+        }
+
+        internal static int CPXgetqconstrslack(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXgetqconstrslack");
+        }
+
+        internal static int CPXgetray(IntPtr env, IntPtr lp, double[] a3)
+        {
+            return NotInStandIn("CPXgetray");
+        }
+
+        internal static int CPXgetredlp(IntPtr env, IntPtr lp, IntPtr[] a3)
+        {
+            return NotInStandIn("CPXgetredlp");
+        }
+
+        internal static int CPXgetrowinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetrowinfeas");
+        }
+
+        internal static int CPXgetslack(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXgetslack");
+        }
+
+        internal static int CPXgetsosinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetsosinfeas");
+        }
+
+        internal static int CPXgetstat(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetsubmethod(IntPtr env, IntPtr lp)
+        {
+            return CPX_ALG_NONE;
+        }
+
+        internal static int CPXgetsubstat(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetx(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXgetx");
+        }
+
+        internal static int CPXqconstrslackfromx(IntPtr env, IntPtr lp, double[] a3, double[] a4)
+        {
+            return NotInStandIn("CPXqconstrslackfromx");
+        }
+
+        internal static int CPXqpindefcertificate(IntPtr env, IntPtr lp, double[] a3)
+        {
+            return NotInStandIn("CPXqpindefcertificate");
+        }
+
+        internal static int CPXslackfromx(IntPtr env, IntPtr lp, double[] a3, double[] a4)
+        {
+            return NotInStandIn("CPXslackfromx");
+        }
+
+        internal static int CPXsolninfo(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6)
+        {
+            return NotInStandIn("CPXsolninfo");
+        }
+
+
+        // ---- feasopt
+
+        internal static int CPXEfeasopt(IntPtr env, IntPtr lp, double[] a3, double[] a4, double[] a5, double[] a6, double[] a7)
+        {
+            return NotInStandIn("CPXEfeasopt");
+        }
+
+        internal static int CPXfeasoptext(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, int[] a6, int[] a7, byte[] a8)
+        {
+            return NotInStandIn("CPXfeasoptext");
+        }
+
+
+        // ---- solution pool and populate
+
+        internal static int CPXEgetsolnpoolfilter(IntPtr env, IntPtr lp, int[] a3, double[] a4, double[] a5, double[] a6, int[] a7, double[] a8, double[] a9, int a10, int[] a11, int a12)
+        {
+            return NotInStandIn("CPXEgetsolnpoolfilter");
+        }
+
+        internal static int CPXaddsolnpooldivfilter(IntPtr env, IntPtr lp, double a3, double a4, int a5, int[] a6, double[] a7, double[] a8, string a9)
+        {
+            return NotInStandIn("CPXaddsolnpooldivfilter");
+        }
+
+        internal static int CPXaddsolnpoolrngfilter(IntPtr env, IntPtr lp, double a3, double a4, int a5, int[] a6, double[] a7, string a8)
+        {
+            return NotInStandIn("CPXaddsolnpoolrngfilter");
+        }
+
+        internal static int CPXchgprobtypesolnpool(IntPtr env, IntPtr lp, int a3, int a4)
+        {
+            return NotInStandIn("CPXchgprobtypesolnpool");
+        }
+
+        internal static int CPXdelsolnpoolfilters(IntPtr env, IntPtr lp, int a3, int a4)
+        {
+            return NotInStandIn("CPXdelsolnpoolfilters");
+        }
+
+        internal static int CPXdelsolnpoolsolns(IntPtr env, IntPtr lp, int a3, int a4)
+        {
+            return NotInStandIn("CPXdelsolnpoolsolns");
+        }
+
+        internal static int CPXgetsolnpooldblquality(IntPtr env, IntPtr lp, int a3, double[] a4, int a5)
+        {
+            return NotInStandIn("CPXgetsolnpooldblquality");
+        }
+
+        internal static unsafe int CPXgetsolnpoolfiltername_aux(IntPtr env, IntPtr lp, byte* a3, int a4, ref int a5, int a6)
+        {
+            return NotInStandIn("CPXgetsolnpoolfiltername_aux");
+        }
+
+        internal static int CPXgetsolnpoolintquality(IntPtr env, IntPtr lp, int a3, int[] a4, int a5)
+        {
+            return NotInStandIn("CPXgetsolnpoolintquality");
+        }
+
+        internal static int CPXgetsolnpoolmeanobjval(IntPtr env, IntPtr lp, double[] a3)
+        {
+            return NotInStandIn("CPXgetsolnpoolmeanobjval");
+        }
+
+        internal static int CPXgetsolnpoolnumfilters(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetsolnpoolnumreplaced(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetsolnpoolnumsolns(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetsolnpoolobjval(IntPtr env, IntPtr lp, int a3, double[] a4)
+        {
+            return NotInStandIn("CPXgetsolnpoolobjval");
+        }
+
+        internal static int CPXgetsolnpoolqconstrslack(IntPtr env, IntPtr lp, int a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetsolnpoolqconstrslack");
+        }
+
+        internal static int CPXgetsolnpoolslack(IntPtr env, IntPtr lp, int a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetsolnpoolslack");
+        }
+
+        internal static int CPXgetsolnpoolx(IntPtr env, IntPtr lp, int a3, double[] a4, int a5, int a6)
+        {
+            return NotInStandIn("CPXgetsolnpoolx");
+        }
+
+        internal static int CPXpopulate(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXpopulate");
+        }
+
+        internal static int CPXreadcopysolnpoolfilters(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXreadcopysolnpoolfilters");
+        }
+
+        internal static int CPXsolwritesolnpool(IntPtr env, IntPtr lp, int a3, byte[] a4)
+        {
+            return NotInStandIn("CPXsolwritesolnpool");
+        }
+
+        internal static int CPXsolwritesolnpoolall(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXsolwritesolnpoolall");
+        }
+
+
+        // ---- sensitivity analysis
+
+        internal static int CPXErangesa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6, double[] a7, double[] a8)
+        {
+            return NotInStandIn("CPXErangesa");
+        }
+
+        internal static int CPXboundsa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6, double[] a7, double[] a8)
+        {
+            return NotInStandIn("CPXboundsa");
+        }
+
+        internal static int CPXobjsa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6)
+        {
+            return NotInStandIn("CPXobjsa");
+        }
+
+        internal static int CPXrhssa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6)
+        {
+            return NotInStandIn("CPXrhssa");
+        }
+
+
+        // ---- network names
+
+        internal static unsafe int CPXNETgetarcname_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)
+        {
+            return NotInStandIn("CPXNETgetarcname_aux");
+        }
+
+        internal static unsafe int CPXNETgetnodename_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)
+        {
+            return NotInStandIn("CPXNETgetnodename_aux");
+        }
+
+        internal static int CPXNETgetprobname_aux(IntPtr env, IntPtr lp, byte[] a3, int a4, ref int a5)
+        {
+            return NotInStandIn("CPXNETgetprobname_aux");
+        }
+
+
+        // ---- lazy constraints and user cuts
+
+        internal static int CPXaddlazyconstraints(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, byte[] a6, int[] a7, int[] a8, double[] a9, string[] a10)
+        {
+            return NotInStandIn("CPXaddlazyconstraints");
+        }
+
+        internal static int CPXaddusercuts(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, byte[] a6, int[] a7, int[] a8, double[] a9, string[] a10)
+        {
+            return NotInStandIn("CPXaddusercuts");
+        }
+
+        internal static int CPXfreelazyconstraints(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXfreelazyconstraints");
+        }
+
+        internal static int CPXfreeusercuts(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXfreeusercuts");
+        }
+
+        internal static int CPXgetnumlazyconstraints(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetnumusercuts(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+
+        // ---- MIP starts
+
+        internal static int CPXaddmipstarts(IntPtr env, IntPtr lp, int a3, int a4, int[] a5, int[] a6, double[] a7, int[] a8, string[] a9)
+        {
+            return NotInStandIn("CPXaddmipstarts");
+        }
+
+        internal static int CPXchgmipstarts(IntPtr env, IntPtr lp, int a3, int[] a4, int a5, int[] a6, int[] a7, double[] a8, int[] a9)
+        {
+            return NotInStandIn("CPXchgmipstarts");
+        }
+
+        internal static int CPXdelmipstarts(IntPtr env, IntPtr lp, int a3, int a4)
+        {
+            return NotInStandIn("CPXdelmipstarts");
+        }
+
+        internal static int CPXgetmipstartindex(IntPtr env, IntPtr lp, string a3, int[] a4)
+        {
+            return NotInStandIn("CPXgetmipstartindex");
+        }
+
+        internal static unsafe int CPXgetmipstartname_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)
+        {
+            return NotInStandIn("CPXgetmipstartname_aux");
+        }
+
+        internal static int CPXgetmipstarts(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, double[] a6, int[] a7, int a8, int[] a9, int a10, int a11)
+        {
+            return NotInStandIn("CPXgetmipstarts");
+        }
+
+        internal static int CPXgetnummipstarts(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXreadcopymipstarts(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXreadcopymipstarts");
+        }
+
+        internal static int CPXwritemipstarts(IntPtr env, IntPtr lp, byte[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXwritemipstarts");
+        }
+
+
+        // ---- solving
+
+        internal static int CPXbasicpresolve(IntPtr env, IntPtr lp, double[] a3, double[] a4, int[] a5)
+        {
+            return NotInStandIn("CPXbasicpresolve");
+        }
+
+        internal static int CPXdualopt(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXdualopt");
+        }
+
+        internal static int CPXhybbaropt(IntPtr env, IntPtr lp, int a3)
+        {
+            return NotInStandIn("CPXhybbaropt");
+        }
+
+        internal static int CPXhybnetopt(IntPtr env, IntPtr lp, int a3)
+        {
+            return NotInStandIn("CPXhybnetopt");
+        }
+
+        internal static int CPXlpopt(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXlpopt");
+        }
+
+        internal static int CPXmipopt(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXmipopt");
+        }
+
+        internal static int CPXpivotin(IntPtr env, IntPtr lp, int[] a3, int a4)
+        {
+            return NotInStandIn("CPXpivotin");
+        }
+
+        internal static int CPXpivotout(IntPtr env, IntPtr lp, int[] a3, int a4)
+        {
+            return NotInStandIn("CPXpivotout");
+        }
+
+        internal static int CPXprimopt(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXprimopt");
+        }
+
+        internal static int CPXqpopt(IntPtr env, IntPtr lp)
+        {
+            return NotInStandIn("CPXqpopt");
+        }
+
+
+        // ---- model and other files
+
+        internal static int CPXclpwrite(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXclpwrite");
+        }
+
+        internal static int CPXfltwrite(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXfltwrite");
+        }
+
+        internal static int CPXmbasewrite(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXmbasewrite");
+        }
+
+        internal static int CPXordwrite(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXordwrite");
+        }
+
+        internal static int CPXreadcopybase(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXreadcopybase");
+        }
+
+        internal static int CPXreadcopyorder(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXreadcopyorder");
+        }
+
+        internal static int CPXreadcopyprob(IntPtr env, IntPtr lp, byte[] a3, byte[] a4)
+        {
+            return NotInStandIn("CPXreadcopyprob");
+        }
+
+        internal static int CPXreadcopystartinfo(IntPtr env, IntPtr lp, byte[] a3)
+        {
+            return NotInStandIn("CPXreadcopystartinfo");
+        }
+
+        internal static int CPXwriteprob(IntPtr env, IntPtr lp, byte[] a3, byte[] a4)
+        {
+            return NotInStandIn("CPXwriteprob");
+        }
+
+
+        // ---- starting point and basis
+
+        internal static int CPXcopybase(IntPtr env, IntPtr lp, int[] a3, int[] a4)
+        {
+            return NotInStandIn("CPXcopybase");
+        }
+
+        internal static int CPXcopyprotected(IntPtr env, IntPtr lp, int a3, int[] a4)
+        {
+            return NotInStandIn("CPXcopyprotected");
+        }
+
+        internal static int CPXcopystart(IntPtr env, IntPtr lp, int[] a3, int[] a4, double[] a5, double[] a6, double[] a7, double[] a8)
+        {
+            return NotInStandIn("CPXcopystart");
+        }
+
+
+        // ---- annotations
+
+        internal static int CPXdeldblannotation(IntPtr env, IntPtr lp, int a3)
+        {
+            return NotInStandIn("CPXdeldblannotation");
+        }
+
+        internal static int CPXdellongannotation(IntPtr env, IntPtr lp, int a3)
+        {
+            return NotInStandIn("CPXdellongannotation");
+        }
+
+        internal static int CPXgetdblannotationdefval(IntPtr env, IntPtr lp, int a3, double[] a4)
+        {
+            return NotInStandIn("CPXgetdblannotationdefval");
+        }
+
+        internal static int CPXgetdblannotationindex(IntPtr env, IntPtr lp, string a3, int[] a4)
+        {
+            return NotInStandIn("CPXgetdblannotationindex");
+        }
+
+        internal static int CPXgetdblannotationname_aux(IntPtr env, IntPtr lp, int a3, byte[] a4, int a5, ref int a6)
+        {
+            return NotInStandIn("CPXgetdblannotationname_aux");
+        }
+
+        internal static int CPXgetdblannotations(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, int a6, int a7)
+        {
+            return NotInStandIn("CPXgetdblannotations");
+        }
+
+        internal static int CPXgetlongannotationdefval(IntPtr env, IntPtr lp, int a3, long[] a4)
+        {
+            return NotInStandIn("CPXgetlongannotationdefval");
+        }
+
+        internal static int CPXgetlongannotationindex(IntPtr env, IntPtr lp, string a3, int[] a4)
+        {
+            return NotInStandIn("CPXgetlongannotationindex");
+        }
+
+        internal static int CPXgetlongannotationname_aux(IntPtr env, IntPtr lp, int a3, byte[] a4, int a5, ref int a6)
+        {
+            return NotInStandIn("CPXgetlongannotationname_aux");
+        }
+
+        internal static int CPXgetlongannotations(IntPtr env, IntPtr lp, int a3, int a4, long[] a5, int a6, int a7)
+        {
+            return NotInStandIn("CPXgetlongannotations");
+        }
+
+        internal static int CPXgetnumdblannotations(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetnumlongannotations(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXnewdblannotation(IntPtr env, IntPtr lp, string a3, double a4)
+        {
+            return NotInStandIn("CPXnewdblannotation");
+        }
+
+        internal static int CPXnewlongannotation(IntPtr env, IntPtr lp, string a3, long a4)
+        {
+            return NotInStandIn("CPXnewlongannotation");
+        }
+
+        internal static int CPXsetdblannotations(IntPtr env, IntPtr lp, int a3, int a4, int a5, int[] a6, double[] a7)
+        {
+            return NotInStandIn("CPXsetdblannotations");
+        }
+
+        internal static int CPXsetlongannotations(IntPtr env, IntPtr lp, int a3, int a4, int a5, int[] a6, long[] a7)
+        {
+            return NotInStandIn("CPXsetlongannotations");
+        }
+
+
+        // ---- conflict refiner
+
+        internal static int CPXgetconflict(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6, int[] a7, int[] a8, int[] a9)
+        {
+            return NotInStandIn("CPXgetconflict");
+        }
+
+        internal static int CPXgetconflictext(IntPtr env, IntPtr lp, int[] a3, int a4, int a5)
+        {
+            return NotInStandIn("CPXgetconflictext");
+        }
+
+        internal static int CPXrefineconflictext(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, int[] a6, int[] a7, byte[] a8)
+        {
+            return NotInStandIn("CPXrefineconflictext");
+        }
+
+        internal static int CPXrefinemipstartconflictext(IntPtr env, IntPtr lp, int a3, int a4, int a5, double[] a6, int[] a7, int[] a8, byte[] a9)
+        {
+            return NotInStandIn("CPXrefinemipstartconflictext");
+        }
+
+
+        // ---- quadratic constraints: solution
+
+        internal static int CPXgetqconstrdslack(IntPtr env, IntPtr lp, int a3, int[] a4, int[] a5, double[] a6, int a7, int[] a8)
+        {
+            return NotInStandIn("CPXgetqconstrdslack");
+        }
+
+
+        // ---- multi-objective solve
+
+        internal static int CPXmultiobjgetdblinfo(IntPtr env, IntPtr lp, int a3, double[] a4, int a5)
+        {
+            return NotInStandIn("CPXmultiobjgetdblinfo");
+        }
+
+        internal static int CPXmultiobjgetintinfo(IntPtr env, IntPtr lp, int a3, int[] a4, int a5)
+        {
+            return NotInStandIn("CPXmultiobjgetintinfo");
+        }
+
+        internal static int CPXmultiobjgetlonginfo(IntPtr env, IntPtr lp, int a3, long[] a4, int a5)
+        {
+            return NotInStandIn("CPXmultiobjgetlonginfo");
+        }
+
+        internal static int CPXmultiobjgetnumsolves(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXmultiobjopt(IntPtr env, IntPtr lp, IntPtr[] a3)
+        {
+            return NotInStandIn("CPXmultiobjopt");
+        }
+
+
+        // ---- parameter files
+
+        internal static int CPXparamsetreadcopy(IntPtr env, IntPtr ps, byte[] a3)
+        {
+            return NotInStandIn("CPXparamsetreadcopy");
+        }
+
+        internal static int CPXparamsetwrite(IntPtr env, IntPtr ps, byte[] a3)
+        {
+            return NotInStandIn("CPXparamsetwrite");
+        }
+
+        internal static int CPXreadcopyparam(IntPtr env, byte[] a2)
+        {
+            return NotInStandIn("CPXreadcopyparam");
+        }
+
+        internal static int CPXwriteparam(IntPtr env, byte[] a2)
+        {
+            return NotInStandIn("CPXwriteparam");
+        }
+
+
+        // ---- tuning
+
+        internal static int CPXtuneparam(IntPtr env, IntPtr lp, int a3, int[] a4, int[] a5, int a6, int[] a7, double[] a8, int a9, int[] a10, byte[][] a11, int[] a12)
+        {
+            return NotInStandIn("CPXtuneparam");
+        }
+
+        internal static int CPXtuneparamprobset(IntPtr env, int a2, byte[][] a3, byte[][] a4, int a5, int[] a6, int[] a7, int a8, int[] a9, double[] a10, int a11, int[] a12, byte[][] a13, int[] a14)
+        {
+            return NotInStandIn("CPXtuneparamprobset");
+        }
+    }
+}
