@@ -23,7 +23,7 @@ namespace ILOG.SELVATO
                 for (int k = qmatbeg[j]; k < qmatbeg[j] + qmatcnt[j]; k++)
                     if (qmatval[k] != 0.0)
                         p.Quad[SelvatoProblem.QKey(p.Col(qmatind[k]), p.Col(j))] = qmatval[k];
-            p.Promote(false, true, false);
+            p.Promote(false, p.Quad.Count > 0, false);
             return 0;
         }
 
@@ -42,7 +42,7 @@ namespace ILOG.SELVATO
                 else
                     p.Quad[key] = newvalue;
             }
-            p.Promote(false, true, false);
+            p.Promote(false, p.Quad.Count > 0, false);
             return 0;
         }
 

@@ -340,8 +340,9 @@ namespace ILOG.SELVATO
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
-            if (!InRange(p.Cols, rmatind, nzcnt) && ccnt == 0)
-                return CPXERR_INDEX_RANGE;
+            for (int k = 0; k < nzcnt; k++)
+                if (rmatind[k] < 0 || rmatind[k] >= p.Cols.Count + ccnt)
+                    return CPXERR_INDEX_RANGE;
             CPXnewcols(env, lp, ccnt, null, null, null, null, colname);
             for (int i = 0; i < rcnt; i++) {
                 SelvatoRow r = new SelvatoRow();

@@ -87,14 +87,8 @@ namespace ILOG.SELVATO {
       /// The problem types of the engine.
       /// </summary>
       public enum ProblemType : int {
-        LP = SelvatoStubs.CPXPROB_LP,
-        MILP = SelvatoStubs.CPXPROB_MILP,
         FixedMILP = SelvatoStubs.CPXPROB_FIXEDMILP,
-        QP = SelvatoStubs.CPXPROB_QP,
-        MIQP = SelvatoStubs.CPXPROB_MIQP,
-        FixedMIQP = SelvatoStubs.CPXPROB_FIXEDMIQP,
-        QCP = SelvatoStubs.CPXPROB_QCP,
-        MIQCP = SelvatoStubs.CPXPROB_MIQCP
+        FixedMIQP = SelvatoStubs.CPXPROB_FIXEDMIQP
       }
 
       public partial class Param {
@@ -114,10 +108,6 @@ namespace ILOG.SELVATO {
         /// <summary>Returns the engine's identifier of this parameter.</summary>
         public virtual int GetValue() {
           return _id;
-        }
-
-        public override String ToString() {
-          return _name;
         }
 
         private static T Register<T>(T p) where T : Param {

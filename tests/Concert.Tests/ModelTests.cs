@@ -1,0 +1,109 @@
+using System;
+using ILOG.Concert;
+using ILOG.SELVATO;
+using Xunit;
+
+public class ModelTests
+{
+    // The columns the engine holds: bounds, objective and types.
+    private static string Columns(Selvato m)
+    {
+        IntPtr env = m._cplexi.GetEnv(), lp = m._cplexi.GetLP();
+        int n = SelvatoStubs.CPXgetnumcols(env, lp);
+        double[] lb = new double[n], ub = new double[n], obj = new double[n];
+        byte[] type = new byte[n];
+        SelvatoStubs.CPXgetlb(env, lp, lb, 0, n - 1);
+        SelvatoStubs.CPXgetub(env, lp, ub, 0, n - 1);
+        SelvatoStubs.CPXgetobj(env, lp, obj, 0, n - 1);
+        SelvatoStubs.CPXgetctype(env, lp, type, 0, n - 1);
+        return string.Join(",", lb) + " " + string.Join(",", ub) + " " + string.Join(",", obj) + " "
+            + System.Text.Encoding.ASCII.GetString(type) + " " + SelvatoStubs.CPXgetobjsen(env, lp);
+    }
+
+    private static Selvato Build(out INumVar x, out INumVar[] z, out IRange[] rows, out IObjective obj)
+    {
+        Selvato m = new Selvato();
+        x = m.NumVar(0, 10, "x");
+        IIntVar y = m.IntVar(0, 5, "y");
+        IIntVar b = m.BoolVar("b");
+        z = m.NumVarArray(2, 0, 1, new[] { "z0", "z1" });
+        ILinearNumExpr e = m.LinearNumExpr();
+        e.AddTerm(2, x);
+        e.AddTerm(3, y);
+        rows = new IRange[] {
+            m.AddLe(e, 20, "c1"),
+            m.AddGe(m.Sum(x, m.Prod(4, b)), 1, "c2"),
+            m.AddEq(m.ScalProd(z, new double[] { 1, 2 }), 2, "c3"),
+            m.AddRange(-1, m.Sum(z[0], z[1]), 1, "rg") };
+        obj = m.AddMaximize(m.Sum(x, y));
+        return m;
+    }
+
+    [Fact]
+    public void BuildsAModelAndReadsItBack()
+    {
+        INumVar x; INumVar[] z; IRange[] r; IObjective obj;
+        using (Selvato m = Build(out x, out z, out r, out obj)) {
+            Assert.Equal(new[] { 5, 4, 8, 1, 1 }, new[] { m.Ncols, m.Nrows, m.NNZs, m.NintVars, m.NbinVars });
+            Assert.Equal("0,0,0,0,0 10,5,1,1,1 1,1,0,0,0 CIBCC -1", Columns(m));
+            Assert.Equal(new[] { -1.0, 1.0, 2.0, 2.0 }, new[] { r[3].LB, r[3].UB, r[2].LB, r[2].UB });
+            Assert.Equal("(1*z0 + 2*z1)", r[2].Expr.ToString());
+            string s = m.ToString();
+            Assert.Contains("IloMaximize  : (1*x + 1*y)", s);
+            Assert.Contains("IloRange c1 : -infinity <= (2*x + 3*y) <= 20", s);
+            Assert.Contains("IloRange c2 : 1 <= (1*x + 4*b) <= infinity", s);
+            Assert.Contains("IloRange rg : -1 <= (1*z0 + 1*z1) <= 1", s);
+        }
+    }
+
+    [Fact]
+    public void ChangesFollowInTheStoredModel()
+    {
+        INumVar x; INumVar[] z; IRange[] r; IObjective obj;
+        using (Selvato m = Build(out x, out z, out r, out obj)) {
+            x.UB = 7;
+            r[3].SetBounds(0, 2);
+            m.SetLinearCoef(r[0], 5, x);
+            m.SetLinearCoef(obj, 2, z[1]);
+            obj.Sense = ObjectiveSense.Minimize;
+            Assert.Equal("0,0,0,0,0 7,5,1,1,1 1,1,0,0,2 CIBCC 1", Columns(m));
+            Assert.Equal("(5*x + 3*y)", r[0].Expr.ToString());
+            Assert.Equal(new[] { 0.0, 2.0 }, new[] { r[3].LB, r[3].UB });
+
+            IConversion conv = m.Conversion(x, NumVarType.Int);
+            m.Add(conv);
+            Assert.Equal(2, m.NintVars);
+            m.Remove(conv);
+            Assert.Equal(1, m.NintVars);
+
+            m.Remove(r[1]);
+            m.Delete(z[0]);
+            Assert.Equal(new[] { 4, 3, 4 }, new[] { m.Ncols, m.Nrows, m.NNZs });
+            Assert.Equal("0,0,0,0 7,5,1,1 1,1,0,2 CIBC 1", Columns(m));
+            Assert.Equal("(2*z1)", r[2].Expr.ToString());
+            Assert.Equal("(1*z1)", r[3].Expr.ToString());
+
+            m.Remove(obj);
+            m.AddMaximize(m.Prod(3, x));
+            Assert.Equal("0,0,0,0 7,5,1,1 3,0,0,0 CIBC -1", Columns(m));
+        }
+    }
+
+    [Fact]
+    public void CopiesAModelWithACloneManager()
+    {
+        INumVar x; INumVar[] z; IRange[] r; IObjective obj;
+        using (Selvato m = Build(out x, out z, out r, out obj))
+        using (Selvato copy = new Selvato()) {
+            CloneManager cm = new SimpleCloneManager(copy);
+            foreach (object o in m)
+                copy.Add((IAddable)cm.GetClone((ICopyable)o));
+            Assert.Equal(m.ToString(), copy.ToString());
+            Assert.Equal(new[] { 5, 4, 8, 1, 1 }, new[] { copy.Ncols, copy.Nrows, copy.NNZs, copy.NintVars, copy.NbinVars });
+            Assert.Same(cm.GetClone(x), cm.GetClone(x));
+            Assert.NotSame(x, cm.GetClone(x));
+            x.UB = 3;
+            Assert.Equal(10, ((INumVar)cm.GetClone(x)).UB);
+        }
+    }
+}
