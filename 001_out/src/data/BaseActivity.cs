@@ -142,7 +142,7 @@ namespace ILOG.Views.Gantt.Data
         /// Gets or sets the start time of the activity. The end time does not
         /// change unless it would precede the new start time.
         /// </summary>
-        public DateTime StartTime
+        public virtual DateTime StartTime
         {
             get { return TimeInterval.Start; }
             set { SetTime("StartTime", value, _interval.Start); }
@@ -160,7 +160,7 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Gets or sets the duration of the activity. The start time does not change.
         /// </summary>
-        public TimeSpan Duration
+        public virtual TimeSpan Duration
         {
             get { return TimeInterval.Duration; }
             set { SetTime("Duration", value, _interval.Duration); }
@@ -297,7 +297,7 @@ namespace ILOG.Views.Gantt.Data
                 _model.OnActivitiesChanged(e);
         }
 
-        private bool Change<T>(string property, ref T field, T value)
+        protected bool Change<T>(string property, ref T field, T value)
         {
             if (Equals(field, value))
                 return false;

@@ -180,7 +180,7 @@ namespace ILOG.Views.Gantt.Data
         }
 
         // Private methods
-        private void Change<T>(string property, ref T field, T value)
+        protected void Change<T>(string property, ref T field, T value)
         {
             if (Equals(field, value))
                 return;

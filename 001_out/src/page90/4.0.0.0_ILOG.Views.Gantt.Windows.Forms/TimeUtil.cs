@@ -26,6 +26,13 @@ namespace ILOG.Views.Gantt {
         public static DateTime Max(DateTime t1, DateTime t2) {
             return t1 < t2 ? t2 : t1;
         }
+        /// <summary>
+        /// Returns the shortest time span.
+        /// </summary>
+        /// <returns>t1 if t1 is less than or equal to t2, otherwise t2.</returns>
+        public static TimeSpan Min(TimeSpan t1, TimeSpan t2) {
+            return t1 > t2 ? t2 : t1;
+        }
 
         internal static TimeUnit GetTimeUnit(TimeSpan duration) {
             return GetTimeUnit(duration.Ticks);

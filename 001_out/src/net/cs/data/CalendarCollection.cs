@@ -125,6 +125,22 @@ namespace ILOG.Views.Gantt.Data {
 			}
 		}
 		
+		protected override void OnInsertComplete(int index, object value) {
+			this.OnCollectionChanged(EventArgs.Empty);
+		}
+		
+		protected override void OnRemoveComplete(int index, object value) {
+			this.OnCollectionChanged(EventArgs.Empty);
+		}
+		
+		protected override void OnSetComplete(int index, object oldValue, object newValue) {
+			this.OnCollectionChanged(EventArgs.Empty);
+		}
+		
+		protected override void OnClearComplete() {
+			this.OnCollectionChanged(EventArgs.Empty);
+		}
+		
 		/// <summary>
 		/// Add a base <see cref="ILOG.Views.Gantt.Data.WorkCalendar"/> instance to the calendar collection. If the calendar is not a base calendar an exception is thrown.
 		/// </summary>
@@ -220,6 +236,7 @@ namespace ILOG.Views.Gantt.Data {
 			InnerList.CopyTo(index, cals, 0, count);
 			this.CheckRemove(cals);
 			InnerList.RemoveRange(index, count);
+			this.OnCollectionChanged(EventArgs.Empty);
 		}
 		
 		///<summary>
@@ -231,6 +248,7 @@ namespace ILOG.Views.Gantt.Data {
 		public void InsertRange(int index, WorkCalendar[] value) {
 			this.CheckBase(value);
 			base.InnerList.InsertRange(index, value);
+			this.OnCollectionChanged(EventArgs.Empty);
 		}
 	}
 }
