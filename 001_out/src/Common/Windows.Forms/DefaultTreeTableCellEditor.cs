@@ -139,7 +139,7 @@ namespace ILOG.Views.Windows.Forms {
 
         private void ValueChanged(object sender, ValueChangedEventArgs e) {
             if (!_settingInitialValue) {
-                if (e.Reason == ValueChangedReason.ValueChanged) {
+                if (e.Reason == ValueChangedReason.UITypeEditor) {
                     OnEditingValidated(e);
                     OnEditingStopped(e);
                 }

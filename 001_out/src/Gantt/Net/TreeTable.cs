@@ -644,8 +644,8 @@ namespace ILOG.Views.Windows.Forms
             {
                 column.RowControllerChanged(e);
             }
-            if (ak != null)
-                ak(this, e);
+            if (rowControllerChanged != null)
+                rowControllerChanged(this, e);
         }
 
         /// <summary>
@@ -659,14 +659,14 @@ namespace ILOG.Views.Windows.Forms
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                al = (DrawTableCellEventHandler)
-                    Delegate.Combine(al, value);
+                drawCell = (DrawTableCellEventHandler)
+                    Delegate.Combine(drawCell, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                al = (DrawTableCellEventHandler)
-                    Delegate.Remove(al, value);
+                drawCell = (DrawTableCellEventHandler)
+                    Delegate.Remove(drawCell, value);
             }
         }
 
@@ -680,14 +680,14 @@ namespace ILOG.Views.Windows.Forms
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                am = (TableSelectionChangedEventHandler)
-                    Delegate.Combine(am, value);
+                selectionChanged = (TableSelectionChangedEventHandler)
+                    Delegate.Combine(selectionChanged, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                am = (TableSelectionChangedEventHandler)
-                    Delegate.Remove(am, value);
+                selectionChanged = (TableSelectionChangedEventHandler)
+                    Delegate.Remove(selectionChanged, value);
             }
         }
 
@@ -698,9 +698,9 @@ namespace ILOG.Views.Windows.Forms
         protected virtual void OnSelectionChanged(
             TableSelectionChangedEventArgs e)
         {
-            if (am != null)
+            if (selectionChanged != null)
             {
-                am(this, e);
+                selectionChanged(this, e);
             }
         }
 

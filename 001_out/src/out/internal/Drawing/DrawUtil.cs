@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
@@ -52,6 +53,61 @@ namespace ILOG.Views.Internal.Drawing
                 ReleaseDC(m.HWnd, hdc);
             }
             m.Result = IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// Returns the length in pixels of one period of the dash pattern of a pen,
+        /// or 0 for a solid pen.
+        /// </summary>
+        internal static int GetDashLength(Pen pen)
+        {
+            float length;
+            switch (pen.DashStyle)
+            {
+                case DashStyle.Dash: length = 4; break;
+                case DashStyle.Dot: length = 2; break;
+                case DashStyle.DashDot: length = 6; break;
+                case DashStyle.DashDotDot: length = 8; break;
+                case DashStyle.Custom:
+                    length = 0;
+                    foreach (float f in pen.DashPattern)
+                        length += f;
+                    break;
+                default: return 0;
+            }
+            return (int)Math.Round(length * Math.Max(1, pen.Width));
+        }
+
+        /// <summary>
+        /// Converts a horizontal string alignment to the flags of TextRenderer.
+        /// </summary>
+        internal static TextFormatFlags ConvertTextAlignForGDI(StringAlignment alignment, bool rightToLeft)
+        {
+            switch (alignment)
+            {
+                case StringAlignment.Center:
+                    return TextFormatFlags.HorizontalCenter;
+                case StringAlignment.Far:
+                    return rightToLeft ? TextFormatFlags.Left : TextFormatFlags.Right;
+                default:
+                    return rightToLeft ? TextFormatFlags.Right : TextFormatFlags.Left;
+            }
+        }
+
+        /// <summary>
+        /// Converts a vertical string alignment to the flags of TextRenderer.
+        /// </summary>
+        internal static TextFormatFlags ConvertTextPositionForGDI(StringAlignment alignment)
+        {
+            switch (alignment)
+            {
+                case StringAlignment.Center:
+                    return TextFormatFlags.VerticalCenter;
+                case StringAlignment.Far:
+                    return TextFormatFlags.Bottom;
+                default:
+                    return TextFormatFlags.Top;
+            }
         }
     }
 }

@@ -6,9 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using ILOG.Views.Internal;
 using ILOG.Views.Internal.Drawing;
-using ILOG.Views.Internal.Win32;   
-using ILOG.Views.Internal.Globalization;
-using ILOG.Views.Globalization;
 using System.Drawing.Drawing2D;
 
 namespace ILOG.Views.Windows.Forms {
@@ -84,8 +81,8 @@ namespace ILOG.Views.Windows.Forms {
       }
 
       protected virtual void OnDrawTableCell(DrawTableCellEventArgs e) {
-        if (DrawTableCell != null) {
-          DrawTableCell(this, e);
+        if (drawCell != null) {
+          drawCell(this, e);
         }
       }
 
@@ -800,7 +797,6 @@ namespace ILOG.Views.Windows.Forms {
 
       #region Editing
 
-      int _editingColumn = -1;
       [Browsable(false)]
       [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
       public int EditingColumn {
@@ -809,7 +805,6 @@ namespace ILOG.Views.Windows.Forms {
         }
       }
 
-      int _editingRow = -1;
       [Browsable(false)]
       [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
       public int EditingRow {

@@ -1,0 +1,30 @@
+namespace ILOG.Views.Internal
+{
+    using System.Drawing;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// The Win32 RECT structure.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct RECT
+    {
+        public int left;
+        public int top;
+        public int right;
+        public int bottom;
+
+        public RECT(Rectangle r)
+        {
+            left = r.Left;
+            top = r.Top;
+            right = r.Right;
+            bottom = r.Bottom;
+        }
+
+        public Rectangle ToRectangle()
+        {
+            return Rectangle.FromLTRB(left, top, right, bottom);
+        }
+    }
+}
