@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Design;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -29,6 +30,8 @@ namespace Gantt.Tests
             public TimeSpan Duration { get; set; }
             [TypeConverter(typeof(LevelConverter))]
             public int Level { get { return Value; } }
+            [Editor(typeof(DoubleEditor), typeof(UITypeEditor))]
+            public int Weight { get; set; }
             [Browsable(false)]
             public ArrayList Children { get; private set; }
             public override string ToString() { return Name; }
@@ -43,6 +46,18 @@ namespace Gantt.Tests
             public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
             {
                 return "L" + value + " of " + ((Node)context.Instance).Name;
+            }
+        }
+
+        public class DoubleEditor : UITypeEditor
+        {
+            public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+            {
+                return UITypeEditorEditStyle.Modal;
+            }
+            public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+            {
+                return ((Node)context.Instance).Value * 2;
             }
         }
 
@@ -289,6 +304,16 @@ namespace Gantt.Tests
             _table.Columns.Add(new TableColumn("Name", "Name"));
             Assert.False(_table.IsEditing());
             Assert.Equal(2, a1.Value);
+        }
+
+        [Fact]
+        public void TheEditorOfThePropertyCommitsItsValue()
+        {
+            _table.Columns.Add(new TableColumn("Weight", "Weight"));
+            Assert.True(_table.EditCell(1, 0));
+            _table.Controls.OfType<GenericValueEditor>().Single().Controls.OfType<Button>().Single().PerformClick();
+            Assert.False(_table.IsEditing());
+            Assert.Equal(4, a1.Weight);
         }
     }
 }

@@ -30,6 +30,7 @@ namespace ILOG.Views.Windows.Forms
         private IFormatProvider _formatInfo;
         private ITypeDescriptorContext _context;
         private Point _textOffset;
+        private bool _showButton;
         private DropDownForm _dropDown;
         private ValueChangedEventHandler _valueChanged;
 
@@ -395,7 +396,7 @@ namespace ILOG.Views.Windows.Forms
         {
             base.OnLayout(e);
             Size size = ClientSize;
-            int buttonWidth = _button.Visible ? Math.Min(size.Width, SystemInformation.VerticalScrollBarWidth) : 0;
+            int buttonWidth = _showButton ? Math.Min(size.Width, SystemInformation.VerticalScrollBarWidth) : 0;
             bool rightToLeft = RightToLeft == RightToLeft.Yes;
             _button.SetBounds(rightToLeft ? 0 : size.Width - buttonWidth, 0, buttonWidth, size.Height);
             _textBox.SetBounds((rightToLeft ? buttonWidth : 0) + _textOffset.X, _textOffset.Y,
@@ -409,7 +410,8 @@ namespace ILOG.Views.Windows.Forms
         private void UpdateButton()
         {
             UITypeEditorEditStyle style = _editor != null ? _editor.GetEditStyle(_context) : UITypeEditorEditStyle.None;
-            _button.Visible = style != UITypeEditorEditStyle.None;
+            _showButton = style != UITypeEditorEditStyle.None;
+            _button.Visible = _showButton;
             _button.Text = style == UITypeEditorEditStyle.Modal ? "..." : "\u25BC";
             PerformLayout();
         }
@@ -464,6 +466,9 @@ namespace ILOG.Views.Windows.Forms
 
         DialogResult IWindowsFormsEditorService.ShowDialog(Form dialog)
         {
+            IUIService service = (IUIService)((IServiceProvider)this).GetService(typeof(IUIService));
+            if (service != null)
+                return service.ShowDialog(dialog);
             return dialog.ShowDialog(this);
         }
 

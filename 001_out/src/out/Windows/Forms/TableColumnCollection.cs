@@ -68,14 +68,6 @@ namespace ILOG.Views.Windows.Forms
         }
 
         /// <summary>
-        /// Inserts a column at the specified index.
-        /// </summary>
-        public void Insert(int index, TableColumn column)
-        {
-            List.Insert(index, column);
-        }
-
-        /// <summary>
         /// Removes a column from the collection.
         /// </summary>
         public void Remove(TableColumn column)
@@ -99,14 +91,6 @@ namespace ILOG.Views.Windows.Forms
             InnerList.RemoveAt(oldIndex);
             InnerList.Insert(newIndex, column);
             OnChanged();
-        }
-
-        /// <summary>
-        /// Indicates whether the collection contains a column.
-        /// </summary>
-        public bool Contains(TableColumn column)
-        {
-            return List.Contains(column);
         }
 
         /// <summary>
