@@ -137,31 +137,26 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        // -------------------------------------------------------------- parameters
-
-        // The parameters the library reads before setting them, with their defaults.
-        private static readonly Hashtable _paramDefaults = MakeParamDefaults();
-
-        private static Hashtable MakeParamDefaults()
+        // Sends a message to the destinations of a channel, as a zero-terminated UTF-16 string.
+        internal static unsafe int CPXmsg(IntPtr channel, string message)
         {
-            Hashtable t = new Hashtable();
-            t[CPX_PARAM_ADVIND] = 1;
-            t[CPX_PARAM_SCRIND] = 0;
-            t[CPX_PARAM_REDUCE] = 3;
-            t[CPX_PARAM_THREADS] = 0;
-            t[CPX_PARAM_PREREFORM] = 3;
-            t[CPX_PARAM_INSUBTREE] = 0;
-            t[1056] = 1;                       // data check
-            t[1131] = 0;                       // optimality target
-            t[2055] = 0;
-            t[1130] = new byte[] { 0 };        // file encoding
-            return t;
+            SelvatoChannel c = Lookup(channel) as SelvatoChannel;
+            if (c == null)
+                return CPXERR_BAD_ARGUMENT;
+            byte[] b = System.Text.Encoding.Unicode.GetBytes(message + "\0");
+            fixed (byte* txt = b) {
+                for (int i = 0; i < c.Functions.Count; i++)
+                    ((MsgDelegate)c.Functions[i])((IntPtr)c.Handles[i], txt);
+            }
+            return 0;
         }
+
+        // -------------------------------------------------------------- parameters
 
         private static object ParamValue(SelvatoEnv e, int which)
         {
             object v = e.Params[which];
-            return v != null ? v : _paramDefaults[which];
+            return v != null ? v : ParamDefault(which);
         }
 
         // 1 int, 2 double, 3 string, 4 long; 0 for a parameter the engine does not know.
@@ -188,13 +183,16 @@ namespace ILOG.SELVATO
             return paramtype[0] == 0 ? CPXERR_BAD_PARAM_NUM : 0;
         }
 
+        // A value outside the parameter's range is refused.
         private static int SetParam(IntPtr env, int whichparam, object value)
         {
             SelvatoEnv e = Env(env);
             if (e == null)
                 return CPXERR_NO_ENVIRONMENT;
-            e.Params[whichparam] = value;
-            return 0;
+            int status = value is byte[] ? 0 : CheckRange(whichparam, Convert.ToDouble(value));
+            if (status == 0)
+                e.Params[whichparam] = value;
+            return status;
         }
 
         internal static int CPXsetintparam(IntPtr env, int whichparam, int newvalue)
@@ -262,16 +260,16 @@ namespace ILOG.SELVATO
             return status;
         }
 
-        // Defaults answer from the table above (zero for the others); the
-        // ranges are those of the parameter's type.
+        // Defaults and ranges answer from the table of Parameters.cs.
         internal static int CPXinfointparam(IntPtr env, int whichparam, int[] default_p, int[] minimum_p, int[] maximum_p)
         {
             if (Env(env) == null)
                 return CPXERR_NO_ENVIRONMENT;
-            object d = _paramDefaults[whichparam];
-            if (default_p != null) default_p[0] = d is int ? (int)d : 0;
-            if (minimum_p != null) minimum_p[0] = int.MinValue;
-            if (maximum_p != null) maximum_p[0] = int.MaxValue;
+            if (ParamInfo(whichparam, 0) == null)
+                return CPXERR_BAD_PARAM_NUM;
+            if (default_p != null) default_p[0] = Convert.ToInt32(ParamInfo(whichparam, 0));
+            if (minimum_p != null) minimum_p[0] = Convert.ToInt32(ParamInfo(whichparam, 1));
+            if (maximum_p != null) maximum_p[0] = Convert.ToInt32(ParamInfo(whichparam, 2));
             return 0;
         }
 
@@ -279,10 +277,11 @@ namespace ILOG.SELVATO
         {
             if (Env(env) == null)
                 return CPXERR_NO_ENVIRONMENT;
-            object d = _paramDefaults[whichparam];
-            if (default_p != null) default_p[0] = d is long ? (long)d : 0L;
-            if (minimum_p != null) minimum_p[0] = long.MinValue;
-            if (maximum_p != null) maximum_p[0] = long.MaxValue;
+            if (ParamInfo(whichparam, 0) == null)
+                return CPXERR_BAD_PARAM_NUM;
+            if (default_p != null) default_p[0] = Convert.ToInt64(ParamInfo(whichparam, 0));
+            if (minimum_p != null) minimum_p[0] = Convert.ToInt64(ParamInfo(whichparam, 1));
+            if (maximum_p != null) maximum_p[0] = Convert.ToInt64(ParamInfo(whichparam, 2));
             return 0;
         }
 
@@ -290,10 +289,11 @@ namespace ILOG.SELVATO
         {
             if (Env(env) == null)
                 return CPXERR_NO_ENVIRONMENT;
-            object d = _paramDefaults[whichparam];
-            if (default_p != null) default_p[0] = d is double ? (double)d : 0.0;
-            if (minimum_p != null) minimum_p[0] = -CPX_INFBOUND;
-            if (maximum_p != null) maximum_p[0] = CPX_INFBOUND;
+            if (ParamInfo(whichparam, 0) == null)
+                return CPXERR_BAD_PARAM_NUM;
+            if (default_p != null) default_p[0] = Convert.ToDouble(ParamInfo(whichparam, 0));
+            if (minimum_p != null) minimum_p[0] = Convert.ToDouble(ParamInfo(whichparam, 1));
+            if (maximum_p != null) maximum_p[0] = Convert.ToDouble(ParamInfo(whichparam, 2));
             return 0;
         }
 
@@ -301,10 +301,11 @@ namespace ILOG.SELVATO
         {
             if (Env(env) == null)
                 return CPXERR_NO_ENVIRONMENT;
+            byte[] d = ParamInfo(whichparam, 0) as byte[];
+            if (d == null)
+                return CPXERR_BAD_PARAM_NUM;
             Array.Clear(default_str, 0, default_str.Length);
-            byte[] d = _paramDefaults[whichparam] as byte[];
-            if (d != null)
-                Array.Copy(d, default_str, Math.Min(d.Length, default_str.Length));
+            Array.Copy(d, default_str, Math.Min(d.Length, default_str.Length));
             return 0;
         }
 

@@ -77,12 +77,20 @@ namespace ILOG.SELVATO
         }
 
         // A continuous type drops the column types, a type without quadratic
-        // objective drops the quadratic terms.
+        // objective drops the quadratic terms; a fixed type fixes the integer
+        // columns at their values in the solution. The solution is dropped.
         internal static int CPXchgprobtype(IntPtr env, IntPtr lp, int type)
         {
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
+            p.Fixed = null;
+            if (type == CPXPROB_FIXEDMILP || type == CPXPROB_FIXEDMIQP) {
+                if (p.Soln == null || p.Soln.X == null)
+                    return CPXERR_NO_SOLN;
+                p.Fixed = p.Soln.X;
+            }
+            p.Soln = null;
             switch (type) {
             case CPXPROB_LP:
             case CPXPROB_QP:

@@ -91,19 +91,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXdualfarkas");
         }
 
-        internal static int CPXgetax(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetax");
-        }
-
         internal static int CPXgetbase(IntPtr env, IntPtr lp, int[] a3, int[] a4)
         {
             return NotInStandIn("CPXgetbase");
-        }
-
-        internal static int CPXgetbestobjval(IntPtr env, IntPtr lp, double[] a3)
-        {
-            return NotInStandIn("CPXgetbestobjval");
         }
 
         internal static int CPXgetcolinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
@@ -121,11 +111,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetdblquality");
         }
 
-        internal static int CPXgetdj(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetdj");
-        }
-
         internal static int CPXgetdsbcnt(IntPtr env, IntPtr lp)
         {
             return 0;
@@ -141,16 +126,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetindconstrinfeas");
         }
 
-        internal static int CPXgetmethod(IntPtr env, IntPtr lp)
-        {
-            return CPX_ALG_NONE;
-        }
-
-        internal static int CPXgetmiprelgap(IntPtr env, IntPtr lp, double[] a3)
-        {
-            return NotInStandIn("CPXgetmiprelgap");
-        }
-
         internal static long CPXgetnodeint(IntPtr env, IntPtr lp)
         {
             return 0L;
@@ -159,16 +134,6 @@ namespace ILOG.SELVATO
         internal static int CPXgetnumcuts(IntPtr env, IntPtr lp, int a3, int[] a4)
         {
             return NotInStandIn("CPXgetnumcuts");
-        }
-
-        internal static int CPXgetobjval(IntPtr env, IntPtr lp, double[] a3)
-        {
-            return NotInStandIn("CPXgetobjval");
-        }
-
-        internal static int CPXgetpi(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetpi");
         }
 
         internal static int CPXgetprestat(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6, int[] a7)
@@ -186,11 +151,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetqconstrinfeas");
         }
 
-        internal static int CPXgetqconstrslack(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetqconstrslack");
-        }
-
         internal static int CPXgetray(IntPtr env, IntPtr lp, double[] a3)
         {
             return NotInStandIn("CPXgetray");
@@ -206,19 +166,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetrowinfeas");
         }
 
-        internal static int CPXgetslack(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetslack");
-        }
-
         internal static int CPXgetsosinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
         {
             return NotInStandIn("CPXgetsosinfeas");
-        }
-
-        internal static int CPXgetstat(IntPtr env, IntPtr lp)
-        {
-            return 0;
         }
 
         internal static int CPXgetsubmethod(IntPtr env, IntPtr lp)
@@ -229,11 +179,6 @@ namespace ILOG.SELVATO
         internal static int CPXgetsubstat(IntPtr env, IntPtr lp)
         {
             return 0;
-        }
-
-        internal static int CPXgetx(IntPtr env, IntPtr lp, double[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetx");
         }
 
         internal static int CPXqconstrslackfromx(IntPtr env, IntPtr lp, double[] a3, double[] a4)
@@ -251,12 +196,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXslackfromx");
         }
 
-        internal static int CPXsolninfo(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6)
-        {
-            return NotInStandIn("CPXsolninfo");
-        }
-
-
         // ---- feasopt
 
         internal static int CPXEfeasopt(IntPtr env, IntPtr lp, double[] a3, double[] a4, double[] a5, double[] a6, double[] a7)
@@ -268,7 +207,6 @@ namespace ILOG.SELVATO
         {
             return NotInStandIn("CPXfeasoptext");
         }
-
 
         // ---- solution pool and populate
 
@@ -285,11 +223,6 @@ namespace ILOG.SELVATO
         internal static int CPXaddsolnpoolrngfilter(IntPtr env, IntPtr lp, double a3, double a4, int a5, int[] a6, double[] a7, string a8)
         {
             return NotInStandIn("CPXaddsolnpoolrngfilter");
-        }
-
-        internal static int CPXchgprobtypesolnpool(IntPtr env, IntPtr lp, int a3, int a4)
-        {
-            return NotInStandIn("CPXchgprobtypesolnpool");
         }
 
         internal static int CPXdelsolnpoolfilters(IntPtr env, IntPtr lp, int a3, int a4)
@@ -377,7 +310,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXsolwritesolnpoolall");
         }
 
-
         // ---- sensitivity analysis
 
         internal static int CPXErangesa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6, double[] a7, double[] a8)
@@ -400,7 +332,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXrhssa");
         }
 
-
         // ---- network names
 
         internal static unsafe int CPXNETgetarcname_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)
@@ -417,7 +348,6 @@ namespace ILOG.SELVATO
         {
             return NotInStandIn("CPXNETgetprobname_aux");
         }
-
 
         // ---- lazy constraints and user cuts
 
@@ -450,7 +380,6 @@ namespace ILOG.SELVATO
         {
             return 0;
         }
-
 
         // ---- MIP starts
 
@@ -499,37 +428,11 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXwritemipstarts");
         }
 
-
         // ---- solving
 
         internal static int CPXbasicpresolve(IntPtr env, IntPtr lp, double[] a3, double[] a4, int[] a5)
         {
             return NotInStandIn("CPXbasicpresolve");
-        }
-
-        internal static int CPXdualopt(IntPtr env, IntPtr lp)
-        {
-            return NotInStandIn("CPXdualopt");
-        }
-
-        internal static int CPXhybbaropt(IntPtr env, IntPtr lp, int a3)
-        {
-            return NotInStandIn("CPXhybbaropt");
-        }
-
-        internal static int CPXhybnetopt(IntPtr env, IntPtr lp, int a3)
-        {
-            return NotInStandIn("CPXhybnetopt");
-        }
-
-        internal static int CPXlpopt(IntPtr env, IntPtr lp)
-        {
-            return NotInStandIn("CPXlpopt");
-        }
-
-        internal static int CPXmipopt(IntPtr env, IntPtr lp)
-        {
-            return NotInStandIn("CPXmipopt");
         }
 
         internal static int CPXpivotin(IntPtr env, IntPtr lp, int[] a3, int a4)
@@ -541,17 +444,6 @@ namespace ILOG.SELVATO
         {
             return NotInStandIn("CPXpivotout");
         }
-
-        internal static int CPXprimopt(IntPtr env, IntPtr lp)
-        {
-            return NotInStandIn("CPXprimopt");
-        }
-
-        internal static int CPXqpopt(IntPtr env, IntPtr lp)
-        {
-            return NotInStandIn("CPXqpopt");
-        }
-
 
         // ---- model and other files
 
@@ -600,7 +492,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXwriteprob");
         }
 
-
         // ---- starting point and basis
 
         internal static int CPXcopybase(IntPtr env, IntPtr lp, int[] a3, int[] a4)
@@ -617,7 +508,6 @@ namespace ILOG.SELVATO
         {
             return NotInStandIn("CPXcopystart");
         }
-
 
         // ---- annotations
 
@@ -701,7 +591,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXsetlongannotations");
         }
 
-
         // ---- conflict refiner
 
         internal static int CPXgetconflict(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6, int[] a7, int[] a8, int[] a9)
@@ -724,14 +613,12 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXrefinemipstartconflictext");
         }
 
-
         // ---- quadratic constraints: solution
 
         internal static int CPXgetqconstrdslack(IntPtr env, IntPtr lp, int a3, int[] a4, int[] a5, double[] a6, int a7, int[] a8)
         {
             return NotInStandIn("CPXgetqconstrdslack");
         }
-
 
         // ---- multi-objective solve
 
@@ -760,29 +647,7 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXmultiobjopt");
         }
 
-
         // ---- parameter files
-
-        internal static int CPXparamsetreadcopy(IntPtr env, IntPtr ps, byte[] a3)
-        {
-            return NotInStandIn("CPXparamsetreadcopy");
-        }
-
-        internal static int CPXparamsetwrite(IntPtr env, IntPtr ps, byte[] a3)
-        {
-            return NotInStandIn("CPXparamsetwrite");
-        }
-
-        internal static int CPXreadcopyparam(IntPtr env, byte[] a2)
-        {
-            return NotInStandIn("CPXreadcopyparam");
-        }
-
-        internal static int CPXwriteparam(IntPtr env, byte[] a2)
-        {
-            return NotInStandIn("CPXwriteparam");
-        }
-
 
         // ---- tuning
 

@@ -1,0 +1,370 @@
+// Stands in for the native SELVATO callable library: hands the stored model to
+// the package Google.OrTools as an MPModelProto (to solve it, to write it to a
+// file) and takes a model the package has read back into the problem object.
+using System;
+using System.Collections;
+using System.IO;
+using Google.OrTools.ModelBuilder;
+using Google.Protobuf;
+using OperationsResearch;
+
+namespace ILOG.SELVATO
+{
+    public partial class SelvatoStubs
+    {
+        internal const int CPX_INDICATOR_IF = 1, CPX_INDICATOR_ONLYIF = 2, CPX_INDICATOR_IFANDONLYIF = 3;
+
+        internal static double Bound(double b)
+        {
+            return b >= CPX_INFBOUND ? double.PositiveInfinity : b <= -CPX_INFBOUND ? double.NegativeInfinity : b;
+        }
+
+        // The interval lb..ub that a sense, right-hand side and range value allow.
+        internal static void SenseBounds(byte sense, double rhs, double rng, out double lb, out double ub)
+        {
+            lb = double.NegativeInfinity;
+            ub = double.PositiveInfinity;
+            if (sense == (byte)'L') ub = rhs;
+            else if (sense == (byte)'G') lb = rhs;
+            else if (sense == (byte)'R') { lb = Math.Min(rhs, rhs + rng); ub = Math.Max(rhs, rhs + rng); }
+            else lb = ub = rhs;
+        }
+
+        private static MPConstraintProto Linear(IList cols, IList vals, double lb, double ub, string name)
+        {
+            MPConstraintProto r = new MPConstraintProto();
+            r.LowerBound = lb;
+            r.UpperBound = ub;
+            r.Name = name ?? "";
+            for (int k = 0; k < cols.Count; k++) {
+                r.VarIndex.Add(((SelvatoColumn)cols[k]).Index);
+                r.Coefficient.Add((double)vals[k]);
+            }
+            return r;
+        }
+
+        private static MPConstraintProto Row(SelvatoRow row)
+        {
+            double lb, ub;
+            SenseBounds(row.Sense, row.Rhs, row.RngVal, out lb, out ub);
+            SortedList coefs = new SortedList();
+            foreach (DictionaryEntry e in row.Coefs)
+                coefs.Add(((SelvatoColumn)e.Key).Index, e.Value);
+            MPConstraintProto r = new MPConstraintProto();
+            r.LowerBound = lb;
+            r.UpperBound = ub;
+            r.Name = row.Name ?? "";
+            for (int k = 0; k < coefs.Count; k++) {
+                r.VarIndex.Add((int)coefs.GetKey(k));
+                r.Coefficient.Add((double)coefs.GetByIndex(k));
+            }
+            return r;
+        }
+
+        private static int AddVar(MPModelProto m, double lb, double ub, bool integer, string name)
+        {
+            MPVariableProto v = new MPVariableProto();
+            v.LowerBound = lb;
+            v.UpperBound = ub;
+            v.IsInteger = integer;
+            v.Name = name + m.Variable.Count;
+            m.Variable.Add(v);
+            return m.Variable.Count - 1;
+        }
+
+        private static MPGeneralConstraintProto Indicator(int var, bool value, MPConstraintProto con, string name)
+        {
+            MPGeneralConstraintProto g = new MPGeneralConstraintProto();
+            g.Name = name ?? "";
+            g.IndicatorConstraint = new MPIndicatorConstraint();
+            g.IndicatorConstraint.VarIndex = var;
+            g.IndicatorConstraint.VarValue = value ? 1 : 0;
+            g.IndicatorConstraint.Constraint = con;
+            return g;
+        }
+
+        // The package's indicators only say "var = value implies the constraint".
+        // "Only if" adds: the other value implies the constraint is violated,
+        // by a margin of 1 when all its terms are integral, else of 1e-6; an
+        // equality is violated on one of two sides, chosen by two new binaries.
+        private static void AddIndicator(MPModelProto m, SelvatoIndicator ic)
+        {
+            double lb, ub;
+            SenseBounds(ic.Sense, ic.Rhs, 0.0, out lb, out ub);
+            bool value = ic.Complemented == 0;
+            if (ic.Type != CPX_INDICATOR_ONLYIF)
+                m.GeneralConstraint.Add(Indicator(ic.IndVar.Index, value, Linear(ic.Lin.Cols, ic.Lin.Vals, lb, ub, ic.Name), ic.Name));
+            if (ic.Type == CPX_INDICATOR_IF)
+                return;
+            double eps = Math.Floor(ic.Rhs) == ic.Rhs ? 1.0 : 1e-6;
+            for (int k = 0; k < ic.Lin.Cols.Count; k++) {
+                double v = (double)ic.Lin.Vals[k];
+                if (((SelvatoColumn)ic.Lin.Cols[k]).Type == CPX_CONTINUOUS || Math.Floor(v) != v)
+                    eps = 1e-6;
+            }
+            double inf = double.PositiveInfinity;
+            if (ic.Sense != (byte)'E') {
+                MPConstraintProto not = ic.Sense == (byte)'L' ? Linear(ic.Lin.Cols, ic.Lin.Vals, ic.Rhs + eps, inf, null)
+                                                              : Linear(ic.Lin.Cols, ic.Lin.Vals, -inf, ic.Rhs - eps, null);
+                m.GeneralConstraint.Add(Indicator(ic.IndVar.Index, !value, not, ic.Name));
+                return;
+            }
+            int below = AddVar(m, 0, 1, true, "_ind"), above = AddVar(m, 0, 1, true, "_ind");
+            MPConstraintProto pick = new MPConstraintProto();      // below + above = (var != value)
+            pick.VarIndex.Add(new int[] { below, above, ic.IndVar.Index });
+            pick.Coefficient.Add(new double[] { 1.0, 1.0, value ? 1.0 : -1.0 });
+            pick.LowerBound = pick.UpperBound = value ? 1.0 : 0.0;
+            m.Constraint.Add(pick);
+            m.GeneralConstraint.Add(Indicator(below, true, Linear(ic.Lin.Cols, ic.Lin.Vals, -inf, ic.Rhs - eps, null), ic.Name));
+            m.GeneralConstraint.Add(Indicator(above, true, Linear(ic.Lin.Cols, ic.Lin.Vals, ic.Rhs + eps, inf, null), ic.Name));
+        }
+
+        // Min and max take variables: each expression gets a free variable equal to it.
+        private static MPArrayWithConstantConstraint MinMax(MPModelProto m, SelvatoGConstr g)
+        {
+            MPArrayWithConstantConstraint a = new MPArrayWithConstantConstraint();
+            a.ResultantVarIndex = g.Result.Index;
+            if (g.GcType == SelvatoGConstr.Min ? g.Const < CPX_INFBOUND : g.Const > -CPX_INFBOUND)
+                a.Constant = g.Const;
+            foreach (SelvatoLinear l in g.Exprs) {
+                int v = AddVar(m, double.NegativeInfinity, double.PositiveInfinity, false, "_expr");
+                MPConstraintProto r = Linear(l.Cols, l.Vals, 0.0, 0.0, null);
+                r.VarIndex.Add(v);
+                r.Coefficient.Add(-1.0);
+                m.Constraint.Add(r);
+                a.VarIndex.Add(v);
+            }
+            return a;
+        }
+
+        // The model as the package takes it; the columns keep their indices and
+        // new variables follow them. What the package cannot take is named in
+        // unsupported. With fixed, integer columns are fixed at those values.
+        internal static MPModelProto ToProto(SelvatoProblem p, double[] fixedx, out string unsupported)
+        {
+            unsupported = null;
+            MPModelProto m = new MPModelProto();
+            m.Name = p.Name ?? "";
+            m.Maximize = p.ObjSense == CPX_MAX;
+            m.ObjectiveOffset = p.ObjOffset;
+            foreach (SelvatoColumn c in p.Cols) {
+                MPVariableProto v = new MPVariableProto();
+                v.LowerBound = Bound(c.Lb);
+                v.UpperBound = Bound(c.Ub);
+                v.ObjectiveCoefficient = c.Obj;
+                v.Name = c.Name ?? "";
+                v.IsInteger = c.Type == CPX_INTEGER || c.Type == CPX_BINARY;
+                if (c.Type == CPX_BINARY) {
+                    v.LowerBound = Math.Max(v.LowerBound, 0.0);
+                    v.UpperBound = Math.Min(v.UpperBound, 1.0);
+                }
+                if (c.Type == CPX_SEMICONT || c.Type == CPX_SEMIINT)
+                    unsupported = "semi-continuous variables";
+                if (fixedx != null && v.IsInteger) {
+                    v.LowerBound = v.UpperBound = fixedx[c.Index];
+                    v.IsInteger = false;
+                }
+                m.Variable.Add(v);
+            }
+            foreach (SelvatoRow r in p.Rows)
+                m.Constraint.Add(Row(r));
+            if (p.Quad.Count > 0) {
+                m.QuadraticObjective = new MPQuadraticObjective();
+                foreach (DictionaryEntry e in p.Quad) {
+                    DictionaryEntry k = (DictionaryEntry)e.Key;
+                    m.QuadraticObjective.Qvar1Index.Add(((SelvatoColumn)k.Key).Index);
+                    m.QuadraticObjective.Qvar2Index.Add(((SelvatoColumn)k.Value).Index);
+                    m.QuadraticObjective.Coefficient.Add(0.5 * (double)e.Value);
+                }
+            }
+            foreach (SelvatoQConstr q in p.QConstrs) {
+                double lb, ub;
+                SenseBounds(q.Sense, q.Rhs, 0.0, out lb, out ub);
+                MPConstraintProto lin = Linear(q.Lin.Cols, q.Lin.Vals, lb, ub, null);
+                MPQuadraticConstraint qc = new MPQuadraticConstraint();
+                qc.VarIndex.Add(lin.VarIndex);
+                qc.Coefficient.Add(lin.Coefficient);
+                qc.LowerBound = lb;
+                qc.UpperBound = ub;
+                for (int k = 0; k < q.QVals.Count; k++) {
+                    qc.Qvar1Index.Add(((SelvatoColumn)q.QRows[k]).Index);
+                    qc.Qvar2Index.Add(((SelvatoColumn)q.QCols[k]).Index);
+                    qc.Qcoefficient.Add((double)q.QVals[k]);
+                }
+                MPGeneralConstraintProto g = new MPGeneralConstraintProto();
+                g.Name = q.Name ?? "";
+                g.QuadraticConstraint = qc;
+                m.GeneralConstraint.Add(g);
+            }
+            foreach (SelvatoSos s in p.Soss) {
+                MPSosConstraint sos = new MPSosConstraint();
+                sos.Type = s.Type == (byte)'2' ? MPSosConstraint.Types.Type.Sos2 : MPSosConstraint.Types.Type.Sos1Default;
+                for (int k = 0; k < s.Members.Cols.Count; k++) {
+                    sos.VarIndex.Add(((SelvatoColumn)s.Members.Cols[k]).Index);
+                    sos.Weight.Add((double)s.Members.Vals[k]);
+                }
+                MPGeneralConstraintProto g = new MPGeneralConstraintProto();
+                g.Name = s.Name ?? "";
+                g.SosConstraint = sos;
+                m.GeneralConstraint.Add(g);
+            }
+            foreach (SelvatoIndicator ic in p.Indicators)
+                AddIndicator(m, ic);
+            foreach (SelvatoGConstr gc in p.GConstrs) {
+                MPGeneralConstraintProto g = new MPGeneralConstraintProto();
+                g.Name = gc.Name ?? "";
+                if (gc.IsPwl) {
+                    unsupported = "piecewise linear functions";
+                    continue;
+                }
+                if (gc.GcType == SelvatoGConstr.Abs) {
+                    g.AbsConstraint = new MPAbsConstraint();
+                    g.AbsConstraint.VarIndex = gc.X.Index;
+                    g.AbsConstraint.ResultantVarIndex = gc.Result.Index;
+                }
+                else if (gc.GcType == SelvatoGConstr.Min)
+                    g.MinConstraint = MinMax(m, gc);
+                else
+                    g.MaxConstraint = MinMax(m, gc);
+                m.GeneralConstraint.Add(g);
+            }
+            if (p.Objectives.Count > 1)
+                unsupported = "multi-objective models";
+            return m;
+        }
+
+        // A package model of proto, through a file, as the package reads it.
+        internal static ModelBuilderHelper Helper(MPModelProto proto)
+        {
+            string f = Path.GetTempFileName();
+            try {
+                File.WriteAllBytes(f, proto.ToByteArray());
+                ModelBuilderHelper h = new ModelBuilderHelper();
+                h.ReadModelFromProtoFile(f);
+                return h;
+            }
+            finally {
+                File.Delete(f);
+            }
+        }
+
+        internal static MPModelProto Proto(ModelBuilderHelper h)
+        {
+            string f = Path.GetTempFileName();
+            try {
+                h.WriteModelToProtoFile(f);
+                return MPModelProto.Parser.ParseFrom(File.ReadAllBytes(f));
+            }
+            finally {
+                File.Delete(f);
+            }
+        }
+
+        private static SelvatoLinear LinearOf(SelvatoProblem p, IList ind, IList val)
+        {
+            int[] i = new int[ind.Count];
+            double[] v = new double[val.Count];
+            ind.CopyTo(i, 0);
+            val.CopyTo(v, 0);
+            return new SelvatoLinear(p, 0, i.Length, i, v);
+        }
+
+        private static void SetSense(double lb, double ub, out byte sense, out double rhs, out double rng)
+        {
+            rng = 0.0;
+            if (lb == ub) { sense = (byte)'E'; rhs = lb; }
+            else if (double.IsNegativeInfinity(lb)) { sense = (byte)'L'; rhs = Math.Min(ub, CPX_INFBOUND); }
+            else if (double.IsPositiveInfinity(ub)) { sense = (byte)'G'; rhs = lb; }
+            else { sense = (byte)'R'; rhs = lb; rng = ub - lb; }
+        }
+
+        private static double Unbound(double b)
+        {
+            return Math.Max(-CPX_INFBOUND, Math.Min(CPX_INFBOUND, b));
+        }
+
+        // Replaces the model of p by the package's model m.
+        internal static void FromProto(SelvatoProblem p, MPModelProto m)
+        {
+            p.Cols.Clear(); p.Rows.Clear(); p.Quad.Clear(); p.QConstrs.Clear(); p.Soss.Clear();
+            p.Indicators.Clear(); p.GConstrs.Clear(); p.Objectives.Clear();
+            p.Objectives.Add(new SelvatoObjective());
+            p.ProbType = CPXPROB_LP;
+            p.Soln = null;
+            p.ObjSense = m.Maximize ? CPX_MAX : CPX_MIN;
+            p.ObjOffset = m.ObjectiveOffset;
+            p.ObjName = null;
+            bool mip = false;
+            foreach (MPVariableProto v in m.Variable) {
+                SelvatoColumn c = new SelvatoColumn();
+                c.Index = p.Cols.Count;
+                c.Lb = Unbound(v.LowerBound);
+                c.Ub = Unbound(v.UpperBound);
+                c.Obj = v.ObjectiveCoefficient;
+                c.Name = v.Name.Length > 0 ? v.Name : null;
+                c.Type = !v.IsInteger ? CPX_CONTINUOUS : c.Lb == 0.0 && c.Ub == 1.0 ? CPX_BINARY : CPX_INTEGER;
+                mip |= v.IsInteger;
+                p.Cols.Add(c);
+            }
+            foreach (MPConstraintProto r in m.Constraint) {
+                SelvatoRow row = new SelvatoRow();
+                row.Index = p.Rows.Count;
+                row.Name = r.Name.Length > 0 ? r.Name : null;
+                SetSense(r.LowerBound, r.UpperBound, out row.Sense, out row.Rhs, out row.RngVal);
+                for (int k = 0; k < r.VarIndex.Count; k++)
+                    AddCoef(row, p.Col(r.VarIndex[k]), r.Coefficient[k]);
+                p.Rows.Add(row);
+            }
+            if (m.QuadraticObjective != null) {
+                MPQuadraticObjective q = m.QuadraticObjective;
+                for (int k = 0; k < q.Coefficient.Count; k++) {
+                    SelvatoColumn a = p.Col(q.Qvar1Index[k]), b = p.Col(q.Qvar2Index[k]);
+                    foreach (object key in a == b ? new object[] { SelvatoProblem.QKey(a, a) }
+                                                  : new object[] { SelvatoProblem.QKey(a, b), SelvatoProblem.QKey(b, a) }) {
+                        object old = p.Quad[key];
+                        p.Quad[key] = (old == null ? 0.0 : (double)old) + (a == b ? 2.0 : 1.0) * q.Coefficient[k];
+                    }
+                }
+            }
+            foreach (MPGeneralConstraintProto g in m.GeneralConstraint) {
+                string name = g.Name.Length > 0 ? g.Name : null;
+                if (g.QuadraticConstraint != null) {
+                    MPQuadraticConstraint qc = g.QuadraticConstraint;
+                    SelvatoQConstr q = new SelvatoQConstr();
+                    q.Name = name;
+                    double rng;
+                    SetSense(qc.LowerBound, qc.UpperBound, out q.Sense, out q.Rhs, out rng);
+                    q.Lin = LinearOf(p, qc.VarIndex, qc.Coefficient);
+                    for (int k = 0; k < qc.Qcoefficient.Count; k++) {
+                        q.QRows.Add(p.Cols[qc.Qvar1Index[k]]);
+                        q.QCols.Add(p.Cols[qc.Qvar2Index[k]]);
+                        q.QVals.Add(qc.Qcoefficient[k]);
+                    }
+                    p.QConstrs.Add(q);
+                }
+                else if (g.SosConstraint != null) {
+                    SelvatoSos s = new SelvatoSos();
+                    s.Name = name;
+                    s.Type = g.SosConstraint.Type == MPSosConstraint.Types.Type.Sos2 ? (byte)'2' : (byte)'1';
+                    s.Members = LinearOf(p, g.SosConstraint.VarIndex, g.SosConstraint.Weight);
+                    p.Soss.Add(s);
+                    mip = true;
+                }
+                else if (g.IndicatorConstraint != null) {
+                    MPIndicatorConstraint i = g.IndicatorConstraint;
+                    SelvatoIndicator ic = new SelvatoIndicator();
+                    ic.Name = name;
+                    ic.Type = CPX_INDICATOR_IF;
+                    ic.IndVar = p.Col(i.VarIndex);
+                    ic.Complemented = i.VarValue == 0 ? 1 : 0;
+                    double rng;
+                    SetSense(i.Constraint.LowerBound, i.Constraint.UpperBound, out ic.Sense, out ic.Rhs, out rng);
+                    ic.Lin = LinearOf(p, i.Constraint.VarIndex, i.Constraint.Coefficient);
+                    p.Indicators.Add(ic);
+                    mip = true;
+                }
+            }
+            p.Promote(mip, p.Quad.Count > 0, p.QConstrs.Count > 0);
+        }
+    }
+}
