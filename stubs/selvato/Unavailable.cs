@@ -477,19 +477,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXreadcopyorder");
         }
 
-        internal static int CPXreadcopyprob(IntPtr env, IntPtr lp, byte[] a3, byte[] a4)
-        {
-            return NotInStandIn("CPXreadcopyprob");
-        }
-
         internal static int CPXreadcopystartinfo(IntPtr env, IntPtr lp, byte[] a3)
         {
             return NotInStandIn("CPXreadcopystartinfo");
-        }
-
-        internal static int CPXwriteprob(IntPtr env, IntPtr lp, byte[] a3, byte[] a4)
-        {
-            return NotInStandIn("CPXwriteprob");
         }
 
         // ---- starting point and basis

@@ -25,3 +25,33 @@ public class SolveTests
         }
     }
 }
+public class SolveTests2
+{
+    [Fact]
+    public void RoundTrip()
+    {
+        foreach (string ext in new[] { ".lp", ".mps" }) {
+        string f = Path.Combine(Path.GetTempPath(), "rt" + ext);
+        double obj;
+        using (Selvato m = new Selvato()) {
+            INumVar x = m.NumVar(0, 3, "x");
+            IIntVar y = m.IntVar(0, 10, "y");
+            IIntVar b = m.BoolVar("b");
+            m.AddLe(m.Sum(x, y), 4.5, "c1");
+            m.AddRange(1, m.Sum(x, m.Prod(3, y), m.Prod(-2, b)), 6, "c2");
+            m.AddMaximize(m.Sum(m.Prod(3, x), m.Prod(2, y), b));
+            Assert.True(m.Solve());
+            obj = m.GetObjValue();
+            Console.WriteLine(m.GetStatus() + " " + obj + " " + m.GetBestObjValue() + " " + m.GetMIPRelativeGap());
+            m.ExportModel(f);
+            Console.WriteLine(File.ReadAllText(f));
+        }
+        using (Selvato m = new Selvato()) {
+            m.ImportModel(f);
+            Console.WriteLine(m.ToString());
+            Assert.True(m.Solve());
+            Assert.Equal(obj, m.GetObjValue(), 6);
+        }
+        }
+    }
+}
