@@ -15,6 +15,7 @@ namespace ILOG.SELVATO
         internal static int CPXcopyquad(IntPtr env, IntPtr lp, int[] qmatbeg, int[] qmatcnt, int[] qmatind,
                                         double[] qmatval)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -30,6 +31,7 @@ namespace ILOG.SELVATO
         // Sets Q(i,j) and Q(j,i).
         internal static int CPXchgqpcoef(IntPtr env, IntPtr lp, int i, int j, double newvalue)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -81,6 +83,7 @@ namespace ILOG.SELVATO
                                           int[] linind, double[] linval, int[] quadrow, int[] quadcol,
                                           double[] quadval, string lname)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -104,6 +107,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelqconstrs(IntPtr env, IntPtr lp, int begin, int end)
         {
+            DropSolution(lp);
             return DelRange(env, lp, begin, end, delegate(SelvatoProblem p) { return p.QConstrs; });
         }
 
@@ -165,6 +169,7 @@ namespace ILOG.SELVATO
         internal static int CPXaddsos(IntPtr env, IntPtr lp, int numsos, int numsosnz, byte[] sostype, int[] sosbeg,
                                       int[] sosind, double[] soswt, string[] sosname)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -185,6 +190,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelsetsos(IntPtr env, IntPtr lp, int[] delset)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -250,6 +256,7 @@ namespace ILOG.SELVATO
                                                  int[] complemented, int nzcnt, double[] rhs, byte[] sense,
                                                  int[] linbeg, int[] linind, double[] linval, string[] indname)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -275,6 +282,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelindconstrs(IntPtr env, IntPtr lp, int begin, int end)
         {
+            DropSolution(lp);
             return DelRange(env, lp, begin, end, delegate(SelvatoProblem p) { return p.Indicators; });
         }
 
@@ -360,6 +368,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXEdelgconstrs(IntPtr env, IntPtr lp, int type, int begin, int end)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -399,6 +408,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXEaddabs(IntPtr env, IntPtr lp, int resind, int xind, string name)
         {
+            DropSolution(lp);
             SelvatoGConstr g;
             return AddGConstr(env, lp, SelvatoGConstr.Abs, resind, xind, name, out g);
         }
@@ -424,12 +434,14 @@ namespace ILOG.SELVATO
         internal static int CPXEaddminexpr(IntPtr env, IntPtr lp, int resind, double cst, int nexprs, int nnz,
                                            int[] lbeg, int[] lind, double[] lval, string name)
         {
+            DropSolution(lp);
             return AddMinMax(env, lp, SelvatoGConstr.Min, resind, cst, nexprs, nnz, lbeg, lind, lval, name);
         }
 
         internal static int CPXEaddmaxexpr(IntPtr env, IntPtr lp, int resind, double cst, int nexprs, int nnz,
                                            int[] lbeg, int[] lind, double[] lval, string name)
         {
+            DropSolution(lp);
             return AddMinMax(env, lp, SelvatoGConstr.Max, resind, cst, nexprs, nnz, lbeg, lind, lval, name);
         }
 
@@ -438,6 +450,7 @@ namespace ILOG.SELVATO
         internal static int CPXEaddpwl(IntPtr env, IntPtr lp, int resind, int npoints, double[] points, int nslopes,
                                        double[] slopes, double a, double fa, int xind, string name)
         {
+            DropSolution(lp);
             if (nslopes != npoints + 1)
                 return CPXERR_BAD_ARGUMENT;
             SelvatoGConstr g;
@@ -502,6 +515,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelsetpwl(IntPtr env, IntPtr lp, int[] delset)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -523,6 +537,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXsetnumobjs(IntPtr env, IntPtr lp, int n)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -551,6 +566,7 @@ namespace ILOG.SELVATO
                                               double[] objval, double offset, double weight, int objpriority,
                                               double abstol, double reltol, string objname)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);

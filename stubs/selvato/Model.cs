@@ -118,6 +118,7 @@ namespace ILOG.SELVATO
         internal static int CPXnewcols(IntPtr env, IntPtr lp, int ccnt, double[] obj, double[] lb,
                                        double[] ub, byte[] xctype, string[] colname)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -154,6 +155,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelcols(IntPtr env, IntPtr lp, int begin, int end)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -167,6 +169,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelsetcols(IntPtr env, IntPtr lp, int[] delstat)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -175,6 +178,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXchgbds(IntPtr env, IntPtr lp, int cnt, int[] indices, byte[] lu, double[] bd)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -190,6 +194,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXchgctype(IntPtr env, IntPtr lp, int cnt, int[] indices, byte[] xctype)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -203,6 +208,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXchgobj(IntPtr env, IntPtr lp, int cnt, int[] indices, double[] values)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -345,6 +351,7 @@ namespace ILOG.SELVATO
                                        byte[] sense, int[] rmatbeg, int[] rmatind, double[] rmatval,
                                        string[] colname, string[] rowname)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -393,6 +400,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelrows(IntPtr env, IntPtr lp, int begin, int end)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -406,6 +414,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXdelsetrows(IntPtr env, IntPtr lp, int[] delstat)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -428,16 +437,19 @@ namespace ILOG.SELVATO
 
         internal static int CPXchgrhs(IntPtr env, IntPtr lp, int cnt, int[] indices, double[] values)
         {
+            DropSolution(lp);
             return ChgRows(env, lp, cnt, indices, delegate(SelvatoRow r, int k) { r.Rhs = values[k]; });
         }
 
         internal static int CPXchgsense(IntPtr env, IntPtr lp, int cnt, int[] indices, byte[] sense)
         {
+            DropSolution(lp);
             return ChgRows(env, lp, cnt, indices, delegate(SelvatoRow r, int k) { r.Sense = sense[k]; });
         }
 
         internal static int CPXchgrngval(IntPtr env, IntPtr lp, int cnt, int[] indices, double[] values)
         {
+            DropSolution(lp);
             return ChgRows(env, lp, cnt, indices, delegate(SelvatoRow r, int k) { r.RngVal = values[k]; });
         }
 
@@ -509,6 +521,7 @@ namespace ILOG.SELVATO
         // Row -1 is the objective, column -1 the right-hand side.
         internal static int CPXchgcoef(IntPtr env, IntPtr lp, int i, int j, double newvalue)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -526,6 +539,7 @@ namespace ILOG.SELVATO
         internal static int CPXchgcoeflist(IntPtr env, IntPtr lp, int numcoefs, int[] rowlist, int[] collist,
                                            double[] vallist)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -540,6 +554,7 @@ namespace ILOG.SELVATO
         internal static int CPXEcacheNewNZsByNZ(IntPtr env, IntPtr lp, int num, int[] rowind, int[] colind,
                                                 double[] val)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -576,6 +591,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXchgobjsen(IntPtr env, IntPtr lp, int maxormin)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
@@ -593,6 +609,7 @@ namespace ILOG.SELVATO
 
         internal static int CPXchgobjoffset(IntPtr env, IntPtr lp, double offset)
         {
+            DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);

@@ -127,7 +127,14 @@ namespace ILOG.SELVATO
             if (g.GcType == SelvatoGConstr.Min ? g.Const < CPX_INFBOUND : g.Const > -CPX_INFBOUND)
                 a.Constant = g.Const;
             foreach (SelvatoLinear l in g.Exprs) {
-                int v = AddVar(m, double.NegativeInfinity, double.PositiveInfinity, false, "_expr");
+                double lb = 0.0, ub = 0.0;                          // the range of the expression
+                for (int k = 0; k < l.Cols.Count; k++) {
+                    SelvatoColumn c = (SelvatoColumn)l.Cols[k];
+                    double f = (double)l.Vals[k], lo = f * Bound(f > 0 ? c.Lb : c.Ub), hi = f * Bound(f > 0 ? c.Ub : c.Lb);
+                    lb += double.IsNaN(lo) ? 0.0 : lo;
+                    ub += double.IsNaN(hi) ? 0.0 : hi;
+                }
+                int v = AddVar(m, lb, ub, false, "_expr");
                 MPConstraintProto r = Linear(l.Cols, l.Vals, 0.0, 0.0, null);
                 r.VarIndex.Add(v);
                 r.Coefficient.Add(-1.0);

@@ -148,7 +148,8 @@ namespace ILOG.SELVATO
                 Selvato.Param p = Selvato.Param.FindParam(id);
                 object v = values[id];
                 b.Append((p != null ? p._name : id.ToString()).PadRight(48)).Append(' ');
-                b.Append(v is byte[] ? "\"" + ParamString((byte[])v) + "\"" : String.Format(CultureInfo.InvariantCulture, "{0:R}", v));
+                b.Append(v is byte[] ? "\"" + ParamString((byte[])v) + "\""
+                         : v is double ? ((double)v).ToString("R", CultureInfo.InvariantCulture) : v.ToString());
                 b.Append('\n');
             }
             try {

@@ -147,7 +147,7 @@ namespace ILOG.SELVATO
             p.Soln = s;
             if (display > 0)
                 CPXmsg(results[0], String.Format(CultureInfo.InvariantCulture, "SELVATO stand-in: status {0}{1}.\n", s.Stat,
-                                                 s.X == null ? ", no solution" : ", objective " + s.Obj.ToString("R", CultureInfo.InvariantCulture)));
+                                                 s.X == null ? ", no solution" : ", objective " + s.Obj.ToString("G10", CultureInfo.InvariantCulture)));
             return 0;
         }
 
@@ -221,6 +221,14 @@ namespace ILOG.SELVATO
         }
 
         // ------------------------------------------------------------ solution
+
+        // A change of the model drops its solution.
+        internal static void DropSolution(IntPtr lp)
+        {
+            SelvatoProblem p = Prob(lp);
+            if (p != null)
+                p.Soln = null;
+        }
 
         internal static int CPXgetstat(IntPtr env, IntPtr lp)
         {

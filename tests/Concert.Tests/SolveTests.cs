@@ -1,57 +1,221 @@
 using System;
 using System.IO;
+using System.Linq;
 using ILOG.Concert;
 using ILOG.SELVATO;
 using Xunit;
 
 public class SolveTests
 {
+    private static double[] Round(double[] v)
+    {
+        return v.Select(d => Math.Round(d, 6) + 0.0).ToArray();
+    }
+
+    // max 3x + 2y  s.t.  c1: x + y <= 4,  c2: x + 3y <= 6,  c3: x - y >= 1
+    private static Selvato Lp(out INumVar[] v, out IRange[] c)
+    {
+        Selvato m = new Selvato();
+        m.SetOut(null);
+        v = new[] { m.NumVar(0, 10, "x"), m.NumVar(0, double.MaxValue, "y") };
+        c = new[] { m.AddLe(m.Sum(v[0], v[1]), 4, "c1"), m.AddLe(m.Sum(v[0], m.Prod(3, v[1])), 6, "c2"),
+                    m.AddGe(m.Diff(v[0], v[1]), 1, "c3") };
+        m.AddMaximize(m.Sum(m.Prod(3, v[0]), m.Prod(2, v[1])));
+        return m;
+    }
+
     [Fact]
     public void SolvesAnLP()
     {
-        using (Selvato m = new Selvato()) {
-            // max 3x + 2y  s.t.  c1: x + y <= 4,  c2: x + 3y <= 6,  x <= 3
-            INumVar x = m.NumVar(0, 3, "x"), y = m.NumVar(0, double.MaxValue, "y");
-            IRange c1 = m.AddLe(m.Sum(x, y), 4, "c1"), c2 = m.AddLe(m.Sum(x, m.Prod(3, y)), 6, "c2");
-            m.AddMaximize(m.Sum(m.Prod(3, x), m.Prod(2, y)));
+        INumVar[] v; IRange[] c;
+        using (Selvato m = Lp(out v, out c)) {
             Assert.True(m.Solve());
             Assert.Equal(Selvato.Status.Optimal, m.GetStatus());
-            Console.WriteLine(m.GetSelvatoStatus());
-            Assert.Equal(11, m.GetObjValue(), 6);
-            Assert.Equal(new[] { 3.0, 1.0 }, m.GetValues(new[] { x, y }));
-            Console.WriteLine(string.Join(",", m.GetDuals(new[] { c1, c2 })) + " " + string.Join(",", m.GetReducedCosts(new[] { x, y })) + " " + string.Join(",", m.GetSlacks(new[] { c1, c2 })));
-            Assert.True(m.IsPrimalFeasible());
-            Assert.True(m.IsDualFeasible());
+            Assert.Equal(Selvato.SelvatoStatus.Optimal, m.GetSelvatoStatus());
+            Assert.Equal(12, m.GetObjValue(), 6);
+            Assert.Equal(new[] { 4.0, 0.0 }, Round(m.GetValues(v)));
+            Assert.Equal(new[] { 3.0, 0.0, 0.0 }, Round(m.GetDuals(c)));
+            Assert.Equal(new[] { 0.0, -1.0 }, Round(m.GetReducedCosts(v)));
+            Assert.Equal(new[] { 0.0, 2.0, -3.0 }, Round(m.GetSlacks(c)));
+            Assert.True(m.IsPrimalFeasible() && m.IsDualFeasible());
         }
     }
-}
-public class SolveTests2
-{
+
     [Fact]
-    public void RoundTrip()
+    public void SolvesAMIPAndTheFixedLP()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            IIntVar x = m.IntVar(0, 10, "x");
+            IIntVar b = m.BoolVar("b");
+            INumVar y = m.NumVar(0, 10, "y");
+            IRange c = m.AddRange(1, m.Sum(m.Prod(2, x), y, m.Prod(3, b)), 8.5, "c");
+            m.AddMaximize(m.Sum(m.Prod(3, x), y, m.Prod(4, b)));
+            Assert.True(m.Solve());
+            Assert.Equal(Selvato.Status.Optimal, m.GetStatus());
+            Assert.Equal(12.5, m.GetObjValue(), 6);
+            Assert.Equal(new[] { 4.0, 0.0, 0.5 }, Round(m.GetValues(new[] { x, b, y })));
+            Assert.Equal(12.5, m.GetBestObjValue(), 6);
+            Assert.Equal(0, m.GetMIPRelativeGap(), 6);
+            Assert.Throws<CpxException>(() => m.GetDual(c));
+            Assert.True(m.SolveFixed());
+            Assert.Equal(12.5, m.GetObjValue(), 6);
+            Assert.Equal(1, m.GetDual(c), 6);
+        }
+    }
+
+    [Fact]
+    public void SolvesQuadraticSOSAndLogicalModels()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(-10, 10, "x"), y = m.NumVar(-10, 10, "y");
+            m.AddGe(m.Sum(x, y), 2);
+            m.AddLe(m.Sum(m.Square(x), m.Square(y)), 8);
+            m.AddMinimize(m.Sum(m.Square(x), m.Square(y)));
+            Assert.True(m.Solve());
+            Assert.Equal(2, m.GetObjValue(), 2);
+        }
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar[] s = m.NumVarArray(3, 0, 1);
+            m.AddSOS1(s, new double[] { 1, 2, 3 });
+            IIntVar x = m.IntVar(0, 10, "x"), y = m.IntVar(0, 10, "y");
+            m.Add(m.IfThen(m.Ge(x, 5), m.Le(y, 1)));
+            m.Add(m.Or(m.Le(x, 3), m.Eq(y, 2)));
+            m.Add(m.Not(m.Eq(x, y)));
+            m.AddMaximize(m.Sum(m.ScalProd(s, new double[] { 1, 2, 3 }), x, y));
+            Assert.True(m.Solve());
+            Assert.Equal(new[] { 0.0, 0.0, 1.0, 3.0, 10.0 }, Round(m.GetValues(s.Concat(new INumVar[] { x, y }).ToArray())));
+        }
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(-5, 3, "x"), y = m.NumVar(-5, 5, "y");
+            m.AddLe(m.Sum(m.Abs(x), m.Max(x, y)), 4);
+            m.AddMaximize(m.Diff(m.Prod(2, y), x));
+            Assert.True(m.Solve());
+            Assert.Equal(new[] { 0.0, 4.0 }, Round(m.GetValues(new[] { x, y })));
+        }
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x");
+            m.AddMinimize(m.PiecewiseLinear(x, new double[] { 2 }, new double[] { -1, 1 }, 0, 0));
+            Assert.Contains("cannot take piecewise linear functions", Assert.Throws<CpxException>(() => m.Solve()).Message);
+        }
+    }
+
+    [Fact]
+    public void SetsReadsWritesAndReadsBackParameters()
+    {
+        string f = Path.GetTempFileName();
+        using (Selvato m = new Selvato()) {
+            m.SetParam(Selvato.Param.MIP.Display, 4);
+            m.SetParam(Selvato.Param.MIP.Limits.Nodes, 5000L);
+            m.SetParam(Selvato.Param.MIP.Tolerances.MIPGap, 0.05);
+            m.SetParam(Selvato.Param.Output.IntSolFilePrefix, "sol");
+            m.SetParam(Selvato.Param.Preprocessing.Presolve, false);
+            Assert.Equal(new object[] { 4, 5000L, 0.05, "sol", false },
+                new object[] { m.GetParam(Selvato.Param.MIP.Display), m.GetParam(Selvato.Param.MIP.Limits.Nodes),
+                               m.GetParam(Selvato.Param.MIP.Tolerances.MIPGap), m.GetParam(Selvato.Param.Output.IntSolFilePrefix),
+                               m.GetParam(Selvato.Param.Preprocessing.Presolve) });
+            Assert.Equal(new[] { 2, 0, 5 }, new[] { m.GetDefault(Selvato.Param.MIP.Display), m.GetMin(Selvato.Param.MIP.Display), m.GetMax(Selvato.Param.MIP.Display) });
+            Assert.Equal(new[] { 1e-4, 0, 1 }, new[] { m.GetDefault(Selvato.Param.MIP.Tolerances.MIPGap), m.GetMin(Selvato.Param.MIP.Tolerances.MIPGap), m.GetMax(Selvato.Param.MIP.Tolerances.MIPGap) });
+            Assert.True(m.GetDefault(Selvato.Param.Preprocessing.Presolve));
+            Selvato.ParameterSet set = m.GetParameterSet();
+            m.WriteParam(f);
+            m.SetDefaults();
+            Assert.Equal(2, m.GetParam(Selvato.Param.MIP.Display));
+            Assert.Equal(1e-4, m.GetParam(Selvato.Param.MIP.Tolerances.MIPGap));
+            m.ReadParam(f);
+            Assert.Equal(0.05, m.GetParam(Selvato.Param.MIP.Tolerances.MIPGap));
+            Assert.Equal("sol", m.GetParam(Selvato.Param.Output.IntSolFilePrefix));
+            m.SetDefaults();
+            m.SetParameterSet(set);
+            Assert.Equal(5000L, m.GetParam(Selvato.Param.MIP.Limits.Nodes));
+            Assert.False(m.GetParam(Selvato.Param.Preprocessing.Presolve));
+        }
+        File.Delete(f);
+    }
+
+    [Fact]
+    public void ExportsAndImportsModelFiles()
     {
         foreach (string ext in new[] { ".lp", ".mps" }) {
-        string f = Path.Combine(Path.GetTempPath(), "rt" + ext);
-        double obj;
+            string f = Path.Combine(Path.GetTempPath(), "selvato-roundtrip" + ext);
+            INumVar[] v; IRange[] c;
+            using (Selvato m = Lp(out v, out c)) {
+                m.Add(m.Conversion(v[1], NumVarType.Int));
+                m.ExportModel(f);
+            }
+            using (Selvato m = new Selvato()) {
+                m.SetOut(null);
+                m.ImportModel(f);
+                Assert.Equal(new[] { 2, 3, 1 }, new[] { m.Ncols, m.Nrows, m.NintVars });
+                Assert.True(m.Solve());
+                Assert.Equal(12, m.GetObjValue(), 6);
+            }
+            File.Delete(f);
+        }
+    }
+
+    [Fact]
+    public void SendsTheSolveLogToTheWriters()
+    {
+        INumVar[] v; IRange[] c;
+        using (Selvato m = Lp(out v, out c)) {
+            StringWriter out1 = new StringWriter(), warn = new StringWriter();
+            m.SetOut(out1);
+            m.SetWarning(warn);
+            m.SetParam(Selvato.Param.Simplex.Tolerances.Optimality, 1e-7);
+            m.Solve();
+            Assert.Contains("solved by Google.OrTools GLOP", out1.ToString());
+            Assert.Contains("status 1, objective 12", out1.ToString());
+            Assert.Contains("Selvato.Param.Simplex.Tolerances.Optimality is kept but not used", warn.ToString());
+        }
+    }
+
+    // The stand-in tells infeasible from unbounded problems (the package may
+    // answer one for the other); without a solution values raise, and a change
+    // of the model drops the solution.
+    [Fact]
+    public void TellsInfeasibleFromUnboundedAndDropsStaleSolutions()
+    {
+        foreach (bool mip in new[] { false, true }) {
+            using (Selvato m = new Selvato()) {
+                m.SetOut(null);
+                INumVar x = mip ? m.IntVar(0, int.MaxValue, "x") : m.NumVar(0, double.MaxValue, "x");
+                INumVar y = m.NumVar(0, double.MaxValue, "y");
+                IRange r = m.AddLe(m.Diff(x, y), 1);
+                m.AddMaximize(x);
+                Assert.False(m.Solve());
+                Assert.Equal(Selvato.Status.Unbounded, m.GetStatus());
+                IRange neg = m.AddLe(m.Sum(x, y), -1);
+                Assert.False(m.Solve());
+                Assert.Equal(Selvato.Status.Infeasible, m.GetStatus());
+                Assert.Throws<CpxException>(() => m.GetValue(x));
+                m.Remove(neg);
+                y.UB = 2;
+                Assert.True(m.Solve());
+                Assert.Equal(3, m.GetObjValue(), 6);
+                y.UB = 5;
+                Assert.False(m.IsPrimalFeasible());
+                Assert.Throws<CpxException>(() => m.GetObjValue());
+            }
+        }
+    }
+
+    // Values outside a parameter's range and unknown names in a parameter file are refused.
+    [Fact]
+    public void RefusesBadParameterValuesAndFiles()
+    {
+        string f = Path.GetTempFileName();
         using (Selvato m = new Selvato()) {
-            INumVar x = m.NumVar(0, 3, "x");
-            IIntVar y = m.IntVar(0, 10, "y");
-            IIntVar b = m.BoolVar("b");
-            m.AddLe(m.Sum(x, y), 4.5, "c1");
-            m.AddRange(1, m.Sum(x, m.Prod(3, y), m.Prod(-2, b)), 6, "c2");
-            m.AddMaximize(m.Sum(m.Prod(3, x), m.Prod(2, y), b));
-            Assert.True(m.Solve());
-            obj = m.GetObjValue();
-            Console.WriteLine(m.GetStatus() + " " + obj + " " + m.GetBestObjValue() + " " + m.GetMIPRelativeGap());
-            m.ExportModel(f);
-            Console.WriteLine(File.ReadAllText(f));
+            Assert.Throws<CpxException>(() => m.SetParam(Selvato.Param.MIP.Tolerances.MIPGap, 2.0));
+            Assert.Throws<CpxException>(() => m.SetParam(Selvato.Param.MIP.Display, -1));
+            File.WriteAllText(f, "SELVATO Parameter File Version 22.2.0.0\nSelvato.Param.NoSuchParameter 1\n");
+            Assert.Throws<CpxException>(() => m.ReadParam(f));
+            Assert.Equal(1e-4, m.GetParam(Selvato.Param.MIP.Tolerances.MIPGap));
         }
-        using (Selvato m = new Selvato()) {
-            m.ImportModel(f);
-            Console.WriteLine(m.ToString());
-            Assert.True(m.Solve());
-            Assert.Equal(obj, m.GetObjValue(), 6);
-        }
-        }
+        File.Delete(f);
     }
 }
