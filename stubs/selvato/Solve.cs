@@ -275,7 +275,7 @@ namespace ILOG.SELVATO
             return status;
         }
 
-        private static int GetValues(IntPtr env, IntPtr lp, double[] src, IList list, double[] x, int begin, int end)
+        private static int GetValues(double[] src, IList list, double[] x, int begin, int end)
         {
             if (!InRange(list, begin, end))
                 return CPXERR_INDEX_RANGE;
@@ -288,7 +288,7 @@ namespace ILOG.SELVATO
         {
             SelvatoProblem p;
             int status = Solution(env, lp, out p);
-            return status != 0 ? status : GetValues(env, lp, p.Soln.X, p.Cols, x, begin, end);
+            return status != 0 ? status : GetValues(p.Soln.X, p.Cols, x, begin, end);
         }
 
         // Duals answer for continuous problems solved by GLOP only.
@@ -304,14 +304,14 @@ namespace ILOG.SELVATO
         {
             SelvatoProblem p;
             int status = Duals(env, lp, out p);
-            return status != 0 ? status : GetValues(env, lp, p.Soln.Pi, p.Rows, pi, begin, end);
+            return status != 0 ? status : GetValues(p.Soln.Pi, p.Rows, pi, begin, end);
         }
 
         internal static int CPXgetdj(IntPtr env, IntPtr lp, double[] dj, int begin, int end)
         {
             SelvatoProblem p;
             int status = Duals(env, lp, out p);
-            return status != 0 ? status : GetValues(env, lp, p.Soln.Dj, p.Cols, dj, begin, end);
+            return status != 0 ? status : GetValues(p.Soln.Dj, p.Cols, dj, begin, end);
         }
 
         private static double Activity(SelvatoRow r, double[] x)

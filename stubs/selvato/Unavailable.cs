@@ -1,8 +1,9 @@
 // Stands in for the native SELVATO callable library: the entry points of the
-// parts of the engine the stand-in does not provide (yet): solving and the
-// solution, files, MIP starts, cuts, the solution pool, sensitivity analysis,
-// conflict refiner, feasopt, tuning and annotations. They answer
-// CPXERR_NOT_IN_STANDIN; counters answer 0, as nothing was solved.
+// parts of the engine the stand-in does not provide (yet): basis, presolve and
+// pivoting, infeasibilities, other files, MIP starts, cuts, the solution pool,
+// sensitivity analysis, conflict refiner, feasopt, multi-objective solves,
+// tuning and annotations. They answer CPXERR_NOT_IN_STANDIN; counters answer
+// 0, as the package reports no such counts.
 using System;
 
 namespace ILOG.SELVATO
@@ -445,7 +446,7 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXpivotout");
         }
 
-        // ---- model and other files
+        // ---- other files
 
         internal static int CPXclpwrite(IntPtr env, IntPtr lp, byte[] a3)
         {
@@ -636,8 +637,6 @@ namespace ILOG.SELVATO
         {
             return NotInStandIn("CPXmultiobjopt");
         }
-
-        // ---- parameter files
 
         // ---- tuning
 
