@@ -119,6 +119,50 @@ namespace ILOG.SELVATO
             m.GeneralConstraint.Add(Indicator(above, true, Linear(ic.Lin.Cols, ic.Lin.Vals, ic.Rhs + eps, inf, null), ic.Name));
         }
 
+        // An SOS whose members all have finite bounds is written with binaries
+        // (the package's SCIP SOS gives wrong optima beside max constraints):
+        // at most one binary is 1, and a member, in the order of its weight, is
+        // nonzero only under its binary (SOS1) or one of its two segments (SOS2).
+        private static bool AddSosAsBinaries(MPModelProto m, SelvatoSos s)
+        {
+            int n = s.Members.Cols.Count;
+            int[] order = new int[n];
+            double[] weights = new double[n];
+            for (int k = 0; k < n; k++) {
+                SelvatoColumn c = (SelvatoColumn)s.Members.Cols[k];
+                if (double.IsInfinity(Bound(c.Lb)) || double.IsInfinity(Bound(c.Ub)))
+                    return false;
+                order[k] = k;
+                weights[k] = (double)s.Members.Vals[k];
+            }
+            Array.Sort(weights, order);
+            bool sos2 = s.Type == (byte)'2';
+            MPConstraintProto pick = Linear(new ArrayList(), new ArrayList(), 0.0, 1.0, s.Name);
+            int first = m.Variable.Count;
+            for (int i = 0; i < (sos2 ? Math.Max(n - 1, 1) : n); i++) {
+                pick.VarIndex.Add(AddVar(m, 0, 1, true, "_sos"));
+                pick.Coefficient.Add(1.0);
+            }
+            m.Constraint.Add(pick);
+            for (int i = 0; i < n; i++) {
+                SelvatoColumn c = (SelvatoColumn)s.Members.Cols[order[i]];
+                foreach (bool upper in new bool[] { true, false }) {
+                    MPConstraintProto r = upper ? Linear(new ArrayList(), new ArrayList(), double.NegativeInfinity, 0.0, null)
+                                                : Linear(new ArrayList(), new ArrayList(), 0.0, double.PositiveInfinity, null);
+                    r.VarIndex.Add(c.Index);
+                    r.Coefficient.Add(1.0);
+                    double bound = upper ? Bound(c.Ub) : Bound(c.Lb);
+                    for (int b = sos2 ? i - 1 : i; b <= i; b++)
+                        if (b >= 0 && b < pick.VarIndex.Count) {
+                            r.VarIndex.Add(first + b);
+                            r.Coefficient.Add(-bound);
+                        }
+                    m.Constraint.Add(r);
+                }
+            }
+            return true;
+        }
+
         // Min and max take variables: each expression gets a free variable equal to it.
         private static MPArrayWithConstantConstraint MinMax(MPModelProto m, SelvatoGConstr g)
         {
@@ -204,6 +248,8 @@ namespace ILOG.SELVATO
                 m.GeneralConstraint.Add(g);
             }
             foreach (SelvatoSos s in p.Soss) {
+                if (AddSosAsBinaries(m, s))
+                    continue;
                 MPSosConstraint sos = new MPSosConstraint();
                 sos.Type = s.Type == (byte)'2' ? MPSosConstraint.Types.Type.Sos2 : MPSosConstraint.Types.Type.Sos1Default;
                 for (int k = 0; k < s.Members.Cols.Count; k++) {

@@ -91,10 +91,12 @@ public class SolveTests
         using (Selvato m = new Selvato()) {
             m.SetOut(null);
             INumVar x = m.NumVar(-5, 3, "x"), y = m.NumVar(-5, 5, "y");
+            INumVar[] s = m.NumVarArray(2, 0, 1);
+            m.AddSOS1(s, new double[] { 1, 2 });
             m.AddLe(m.Sum(m.Abs(x), m.Max(x, y)), 4);
-            m.AddMaximize(m.Diff(m.Prod(2, y), x));
+            m.AddMaximize(m.Sum(m.Diff(m.Prod(2, y), x), m.ScalProd(s, new double[] { 1, 2 })));
             Assert.True(m.Solve());
-            Assert.Equal(new[] { 0.0, 4.0 }, Round(m.GetValues(new[] { x, y })));
+            Assert.Equal(new[] { 0.0, 4.0, 0.0, 1.0 }, Round(m.GetValues(new[] { x, y, s[0], s[1] })));
         }
         using (Selvato m = new Selvato()) {
             m.SetOut(null);
