@@ -448,8 +448,14 @@ namespace ILOG.Views.Windows.Forms {
     }
 
     private void RefreshView() {
+      // The rows keep the order they had before the view maps them (the
+      // model's on the first mapping): the indices are read before mapping.
+      IndicesComparer comparer = StoreIndices(null);
       _needsMapping = true;
-      RefreshNodes();
+      ClearNode(null);
+      PopulateNode(null);
+      SortRows(null, new NodeComparer(comparer), -1, false);
+      comparer.Clean();
     }
 
     private void ValidateView() {

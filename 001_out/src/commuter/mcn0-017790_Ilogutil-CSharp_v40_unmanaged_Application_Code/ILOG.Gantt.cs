@@ -1147,7 +1147,10 @@ public delegate void ActivitiesChangeEventHandler(object sender, ActivitiesChang
 /// This enum represents the constraint type in MS-project activities
 /// </summary>
 public enum ActivityConstraintType{
-  AsSoonAsPossible,
+  /// <summary>The constraint of a new activity: as soon as possible (declared first, so that
+  /// the name of the value stays AsSoonAsPossible).</summary>
+  Default,
+  AsSoonAsPossible = Default,
   AsLateAsPossible,
   FinishNoLaterThan,
   FinishNoEarlierThan,
