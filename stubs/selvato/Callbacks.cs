@@ -341,24 +341,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXbranchcallbackbranchgeneral_aux");
         }
 
-        internal static int CPXcutcallbackadd(IntPtr env, IntPtr cbdata, int wherefrom, int a4, double a5, int a6, int[] a7, double[] a8, int a9)
-        {
-            return NotInStandIn("CPXcutcallbackadd");
-        }
-
-        internal static int CPXcutcallbackaddlocal(IntPtr env, IntPtr cbdata, int wherefrom, int a4, double a5, int a6, int[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXcutcallbackaddlocal");
-        }
-
         internal static int CPXgetcallbackbranchconstraints(IntPtr env, IntPtr cbdata, int wherefrom, int a4, int[] a5, int[] a6, double[] a7, byte[] a8, int[] a9, int[] a10, double[] a11, int a12, int[] a13)
         {
             return NotInStandIn("CPXgetcallbackbranchconstraints");
-        }
-
-        internal static int CPXgetcallbackincumbent(IntPtr env, IntPtr cbdata, int wherefrom, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetcallbackincumbent");
         }
 
         internal static int CPXgetcallbackindicatorinfo_2(IntPtr env, IntPtr cbdata, int wherefrom, int a4, int a5, ref IntPtr a6)
@@ -371,21 +356,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetcallbackindicatorinfo_3");
         }
 
-        internal static int CPXgetcallbackinfo_0(IntPtr env, IntPtr cbdata, int wherefrom, int a4, ref IntPtr a5)
-        {
-            return NotInStandIn("CPXgetcallbackinfo_0");
-        }
-
-        internal static int CPXgetcallbackinfo_1(IntPtr env, IntPtr cbdata, int wherefrom, int a4, ref IntPtr a5)
-        {
-            return NotInStandIn("CPXgetcallbackinfo_1");
-        }
-
-        internal static int CPXgetcallbacklp(IntPtr env, IntPtr cbdata, int wherefrom, ref IntPtr lp)
-        {
-            return NotInStandIn("CPXgetcallbacklp");
-        }
-
         internal static int CPXgetcallbacknodeinfo_4(IntPtr env, IntPtr cbdata, int wherefrom, int a4, int a5, ref IntPtr a6)
         {
             return NotInStandIn("CPXgetcallbacknodeinfo_4");
@@ -396,34 +366,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetcallbacknodeinfo_5");
         }
 
-        internal static int CPXgetcallbacknodeintfeas(IntPtr env, IntPtr cbdata, int wherefrom, int[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetcallbacknodeintfeas");
-        }
-
-        internal static int CPXgetcallbacknodelb(IntPtr env, IntPtr cbdata, int wherefrom, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetcallbacknodelb");
-        }
-
         internal static int CPXgetcallbacknodelp(IntPtr env, IntPtr cbdata, int wherefrom, IntPtr[] a4)
         {
             return NotInStandIn("CPXgetcallbacknodelp");
-        }
-
-        internal static int CPXgetcallbacknodeobjval(IntPtr env, IntPtr cbdata, int wherefrom, double[] a4)
-        {
-            return NotInStandIn("CPXgetcallbacknodeobjval");
-        }
-
-        internal static int CPXgetcallbacknodeub(IntPtr env, IntPtr cbdata, int wherefrom, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetcallbacknodeub");
-        }
-
-        internal static int CPXgetcallbacknodex(IntPtr env, IntPtr cbdata, int wherefrom, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetcallbacknodex");
         }
 
         internal static int CPXgetcallbackpseudocosts(IntPtr env, IntPtr cbdata, int wherefrom, double[] a4, double[] a5, int a6, int a7)

@@ -53,6 +53,7 @@ namespace ILOG.SELVATO
             t[CPXERR_NO_SOLN] = "No solution exists.";
             t[CPXERR_NO_NAMES] = "No names exist.";
             t[CPXERR_NO_DUAL_SOLN] = "No dual solution exists.";
+            t[CPXERR_NO_BASIS] = "No basis exists.";
             t[CPXERR_FAIL_OPEN_WRITE] = "Could not open file for writing.";
             t[CPXERR_FAIL_OPEN_READ] = "Could not open file for reading.";
             t[CPXERR_PRM_DATA] = "Illegal data in parameter file.";

@@ -698,6 +698,7 @@ namespace ILOG.SELVATO
             if (o is SelvatoQConstr) return ((SelvatoQConstr)o).Name;
             if (o is SelvatoSos) return ((SelvatoSos)o).Name;
             if (o is SelvatoIndicator) return ((SelvatoIndicator)o).Name;
+            if (o is SelvatoMipStart) return ((SelvatoMipStart)o).Name;
             return ((SelvatoGConstr)o).Name;
         }
 

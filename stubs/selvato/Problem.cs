@@ -220,6 +220,7 @@ namespace ILOG.SELVATO
             foreach (SelvatoObjective o in Objectives)
                 foreach (object c in deleted.Keys)
                     o.Coefs.Remove(c);
+            RemoveFromPools(deleted);
             for (int j = Cols.Count - 1; j >= 0; j--)
                 if (deleted.ContainsKey(Cols[j]))
                     Cols.RemoveAt(j);

@@ -12,7 +12,7 @@ using OperationsResearch;
 namespace ILOG.SELVATO
 {
     /// <summary>The solution of the last optimization of a problem.</summary>
-    internal class SelvatoSolution
+    internal partial class SelvatoSolution
     {
         internal int Stat;                  // as CPXgetstat answers it
         internal int Method;
@@ -104,6 +104,8 @@ namespace ILOG.SELVATO
             if (unsupported != null)
                 return PackageError("Google.OrTools cannot take " + unsupported + ".");
             bool mip = p.IsMip() && !fixedType;
+            if (BeforeSolve(env, lp, p, m, mip))      // CallbackRun.cs: cuts, MIP starts, callbacks
+                return 0;
             bool linear = m.QuadraticObjective == null && m.GeneralConstraint.Count == 0 && !HasInteger(m);
             string solver = linear ? "glop" : "scip";
             int display = IntParam(env, mip ? CPX_PARAM_MIPDISPLAY : CPX_PARAM_SIMDISPLAY);
@@ -148,7 +150,7 @@ namespace ILOG.SELVATO
             if (display > 0)
                 CPXmsg(results[0], String.Format(CultureInfo.InvariantCulture, "SELVATO stand-in: status {0}{1}.\n", s.Stat,
                                                  s.X == null ? ", no solution" : ", objective " + s.Obj.ToString("G10", CultureInfo.InvariantCulture)));
-            return 0;
+            return AfterSolve(env, lp, p, mip);
         }
 
         // Warns of each parameter set to other than its default that the

@@ -42,22 +42,7 @@ namespace ILOG.SELVATO
             return 0L;
         }
 
-        internal static long CPXSgetitcnt(IntPtr env, IntPtr lp)
-        {
-            return 0L;
-        }
-
         internal static long CPXSgetmipitcnt(IntPtr env, IntPtr lp)
-        {
-            return 0L;
-        }
-
-        internal static long CPXSgetnodecnt(IntPtr env, IntPtr lp)
-        {
-            return 0L;
-        }
-
-        internal static long CPXSgetnodeleftcnt(IntPtr env, IntPtr lp)
         {
             return 0L;
         }
@@ -92,16 +77,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXdualfarkas");
         }
 
-        internal static int CPXgetbase(IntPtr env, IntPtr lp, int[] a3, int[] a4)
-        {
-            return NotInStandIn("CPXgetbase");
-        }
-
-        internal static int CPXgetcolinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetcolinfeas");
-        }
-
         internal static int CPXgetcutoff(IntPtr env, IntPtr lp, double[] a3)
         {
             return NotInStandIn("CPXgetcutoff");
@@ -122,19 +97,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetijdiv");
         }
 
-        internal static int CPXgetindconstrinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetindconstrinfeas");
-        }
-
         internal static long CPXgetnodeint(IntPtr env, IntPtr lp)
         {
             return 0L;
-        }
-
-        internal static int CPXgetnumcuts(IntPtr env, IntPtr lp, int a3, int[] a4)
-        {
-            return NotInStandIn("CPXgetnumcuts");
         }
 
         internal static int CPXgetprestat(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6, int[] a7)
@@ -147,11 +112,6 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        internal static int CPXgetqconstrinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetqconstrinfeas");
-        }
-
         internal static int CPXgetray(IntPtr env, IntPtr lp, double[] a3)
         {
             return NotInStandIn("CPXgetray");
@@ -160,16 +120,6 @@ namespace ILOG.SELVATO
         internal static int CPXgetredlp(IntPtr env, IntPtr lp, IntPtr[] a3)
         {
             return NotInStandIn("CPXgetredlp");
-        }
-
-        internal static int CPXgetrowinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetrowinfeas");
-        }
-
-        internal static int CPXgetsosinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetsosinfeas");
         }
 
         internal static int CPXgetsubmethod(IntPtr env, IntPtr lp)
@@ -182,19 +132,9 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        internal static int CPXqconstrslackfromx(IntPtr env, IntPtr lp, double[] a3, double[] a4)
-        {
-            return NotInStandIn("CPXqconstrslackfromx");
-        }
-
         internal static int CPXqpindefcertificate(IntPtr env, IntPtr lp, double[] a3)
         {
             return NotInStandIn("CPXqpindefcertificate");
-        }
-
-        internal static int CPXslackfromx(IntPtr env, IntPtr lp, double[] a3, double[] a4)
-        {
-            return NotInStandIn("CPXslackfromx");
         }
 
         // ---- feasopt
@@ -236,19 +176,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXdelsolnpoolsolns");
         }
 
-        internal static int CPXgetsolnpooldblquality(IntPtr env, IntPtr lp, int a3, double[] a4, int a5)
-        {
-            return NotInStandIn("CPXgetsolnpooldblquality");
-        }
-
         internal static unsafe int CPXgetsolnpoolfiltername_aux(IntPtr env, IntPtr lp, byte* a3, int a4, ref int a5, int a6)
         {
             return NotInStandIn("CPXgetsolnpoolfiltername_aux");
-        }
-
-        internal static int CPXgetsolnpoolintquality(IntPtr env, IntPtr lp, int a3, int[] a4, int a5)
-        {
-            return NotInStandIn("CPXgetsolnpoolintquality");
         }
 
         internal static int CPXgetsolnpoolmeanobjval(IntPtr env, IntPtr lp, double[] a3)
@@ -301,11 +231,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXreadcopysolnpoolfilters");
         }
 
-        internal static int CPXsolwritesolnpool(IntPtr env, IntPtr lp, int a3, byte[] a4)
-        {
-            return NotInStandIn("CPXsolwritesolnpool");
-        }
-
         internal static int CPXsolwritesolnpoolall(IntPtr env, IntPtr lp, byte[] a3)
         {
             return NotInStandIn("CPXsolwritesolnpoolall");
@@ -352,82 +277,7 @@ namespace ILOG.SELVATO
 
         // ---- lazy constraints and user cuts
 
-        internal static int CPXaddlazyconstraints(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, byte[] a6, int[] a7, int[] a8, double[] a9, string[] a10)
-        {
-            return NotInStandIn("CPXaddlazyconstraints");
-        }
-
-        internal static int CPXaddusercuts(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, byte[] a6, int[] a7, int[] a8, double[] a9, string[] a10)
-        {
-            return NotInStandIn("CPXaddusercuts");
-        }
-
-        internal static int CPXfreelazyconstraints(IntPtr env, IntPtr lp)
-        {
-            return NotInStandIn("CPXfreelazyconstraints");
-        }
-
-        internal static int CPXfreeusercuts(IntPtr env, IntPtr lp)
-        {
-            return NotInStandIn("CPXfreeusercuts");
-        }
-
-        internal static int CPXgetnumlazyconstraints(IntPtr env, IntPtr lp)
-        {
-            return 0;
-        }
-
-        internal static int CPXgetnumusercuts(IntPtr env, IntPtr lp)
-        {
-            return 0;
-        }
-
         // ---- MIP starts
-
-        internal static int CPXaddmipstarts(IntPtr env, IntPtr lp, int a3, int a4, int[] a5, int[] a6, double[] a7, int[] a8, string[] a9)
-        {
-            return NotInStandIn("CPXaddmipstarts");
-        }
-
-        internal static int CPXchgmipstarts(IntPtr env, IntPtr lp, int a3, int[] a4, int a5, int[] a6, int[] a7, double[] a8, int[] a9)
-        {
-            return NotInStandIn("CPXchgmipstarts");
-        }
-
-        internal static int CPXdelmipstarts(IntPtr env, IntPtr lp, int a3, int a4)
-        {
-            return NotInStandIn("CPXdelmipstarts");
-        }
-
-        internal static int CPXgetmipstartindex(IntPtr env, IntPtr lp, string a3, int[] a4)
-        {
-            return NotInStandIn("CPXgetmipstartindex");
-        }
-
-        internal static unsafe int CPXgetmipstartname_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)
-        {
-            return NotInStandIn("CPXgetmipstartname_aux");
-        }
-
-        internal static int CPXgetmipstarts(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, double[] a6, int[] a7, int a8, int[] a9, int a10, int a11)
-        {
-            return NotInStandIn("CPXgetmipstarts");
-        }
-
-        internal static int CPXgetnummipstarts(IntPtr env, IntPtr lp)
-        {
-            return 0;
-        }
-
-        internal static int CPXreadcopymipstarts(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXreadcopymipstarts");
-        }
-
-        internal static int CPXwritemipstarts(IntPtr env, IntPtr lp, byte[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXwritemipstarts");
-        }
 
         // ---- solving
 
@@ -458,37 +308,7 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXfltwrite");
         }
 
-        internal static int CPXmbasewrite(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXmbasewrite");
-        }
-
-        internal static int CPXordwrite(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXordwrite");
-        }
-
-        internal static int CPXreadcopybase(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXreadcopybase");
-        }
-
-        internal static int CPXreadcopyorder(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXreadcopyorder");
-        }
-
-        internal static int CPXreadcopystartinfo(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXreadcopystartinfo");
-        }
-
         // ---- starting point and basis
-
-        internal static int CPXcopybase(IntPtr env, IntPtr lp, int[] a3, int[] a4)
-        {
-            return NotInStandIn("CPXcopybase");
-        }
 
         internal static int CPXcopyprotected(IntPtr env, IntPtr lp, int a3, int[] a4)
         {

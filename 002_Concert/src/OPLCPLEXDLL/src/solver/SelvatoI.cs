@@ -609,6 +609,7 @@ private void SetStatus(int status) {
         case 29:
         case 30:
             CALL(CPXgetsolnpoolintquality(_env, _lp, soln, cind, which));
+            CALL(CPXgetsolnpooldblquality(_env, _lp, soln, value, which));
             if (cind[0] < 0) {
                 rind[0] = -cind[0]-1;
                 cind[0] = -1;
