@@ -23,7 +23,12 @@ namespace ILOG.SELVATO
         internal double[] X;            // the point of the node or the candidate; null: none
         internal double Obj;
         internal readonly ArrayList Results = new ArrayList();  // GCHandles of the answers handed out
-        internal readonly ArrayList Cuts = new ArrayList();     // SelvatoCut, from a cut callback
+        internal readonly ArrayList Cuts = new ArrayList();     // SelvatoCut, from a cut callback or a rejection
+        internal IntPtr Env;
+        internal long Context;          // of the generic callback
+        internal int Source;            // of a candidate
+        internal bool Rejected, Aborted;
+        internal readonly ArrayList Posted = new ArrayList();   // points a generic callback posts
     }
 
     internal partial class SelvatoProblem
@@ -33,6 +38,7 @@ namespace ILOG.SELVATO
         internal double[] IncX;         // the incumbent of the running optimization; null: none
         internal double IncObj;
         internal double StartTime, StartTicks;
+        internal readonly ArrayList OptCuts = new ArrayList();  // SelvatoCut, added by callbacks in the running optimization
     }
 
     public partial class SelvatoStubs
@@ -45,8 +51,11 @@ namespace ILOG.SELVATO
         internal const int CPX_CALLBACK_MIP_CUT_LOOP = 106;
         internal const int CPX_CALLBACK_MIP_INCUMBENT_NODESOLN = 111;
         internal const int CPX_CALLBACK_MIP_CUT_FEAS = 115;
+        internal const int CPX_CALLBACK_MIP_INCUMBENT_HEURSOLN = 117;
         internal const int CPX_CALLBACK_MIP_INCUMBENT_MIPSTART = 119;
         internal const int CPXMIP_FEASIBLE = 127;
+        internal const long CPX_CALLBACKCONTEXT_THREAD_UP = 0x2, CPX_CALLBACKCONTEXT_THREAD_DOWN = 0x4,
+                            CPX_CALLBACKCONTEXT_GLOBAL_PROGRESS = 0x10, CPX_CALLBACKCONTEXT_CANDIDATE = 0x20;
         internal const int CPX_PARAM_DETTILIM = 1127;
 
         private static readonly int[] _cutInfos = { 107, 108, 110, 111, 112, 115, 117, 119, 120, 122, 126, 133, 134, 135, 136, 137 };
@@ -94,6 +103,33 @@ namespace ILOG.SELVATO
             return r != 0 || Terminated(env);
         }
 
+        // Calls the generic callback of the problem in a context it asked for;
+        // true when it aborts. Solutions it posts are offered as candidates.
+        private static bool CallGeneric(IntPtr env, IntPtr lp, long context, SelvatoCallbackData d)
+        {
+            SelvatoProblem p = Prob(lp);
+            object[] f = (object[])p.Callbacks["generic"];
+            if (f == null || ((long)f[2] & context) == 0)
+                return false;
+            d.Prob = p;
+            d.Lp = lp;
+            d.Env = env;
+            d.Context = context;
+            IntPtr ctx = NewHandle(d);
+            int r;
+            try {
+                r = ((GenericCallbackDelegate)f[0])(ctx, context, (IntPtr)f[1]);
+            }
+            finally {
+                FreeHandle(ctx);
+            }
+            bool stop = r != 0 || d.Aborted || Terminated(env);
+            foreach (double[] x in d.Posted)
+                Take(env, lp, p, x, CPX_CALLBACK_MIP_INCUMBENT_HEURSOLN, ref stop);
+            d.Posted.Clear();
+            return stop;
+        }
+
         private static bool Terminated(IntPtr env)
         {
             IntPtr t = Env(env).Terminate;
@@ -109,15 +145,39 @@ namespace ILOG.SELVATO
             return d;
         }
 
-        // Offers a solution to the incumbent callback; true when it is taken.
-        private static bool Offer(IntPtr env, IntPtr lp, int wherefrom, double[] x, double obj, ref bool stop)
+        private static bool Progress(IntPtr env, IntPtr lp, SelvatoProblem p)
+        {
+            return Call(env, lp, "mip", CPX_CALLBACK_MIP, Point(p), null) || Call(env, lp, "info", CPX_CALLBACK_MIP, Point(p), null)
+                || CallGeneric(env, lp, CPX_CALLBACKCONTEXT_GLOBAL_PROGRESS, Point(p));
+        }
+
+        // Offers the candidate d.X to the candidate context of the generic callback,
+        // then to the incumbent callback; true when both take it. The constraints
+        // a rejection adds stay in d.Cuts.
+        private static bool Offer(IntPtr env, IntPtr lp, int source, SelvatoCallbackData d, ref bool stop)
+        {
+            d.Source = source;
+            stop |= CallGeneric(env, lp, CPX_CALLBACKCONTEXT_CANDIDATE, d);
+            if (d.Rejected)
+                return false;
+            int[] action = new int[1];
+            stop |= Call(env, lp, "incumbent", source, d, action);
+            return action[0] != 2;
+        }
+
+        // Offers a solution; one taken that is better than the incumbent replaces it.
+        private static bool Take(IntPtr env, IntPtr lp, SelvatoProblem p, double[] x, int source, ref bool stop)
         {
             SelvatoCallbackData d = new SelvatoCallbackData();
             d.X = x;
-            d.Obj = obj;
-            int[] action = new int[1];
-            stop |= Call(env, lp, "incumbent", wherefrom, d, action);
-            return action[0] != 2;
+            d.Obj = CPXEobjfromx(lp, x);
+            bool taken = Offer(env, lp, source, d, ref stop);
+            p.OptCuts.AddRange(d.Cuts);
+            if (taken && (p.IncX == null || p.ObjSense * (d.Obj - p.IncObj) < 0)) {
+                p.IncX = x;
+                p.IncObj = d.Obj;
+            }
+            return taken;
         }
 
         // Ends the optimization with the status of an abort.
@@ -134,33 +194,35 @@ namespace ILOG.SELVATO
             p.Soln.Stat = !mip ? CPX_STAT_ABORT_USER : p.Soln.X != null ? CPXMIP_ABORT_FEAS : CPXMIP_ABORT_INFEAS;
         }
 
-        // Before the package's solve (Solve.cs): hands it the cuts and a MIP
-        // start, checks the MIP starts and calls the callbacks of the root.
-        // True when the optimization stops there.
+        // Before the package's solve (Solve.cs): checks the MIP starts, calls
+        // the callbacks of the root and hands the package the cuts and a MIP
+        // start. True when the optimization stops there.
         internal static bool BeforeSolve(IntPtr env, IntPtr lp, SelvatoProblem p, MPModelProto m, bool mip)
         {
-            AddCuts(p, m, mip);
-            if (p.Resolving)
-                return false;
-            SelvatoEnv e = Env(env);
-            p.Nodes = 0;
-            p.IncX = null;
-            p.StartTime = e.Clock.Elapsed.TotalSeconds;
-            p.StartTicks = e.DetTicks;
-            p.CStat = p.RStat = null;
-            bool stop = Terminated(env);
-            if (mip && !stop) {
-                stop = CheckStarts(env, lp, p, m);
-                stop = stop || Call(env, lp, "mip", CPX_CALLBACK_MIP, Point(p), null);
-                stop = stop || Call(env, lp, "info", CPX_CALLBACK_MIP, Point(p), null);
+            bool stop = false;
+            if (!p.Resolving) {
+                SelvatoEnv e = Env(env);
+                p.Nodes = 0;
+                p.IncX = null;
+                p.OptCuts.Clear();
+                p.StartTime = e.Clock.Elapsed.TotalSeconds;
+                p.StartTicks = e.DetTicks;
+                p.CStat = p.RStat = null;
+                stop = Terminated(env);
+                if (mip && !stop) {
+                    stop = CallGeneric(env, lp, CPX_CALLBACKCONTEXT_THREAD_UP, Point(p));
+                    stop = stop || CheckStarts(env, lp, p, m);
+                    stop = stop || Progress(env, lp, p);
+                }
             }
+            AddCuts(p, m, mip);
             if (stop)
                 Stopped(p, mip);
             return stop;
         }
 
-        // After the package's solve (Solve.cs): the callbacks see its solution;
-        // the lazy constraints a callback adds are solved again.
+        // After the package's solve (Solve.cs): the callbacks see its solution.
+        // The constraints they add to cut it off are solved again.
         internal static int AfterSolve(IntPtr env, IntPtr lp, SelvatoProblem p, bool mip)
         {
             SelvatoSolution s = p.Soln;
@@ -172,23 +234,24 @@ namespace ILOG.SELVATO
                 d.X = s.X;
                 d.Obj = s.Obj;
                 stop = Call(env, lp, "lazyconstraint", CPX_CALLBACK_MIP_CUT_FEAS, d, null);
-                int added = AddCallbackCuts(p, d, true);
-                if (added > 0 && !stop && p.Nodes < 1000) {
+                bool taken = d.Cuts.Count == 0 && (stop || Offer(env, lp, CPX_CALLBACK_MIP_INCUMBENT_NODESOLN, d, ref stop));
+                p.OptCuts.AddRange(d.Cuts);
+                if (d.Cuts.Count > 0 && !stop && p.Nodes < 1000) {
                     p.Resolving = true;
                     return Optimize(env, lp);
                 }
-                if (!stop && !Offer(env, lp, CPX_CALLBACK_MIP_INCUMBENT_NODESOLN, s.X, s.Obj, ref stop)) {
+                if (!taken) {
                     s.X = null;         // refused: the stand-in searches no further
                     s.Stat = s.Stat == CPXMIP_TIME_LIM_FEAS ? CPXMIP_TIME_LIM_INFEAS : CPXMIP_INFEASIBLE;
                 }
                 d = new SelvatoCallbackData();
                 d.X = s.X ?? p.IncX;
                 d.Obj = s.X != null ? s.Obj : p.IncObj;
-                stop = stop || Call(env, lp, "usercut", CPX_CALLBACK_MIP_CUT_LOOP, d, null);
-                AddCallbackCuts(p, d, false);
+                stop = stop || d.X != null && Call(env, lp, "usercut", CPX_CALLBACK_MIP_CUT_LOOP, d, null);
+                p.OptCuts.AddRange(d.Cuts);
             }
-            // The better of the package's solution and the incumbent of the MIP
-            // starts; without the package's, the search ends incomplete.
+            // The better of the package's solution and the incumbent found
+            // before; without the package's, the search ends incomplete.
             if (mip && p.IncX != null && (s.X == null || p.ObjSense * (p.IncObj - s.Obj) < 0)) {
                 if (s.X == null)
                     s.Stat = s.Stat == CPXMIP_TIME_LIM_INFEAS ? CPXMIP_TIME_LIM_FEAS : CPXMIP_FEASIBLE;
@@ -198,8 +261,8 @@ namespace ILOG.SELVATO
             p.IncX = s.X;
             p.IncObj = s.Obj;
             if (mip) {
-                stop = stop || Call(env, lp, "mip", CPX_CALLBACK_MIP, Point(p), null);
-                stop = stop || Call(env, lp, "info", CPX_CALLBACK_MIP, Point(p), null);
+                stop = stop || Progress(env, lp, p);
+                stop = CallGeneric(env, lp, CPX_CALLBACKCONTEXT_THREAD_DOWN, Point(p)) || stop;
             }
             else
                 stop = Call(env, lp, "lp", CPX_CALLBACK_DUAL, Point(p), null) || Terminated(env);
@@ -375,6 +438,172 @@ namespace ILOG.SELVATO
                                                    int[] cutind, double[] cutval)
         {
             return CPXcutcallbackadd(env, cbdata, wherefrom, nzcnt, rhs, sense, cutind, cutval, 0);
+        }
+
+        // ---- entry points inside a running generic callback
+
+        private static int GenericInfo(IntPtr context, int what, out double value)
+        {
+            value = 0.0;
+            SelvatoCallbackData d = Data(context);
+            if (d == null)
+                return CPXERR_BAD_ARGUMENT;
+            SelvatoProblem p = d.Prob;
+            bool inc = p.IncX != null;
+            switch (what) {
+            case 0: case 2: case 9: case 10: case 12: case 13: break;     // thread, iterations, node, depth, restarts, cut loop
+            case 1: value = p.Nodes; break;
+            case 3: value = inc ? p.IncObj : p.ObjSense * 1e75; break;
+            case 4: value = p.Soln != null && p.Soln.X != null ? p.Soln.Best : p.ObjSense * -1e75; break;
+            case 5: value = 1; break;
+            case 6: value = inc ? 1 : 0; break;
+            case 7: value = Env(d.Env).Clock.Elapsed.TotalSeconds; break;
+            case 8: value = Env(d.Env).DetTicks; break;
+            case 11: value = d.Source; break;
+            case 14: value = p.Soln != null ? 0 : 1; break;
+            default: return NotInStandIn("CPXcallbackgetinfo (" + what + ")");
+            }
+            return 0;
+        }
+
+        internal static int CPXcallbackgetinfoint(IntPtr context, int what, int[] data_p)
+        {
+            double v;
+            int status = GenericInfo(context, what, out v);
+            data_p[0] = (int)v;
+            return status;
+        }
+
+        internal static int CPXcallbackgetinfolong(IntPtr context, int what, long[] data_p)
+        {
+            double v;
+            int status = GenericInfo(context, what, out v);
+            data_p[0] = (long)v;
+            return status;
+        }
+
+        internal static int CPXcallbackgetinfodbl(IntPtr context, int what, double[] data_p)
+        {
+            return GenericInfo(context, what, out data_p[0]);
+        }
+
+        internal static int CPXcallbackabort(IntPtr context)
+        {
+            SelvatoCallbackData d = Data(context);
+            if (d == null)
+                return CPXERR_BAD_ARGUMENT;
+            d.Aborted = true;
+            return 0;
+        }
+
+        private static int PointOf(SelvatoCallbackData d, double[] src, double obj, double[] x, int begin, int end, double[] obj_p)
+        {
+            if (d == null)
+                return CPXERR_BAD_ARGUMENT;
+            if (src == null)
+                return CPXERR_NO_SOLN;
+            if (obj_p != null)
+                obj_p[0] = obj;
+            return end < begin ? 0 : GetValues(src, d.Prob.Cols, x, begin, end);
+        }
+
+        internal static int CPXcallbackcandidateispoint(IntPtr context, int[] ispoint_p)
+        {
+            SelvatoCallbackData d = Data(context);
+            if (d == null)
+                return CPXERR_BAD_ARGUMENT;
+            ispoint_p[0] = d.Context == CPX_CALLBACKCONTEXT_CANDIDATE ? 1 : 0;
+            return 0;
+        }
+
+        // The stand-in's candidates are points, never rays.
+        internal static int CPXcallbackcandidateisray(IntPtr context, int[] isray_p)
+        {
+            if (Data(context) == null)
+                return CPXERR_BAD_ARGUMENT;
+            isray_p[0] = 0;
+            return 0;
+        }
+
+        internal static int CPXcallbackgetcandidatepoint(IntPtr context, double[] x, int begin, int end, double[] obj_p)
+        {
+            SelvatoCallbackData d = Data(context);
+            return PointOf(d, d != null && d.Context == CPX_CALLBACKCONTEXT_CANDIDATE ? d.X : null, d != null ? d.Obj : 0.0,
+                           x, begin, end, obj_p);
+        }
+
+        internal static int CPXcallbackgetincumbent(IntPtr context, double[] x, int begin, int end, double[] obj_p)
+        {
+            SelvatoCallbackData d = Data(context);
+            return PointOf(d, d != null ? d.Prob.IncX : null, d != null ? d.Prob.IncObj : 0.0, x, begin, end, obj_p);
+        }
+
+        // Bounds: the stand-in's only node is the root, whose bounds are the global ones.
+        private static int NodeBounds(IntPtr context, double[] b, int begin, int end, bool upper)
+        {
+            SelvatoCallbackData d = Data(context);
+            if (d == null)
+                return CPXERR_BAD_ARGUMENT;
+            return upper ? CPXgetub(d.Env, d.Lp, b, begin, end) : CPXgetlb(d.Env, d.Lp, b, begin, end);
+        }
+
+        internal static int CPXcallbackgetgloballb(IntPtr context, double[] lb, int begin, int end)
+        {
+            return NodeBounds(context, lb, begin, end, false);
+        }
+
+        internal static int CPXcallbackgetglobalub(IntPtr context, double[] ub, int begin, int end)
+        {
+            return NodeBounds(context, ub, begin, end, true);
+        }
+
+        internal static int CPXcallbackgetlocallb(IntPtr context, double[] lb, int begin, int end)
+        {
+            return NodeBounds(context, lb, begin, end, false);
+        }
+
+        internal static int CPXcallbackgetlocalub(IntPtr context, double[] ub, int begin, int end)
+        {
+            return NodeBounds(context, ub, begin, end, true);
+        }
+
+        // Rejects the candidate; the constraints given cut it off in the rest of the optimization.
+        internal static int CPXcallbackrejectcandidate(IntPtr context, int rcnt, int nzcnt, double[] rhs, byte[] sense,
+                                                       int[] rmatbeg, int[] rmatind, double[] rmatval)
+        {
+            SelvatoCallbackData d = Data(context);
+            if (d == null || d.Context != CPX_CALLBACKCONTEXT_CANDIDATE)
+                return CPXERR_BAD_ARGUMENT;
+            if (!InRange(d.Prob.Cols, rmatind, nzcnt))
+                return CPXERR_INDEX_RANGE;
+            d.Rejected = true;
+            for (int i = 0; i < rcnt; i++)
+                d.Cuts.Add(new SelvatoCut(d.Prob, sense[i], rhs[i], rmatbeg[i], (i + 1 < rcnt ? rmatbeg[i + 1] : nzcnt) - rmatbeg[i],
+                                          rmatind, rmatval, null));
+            return 0;
+        }
+
+        internal static int CPXcallbackrejectcandidatelocal(IntPtr context, int rcnt, int nzcnt, double[] rhs, byte[] sense,
+                                                            int[] rmatbeg, int[] rmatind, double[] rmatval)
+        {
+            return CPXcallbackrejectcandidate(context, rcnt, nzcnt, rhs, sense, rmatbeg, rmatind, rmatval);
+        }
+
+        // A solution the callback found: offered as a candidate when it returns.
+        // Unset columns are 0; strategy -1 (no check) skips the feasibility check.
+        internal static int CPXcallbackpostheursoln(IntPtr context, int cnt, int[] ind, double[] val, double obj, int strategy)
+        {
+            SelvatoCallbackData d = Data(context);
+            if (d == null)
+                return CPXERR_BAD_ARGUMENT;
+            if (!InRange(d.Prob.Cols, ind, cnt))
+                return CPXERR_INDEX_RANGE;
+            double[] x = new double[d.Prob.Cols.Count];
+            for (int k = 0; k < cnt; k++)
+                x[ind[k]] = val[k];
+            if (strategy == -1 || Feasible(d.Env, d.Prob, x))
+                d.Posted.Add(x);
+            return 0;
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stands in for the native SELVATO callable library: callbacks. The
 // environment and the problem keep the callback functions registered with
-// them; the entry points used inside a running callback answer
-// CPXERR_NOT_IN_STANDIN, as the stand-in runs no callbacks.
+// them; CallbackRun.cs calls them. The entry points here, for what a running
+// callback asks of a search tree the stand-in does not have (branches, node
+// and SOS data), answer CPXERR_NOT_IN_STANDIN.
 using System;
 
 namespace ILOG.SELVATO
@@ -409,24 +410,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXScallbacksetuserhandle_aux");
         }
 
-        internal static int CPXcallbackabort(IntPtr context)
-        {
-            return NotInStandIn("CPXcallbackabort");
-        }
-
         internal static int CPXcallbackaddusercuts(IntPtr context, int a2, int a3, double[] a4, byte[] a5, int[] a6, int[] a7, double[] a8, int[] a9, int[] a10)
         {
             return NotInStandIn("CPXcallbackaddusercuts");
-        }
-
-        internal static int CPXcallbackcandidateispoint(IntPtr context, int[] a2)
-        {
-            return NotInStandIn("CPXcallbackcandidateispoint");
-        }
-
-        internal static int CPXcallbackcandidateisray(IntPtr context, int[] a2)
-        {
-            return NotInStandIn("CPXcallbackcandidateisray");
         }
 
         internal static int CPXcallbackexitcutloop(IntPtr context)
@@ -434,54 +420,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXcallbackexitcutloop");
         }
 
-        internal static int CPXcallbackgetcandidatepoint(IntPtr context, double[] a2, int a3, int a4, double[] a5)
-        {
-            return NotInStandIn("CPXcallbackgetcandidatepoint");
-        }
-
         internal static int CPXcallbackgetcandidateray(IntPtr context, double[] a2, int a3, int a4)
         {
             return NotInStandIn("CPXcallbackgetcandidateray");
-        }
-
-        internal static int CPXcallbackgetgloballb(IntPtr context, double[] a2, int a3, int a4)
-        {
-            return NotInStandIn("CPXcallbackgetgloballb");
-        }
-
-        internal static int CPXcallbackgetglobalub(IntPtr context, double[] a2, int a3, int a4)
-        {
-            return NotInStandIn("CPXcallbackgetglobalub");
-        }
-
-        internal static int CPXcallbackgetincumbent(IntPtr context, double[] a2, int a3, int a4, double[] a5)
-        {
-            return NotInStandIn("CPXcallbackgetincumbent");
-        }
-
-        internal static int CPXcallbackgetinfodbl(IntPtr context, int a2, double[] a3)
-        {
-            return NotInStandIn("CPXcallbackgetinfodbl");
-        }
-
-        internal static int CPXcallbackgetinfoint(IntPtr context, int a2, int[] a3)
-        {
-            return NotInStandIn("CPXcallbackgetinfoint");
-        }
-
-        internal static int CPXcallbackgetinfolong(IntPtr context, int a2, long[] a3)
-        {
-            return NotInStandIn("CPXcallbackgetinfolong");
-        }
-
-        internal static int CPXcallbackgetlocallb(IntPtr context, double[] a2, int a3, int a4)
-        {
-            return NotInStandIn("CPXcallbackgetlocallb");
-        }
-
-        internal static int CPXcallbackgetlocalub(IntPtr context, double[] a2, int a3, int a4)
-        {
-            return NotInStandIn("CPXcallbackgetlocalub");
         }
 
         internal static int CPXcallbackgetrelaxationpoint(IntPtr context, double[] a2, int a3, int a4, double[] a5)
@@ -494,24 +435,9 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXcallbackgetrelaxationstatus");
         }
 
-        internal static int CPXcallbackpostheursoln(IntPtr context, int a2, int[] a3, double[] a4, double a5, int a6)
-        {
-            return NotInStandIn("CPXcallbackpostheursoln");
-        }
-
         internal static int CPXcallbackprunenode(IntPtr context)
         {
             return NotInStandIn("CPXcallbackprunenode");
-        }
-
-        internal static int CPXcallbackrejectcandidate(IntPtr context, int a2, int a3, double[] a4, byte[] a5, int[] a6, int[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXcallbackrejectcandidate");
-        }
-
-        internal static int CPXcallbackrejectcandidatelocal(IntPtr context, int a2, int a3, double[] a4, byte[] a5, int[] a6, int[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXcallbackrejectcandidatelocal");
         }
     }
 }

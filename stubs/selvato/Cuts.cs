@@ -119,7 +119,9 @@ namespace ILOG.SELVATO
                 m.Constraint.Add(CutRow(c));
             foreach (SelvatoCut c in p.UserCuts)
                 m.Constraint.Add(CutRow(c));
-            p.CutsUsed = p.LazyCons.Count + p.UserCuts.Count;
+            foreach (SelvatoCut c in p.OptCuts)
+                m.Constraint.Add(CutRow(c));
+            p.CutsUsed = p.LazyCons.Count + p.UserCuts.Count + p.OptCuts.Count;
         }
 
         private static MPConstraintProto CutRow(SelvatoCut c)
@@ -127,13 +129,6 @@ namespace ILOG.SELVATO
             double lb, ub;
             SenseBounds(c.Sense, c.Rhs, c.RngVal, out lb, out ub);
             return Linear(c.Lin.Cols, c.Lin.Vals, lb, ub, c.Name);
-        }
-
-        // Moves the cuts a callback added to the pool of its kind; the number of cuts.
-        internal static int AddCallbackCuts(SelvatoProblem p, SelvatoCallbackData d, bool lazy)
-        {
-            (lazy ? p.LazyCons : p.UserCuts).AddRange(d.Cuts);
-            return d.Cuts.Count;
         }
     }
 }

@@ -159,25 +159,18 @@ namespace ILOG.SELVATO
             return x;
         }
 
-        // Checks the MIP starts, offers the feasible ones to the incumbent
-        // callback and hands the package one as its hint. True when a callback stops.
+        // Checks the MIP starts, offers the feasible ones as candidates and
+        // hands the package one as its hint. True when a callback stops.
         internal static bool CheckStarts(IntPtr env, IntPtr lp, SelvatoProblem p, MPModelProto m)
         {
             bool stop = false;
             SelvatoMipStart hint = null;
             foreach (SelvatoMipStart s in p.MipStarts) {
                 double[] x = StartPoint(p, s);
-                if (stop || x == null || s.Effort != CPX_MIPSTART_NOCHECK && !Feasible(env, p, x)) {
-                    hint = hint ?? s;
-                    continue;
-                }
-                double obj = CPXEobjfromx(lp, x);
-                if (Offer(env, lp, CPX_CALLBACK_MIP_INCUMBENT_MIPSTART, x, obj, ref stop)
-                    && (p.IncX == null || p.ObjSense * (obj - p.IncObj) < 0)) {
-                    p.IncX = x;
-                    p.IncObj = obj;
+                if (!stop && x != null && (s.Effort == CPX_MIPSTART_NOCHECK || Feasible(env, p, x))
+                    && Take(env, lp, p, x, CPX_CALLBACK_MIP_INCUMBENT_MIPSTART, ref stop) && p.IncX == x)
                     hint = s;
-                }
+                hint = hint ?? s;
             }
             if (hint != null) {
                 m.SolutionHint = new PartialVariableAssignment();

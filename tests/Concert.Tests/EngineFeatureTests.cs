@@ -46,11 +46,11 @@ public class EngineFeatureTests
     private class Incumbent : Selvato.IncumbentCallback
     {
         internal List<string> Seen = new List<string>();
-        internal bool Refuse;
+        internal int Refuse;
         public override void Main()
         {
             Seen.Add(Source + ":" + GetObjValue());
-            if (Refuse) Reject();
+            if (Source == Refuse) Reject();
         }
     }
 
@@ -220,5 +220,79 @@ public class EngineFeatureTests
         m.Dispose();
         Assert.Null(SelvatoStubs.Lookup(lp));
         Assert.Null(SelvatoStubs.Lookup(env));
+    }
+
+    private class Lazy : Selvato.LazyConstraintCallback
+    {
+        internal INumVar X;
+        internal IRange Cut;
+        internal int Calls;
+        public override void Main()
+        {
+            Calls++;
+            if (GetValue(X) > Cut.UB + 1e-6)
+                Add(Cut);
+        }
+    }
+
+    private class Generic : Selvato.Callback.Function
+    {
+        internal List<string> Seen = new List<string>();
+        internal Func<Selvato.Callback.Context, bool> Reject = c => false;
+        internal bool StopAtProgress;
+        public void Invoke(Selvato.Callback.Context c)
+        {
+            Seen.Add(c.GetId() + (c.InCandidate ? ":" + c.GetCandidateSource() + ":" + c.GetCandidateObjective() : ""));
+            if (c.InCandidate && Reject(c))
+                c.RejectCandidate((IRange[])null);
+            if (c.InGlobalProgress && StopAtProgress)
+                c.Abort();
+        }
+    }
+
+    [Fact]
+    public void CallbacksRejectCutOffAndAbortSolutions()
+    {
+        INumVar[] v; IRange[] c;
+        using (Selvato m = Mip(out v, out c)) {
+            // A lazy-constraint callback cuts off x = 4 for this optimization only.
+            Lazy lazy = new Lazy { X = v[0], Cut = m.Le(v[0], 2) };
+            m.Use(lazy);
+            Assert.True(m.Solve());
+            Assert.Equal(18, m.GetObjValue(), 6);
+            Assert.Equal(2, lazy.Calls);
+            Assert.Equal(0, m.GetNLCs());
+            m.ClearCallbacks();
+            // Refused solutions: the accepted MIP start (obj 13) is what remains.
+            m.AddMIPStart(v, new[] { 1.0, 2.0 });
+            m.AddMIPStart(v, new[] { 5.0, 5.0 });
+            Incumbent inc = new Incumbent { Refuse = 111 };
+            Generic g = new Generic { Reject = ctx => ctx.GetCandidateSource() == 119 };
+            m.Use(g, Selvato.Callback.Context.Id.Candidate | Selvato.Callback.Context.Id.GlobalProgress);
+            Assert.True(m.Solve());
+            Assert.Equal(new[] { "32:119:13", "16", "32:111:20", "16" }, g.Seen);
+            Assert.Equal(Selvato.Status.Optimal, m.GetStatus());
+            g.Reject = ctx => false;
+            m.Use(inc);
+            Assert.True(m.Solve());
+            Assert.Equal(Selvato.Status.Feasible, m.GetStatus());
+            Assert.Equal(new[] { 1.0, 2.0 }, Round(m.GetValues(v)));
+            Assert.Equal(new[] { "119:13", "111:20" }, inc.Seen);
+            // Aborts: from the generic callback, from an aborter.
+            m.ClearCallbacks();
+            g.StopAtProgress = true;
+            Assert.True(m.Solve());
+            Assert.Equal(Selvato.SelvatoStatus.AbortUser, m.GetSelvatoStatus());
+            Assert.Equal(13, m.GetObjValue(), 6);
+            m.Use(g, 0);
+            Selvato.Aborter a = m.Use(new Selvato.Aborter());
+            a.Abort();
+            Assert.False(m.Solve());
+            Assert.Equal(Selvato.SelvatoStatus.AbortUser, m.GetSelvatoStatus());
+            m.Remove(a);
+            Assert.True(m.Solve());
+            Assert.Equal(20, m.GetObjValue(), 6);
+            a.Dispose();
+        }
     }
 }

@@ -23,6 +23,25 @@ namespace ILOG.SELVATO {
           _cplexi.Finit();
       }
 
+      /// <summary>
+      /// Installs a generic callback, invoked in the contexts of the mask
+      /// (see Callback.Context.Id); a mask of 0 removes it.
+      /// </summary>
+      public virtual void Use(Callback.Function callback, long contextMask) {
+        _cplexi.SetGenericCallback(this, callback, contextMask);
+      }
+
+      /// <summary>Installs an aborter: its Abort stops the optimizations of this optimizer.</summary>
+      public virtual Aborter Use(Aborter abort) {
+        _cplexi.Use(abort.GetImpl());
+        return abort;
+      }
+
+      /// <summary>Removes an installed aborter.</summary>
+      public virtual void Remove(Aborter abort) {
+        _cplexi.Remove(abort.GetImpl());
+      }
+
       internal static int[] Var2ind(INumVar[] vars, int start, int length) {
         int[] ind = new int[length];
         for (int i = 0; i < length; i++)
