@@ -87,19 +87,6 @@ namespace ILOG.SELVATO
             return p == null || p.Soln == null || p.Soln.Pi == null ? 0L : Iterations(p);
         }
 
-        // Nodes of a MIP optimization: one per solve of the package.
-        internal static long CPXSgetnodecnt(IntPtr env, IntPtr lp)
-        {
-            SelvatoProblem p = Prob(lp);
-            return p == null || p.Soln == null || !p.IsMip() ? 0L : p.Nodes;
-        }
-
-        internal static long CPXSgetnodeleftcnt(IntPtr env, IntPtr lp)
-        {
-            SelvatoProblem p = Prob(lp);
-            return p == null || p.Soln == null || !p.IsMip() || p.Nodes > 0 ? 0L : 1L;
-        }
-
         // The basis set or read, else the one of the linear program's solution.
         private static int Basis(IntPtr env, IntPtr lp, out int[] cstat, out int[] rstat)
         {

@@ -265,9 +265,32 @@ namespace ILOG.SELVATO
                 stop = CallGeneric(env, lp, CPX_CALLBACKCONTEXT_THREAD_DOWN, Point(p)) || stop;
             }
             else
-                stop = Call(env, lp, "lp", CPX_CALLBACK_DUAL, Point(p), null) || Terminated(env);
-            if (stop)
+                stop = Call(env, lp, "lp", CPX_CALLBACK_DUAL, Point(p), null);
+            if (stop || Terminated(env))
                 Stopped(p, mip);
+            return 0;
+        }
+
+        // Nodes of a MIP optimization: one per solve of the package.
+        internal static long CPXSgetnodecnt(IntPtr env, IntPtr lp)
+        {
+            SelvatoProblem p = Prob(lp);
+            return p == null || p.Soln == null || !p.IsMip() ? 0L : p.Nodes;
+        }
+
+        internal static long CPXSgetnodeleftcnt(IntPtr env, IntPtr lp)
+        {
+            SelvatoProblem p = Prob(lp);
+            return p == null || p.Soln == null || !p.IsMip() || p.Nodes > 0 ? 0L : 1L;
+        }
+
+        // The cutoff of a MIP optimization: the objective of its incumbent.
+        internal static int CPXgetcutoff(IntPtr env, IntPtr lp, double[] cutoff_p)
+        {
+            SelvatoProblem p = Prob(lp);
+            if (p == null)
+                return NoProblem(env);
+            cutoff_p[0] = p.Soln != null && p.Soln.X != null && p.IsMip() ? p.Soln.Obj : p.ObjSense * 1e75;
             return 0;
         }
 

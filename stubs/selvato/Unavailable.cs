@@ -77,11 +77,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXdualfarkas");
         }
 
-        internal static int CPXgetcutoff(IntPtr env, IntPtr lp, double[] a3)
-        {
-            return NotInStandIn("CPXgetcutoff");
-        }
-
         internal static int CPXgetdblquality(IntPtr env, IntPtr lp, double[] a3, int a4)
         {
             return NotInStandIn("CPXgetdblquality");
@@ -275,10 +270,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXNETgetprobname_aux");
         }
 
-        // ---- lazy constraints and user cuts
-
-        // ---- MIP starts
-
         // ---- solving
 
         internal static int CPXbasicpresolve(IntPtr env, IntPtr lp, double[] a3, double[] a4, int[] a5)
@@ -308,7 +299,7 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXfltwrite");
         }
 
-        // ---- starting point and basis
+        // ---- starting point
 
         internal static int CPXcopyprotected(IntPtr env, IntPtr lp, int a3, int[] a4)
         {

@@ -242,7 +242,8 @@ public class EngineFeatureTests
         internal bool StopAtProgress;
         public void Invoke(Selvato.Callback.Context c)
         {
-            Seen.Add(c.GetId() + (c.InCandidate ? ":" + c.GetCandidateSource() + ":" + c.GetCandidateObjective() : ""));
+            Seen.Add(c.GetId() + ":" + (c.InCandidate ? c.GetCandidateSource() + ":" + c.GetCandidateObjective()
+                                                      : c.GetIntInfo(Selvato.Callback.Context.Info.Feasible).ToString()));
             if (c.InCandidate && Reject(c))
                 c.RejectCandidate((IRange[])null);
             if (c.InGlobalProgress && StopAtProgress)
@@ -270,7 +271,7 @@ public class EngineFeatureTests
             Generic g = new Generic { Reject = ctx => ctx.GetCandidateSource() == 119 };
             m.Use(g, Selvato.Callback.Context.Id.Candidate | Selvato.Callback.Context.Id.GlobalProgress);
             Assert.True(m.Solve());
-            Assert.Equal(new[] { "32:119:13", "16", "32:111:20", "16" }, g.Seen);
+            Assert.Equal(new[] { "32:119:13", "16:0", "32:111:20", "16:1" }, g.Seen);
             Assert.Equal(Selvato.Status.Optimal, m.GetStatus());
             g.Reject = ctx => false;
             m.Use(inc);
@@ -294,5 +295,41 @@ public class EngineFeatureTests
             Assert.Equal(20, m.GetObjValue(), 6);
             a.Dispose();
         }
+    }
+
+    [Fact]
+    public void TakesAnUncheckedStartAndMeasuresItsInfeasibility()
+    {
+        INumVar[] v; IRange[] c;
+        using (Selvato m = Mip(out v, out c)) {
+            m.AddMIPStart(v, new[] { 5.0, 5.0 }, Selvato.MIPStartEffort.NoCheck);
+            Assert.True(m.Solve());
+            Assert.Equal(45, m.GetObjValue(), 6);
+            Assert.Equal(new[] { 26.0, 9.0 }, Round(m.GetInfeasibilities(c)));
+            Assert.Equal(new[] { 0.0, 0.0 }, Round(m.GetInfeasibilities(v)));
+            Selvato.Quality q = m.GetQuality(Selvato.QualityType.MaxPrimalInfeas);
+            Assert.Equal("26 c1", Math.Round(q.GetValue(), 6) + " " + q.GetConstraint().Name);
+            Assert.Equal(35, m.GetQuality(Selvato.QualityType.SumPrimalInfeas).GetValue(), 6);
+        }
+    }
+
+    [Fact]
+    public void RefusesMissingFilesAndAnswersWithoutASolution()
+    {
+        INumVar[] v; IRange[] c;
+        string none = Temp(".none");
+        using (Selvato m = Mip(out v, out c)) {
+            Assert.Throws<CpxException>(() => m.ReadMIPStarts(none));
+            Assert.Throws<CpxException>(() => m.ReadOrder(none));
+            Assert.Throws<CpxException>(() => m.ReadBasis(none));
+            Assert.Throws<CpxException>(() => m.WriteSolution(none));
+            Assert.Throws<CpxException>(() => m.WriteOrder(none));
+            Assert.True(m.Solve());
+            Assert.Throws<CpxException>(() => m.GetBasisStatus(v[0]));
+            m.Dispose();
+            m.Dispose();
+            Assert.Throws<ObjectDisposedException>(() => m.Solve());
+        }
+        Assert.False(File.Exists(none));
     }
 }
