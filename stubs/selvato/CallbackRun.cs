@@ -1,13 +1,18 @@
 // Stands in for the native SELVATO callable library: running the callbacks
-// registered with the environment during an optimization, and the entry points
-// a running callback asks. The package solves in one call and calls nothing
-// back, so the stand-in calls them at the points it has: at the root, before
-// the package's solve (MIP and MIP information callbacks, the incumbent
-// callback for each MIP start it checks); after it (the incumbent and
-// lazy-constraint callbacks for the solution found, the user cut callback at
-// that point, then the MIP, MIP information or simplex callback). Constraints
-// a lazy-constraint callback adds are solved again until it adds none.
-// A callback that aborts, or the termination cell, stops the optimization.
+// registered with the environment (and the generic callback of the problem)
+// during a MIP or LP optimization, and the entry points a running callback
+// asks. The package solves in one call and calls nothing back, so the stand-in
+// calls them at the points it has. Before the package's solve, at the root:
+// thread-up, each MIP start it checks as a candidate (generic candidate
+// context, incumbent callback), then the MIP, MIP information and global
+// progress callbacks. After it: the lazy-constraint callback and the candidate
+// context for the solution found (constraints they add to cut it off are
+// solved again, for this optimization), the incumbent callback, the user cut
+// callback at that point, the MIP, MIP information and progress callbacks and
+// thread-down; for an LP, the simplex callback. The package gives no other
+// solutions, no node LPs and no counts of its own: the stand-in counts one
+// node per package solve. A callback that aborts, or the termination cell,
+// stops the optimization with the status of an abort.
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
@@ -60,7 +65,8 @@ namespace ILOG.SELVATO
 
         private static readonly int[] _cutInfos = { 107, 108, 110, 111, 112, 115, 117, 119, 120, 122, 126, 133, 134, 135, 136, 137 };
 
-        // Calls the callback of a kind, when one is registered; true when it asks to stop.
+        // Calls the callback of a kind, when one is registered; true when it
+        // asks to stop. action: 2 when it refuses the point, else its user action.
         private static bool Call(IntPtr env, IntPtr lp, string kind, int wherefrom, SelvatoCallbackData d,
                                  int[] action)
         {
@@ -90,6 +96,8 @@ namespace ILOG.SELVATO
                     r = ((LPCallbackDelegate)f[0])(env, cbdata, wherefrom, h);
                 if (action != null)
                     action[0] = getNativeInt(feas) == 0 ? 2 : getNativeInt(act);
+                if (getNativeInt(act) == 1)         // the user action "fail": stop
+                    r = 1;
             }
             finally {
                 foreach (GCHandle g in d.Results)

@@ -107,6 +107,12 @@ namespace ILOG.SELVATO
             return true;
         }
 
+        private static bool DualQuality(int which)
+        {
+            return which >= 5 && which <= 8 || which >= 15 && which <= 18 || which >= 25 && which <= 38
+                   && which != 27 && which != 28 && which != 31 && which != 32 && which != 35 && which != 36;
+        }
+
         private static readonly int[] _maxQualities = { 1, 2, 5, 6, 9, 11, 12, 15, 16, 23, 24, 25, 26, 27, 28, 29, 30,
                                                         43, 45, 47, 49, 58 };
 
@@ -118,10 +124,8 @@ namespace ILOG.SELVATO
         {
             SelvatoSolution s = p.Soln;
             double[] pi = s != null ? s.Pi : null, dj = s != null ? s.Dj : null;
-            bool duals = which >= 5 && which <= 8 || which >= 15 && which <= 18 || which >= 25 && which <= 38
-                         && which != 27 && which != 28 && which != 31 && which != 32 && which != 35 && which != 36;
             if (which < 1 || which > 59 || which >= 19 && which <= 22 || which >= 39 && which <= 40
-                || which >= 51 && which <= 57 || duals && pi == null)
+                || which >= 51 && which <= 57 || DualQuality(which) && pi == null)
                 return double.NaN;
             ArrayList vals = new ArrayList(), ids = new ArrayList();
             int sense = p.ObjSense;
@@ -192,6 +196,8 @@ namespace ILOG.SELVATO
             if (soln != -1)
                 return CPXERR_INDEX_RANGE;      // the solution pool stays empty
             value = Measure(p, p.Soln.X, which, index);
+            if (double.IsNaN(value) && DualQuality(which) && p.Soln.Pi == null)
+                return p.Soln.Method == CPX_ALG_MIP ? CPXERR_NOT_FOR_MIP : CPXERR_NO_DUAL_SOLN;
             return double.IsNaN(value) ? NotInStandIn("quality " + which) : 0;
         }
 
