@@ -26,6 +26,7 @@ namespace ILOG.SELVATO
         internal const int CPXERR_FAIL_OPEN_READ = 1423;
         internal const int CPXERR_PRM_DATA = 1660;
         internal const int CPXERR_NO_ORDER = 3016;
+        internal const int CPXERR_NO_CONFLICT = 3207;
         // The stand-in's own status: the entry point belongs to a part of the
         // engine that the stand-in does not provide (yet).
         internal const int CPXERR_NOT_IN_STANDIN = 9001;
@@ -57,6 +58,7 @@ namespace ILOG.SELVATO
             t[CPXERR_FAIL_OPEN_READ] = "Could not open file for reading.";
             t[CPXERR_PRM_DATA] = "Illegal data in parameter file.";
             t[CPXERR_NO_ORDER] = "No priority order exists.";
+            t[CPXERR_NO_CONFLICT] = "No conflict is available.";
             return t;
         }
 

@@ -12,7 +12,7 @@ using OperationsResearch;
 namespace ILOG.SELVATO
 {
     /// <summary>The solution of the last optimization of a problem.</summary>
-    internal class SelvatoSolution
+    internal partial class SelvatoSolution
     {
         internal int Stat;                  // as CPXgetstat answers it
         internal int Method;

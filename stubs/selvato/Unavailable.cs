@@ -97,11 +97,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetbase");
         }
 
-        internal static int CPXgetcolinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetcolinfeas");
-        }
-
         internal static int CPXgetcutoff(IntPtr env, IntPtr lp, double[] a3)
         {
             return NotInStandIn("CPXgetcutoff");
@@ -162,11 +157,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetredlp");
         }
 
-        internal static int CPXgetrowinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
-        {
-            return NotInStandIn("CPXgetrowinfeas");
-        }
-
         internal static int CPXgetsosinfeas(IntPtr env, IntPtr lp, double[] a3, double[] a4, int a5, int a6)
         {
             return NotInStandIn("CPXgetsosinfeas");
@@ -195,18 +185,6 @@ namespace ILOG.SELVATO
         internal static int CPXslackfromx(IntPtr env, IntPtr lp, double[] a3, double[] a4)
         {
             return NotInStandIn("CPXslackfromx");
-        }
-
-        // ---- feasopt
-
-        internal static int CPXEfeasopt(IntPtr env, IntPtr lp, double[] a3, double[] a4, double[] a5, double[] a6, double[] a7)
-        {
-            return NotInStandIn("CPXEfeasopt");
-        }
-
-        internal static int CPXfeasoptext(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, int[] a6, int[] a7, byte[] a8)
-        {
-            return NotInStandIn("CPXfeasoptext");
         }
 
         // ---- solution pool and populate
@@ -448,11 +426,6 @@ namespace ILOG.SELVATO
 
         // ---- other files
 
-        internal static int CPXclpwrite(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXclpwrite");
-        }
-
         internal static int CPXfltwrite(IntPtr env, IntPtr lp, byte[] a3)
         {
             return NotInStandIn("CPXfltwrite");
@@ -580,28 +553,6 @@ namespace ILOG.SELVATO
         internal static int CPXsetlongannotations(IntPtr env, IntPtr lp, int a3, int a4, int a5, int[] a6, long[] a7)
         {
             return NotInStandIn("CPXsetlongannotations");
-        }
-
-        // ---- conflict refiner
-
-        internal static int CPXgetconflict(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6, int[] a7, int[] a8, int[] a9)
-        {
-            return NotInStandIn("CPXgetconflict");
-        }
-
-        internal static int CPXgetconflictext(IntPtr env, IntPtr lp, int[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetconflictext");
-        }
-
-        internal static int CPXrefineconflictext(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, int[] a6, int[] a7, byte[] a8)
-        {
-            return NotInStandIn("CPXrefineconflictext");
-        }
-
-        internal static int CPXrefinemipstartconflictext(IntPtr env, IntPtr lp, int a3, int a4, int a5, double[] a6, int[] a7, int[] a8, byte[] a9)
-        {
-            return NotInStandIn("CPXrefinemipstartconflictext");
         }
 
         // ---- quadratic constraints: solution
