@@ -4,8 +4,11 @@
 // and one solve of such a model by the package.
 using System;
 using System.Collections;
+using Google.OrTools.LinearSolver;
 using Google.OrTools.ModelBuilder;
 using OperationsResearch;
+using Solver = Google.OrTools.LinearSolver.Solver;
+using Variable = Google.OrTools.LinearSolver.Variable;
 
 namespace ILOG.SELVATO
 {
@@ -125,6 +128,29 @@ namespace ILOG.SELVATO
             int v = AddVar(m, 0.0, double.PositiveInfinity, false, "_relax");
             m.Variable[v].ObjectiveCoefficient = obj;
             return v;
+        }
+
+        // The linear model m in the package's linear_solver interface, which
+        // tells basis statuses and counts iterations and nodes.
+        internal static Solver LinearSolver(MPModelProto m, string solver, out Variable[] v, out Constraint[] c)
+        {
+            Solver s = Solver.CreateSolver(solver);
+            v = new Variable[m.Variable.Count];
+            c = new Constraint[m.Constraint.Count];
+            for (int j = 0; j < v.Length; j++) {
+                v[j] = s.MakeVar(m.Variable[j].LowerBound, m.Variable[j].UpperBound, m.Variable[j].IsInteger, "x" + j);
+                s.Objective().SetCoefficient(v[j], m.Variable[j].ObjectiveCoefficient);
+            }
+            for (int i = 0; i < c.Length; i++) {
+                MPConstraintProto r = m.Constraint[i];
+                c[i] = s.MakeConstraint(r.LowerBound, r.UpperBound, "r" + i);
+                for (int k = 0; k < r.VarIndex.Count; k++)
+                    c[i].SetCoefficient(v[r.VarIndex[k]], r.Coefficient[k]);
+            }
+            s.Objective().SetOffset(m.ObjectiveOffset);
+            if (m.Maximize)
+                s.Objective().SetMaximization();
+            return s;
         }
 
         // A line on the results channel when the display parameter is on.

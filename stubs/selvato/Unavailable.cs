@@ -289,28 +289,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXsolwritesolnpoolall");
         }
 
-        // ---- sensitivity analysis
-
-        internal static int CPXErangesa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6, double[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXErangesa");
-        }
-
-        internal static int CPXboundsa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6, double[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXboundsa");
-        }
-
-        internal static int CPXobjsa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6)
-        {
-            return NotInStandIn("CPXobjsa");
-        }
-
-        internal static int CPXrhssa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6)
-        {
-            return NotInStandIn("CPXrhssa");
-        }
-
         // ---- network names
 
         internal static unsafe int CPXNETgetarcname_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)

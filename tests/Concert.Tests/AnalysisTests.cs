@@ -56,4 +56,26 @@ public class AnalysisTests
             Assert.Equal(5, m.GetObjValue(), 6);
         }
     }
+
+    // max 3x + 2y  s.t.  c1: x + y <= 4,  c2: x + 3y <= 6,  c3: x - y >= 1, x in 0..10, y >= 0; optimum x = 4, y = 0
+    [Fact]
+    public void AnswersSensitivityRangesOfAnLP()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar[] v = { m.NumVar(0, 10, "x"), m.NumVar(0, double.MaxValue, "y") };
+            IRange[] c = { m.AddLe(m.Sum(v[0], v[1]), 4), m.AddLe(m.Sum(v[0], m.Prod(3, v[1])), 6), m.AddGe(m.Diff(v[0], v[1]), 1) };
+            m.AddMaximize(m.Sum(m.Prod(3, v[0]), m.Prod(2, v[1])));
+            Assert.True(m.Solve());
+            double[] a = new double[3], b = new double[3], d = new double[3], e = new double[3];
+            m.GetObjSA(a, b, v);
+            Assert.Equal(new[] { 2, -1e20, 1e20, 3 }, Round(new[] { a[0], a[1], b[0], b[1] }));
+            m.GetBoundSA(a, b, d, e, v);
+            Assert.Equal(new[] { -1e20, 4, 4, 1e20, -6, 1, 0, 1e20 }, Round(new[] { a[0], b[0], d[0], e[0], a[1], b[1], d[1], e[1] }));
+            m.GetRHSSA(a, b, c);
+            Assert.Equal(new[] { 1, 6, 4, 1e20, -1e20, 4 }, Round(new[] { a[0], b[0], a[1], b[1], a[2], b[2] }));
+            m.GetRangeSA(a, b, d, e, c);
+            Assert.Equal(new[] { -1e20, 4, 1, 6 }, Round(new[] { a[0], b[0], d[0], e[0] }));
+        }
+    }
 }
