@@ -43,19 +43,14 @@ namespace ILOG.SELVATO
         }
 
         // A solver of the package with the parameters that map onto it: time
-        // limit, MIP gap tolerances, threads and its own log (on native stdout).
+        // limit, those of SolverParams and its own log (on native stdout).
         private static ModelSolverHelper Run(IntPtr env, string solver, ModelBuilderHelper h, bool output)
         {
             ModelSolverHelper s = new ModelSolverHelper(solver);
             double tilim = DblParam(env, CPX_PARAM_TILIM);
             if (tilim < 1e75)
                 s.SetTimeLimitInSeconds(tilim);
-            if (solver == "scip") {
-                int threads = IntParam(env, CPX_PARAM_THREADS);
-                s.SetSolverSpecificParameters(String.Format(CultureInfo.InvariantCulture,
-                    "limits/gap = {0:R}\nlimits/absgap = {1:R}{2}", DblParam(env, CPX_PARAM_EPGAP),
-                    DblParam(env, CPX_PARAM_EPAGAP), threads > 0 ? "\nparallel/maxnthreads = " + threads : ""));
-            }
+            s.SetSolverSpecificParameters(SolverParams(env, solver));
             s.EnableOutput(output);
             s.Solve(h);
             return s;
@@ -174,7 +169,8 @@ namespace ILOG.SELVATO
 
         // The parameters Optimize hands to the package.
         private static readonly int[] _usedParams = { CPX_PARAM_TILIM, CPX_PARAM_EPGAP, CPX_PARAM_EPAGAP,
-                                                      CPX_PARAM_THREADS, CPX_PARAM_SIMDISPLAY, CPX_PARAM_MIPDISPLAY };
+                                                      CPX_PARAM_THREADS, CPX_PARAM_SIMDISPLAY, CPX_PARAM_MIPDISPLAY,
+                                                      CPX_PARAM_PREIND, CPX_PARAM_LPMETHOD, CPX_PARAM_CUTPASS };
 
         internal static int CPXlpopt(IntPtr env, IntPtr lp)
         {

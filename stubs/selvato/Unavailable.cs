@@ -567,16 +567,5 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXmultiobjopt");
         }
 
-        // ---- tuning
-
-        internal static int CPXtuneparam(IntPtr env, IntPtr lp, int a3, int[] a4, int[] a5, int a6, int[] a7, double[] a8, int a9, int[] a10, byte[][] a11, int[] a12)
-        {
-            return NotInStandIn("CPXtuneparam");
-        }
-
-        internal static int CPXtuneparamprobset(IntPtr env, int a2, byte[][] a3, byte[][] a4, int a5, int[] a6, int[] a7, int a8, int[] a9, double[] a10, int a11, int[] a12, byte[][] a13, int[] a14)
-        {
-            return NotInStandIn("CPXtuneparamprobset");
-        }
     }
 }

@@ -78,4 +78,30 @@ public class AnalysisTests
             Assert.Equal(new[] { -1e20, 4, 1, 6 }, Round(new[] { a[0], b[0], d[0], e[0] }));
         }
     }
+
+    // A covering LP that the dual simplex solves in fewer iterations than GLOP's default.
+    [Fact]
+    public void TunesTheSimplexMethod()
+    {
+        string f = Path.Combine(Path.GetTempPath(), "selvato-tune.lp");
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar[] x = m.NumVarArray(6, 0, 100);
+            for (int i = 0; i < 4; i++)
+                m.AddGe(m.ScalProd(Enumerable.Range(0, 6).Select(j => (2.0 * i + 3 * j) % 7 + 1).ToArray(), x), 10 + 5 * i);
+            m.AddMinimize(m.ScalProd(Enumerable.Range(0, 6).Select(j => 2.0 * j % 5 + 1).ToArray(), x));
+            Assert.Equal(Selvato.TuningStatus.Complete, m.TuneParam());
+            Assert.Equal(2, m.GetParam(Selvato.IntParam.RootAlg));
+            Selvato.ParameterSet primal = m.GetParameterSet();
+            primal.Clear();
+            primal.SetParam(Selvato.IntParam.RootAlg, 1);
+            m.TuneParam(primal);
+            Assert.Equal(1, m.GetParam(Selvato.IntParam.RootAlg));
+            m.ExportModel(f);
+            m.SetDefaults();
+            Assert.Equal(Selvato.TuningStatus.Complete, m.TuneParam(new[] { f }));
+            Assert.Equal(2, m.GetParam(Selvato.IntParam.RootAlg));
+        }
+        File.Delete(f);
+    }
 }
