@@ -635,24 +635,16 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        internal static int CPXEgetnumprios(IntPtr env, IntPtr lp)
-        {
-            SelvatoProblem p = Prob(lp);
-            int n = 0;
-            if (p != null)
-                foreach (SelvatoColumn c in p.Cols)
-                    if (c.InOrder)
-                        n++;
-            return n;
-        }
-
         internal static int CPXgetorder(IntPtr env, IntPtr lp, int[] cnt_p, int[] indices, int[] priority,
                                         int[] direction, int ordspace, int[] surplus_p)
         {
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
-            int n = CPXEgetnumprios(env, lp);
+            int n = 0;
+            foreach (SelvatoColumn c in p.Cols)
+                if (c.InOrder)
+                    n++;
             if (n == 0)
                 return CPXERR_NO_ORDER;
             surplus_p[0] = ordspace - n;

@@ -540,32 +540,5 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetqconstrdslack");
         }
 
-        // ---- multi-objective solve
-
-        internal static int CPXmultiobjgetdblinfo(IntPtr env, IntPtr lp, int a3, double[] a4, int a5)
-        {
-            return NotInStandIn("CPXmultiobjgetdblinfo");
-        }
-
-        internal static int CPXmultiobjgetintinfo(IntPtr env, IntPtr lp, int a3, int[] a4, int a5)
-        {
-            return NotInStandIn("CPXmultiobjgetintinfo");
-        }
-
-        internal static int CPXmultiobjgetlonginfo(IntPtr env, IntPtr lp, int a3, long[] a4, int a5)
-        {
-            return NotInStandIn("CPXmultiobjgetlonginfo");
-        }
-
-        internal static int CPXmultiobjgetnumsolves(IntPtr env, IntPtr lp)
-        {
-            return 0;
-        }
-
-        internal static int CPXmultiobjopt(IntPtr env, IntPtr lp, IntPtr[] a3)
-        {
-            return NotInStandIn("CPXmultiobjopt");
-        }
-
     }
 }

@@ -104,4 +104,27 @@ public class AnalysisTests
         }
         File.Delete(f);
     }
+
+    // Maximize x + y first, then, keeping it within 1 of its optimum 10, x - 2y; a parameter set per priority.
+    [Fact]
+    public void SolvesObjectivesByPriority()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 8, "x"), y = m.NumVar(0, 8, "y");
+            m.AddLe(m.Sum(x, y), 10);
+            m.AddLe(m.Diff(x, y), 6);
+            m.Add(m.Maximize(m.StaticLex(new INumExpr[] { m.Sum(x, y), m.Diff(x, m.Prod(2, y)) }, null, new[] { 2, 1 },
+                                         new[] { 1.0, 0 }, null, "lex")));
+            Selvato.ParameterSet[] sets = { m.GetParameterSet(), null };
+            sets[0].SetParam(Selvato.Param.Preprocessing.Presolve, false);
+            Assert.True(m.Solve(sets));
+            Assert.Equal(Selvato.SelvatoStatus.MultiObjOptimal, m.GetSelvatoStatus());
+            Assert.Equal(new[] { 7.5, 1.5 }, Round(m.GetValues(new[] { x, y })));
+            Assert.Equal(9, m.GetObjValue(), 6);
+            Assert.Equal(2, m.GetMultiObjNsolves());
+            Assert.Equal(new[] { 2, 1 }, new[] { m.GetMultiObjInfo(Selvato.MultiObjIntInfo.MultiObjPriority, 0), m.GetMultiObjInfo(Selvato.MultiObjIntInfo.MultiObjPriority, 1) });
+            Assert.Equal(new[] { 10.0, 4.5 }, Round(new[] { m.GetMultiObjInfo(Selvato.MultiObjNumInfo.MultiObjObjValue, 0), m.GetMultiObjInfo(Selvato.MultiObjNumInfo.MultiObjObjValue, 1) }));
+        }
+    }
 }

@@ -56,6 +56,26 @@ namespace ILOG.SELVATO {
         return new CpxMultiCriterionExpr(criteria, weights, priorities, absTols, relTols, name);
       }
 
+      /// <summary>Returns the number of solves of the last multi-objective optimization.</summary>
+      public virtual int GetMultiObjNsolves() {
+        return _cplexi.GetMultiObjNsolves();
+      }
+
+      /// <summary>Returns integer information about a solve of the last multi-objective optimization.</summary>
+      public virtual int GetMultiObjInfo(MultiObjIntInfo what, int subprob) {
+        return _cplexi.GetMultiObjIntInfo(what.GetValue(), subprob);
+      }
+
+      /// <summary>Returns long information about a solve of the last multi-objective optimization.</summary>
+      public virtual long GetMultiObjInfo(MultiObjLongInfo what, int subprob) {
+        return _cplexi.GetMultiObjLongInfo(what.GetValue(), subprob);
+      }
+
+      /// <summary>Returns numeric information about a solve of the last multi-objective optimization.</summary>
+      public virtual double GetMultiObjInfo(MultiObjNumInfo what, int subprob) {
+        return _cplexi.GetMultiObjNumInfo(what.GetValue(), subprob);
+      }
+
       /// <summary>
       /// The solution status of the last optimization.
       /// </summary>
