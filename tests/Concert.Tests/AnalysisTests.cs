@@ -127,4 +127,94 @@ public class AnalysisTests
             Assert.Equal(new[] { 10.0, 4.5 }, Round(new[] { m.GetMultiObjInfo(Selvato.MultiObjNumInfo.MultiObjObjValue, 0), m.GetMultiObjInfo(Selvato.MultiObjNumInfo.MultiObjObjValue, 1) }));
         }
     }
+
+    // c1: x <= 1 conflicts with c2: x >= 2 and with c3: x >= 3: low preferences leave the conflict first,
+    // preference 0 keeps a constraint in it, a negative one drops it; without conflict there is nothing to get.
+    [Fact]
+    public void ConflictsFollowThePreferences()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x");
+            IConstraint[] c = { m.AddLe(x, 1), m.AddGe(x, 2), m.AddGe(x, 3) };
+            Selvato.ConflictStatus member = Selvato.ConflictStatus.Member, excluded = Selvato.ConflictStatus.Excluded;
+            Assert.True(m.RefineConflict(c, new double[] { 1, 1, 2 }));
+            Assert.Equal(new[] { member, excluded, member }, m.GetConflict(c));
+            Assert.True(m.RefineConflict(c, new double[] { 1, 2, 1 }));
+            Assert.Equal(new[] { member, member, excluded }, m.GetConflict(c));
+            Assert.True(m.RefineConflict(c, new double[] { 1, 0, 2 }));
+            Assert.Equal(new[] { member, member, excluded }, m.GetConflict(c));
+            Assert.False(m.RefineConflict(c, new double[] { -1, 1, 1 }));
+            Assert.Throws<CpxException>(() => m.GetConflict(c));
+        }
+    }
+
+    // c1: x >= 4, c2: y >= 4 (preference 1) and c3: x + y <= 2 (weight 1.5): relaxing the two costs 6 in
+    // amount but 2 in groups, relaxing c3 costs 9 in amount but 1.5 in groups; the Opt modes minimize x + y;
+    // squares balance 2.25^2 + 2.25^2 + 1.5 * 1.5^2.
+    [Fact]
+    public void RelaxesByTheMeasureOfTheMode()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x"), y = m.NumVar(0, 10, "y");
+            IConstraint[] c = { m.AddGe(x, 4), m.AddGe(y, 4), m.AddLe(m.Sum(x, y), 2) };
+            m.AddMinimize(m.Sum(x, y));
+            double[] prefs = { 1, 1, 1 / 1.5 };
+            m.SetParam(Selvato.Param.Feasopt.Mode, Selvato.Relaxation.OptSum);
+            Assert.True(m.FeasOpt(c, prefs));
+            double[] inf = m.GetInfeasibilities(c);
+            Assert.Equal(new[] { -6.0, 0.0 }, new[] { Math.Round(inf[0] + inf[1], 4), inf[2] });
+            Assert.Equal(Selvato.SelvatoStatus.OptimalRelaxedSum, m.GetSelvatoStatus());
+            m.SetParam(Selvato.Param.Feasopt.Mode, Selvato.Relaxation.OptInf);
+            Assert.True(m.FeasOpt(c, prefs));
+            Assert.Equal(new[] { 0.0, 0.0, 6.0 }, Round(m.GetInfeasibilities(c)));
+            Assert.Equal(8, m.GetObjValue(), 6);
+            m.SetParam(Selvato.Param.Feasopt.Mode, Selvato.Relaxation.MinQuad);
+            Assert.True(m.FeasOpt(c, prefs));
+            Assert.Equal(new[] { -2.25, -2.25, 1.5 }, m.GetInfeasibilities(c).Select(d => Math.Round(d, 2)));
+            Assert.False(m.FeasOpt(new IConstraint[] { c[0] }, new double[] { 1 }));
+        }
+    }
+
+    // The same LP minimizing -3x - 2y: ranges in the minimization's terms; a MIP has none.
+    [Fact]
+    public void SensitivityKeepsTheSenseAndNeedsAnLP()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar[] v = { m.NumVar(0, 10, "x"), m.NumVar(0, double.MaxValue, "y") };
+            m.AddLe(m.Sum(v[0], v[1]), 4);
+            m.AddLe(m.Sum(v[0], m.Prod(3, v[1])), 6);
+            m.AddGe(m.Diff(v[0], v[1]), 1);
+            m.AddMinimize(m.Sum(m.Prod(-3, v[0]), m.Prod(-2, v[1])));
+            Assert.True(m.Solve());
+            double[] a = new double[2], b = new double[2];
+            m.GetObjSA(a, b, v);
+            Assert.Equal(new[] { -1e20, -3, -2, 1e20 }, Round(new[] { a[0], a[1], b[0], b[1] }));
+            m.Add(m.Conversion(v[1], NumVarType.Int));
+            Assert.True(m.Solve());
+            Assert.Throws<CpxException>(() => m.GetObjSA(a, b, v));
+        }
+    }
+
+    // min x (weight 1) + 2y (weight 2) first, within half of its optimum 4; then min x - y.
+    [Fact]
+    public void BlendsObjectivesOfAPriorityAndReportsInfeasibility()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x"), y = m.NumVar(0, 10, "y");
+            m.AddGe(m.Sum(x, y), 4);
+            m.Add(m.Minimize(m.StaticLex(new INumExpr[] { x, y, m.Diff(x, y) }, new double[] { 1, 2, 1 }, new[] { 1, 1, 0 },
+                                         null, new[] { 0.5, 0.5, 0 }, null)));
+            Assert.True(m.Solve());
+            Assert.Equal(new[] { 2.0, 2.0 }, Round(m.GetValues(new[] { x, y })));
+            Assert.Equal(2, m.GetObjValue(), 6);
+            Assert.Throws<ILOG.Concert.Exception>(() => m.Solve(new Selvato.ParameterSet[3]));
+            m.AddLe(m.Sum(x, y), 1);
+            Assert.False(m.Solve());
+            Assert.Equal(Selvato.SelvatoStatus.MultiObjInfeasible, m.GetSelvatoStatus());
+        }
+    }
 }
