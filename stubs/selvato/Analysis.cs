@@ -48,14 +48,19 @@ namespace ILOG.SELVATO
             v.Cols.AddRange(Cols);
             foreach (DictionaryEntry e in Quad)
                 v.Quad[e.Key] = e.Value;
-            foreach (IList l in new IList[] { Rows, QConstrs, Soss, Indicators, GConstrs }) {
-                IList to = l == Rows ? v.Rows : l == QConstrs ? v.QConstrs : l == Soss ? v.Soss
-                         : l == Indicators ? (IList)v.Indicators : v.GConstrs;
-                foreach (object o in l)
-                    if (drop == null || !drop.ContainsKey(o))
-                        to.Add(o);
-            }
+            Keep(Rows, v.Rows, drop);
+            Keep(QConstrs, v.QConstrs, drop);
+            Keep(Soss, v.Soss, drop);
+            Keep(Indicators, v.Indicators, drop);
+            Keep(GConstrs, v.GConstrs, drop);
             return v;
+        }
+
+        private static void Keep(ArrayList from, ArrayList to, Hashtable drop)
+        {
+            foreach (object o in from)
+                if (drop == null || !drop.ContainsKey(o))
+                    to.Add(o);
         }
     }
 

@@ -123,7 +123,7 @@ namespace ILOG.SELVATO
                 s.Conflict = groups;
             }
             p.Soln = s;
-            Message(p.Env, CPX_PARAM_CONFLICTDISPLAY, s.Conflict == null ? "the model is feasible, no conflict."
+            Message(env, CPX_PARAM_CONFLICTDISPLAY, s.Conflict == null ? "the model is feasible, no conflict."
                     : "conflict of " + (groups.Count - dropped.Count) + " of " + groups.Count + " groups.");
             return 0;
         }

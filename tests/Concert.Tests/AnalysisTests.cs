@@ -1,3 +1,4 @@
+#pragma warning disable CS0618 // Selvato.IntParam.RootAlg: the Param tree has no LP method
 using System;
 using System.IO;
 using System.Linq;
