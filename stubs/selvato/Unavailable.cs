@@ -1,9 +1,9 @@
 // Stands in for the native SELVATO callable library: the entry points of the
 // parts of the engine the stand-in does not provide (yet): basis, presolve and
-// pivoting, infeasibilities, other files, MIP starts, cuts, the solution pool,
-// sensitivity analysis, conflict refiner, feasopt, multi-objective solves,
-// tuning and annotations. They answer CPXERR_NOT_IN_STANDIN; counters answer
-// 0, as the package reports no such counts.
+// pivoting, infeasibilities of other than rows and columns, other files, MIP
+// starts, cuts, the solution pool and annotations. They answer
+// CPXERR_NOT_IN_STANDIN; counters answer 0, as the package reports no such
+// counts.
 using System;
 
 namespace ILOG.SELVATO
