@@ -32,7 +32,10 @@ namespace ILOG.SELVATO
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
-            if (CPXEgetnumprios(env, lp) == 0)
+            bool any = false;
+            foreach (SelvatoColumn c in p.Cols)
+                any |= c.InOrder;
+            if (!any)
                 return CPXERR_NO_ORDER;
             StringBuilder b = new StringBuilder("NAME          " + (p.Name ?? "") + "\n");
             foreach (SelvatoColumn c in p.Cols)

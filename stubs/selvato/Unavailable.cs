@@ -1,9 +1,9 @@
 // Stands in for the native SELVATO callable library: the entry points of the
 // parts of the engine the stand-in does not provide (yet): basis, presolve and
-// pivoting, infeasibilities, other files, MIP starts, cuts, the solution pool,
-// sensitivity analysis, conflict refiner, feasopt, multi-objective solves,
-// tuning and annotations. They answer CPXERR_NOT_IN_STANDIN; counters answer
-// 0, as the package reports no such counts.
+// pivoting, infeasibilities of other than rows and columns, other files, MIP
+// starts, cuts, the solution pool and annotations. They answer
+// CPXERR_NOT_IN_STANDIN; counters answer 0, as the package reports no such
+// counts.
 using System;
 
 namespace ILOG.SELVATO
@@ -132,18 +132,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXqpindefcertificate");
         }
 
-        // ---- feasopt
-
-        internal static int CPXEfeasopt(IntPtr env, IntPtr lp, double[] a3, double[] a4, double[] a5, double[] a6, double[] a7)
-        {
-            return NotInStandIn("CPXEfeasopt");
-        }
-
-        internal static int CPXfeasoptext(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, int[] a6, int[] a7, byte[] a8)
-        {
-            return NotInStandIn("CPXfeasoptext");
-        }
-
         // ---- solution pool and populate
 
         internal static int CPXEgetsolnpoolfilter(IntPtr env, IntPtr lp, int[] a3, double[] a4, double[] a5, double[] a6, int[] a7, double[] a8, double[] a9, int a10, int[] a11, int a12)
@@ -231,28 +219,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXsolwritesolnpoolall");
         }
 
-        // ---- sensitivity analysis
-
-        internal static int CPXErangesa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6, double[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXErangesa");
-        }
-
-        internal static int CPXboundsa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6, double[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXboundsa");
-        }
-
-        internal static int CPXobjsa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6)
-        {
-            return NotInStandIn("CPXobjsa");
-        }
-
-        internal static int CPXrhssa(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, double[] a6)
-        {
-            return NotInStandIn("CPXrhssa");
-        }
-
         // ---- network names
 
         internal static unsafe int CPXNETgetarcname_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)
@@ -288,11 +254,6 @@ namespace ILOG.SELVATO
         }
 
         // ---- other files
-
-        internal static int CPXclpwrite(IntPtr env, IntPtr lp, byte[] a3)
-        {
-            return NotInStandIn("CPXclpwrite");
-        }
 
         internal static int CPXfltwrite(IntPtr env, IntPtr lp, byte[] a3)
         {
@@ -393,28 +354,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXsetlongannotations");
         }
 
-        // ---- conflict refiner
-
-        internal static int CPXgetconflict(IntPtr env, IntPtr lp, int[] a3, int[] a4, int[] a5, int[] a6, int[] a7, int[] a8, int[] a9)
-        {
-            return NotInStandIn("CPXgetconflict");
-        }
-
-        internal static int CPXgetconflictext(IntPtr env, IntPtr lp, int[] a3, int a4, int a5)
-        {
-            return NotInStandIn("CPXgetconflictext");
-        }
-
-        internal static int CPXrefineconflictext(IntPtr env, IntPtr lp, int a3, int a4, double[] a5, int[] a6, int[] a7, byte[] a8)
-        {
-            return NotInStandIn("CPXrefineconflictext");
-        }
-
-        internal static int CPXrefinemipstartconflictext(IntPtr env, IntPtr lp, int a3, int a4, int a5, double[] a6, int[] a7, int[] a8, byte[] a9)
-        {
-            return NotInStandIn("CPXrefinemipstartconflictext");
-        }
-
         // ---- quadratic constraints: solution
 
         internal static int CPXgetqconstrdslack(IntPtr env, IntPtr lp, int a3, int[] a4, int[] a5, double[] a6, int a7, int[] a8)
@@ -422,43 +361,5 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetqconstrdslack");
         }
 
-        // ---- multi-objective solve
-
-        internal static int CPXmultiobjgetdblinfo(IntPtr env, IntPtr lp, int a3, double[] a4, int a5)
-        {
-            return NotInStandIn("CPXmultiobjgetdblinfo");
-        }
-
-        internal static int CPXmultiobjgetintinfo(IntPtr env, IntPtr lp, int a3, int[] a4, int a5)
-        {
-            return NotInStandIn("CPXmultiobjgetintinfo");
-        }
-
-        internal static int CPXmultiobjgetlonginfo(IntPtr env, IntPtr lp, int a3, long[] a4, int a5)
-        {
-            return NotInStandIn("CPXmultiobjgetlonginfo");
-        }
-
-        internal static int CPXmultiobjgetnumsolves(IntPtr env, IntPtr lp)
-        {
-            return 0;
-        }
-
-        internal static int CPXmultiobjopt(IntPtr env, IntPtr lp, IntPtr[] a3)
-        {
-            return NotInStandIn("CPXmultiobjopt");
-        }
-
-        // ---- tuning
-
-        internal static int CPXtuneparam(IntPtr env, IntPtr lp, int a3, int[] a4, int[] a5, int a6, int[] a7, double[] a8, int a9, int[] a10, byte[][] a11, int[] a12)
-        {
-            return NotInStandIn("CPXtuneparam");
-        }
-
-        internal static int CPXtuneparamprobset(IntPtr env, int a2, byte[][] a3, byte[][] a4, int a5, int[] a6, int[] a7, int a8, int[] a9, double[] a10, int a11, int[] a12, byte[][] a13, int[] a14)
-        {
-            return NotInStandIn("CPXtuneparamprobset");
-        }
     }
 }
