@@ -1,7 +1,7 @@
 // Stands in for the native SELVATO callable library: the entry points of the
-// parts of the engine the stand-in does not provide (yet): basis, presolve and
-// pivoting, infeasibilities of other than rows and columns, other files, MIP
-// starts, cuts, the solution pool and annotations. They answer
+// parts of the engine the stand-in does not provide: presolve and pivoting,
+// rays and Farkas certificates, the solution pool and populate, network names,
+// protected columns, LP start values and annotations. They answer
 // CPXERR_NOT_IN_STANDIN; counters answer 0, as the package reports no such
 // counts.
 using System;
