@@ -45,6 +45,21 @@ public class AnalysisTests
     }
 
     [Fact]
+    public void RefinesTheConflictOfAMIPStart()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            IIntVar x = m.IntVar(0, 10, "x"), y = m.IntVar(2, 10, "y");
+            IConstraint[] cts = { m.AddLe(m.Sum(x, y), 4, "c1"), m.AddLe(m.Diff(x, y), 10, "c2"), m.LowerBound(y) };
+            m.AddMaximize(m.Sum(x, y));
+            m.AddMIPStart(new INumVar[] { x }, new[] { 3.0 });
+            Assert.True(m.RefineMIPStartConflict(0, cts, new double[] { 1, 1, 1 }));
+            Selvato.ConflictStatus member = Selvato.ConflictStatus.Member, excluded = Selvato.ConflictStatus.Excluded;
+            Assert.Equal(new[] { member, excluded, member }, m.GetConflict(cts));
+        }
+    }
+
+    [Fact]
     public void RelaxesAnInfeasibleModel()
     {
         INumVar x, y; IConstraint[] cts;
