@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Remoting.Messaging;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ILOG.Views.Internal.Util;
 using ILOG.Views.Gantt.Data;
 
 namespace ILOG.Views.Gantt.Windows.Forms

@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Collections;
 using System.ComponentModel.Design.Serialization;
 
-using ILOG.Diagnostics;
 using ILOG.Views;
 using ILOG.Views.Gantt.Data;
 

@@ -4,6 +4,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
     {
         Simple,
         Cascade,
-        Pretty
+        Pretty,
+        Sequential
     }
 }

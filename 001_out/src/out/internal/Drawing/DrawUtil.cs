@@ -79,6 +79,16 @@ namespace ILOG.Views.Internal.Drawing
         }
 
         /// <summary>
+        /// Returns the smallest integer rectangle that contains the given rectangle.
+        /// </summary>
+        internal static Rectangle CropRectangle(RectangleF rect)
+        {
+            int left = (int)Math.Floor(rect.Left);
+            int top = (int)Math.Floor(rect.Top);
+            return new Rectangle(left, top, (int)Math.Ceiling(rect.Right) - left, (int)Math.Ceiling(rect.Bottom) - top);
+        }
+
+        /// <summary>
         /// Converts a horizontal string alignment to the flags of TextRenderer.
         /// </summary>
         internal static TextFormatFlags ConvertTextAlignForGDI(StringAlignment alignment, bool rightToLeft)
