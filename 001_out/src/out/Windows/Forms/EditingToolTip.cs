@@ -91,8 +91,13 @@ namespace ILOG.Views.Gantt.Windows.Forms
             Show();
         }
 
+        // A tooltip shows over the form of its control.
         private static void Show()
         {
+            if (_owner.FindForm() == null)
+            {
+                return;
+            }
             int lines = _text.Split('\n').Length;
             _toolTip.Show(_text, _owner, _location.X, _location.Y - lines * _owner.Font.Height - 8);
         }

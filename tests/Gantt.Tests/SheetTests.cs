@@ -1,0 +1,342 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using ILOG.Views.Gantt;
+using ILOG.Views.Gantt.Data;
+using ILOG.Views.Gantt.Windows.Forms;
+using ILOG.Views.Windows.Forms;
+using Xunit;
+
+namespace Gantt.Tests
+{
+    // The sheets are created behind the licence check, through their internal constructors.
+    // Their rows come from a tree table over the model, the row controller the tables are made of.
+    public class SheetTests : IDisposable
+    {
+        class Rows : TreeTable, IActivityRowController, IResourceRowController, IReservationRowController
+        {
+            public Rows(IGanttModel model, ICollection roots, string children) : base(false)
+            {
+                GanttModel = model;
+                TreeModel = new DefaultTreeModel(roots, children);
+            }
+            public event EventHandler GanttModelChanged { add { } remove { } }
+            public event EventHandler GanttModelChanging { add { } remove { } }
+            public IGanttModel GanttModel { get; set; }
+            public IActivity GetActivityAt(int i) { return (IActivity)GetValueAt(i); }
+            public IResource GetResourceAt(int i) { return (IResource)GetValueAt(i); }
+            public IReservation GetReservationAt(int i) { return (IReservation)GetValueAt(i); }
+            public IActivity GetCurrentActivity() { return null; }
+            public IResource GetCurrentResource() { return null; }
+            public IReservation GetCurrentReservation() { return null; }
+            public IActivity[] GetSelectedActivities() { return null; }
+            public IResource[] GetSelectedResources() { return null; }
+            public IReservation[] GetSelectedReservations() { return null; }
+        }
+
+        class Activities : ActivitySheet
+        {
+            public Activities() : base(false) { }
+            public void Drag(Point from, Point to)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, from.X + (to.Y == from.Y ? 8 : 0), from.Y + (to.Y == from.Y ? 0 : 8), 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+            }
+        }
+
+        class Schedule : ScheduleSheet
+        {
+            public Schedule() : base(false) { }
+            public void Drag(Point from, Point to)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, from.X + 8, from.Y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+            }
+        }
+
+        static readonly DateTime D0 = new DateTime(2024, 1, 1);
+        readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
+        readonly SimpleGanttModel _model = new SimpleGanttModel();
+        readonly IActivity a, b, m, s, c;
+        readonly IConstraint _ab;
+        readonly List<IDisposable> _controls = new List<IDisposable>();
+
+        public SheetTests()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            a = Act("A", 0, 1);
+            b = Act("B", 2, 1);
+            m = Act("M", 1, 0);
+            m.Milestone = true;
+            s = Act("S", 0, 0);
+            c = Act("C", 1, 2, s.ChildActivities);
+            _ab = _model.NewConstraint(a, b, ConstraintType.EndToStart);
+            _model.Constraints.Add(_ab);
+        }
+
+        public void Dispose()
+        {
+            _controls.ForEach(x => x.Dispose());
+            Thread.CurrentThread.CurrentCulture = _culture;
+        }
+
+        IActivity Act(string id, int startDay, double days, IActivityCollection into = null)
+        {
+            IActivity x = _model.NewActivity();
+            x.ID = x.Name = id;
+            x.TimeInterval = new DateTimeInterval(D0.AddDays(startDay), TimeSpan.FromDays(days));
+            (into ?? _model.Activities).Add(x);
+            return x;
+        }
+
+        T Show<T>(T sheet, ICollection roots, string children) where T : GanttSheet
+        {
+            Rows rows = new Rows(_model, roots, children) { Height = 400 };
+            _controls.Add(sheet);
+            _controls.Add(rows);
+            sheet.Size = new Size(420, 300);
+            sheet.CreateControl();
+            sheet.RowController = (IGanttRowController)rows;
+            sheet.SetTimeInterval(D0, D0.AddDays(4));
+            return sheet;
+        }
+
+        static Point Center(RectangleF r)
+        {
+            return new Point((int)(r.X + r.Width / 2), (int)(r.Y + r.Height / 2));
+        }
+
+        [Fact]
+        public void ActivitySheetDrawsTheTableRowsWithTheBarsOfTheirStyles()
+        {
+            Assert.Throws<LicenseException>(() => new ActivitySheet());
+            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
+            Rows rows = (Rows)sheet.RowController;
+            Assert.Equal(new[] { a, b, m, s, c }, Enumerable.Range(0, sheet.RowCount).Select(sheet.GetActivityAt));
+            rows.CollapseRow(3);
+            Assert.Equal(4, sheet.RowCount);
+            Assert.Equal(-1, sheet.GetRowIndex(c));
+            rows.ExpandRow(s);
+            Assert.Equal(4, sheet.GetRowIndex(c));
+            Assert.Equal(sheet.GetRowPosition(3) + rows.GetRowHeight(3), sheet.GetRowPosition(4));
+
+            // the bar runs from the location of the start to the location of the end
+            RectangleF bar = sheet.GetActivityBarBounds(a);
+            Assert.Equal(sheet.GetLocation(a.StartTime), bar.X);
+            Assert.Equal(sheet.GetLocation(a.EndTime), bar.Right);
+            Assert.InRange(bar.Width, sheet.TimeRectangle.Width / 4 - 1, sheet.TimeRectangle.Width / 4 + 1);
+            Assert.Equal(sheet.GetRowPosition(0) + 2, bar.Y);
+            Assert.Equal(sheet.ActivityBarHeight, bar.Height);
+            a.StartTime = D0.AddHours(12);
+            Assert.Equal(sheet.GetLocation(D0.AddHours(12)), sheet.GetActivityBarBounds(a).X);
+
+            // the styles are chosen by their filters
+            Func<IActivity, string> styles = x => string.Join(",", sheet.GetActivityBarStyles(x).Cast<ActivityBarStyle>().Select(y => y.Name));
+            Assert.Equal("Activity,Progress", styles(a));
+            Assert.Equal("Summary", styles(s));
+            Assert.Equal("Milestone", styles(m));
+            Assert.InRange(Center(sheet.GetActivityBarBounds(m)).X, sheet.GetLocation(m.StartTime) - 1, sheet.GetLocation(m.StartTime) + 1);
+            ActivityBarStyle late = new ActivityBarStyle { Name = "Late", StyleFor = "Name == 'B'" };
+            sheet.ActivityBarStyles.Add(late);
+            Assert.Equal("Activity,Progress,Late", styles(b));
+            Assert.Equal("Activity,Progress", styles(a));
+        }
+
+        [Fact]
+        public void HitTestingFindsTheActivityTheConstraintOrTheDate()
+        {
+            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
+            RectangleF barA = sheet.GetActivityBarBounds(a), barB = sheet.GetActivityBarBounds(b);
+            GanttSheet.HitTestInfo hit = sheet.HitTest(Center(barA));
+            Assert.Equal(GanttSheet.HitTestType.Activity, hit.Type);
+            Assert.Same(a, hit.Activity);
+            Assert.Equal(ActivityBarStyle.HitTestType.Bar, hit.StyleInfo.Type);
+            Assert.Equal(0, hit.Row);
+            Assert.Equal(sheet.GetTime(Center(barA).X), hit.Date);
+            Assert.Equal(ActivityBarStyle.HitTestType.End, sheet.HitTest(new Point((int)barA.Right - 1, Center(barA).Y)).StyleInfo.Type);
+
+            // the link leaves the end of A at its middle and goes to the start of B
+            RectangleF link = sheet.GetConstraintBounds(_ab);
+            Assert.True(link.Contains(barA) && link.Contains(barB));
+            hit = sheet.HitTest(new Point((int)(barA.Right + barB.X) / 2, (int)(barA.Y + Math.Floor(barA.Height / 2))));
+            Assert.Equal(GanttSheet.HitTestType.Constraint, hit.Type);
+            Assert.Same(_ab, hit.Constraint);
+            sheet.ConstraintLinkStyle = ConstraintLinkStyle.None;
+            Assert.Equal(GanttSheet.HitTestType.None, sheet.HitTest(new Point((int)(barA.Right + barB.X) / 2, Center(barA).Y)).Type);
+
+            hit = sheet.HitTest(new Point(Center(barB).X, Center(barA).Y));
+            Assert.Equal(GanttSheet.HitTestType.None, hit.Type);
+            Assert.InRange(hit.Date, D0.AddDays(2), D0.AddDays(3));
+            Assert.Equal(-1, sheet.HitTest(new Point(10, sheet.GetRowPosition(5) + 5)).Row);
+        }
+
+        [Fact]
+        public void DraggingABarMovesOrResizesTheActivitySnappedAfterBeforeEditActivity()
+        {
+            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
+            List<string> log = new List<string>();
+            sheet.BeforeEditActivity += (o, e) => log.Add(e.Action + " " + e.Activity.ID);
+            float day = (float)(sheet.GetLocation(D0.AddDays(1)) - sheet.GetLocation(D0));
+            Point p = Center(sheet.GetActivityBarBounds(a));
+            sheet.Drag(p, new Point(p.X + (int)(day * 0.7), p.Y));
+            Assert.Equal(0, a.StartTime.Minute);
+            Assert.InRange(a.StartTime, D0.AddHours(15), D0.AddHours(18));
+            Assert.Equal(TimeSpan.FromDays(1), a.Duration);
+            Assert.Equal("FromAndToProperties A", log.Last());
+
+            sheet.SnapUnit = TimeUnit.Day;
+            RectangleF bar = sheet.GetActivityBarBounds(b);
+            sheet.Drag(new Point((int)bar.Right - 1, Center(bar).Y), new Point((int)(bar.Right + day * 0.6), Center(bar).Y));
+            Assert.Equal(new DateTimeInterval(D0.AddDays(2), D0.AddDays(4)), b.TimeInterval);
+            Assert.Equal("ToProperty B", log.Last());
+
+            BeforeEditActivityEventHandler cancel = (o, e) => e.Cancel = true;
+            sheet.BeforeEditActivity += cancel;
+            p = Center(sheet.GetActivityBarBounds(b));
+            sheet.Drag(p, new Point(p.X + (int)day, p.Y));
+            Assert.Equal(D0.AddDays(2), b.StartTime);
+            sheet.BeforeEditActivity -= cancel;
+
+            // without instant editing, a ghost follows the mouse and the times change at the end;
+            // a vertical drag links the bar to the one under the mouse
+            sheet.InstantEditing = false;
+            sheet.Drag(p, new Point(p.X + (int)day, p.Y));
+            Assert.Equal(D0.AddDays(3), b.StartTime);
+            sheet.BeforeCreateConstraint += (o, e) => e.ConstraintType = ConstraintType.StartToStart;
+            sheet.SetTimeInterval(D0, D0.AddDays(5));
+            p = Center(sheet.GetActivityBarBounds(b));
+            sheet.Drag(p, Center(sheet.GetActivityBarBounds(c)));
+            Assert.Equal(ConstraintType.StartToStart, _model.FindConstraint("B", "C").Type);
+            sheet.QueryActivityEditable += (o, e) => e.Editable = e.Activity != b;
+            sheet.Drag(p, new Point(p.X + (int)day, p.Y));
+            Assert.Equal(D0.AddDays(3), b.StartTime);
+        }
+
+        [Fact]
+        public void ScheduleSheetStacksTheReservationsOfEachResourceRow()
+        {
+            IResource r1 = _model.NewResource(), r2 = _model.NewResource();
+            r1.ID = "R1";
+            r2.ID = "R2";
+            _model.Resources.Add(r1);
+            _model.Resources.Add(r2);
+            IReservation ra = Reserve(a, r1), rc = Reserve(c, r1), rb = Reserve(b, r1), rm = Reserve(m, r2);
+            Schedule sheet = Show(new Schedule(), _model.Resources.ToList(), "ChildResources");
+            sheet.SetRowHeight(0, 60);
+            Func<IReservation, float> y = x => sheet.GetActivityBarBounds(x).Y;
+            Assert.Equal(y(ra), y(rc));
+            Assert.True(y(rb) > y(ra));
+            Assert.Equal(sheet.GetLocation(c.StartTime), sheet.GetActivityBarBounds(rc).X);
+            GanttSheet.HitTestInfo hit = sheet.HitTest(Center(sheet.GetActivityBarBounds(rc)));
+            Assert.Equal(GanttSheet.HitTestType.Reservation, hit.Type);
+            Assert.Same(rc, hit.Reservation);
+
+            sheet.ActivityLayoutStyle = ActivityLayoutStyle.Sequential;
+            Assert.Equal(y(ra), y(rb));
+            sheet.RowLayoutStyle += (o, e) => e.ActivityLayoutStyle = e.Resource == r1 ? ActivityLayoutStyle.Pretty : ActivityLayoutStyle.Sequential;
+            sheet.ReLayoutRows();
+            Assert.True(y(rb) > y(ra));
+
+            // z-order then free layout from the events
+            List<string> order = new List<string>();
+            sheet.QueryReservationZOrder += (o, e) => e.ZOrder = e.Reservation == ra ? 1 : 0;
+            sheet.LayoutReservations += (o, e) =>
+            {
+                order.Add(string.Join(",", e.Reservations.Cast<IReservation>().Select((x, i) => x.Activity.ID + e.GetZOrder(i))));
+                if (e.Resource == r1) e.SetYPosition(0, 30);
+            };
+            sheet.ReLayoutRows();
+            Assert.Equal(sheet.GetRowPosition(0) + 32, y(ra));
+            Assert.Equal("A1,C0,B0", order[0]);
+
+            // dragging a bar to another row moves the reservation to that resource
+            sheet.MoveReservationMode = MoveReservationMode.Free;
+            List<string> moves = new List<string>();
+            sheet.BeforeMoveReservation += (o, e) => moves.Add(e.Reservation.Activity.ID + ">" + e.Resource.ID);
+            Point p = Center(sheet.GetActivityBarBounds(rb));
+            sheet.Drag(p, new Point(p.X + 8, sheet.GetRowPosition(1) + 5));
+            Assert.Same(r2, rb.Resource);
+            Assert.Equal(new[] { "B>R2" }, moves);
+            Assert.Equal(y(rm), y(rb));
+        }
+
+        IReservation Reserve(IActivity activity, IResource resource)
+        {
+            IReservation r = _model.NewReservation(activity, resource);
+            _model.Reservations.Add(r);
+            return r;
+        }
+
+        [Fact]
+        public void ReservationSheetDrawsAReservationPerRow()
+        {
+            IResource r1 = _model.NewResource();
+            _model.Resources.Add(r1);
+            IReservation ra = Reserve(a, r1), rb = Reserve(b, r1);
+            ReservationSheet sheet = Show(new ReservationSheet(false), _model.Reservations.ToList(), null);
+            Assert.Same(rb, sheet.GetReservationAt(1));
+            RectangleF bar = sheet.GetActivityBarBounds(rb);
+            Assert.Equal(new RectangleF((float)sheet.GetLocation(b.StartTime), sheet.GetRowPosition(1) + 2, (float)(sheet.GetLocation(b.EndTime) - sheet.GetLocation(b.StartTime)), sheet.ActivityBarHeight), bar);
+            GanttSheet.HitTestInfo hit = sheet.HitTest(Center(bar));
+            Assert.Equal(GanttSheet.HitTestType.Reservation, hit.Type);
+            Assert.Same(rb, hit.Reservation);
+            Assert.Equal(new DateTimeInterval(D0, D0.AddDays(3)), sheet.TimeBounds.TimeInterval);
+        }
+
+        [Fact]
+        public void ScrollSheetsKeepTheTimeScaleAndTheSheetOnOneTimeLineWithinTheModelSpan()
+        {
+            Assert.Throws<LicenseException>(() => new ScrollActivitySheet());
+            Assert.IsType<ReservationSheet>(new ScrollReservationSheet(false).GanttSheet);
+            ScrollActivitySheet scroll = new ScrollActivitySheet(false) { Size = new Size(500, 300) };
+            Show(scroll.GanttSheet, _model.Activities.ToList(), "ChildActivities");
+            scroll.CreateControl();
+            ActivitySheet sheet = scroll.GanttSheet;
+            Assert.Same(sheet.RowController, scroll.RowController);
+            Assert.Equal(new DateTimeInterval(D0, D0.AddDays(3)), sheet.TimeBounds.TimeInterval);
+            b.EndTime = D0.AddDays(6);
+            Assert.Equal(D0.AddDays(6), sheet.TimeBounds.EndTime);
+
+            scroll.ZoomToFit(false);
+            Assert.Equal(scroll.TimeScale.VisibleTimeInterval, sheet.VisibleTimeInterval);
+            Assert.InRange(sheet.GetLocation(D0), 0, scroll.TimeMargin);
+            scroll.VisibleTimeInterval = new DateTimeInterval(D0.AddDays(1), D0.AddDays(3));
+            Assert.Equal(D0.AddDays(1), sheet.FirstVisibleTime);
+            Assert.Equal(-scroll.TimeMargin, sheet.TimeScrollBar.Minimum);
+            Assert.Equal((int)sheet.TimeLine.GetUnits(D0, D0.AddDays(1)), sheet.TimeScrollBar.Value);
+
+            // a click on the right arrow of the time scroll bar scrolls by its small increment
+            Rectangle bar = sheet.TimeScrollBar.Bounds;
+            scroll.OnImageClick(new Point(sheet.Left + bar.Right - 3, sheet.Top + bar.Y + bar.Height / 2));
+            Assert.Equal(sheet.TimeScrollBar.SmallIncrement, (int)Math.Round(sheet.TimeLine.GetUnits(D0.AddDays(1), sheet.FirstVisibleTime)));
+        }
+
+        [Fact]
+        public void PaintingTheSheetDrawsTheBarsOfItsRows()
+        {
+            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
+            Assert.Throws<LicenseException>(() => sheet.ToImage());
+            using (Bitmap image = new Bitmap(sheet.ClientSize.Width, sheet.ClientSize.Height))
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                sheet.PaintSheet(g);
+                Point p = Center(sheet.GetActivityBarBounds(a));
+                Assert.Equal(Color.LightSkyBlue.ToArgb(), image.GetPixel(p.X, p.Y).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(p.X, (int)sheet.GetActivityBarBounds(a).Y).ToArgb());
+                p = Center(sheet.GetActivityBarBounds(m));
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(p.X, p.Y).ToArgb());
+                Assert.NotEqual(Color.LightSkyBlue.ToArgb(), image.GetPixel(p.X, Center(sheet.GetActivityBarBounds(a)).Y).ToArgb());
+            }
+        }
+    }
+}
