@@ -191,6 +191,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         private bool _canEditActivities = true;
         private bool _instantEditing = true;
         private bool _showEditingToolTips = true;
+        private bool _tooltipsShown = true;
         private int _useCompatibleTextRendering = -1;
         private TimeUnit _snapUnit = TimeUnit.Hour;
         private Cursor _moveCursor;
@@ -2460,8 +2461,6 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 }
             }
         }
-
-        private bool _tooltipsShown = true;
 
         /// <summary>
         /// Gets or sets whether the styles tell which bars show a tooltip.
