@@ -9,7 +9,6 @@ namespace ILOG.Views.Gantt.Windows.Forms
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
     using System.Reflection;
-    using ILOG.Views.Events;
     using ILOG.Views.Gantt.Data;
     using ILOG.Views.Internal;
     using ILOG.Views.Internal.Drawing;
