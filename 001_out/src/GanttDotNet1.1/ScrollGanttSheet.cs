@@ -1505,7 +1505,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [ReadOnly(true)]
         [MergableProperty(false)]
-        [Editor("ILOG.Views.Gantt.Windows.Forms.Design.TimeScaleRowCollectionEditor, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", typeof (UITypeEditor))]
+        [Editor("ILOG.Views.Gantt.Windows.Forms.TimeScaleRowCollectionEditor", typeof (UITypeEditor))]
         public TimeScaleRowCollection TimeScaleRows
         {
             get

@@ -29,7 +29,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
   /// </para>
   /// </remarks>
   [Designer(
-    "ILOG.Views.Gantt.Windows.Forms.Design.TimeScaleDesigner, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", 
+    "ILOG.Views.Gantt.Windows.Forms.TimeScaleDesigner, ILOG.Views.Gantt", 
         typeof(IDesigner))]
   [LicenseProvider(typeof(ILOG.Views.Internal.ILOGGanttLicenseProvider))]
   [DefaultProperty("RowPolicy"), Description("Displays a time scale with several rows.")]
@@ -402,8 +402,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     [Category("Appearance"), 
     Description("The collection of rows of the time scale."),
     DesignerSerializationVisibility(DesignerSerializationVisibility.Content),
-    Editor("ILOG.Views.Gantt.Windows.Forms.Design.TimeScaleRowCollectionEditor, " 
-           + "ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", 
+    Editor("ILOG.Views.Gantt.Windows.Forms.TimeScaleRowCollectionEditor", 
            typeof(System.Drawing.Design.UITypeEditor)),
     ReadOnly(true), MergableProperty(false)]
     public TimeScaleRowCollection Rows {

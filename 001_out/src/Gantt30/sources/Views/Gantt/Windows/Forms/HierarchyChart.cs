@@ -2202,7 +2202,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         /// <summary>
         /// The collection of rows of the time scale.
         /// </summary>
-        [Editor("ILOG.Views.Gantt.Windows.Forms.Design.TimeScaleRowCollectionEditor, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", typeof(UITypeEditor))]
+        [Editor("ILOG.Views.Gantt.Windows.Forms.TimeScaleRowCollectionEditor", typeof(UITypeEditor))]
         [Description("The collection of rows of the time scale.")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [ReadOnly(true)]
