@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -10,36 +9,14 @@ using System.Windows.Forms;
 using ILOG.Views.Gantt;
 using ILOG.Views.Gantt.Data;
 using ILOG.Views.Gantt.Windows.Forms;
-using ILOG.Views.Windows.Forms;
 using Xunit;
 
 namespace Gantt.Tests
 {
     // The sheets are created behind the licence check, through their internal constructors.
-    // Their rows come from a tree table over the model, the row controller the tables are made of.
+    // Their rows come from the Gantt tables over the model, as the charts join them.
     public class SheetTests : IDisposable
     {
-        class Rows : TreeTable, IActivityRowController, IResourceRowController, IReservationRowController
-        {
-            public Rows(IGanttModel model, ICollection roots, string children) : base(false)
-            {
-                GanttModel = model;
-                TreeModel = new DefaultTreeModel(roots, children);
-            }
-            public event EventHandler GanttModelChanged { add { } remove { } }
-            public event EventHandler GanttModelChanging { add { } remove { } }
-            public IGanttModel GanttModel { get; set; }
-            public IActivity GetActivityAt(int i) { return (IActivity)GetValueAt(i); }
-            public IResource GetResourceAt(int i) { return (IResource)GetValueAt(i); }
-            public IReservation GetReservationAt(int i) { return (IReservation)GetValueAt(i); }
-            public IActivity GetCurrentActivity() { return null; }
-            public IResource GetCurrentResource() { return null; }
-            public IReservation GetCurrentReservation() { return null; }
-            public IActivity[] GetSelectedActivities() { return null; }
-            public IResource[] GetSelectedResources() { return null; }
-            public IReservation[] GetSelectedReservations() { return null; }
-        }
-
         class Activities : ActivitySheet
         {
             public Activities() : base(false) { }
@@ -99,14 +76,14 @@ namespace Gantt.Tests
             return x;
         }
 
-        T Show<T>(T sheet, ICollection roots, string children) where T : GanttSheet
+        T Show<T>(T sheet, GanttTable rows) where T : GanttSheet
         {
-            Rows rows = new Rows(_model, roots, children) { Height = 400 };
+            rows.Height = 400;
             _controls.Add(sheet);
             _controls.Add(rows);
             sheet.Size = new Size(420, 300);
             sheet.CreateControl();
-            sheet.RowController = (IGanttRowController)rows;
+            sheet.RowController = rows;
             sheet.SetTimeInterval(D0, D0.AddDays(4));
             return sheet;
         }
@@ -120,8 +97,8 @@ namespace Gantt.Tests
         public void ActivitySheetDrawsTheTableRowsWithTheBarsOfTheirStyles()
         {
             Assert.Throws<LicenseException>(() => new ActivitySheet());
-            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
-            Rows rows = (Rows)sheet.RowController;
+            Activities sheet = Show(new Activities(), new ActivityTable(_model, false));
+            GanttTable rows = (GanttTable)sheet.RowController;
             Assert.Equal(new[] { a, b, m, s, c }, Enumerable.Range(0, sheet.RowCount).Select(sheet.GetActivityAt));
             rows.CollapseRow(3);
             Assert.Equal(4, sheet.RowCount);
@@ -155,7 +132,7 @@ namespace Gantt.Tests
         [Fact]
         public void HitTestingFindsTheActivityTheConstraintOrTheDate()
         {
-            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
+            Activities sheet = Show(new Activities(), new ActivityTable(_model, false));
             RectangleF barA = sheet.GetActivityBarBounds(a), barB = sheet.GetActivityBarBounds(b);
             GanttSheet.HitTestInfo hit = sheet.HitTest(Center(barA));
             Assert.Equal(GanttSheet.HitTestType.Activity, hit.Type);
@@ -183,7 +160,7 @@ namespace Gantt.Tests
         [Fact]
         public void DraggingABarMovesOrResizesTheActivitySnappedAfterBeforeEditActivity()
         {
-            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
+            Activities sheet = Show(new Activities(), new ActivityTable(_model, false));
             List<string> log = new List<string>();
             sheet.BeforeEditActivity += (o, e) => log.Add(e.Action + " " + e.Activity.ID);
             float day = (float)(sheet.GetLocation(D0.AddDays(1)) - sheet.GetLocation(D0));
@@ -231,7 +208,7 @@ namespace Gantt.Tests
             _model.Resources.Add(r1);
             _model.Resources.Add(r2);
             IReservation ra = Reserve(a, r1), rc = Reserve(c, r1), rb = Reserve(b, r1), rm = Reserve(m, r2);
-            Schedule sheet = Show(new Schedule(), _model.Resources.ToList(), "ChildResources");
+            Schedule sheet = Show(new Schedule(), new ResourceTable(_model, false));
             sheet.SetRowHeight(0, 60);
             Func<IReservation, float> y = x => sheet.GetActivityBarBounds(x).Y;
             Assert.Equal(y(ra), y(rc));
@@ -283,7 +260,7 @@ namespace Gantt.Tests
             IResource r1 = _model.NewResource();
             _model.Resources.Add(r1);
             IReservation ra = Reserve(a, r1), rb = Reserve(b, r1);
-            ReservationSheet sheet = Show(new ReservationSheet(false), _model.Reservations.ToList(), null);
+            ReservationSheet sheet = Show(new ReservationSheet(false), new ReservationTable(_model, false));
             Assert.Same(rb, sheet.GetReservationAt(1));
             RectangleF bar = sheet.GetActivityBarBounds(rb);
             Assert.Equal(new RectangleF((float)sheet.GetLocation(b.StartTime), sheet.GetRowPosition(1) + 2, (float)(sheet.GetLocation(b.EndTime) - sheet.GetLocation(b.StartTime)), sheet.ActivityBarHeight), bar);
@@ -299,7 +276,7 @@ namespace Gantt.Tests
             Assert.Throws<LicenseException>(() => new ScrollActivitySheet());
             Assert.IsType<ReservationSheet>(new ScrollReservationSheet(false).GanttSheet);
             ScrollActivitySheet scroll = new ScrollActivitySheet(false) { Size = new Size(500, 300) };
-            Show(scroll.GanttSheet, _model.Activities.ToList(), "ChildActivities");
+            Show(scroll.GanttSheet, new ActivityTable(_model, false));
             scroll.CreateControl();
             ActivitySheet sheet = scroll.GanttSheet;
             Assert.Same(sheet.RowController, scroll.RowController);
@@ -324,7 +301,7 @@ namespace Gantt.Tests
         [Fact]
         public void PaintingTheSheetDrawsTheBarsOfItsRows()
         {
-            Activities sheet = Show(new Activities(), _model.Activities.ToList(), "ChildActivities");
+            Activities sheet = Show(new Activities(), new ActivityTable(_model, false));
             Assert.Throws<LicenseException>(() => sheet.ToImage());
             using (Bitmap image = new Bitmap(sheet.ClientSize.Width, sheet.ClientSize.Height))
             using (Graphics g = Graphics.FromImage(image))
