@@ -240,7 +240,7 @@ namespace ILOG.Views.Gantt.Data
         /// </summary>
         public override string ToString()
         {
-            return _name != null ? _name : _id;
+            return string.IsNullOrEmpty(_name) ? _id : _name;
         }
 
         /// <summary>
@@ -347,7 +347,7 @@ namespace ILOG.Views.Gantt.Data
         private BaseReadOnlyConstraintCollection _fromConstraints = new BaseReadOnlyConstraintCollection();
         private BaseReadOnlyConstraintCollection _toConstraints = new BaseReadOnlyConstraintCollection();
         private string _id;
-        private string _name;
+        private string _name = "";   // the default bar texts and tooltips show the ID of an unnamed activity (Name == "")
         private string _info;
         private bool _milestone;
         private bool _adjusting;
