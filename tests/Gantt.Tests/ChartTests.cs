@@ -200,6 +200,7 @@ namespace Gantt.Tests
                     Assert.Equal("1-1@1 A2,06:00:00", bars(a2));
                     Assert.Equal("5-6@0 B,4.00:00:00|7-8@0 B,4.00:00:00", bars(b));
                     Assert.Equal("2-2@0 M", bars(ms));
+                    Assert.StartsWith("Activity : A\nStart : 01/01/2024 06:00:00\n", c.GetActivityToolTip(a));
                     c.BarStyles.Insert(0, new CalendarViewBarStyle { StyleFor = "ID == 'B'", DisplayedText = "'<' + ID + '>'" });
                     Assert.Equal("5-6@0 <B>|7-8@0 <B>", bars(b));
                     c.Resource = r;

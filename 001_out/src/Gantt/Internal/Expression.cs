@@ -53,6 +53,7 @@ namespace ILOG.Views.Internal.Expressions
         public Expression(string value)
         {
             _value = value;
+            Parse();
         }
 
         #endregion
