@@ -251,7 +251,7 @@ namespace Gantt.Tests
             public PaintedLoadChart() : base(false) { }
 
             // The chart's own paint path; TimeControl refuses to finish it without a licence.
-            public Bitmap Paint()
+            public Bitmap PaintToBitmap()
             {
                 Bitmap bmp = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bmp)) {
@@ -282,7 +282,7 @@ namespace Gantt.Tests
                 chart.SetTimeInterval(D0, D0.AddDays(4));
                 Assert.Same(r, chart.Resource);
 
-                Bitmap bmp = chart.Paint();
+                Bitmap bmp = chart.PaintToBitmap();
                 Rectangle tr = chart.TimeRectangle;
                 Color chartColor = chart.ChartColor;
                 Func<int, int> filled = day => {
