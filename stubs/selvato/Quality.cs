@@ -189,15 +189,14 @@ namespace ILOG.SELVATO
         private static int SolutionQuality(IntPtr env, IntPtr lp, int soln, int which, out double value, int[] index)
         {
             SelvatoProblem p;
+            double[] x;
             value = 0.0;
-            int status = Solution(env, lp, out p);
+            int status = PoolPoint(env, lp, soln, out p, out x);
             if (status != 0)
                 return status;
-            if (soln != -1)
-                return CPXERR_INDEX_RANGE;      // the solution pool stays empty
-            value = Measure(p, p.Soln.X, which, index);
-            if (double.IsNaN(value) && DualQuality(which) && p.Soln.Pi == null)
-                return p.Soln.Method == CPX_ALG_MIP ? CPXERR_NOT_FOR_MIP : CPXERR_NO_DUAL_SOLN;
+            value = Measure(p, x, which, index);
+            if (double.IsNaN(value) && DualQuality(which) && (p.Soln == null || p.Soln.Pi == null))
+                return p.Soln == null || p.Soln.Method == CPX_ALG_MIP ? CPXERR_NOT_FOR_MIP : CPXERR_NO_DUAL_SOLN;
             return double.IsNaN(value) ? NotInStandIn("quality " + which) : 0;
         }
 

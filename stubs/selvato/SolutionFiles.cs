@@ -15,56 +15,75 @@ namespace ILOG.SELVATO
     {
         private static readonly string[] _basisNames = { "LL", "BS", "UL", "SB" };
 
-        // Writes the incumbent (soln -1); the solution pool stays empty.
+        // Writes the incumbent (soln -1) or a solution of the pool.
         internal static int CPXsolwritesolnpool(IntPtr env, IntPtr lp, int soln, byte[] filename_str)
         {
             SelvatoProblem p;
-            int status = Solution(env, lp, out p);
-            if (status != 0)
-                return status;
-            if (soln != -1)
-                return CPXERR_INDEX_RANGE;
-            SelvatoSolution s = p.Soln;
-            int[] cstat = null, rstat = null;
-            if (s.Pi != null)
-                Basis(env, lp, out cstat, out rstat);
-            double[] slack = new double[p.Rows.Count];
-            CPXslackfromx(env, lp, s.X, slack);
+            double[] x;
+            int status = PoolPoint(env, lp, soln, out p, out x);
+            return status != 0 ? status : WriteSolutions(env, lp, p, soln, soln, false, filename_str);
+        }
+
+        // Writes solutions first..last (-1 the incumbent, else of the pool);
+        // one as SELVATOSolution, all those of the pool in SELVATOSolutions.
+        private static int WriteSolutions(IntPtr env, IntPtr lp, SelvatoProblem p, int first, int last, bool all, byte[] filename_str)
+        {
             try {
                 using (XmlWriter w = SolutionWriter(ParamString(filename_str))) {
-                    w.WriteStartElement("SELVATOSolution");
-                    w.WriteAttributeString("version", "1.2");
-                    w.WriteStartElement("header");
-                    w.WriteAttributeString("problemName", p.Name ?? "");
-                    w.WriteAttributeString("solutionName", "incumbent");
-                    w.WriteAttributeString("solutionIndex", "-1");
-                    w.WriteAttributeString("objectiveValue", Num(s.Obj));
-                    w.WriteAttributeString("solutionTypeValue", (s.Pi != null ? CPX_BASIC_SOLN : CPX_PRIMAL_SOLN).ToString(CultureInfo.InvariantCulture));
-                    w.WriteAttributeString("solutionStatusValue", s.Stat.ToString(CultureInfo.InvariantCulture));
-                    w.WriteAttributeString("solutionStatusString", Selvato.SelvatoStatus.GetStatus(s.Stat).ToString());
-                    w.WriteEndElement();
-                    w.WriteStartElement("linearConstraints");
-                    for (int i = 0; i < p.Rows.Count; i++) {
-                        w.WriteStartElement("constraint");
-                        w.WriteAttributeString("name", RowName(p, i));
-                        w.WriteAttributeString("index", i.ToString(CultureInfo.InvariantCulture));
-                        if (rstat != null) w.WriteAttributeString("status", _basisNames[rstat[i]]);
-                        w.WriteAttributeString("slack", Num(slack[i]));
-                        if (s.Pi != null) w.WriteAttributeString("dual", Num(s.Pi[i]));
-                        w.WriteEndElement();
+                    if (all) {
+                        w.WriteStartElement("SELVATOSolutions");
+                        w.WriteAttributeString("version", "1.2");
                     }
-                    w.WriteEndElement();
-                    w.WriteStartElement("variables");
-                    foreach (SelvatoColumn c in p.Cols)
-                        WriteVariable(w, c, cstat != null ? _basisNames[cstat[c.Index]] : null, s.X[c.Index], s.Dj);
-                    w.WriteEndElement();
-                    w.WriteEndElement();
+                    for (int soln = first; soln <= last; soln++)
+                        WriteSolution(env, lp, p, soln, w);
+                    w.WriteEndDocument();
                 }
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
                 return CPXERR_FAIL_OPEN_WRITE;
             }
             return 0;
+        }
+
+        private static void WriteSolution(IntPtr env, IntPtr lp, SelvatoProblem p, int soln, XmlWriter w)
+        {
+            SelvatoSolution s = soln == -1 ? p.Soln : null;
+            double[] x;
+            PoolPoint(env, lp, soln, out p, out x);
+            int[] cstat = null, rstat = null;
+            if (s != null && s.Pi != null)
+                Basis(env, lp, out cstat, out rstat);
+            double[] slack = new double[p.Rows.Count];
+            CPXslackfromx(env, lp, x, slack);
+            w.WriteStartElement("SELVATOSolution");
+            w.WriteAttributeString("version", "1.2");
+            w.WriteStartElement("header");
+            w.WriteAttributeString("problemName", p.Name ?? "");
+            w.WriteAttributeString("solutionName", s != null ? "incumbent" : ((SelvatoPoolSolution)p.Pool[soln]).Name);
+            w.WriteAttributeString("solutionIndex", soln.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("objectiveValue", Num(s != null ? s.Obj : CPXEobjfromx(lp, x)));
+            w.WriteAttributeString("solutionTypeValue", (s != null && s.Pi != null ? CPX_BASIC_SOLN : CPX_PRIMAL_SOLN).ToString(CultureInfo.InvariantCulture));
+            if (s != null) {
+                w.WriteAttributeString("solutionStatusValue", s.Stat.ToString(CultureInfo.InvariantCulture));
+                w.WriteAttributeString("solutionStatusString", Selvato.SelvatoStatus.GetStatus(s.Stat).ToString());
+            }
+            w.WriteEndElement();
+            w.WriteStartElement("linearConstraints");
+            for (int i = 0; i < p.Rows.Count; i++) {
+                w.WriteStartElement("constraint");
+                w.WriteAttributeString("name", RowName(p, i));
+                w.WriteAttributeString("index", i.ToString(CultureInfo.InvariantCulture));
+                if (rstat != null) w.WriteAttributeString("status", _basisNames[rstat[i]]);
+                w.WriteAttributeString("slack", Num(slack[i]));
+                if (s != null && s.Pi != null) w.WriteAttributeString("dual", Num(s.Pi[i]));
+                w.WriteEndElement();
+            }
+            w.WriteEndElement();
+            w.WriteStartElement("variables");
+            foreach (SelvatoColumn c in p.Cols)
+                WriteVariable(w, c, cstat != null ? _basisNames[cstat[c.Index]] : null, x[c.Index], s != null ? s.Dj : null);
+            w.WriteEndElement();
+            w.WriteEndElement();
         }
 
         // A solution or MIP start file: MIP starts for a MIP, a basis for a linear program.

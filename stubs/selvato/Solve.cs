@@ -145,7 +145,10 @@ namespace ILOG.SELVATO
             if (display > 0)
                 CPXmsg(results[0], String.Format(CultureInfo.InvariantCulture, "SELVATO stand-in: status {0}{1}.\n", s.Stat,
                                                  s.X == null ? ", no solution" : ", objective " + s.Obj.ToString("G10", CultureInfo.InvariantCulture)));
-            return AfterSolve(env, lp, p, mip);
+            int status = AfterSolve(env, lp, p, mip);
+            if (mip)
+                NewPool(env, lp, p);                 // SolutionPool.cs
+            return status;
         }
 
         // Warns of each parameter set to other than its default that the
@@ -172,7 +175,9 @@ namespace ILOG.SELVATO
         // The parameters Optimize hands to the package.
         private static readonly int[] _usedParams = { CPX_PARAM_TILIM, CPX_PARAM_EPGAP, CPX_PARAM_EPAGAP,
                                                       CPX_PARAM_THREADS, CPX_PARAM_SIMDISPLAY, CPX_PARAM_MIPDISPLAY,
-                                                      CPX_PARAM_PREIND, CPX_PARAM_LPMETHOD, CPX_PARAM_CUTPASS };
+                                                      CPX_PARAM_PREIND, CPX_PARAM_LPMETHOD, CPX_PARAM_CUTPASS,
+                                                      CPX_PARAM_SOLNPOOLCAPACITY, CPX_PARAM_SOLNPOOLREPLACE, CPX_PARAM_SOLNPOOLGAP,
+                                                      CPX_PARAM_SOLNPOOLAGAP, CPX_PARAM_POPULATELIM };
 
         internal static int CPXlpopt(IntPtr env, IntPtr lp)
         {
@@ -209,13 +214,18 @@ namespace ILOG.SELVATO
             return Optimize(env, lp);
         }
 
-        // Fixes the integer columns at the values of the incumbent (soln -1);
-        // the solution pool is empty.
+        // Fixes the integer columns at the values of the incumbent (soln -1)
+        // or of a solution of the pool.
         internal static int CPXchgprobtypesolnpool(IntPtr env, IntPtr lp, int type, int soln)
         {
-            if (Prob(lp) == null)
-                return NoProblem(env);
-            return soln == -1 ? CPXchgprobtype(env, lp, type) : CPXERR_INDEX_RANGE;
+            SelvatoProblem p;
+            double[] x;
+            int status = PoolPoint(env, lp, soln, out p, out x);
+            if (status == 0)
+                status = CPXchgprobtype(env, lp, type);
+            if (status == 0 && p.Fixed != null)
+                p.Fixed = x;
+            return status;
         }
 
         // ------------------------------------------------------------ solution
