@@ -39,8 +39,6 @@ namespace ILOG.SELVATO
 
     public partial class SelvatoStubs
     {
-        internal const int CPXERR_DUP_ENTRY = 1222;
-
         private delegate ArrayList AnnotationsOf(SelvatoProblem p);
 
         private static int NewAnnotation(IntPtr env, IntPtr lp, AnnotationsOf list, string name, object defval)

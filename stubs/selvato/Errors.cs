@@ -20,11 +20,15 @@ namespace ILOG.SELVATO
         internal const int CPXERR_NEGATIVE_SURPLUS = 1207;
         internal const int CPXERR_NAME_NOT_FOUND = 1210;
         internal const int CPXERR_NO_SOLN = 1217;
+        internal const int CPXERR_DUP_ENTRY = 1222;
         internal const int CPXERR_NO_NAMES = 1219;
         internal const int CPXERR_NO_DUAL_SOLN = 1232;
+        internal const int CPXERR_NOT_UNBOUNDED = 1254;
+        internal const int CPXERR_NOT_DUAL_UNBOUNDED = 1265;
         internal const int CPXERR_FAIL_OPEN_WRITE = 1422;
         internal const int CPXERR_FAIL_OPEN_READ = 1423;
         internal const int CPXERR_PRM_DATA = 1660;
+        internal const int CPXERR_NOT_MIP = 3003;
         internal const int CPXERR_NO_ORDER = 3016;
         internal const int CPXERR_NO_CONFLICT = 3207;
         // The stand-in's own status: the entry point belongs to a part of the
@@ -52,12 +56,16 @@ namespace ILOG.SELVATO
             t[CPXERR_NEGATIVE_SURPLUS] = "Insufficient array length.";
             t[CPXERR_NAME_NOT_FOUND] = "Name not found.";
             t[CPXERR_NO_SOLN] = "No solution exists.";
+            t[CPXERR_DUP_ENTRY] = "Duplicate entry.";
             t[CPXERR_NO_NAMES] = "No names exist.";
             t[CPXERR_NO_DUAL_SOLN] = "No dual solution exists.";
+            t[CPXERR_NOT_UNBOUNDED] = "Not unbounded.";
+            t[CPXERR_NOT_DUAL_UNBOUNDED] = "Not dual unbounded.";
             t[CPXERR_NO_BASIS] = "No basis exists.";
             t[CPXERR_FAIL_OPEN_WRITE] = "Could not open file for writing.";
             t[CPXERR_FAIL_OPEN_READ] = "Could not open file for reading.";
             t[CPXERR_PRM_DATA] = "Illegal data in parameter file.";
+            t[CPXERR_NOT_MIP] = "Not a mixed-integer problem.";
             t[CPXERR_NO_ORDER] = "No priority order exists.";
             t[CPXERR_NO_CONFLICT] = "No conflict is available.";
             return t;

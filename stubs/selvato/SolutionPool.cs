@@ -181,8 +181,6 @@ namespace ILOG.SELVATO
             m.Constraint.Add(cut);
         }
 
-        internal const int CPXERR_NOT_MIP = 3003;
-
         // Generates up to the populate limit of further solutions (see the header).
         internal static int CPXpopulate(IntPtr env, IntPtr lp)
         {

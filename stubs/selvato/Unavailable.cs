@@ -72,11 +72,6 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXcrushx");
         }
 
-        internal static int CPXdualfarkas(IntPtr env, IntPtr lp, double[] a3, double[] a4)
-        {
-            return NotInStandIn("CPXdualfarkas");
-        }
-
         internal static int CPXgetdblquality(IntPtr env, IntPtr lp, double[] a3, int a4)
         {
             return NotInStandIn("CPXgetdblquality");
@@ -85,11 +80,6 @@ namespace ILOG.SELVATO
         internal static int CPXgetdsbcnt(IntPtr env, IntPtr lp)
         {
             return 0;
-        }
-
-        internal static int CPXgetijdiv(IntPtr env, IntPtr lp, int[] a3, int[] a4)
-        {
-            return NotInStandIn("CPXgetijdiv");
         }
 
         internal static long CPXgetnodeint(IntPtr env, IntPtr lp)
@@ -105,11 +95,6 @@ namespace ILOG.SELVATO
         internal static int CPXgetpsbcnt(IntPtr env, IntPtr lp)
         {
             return 0;
-        }
-
-        internal static int CPXgetray(IntPtr env, IntPtr lp, double[] a3)
-        {
-            return NotInStandIn("CPXgetray");
         }
 
         internal static int CPXgetredlp(IntPtr env, IntPtr lp, IntPtr[] a3)

@@ -47,4 +47,74 @@ public class RemainingJobsTests
             Assert.Equal(5.0, m.GetObjValue(), 6);
         }
     }
+
+    private static double Coef(ILinearNumExpr e, INumVar v)
+    {
+        double c = 0.0;
+        for (ILinearNumExprEnumerator t = e.GetLinearEnumerator(); t.MoveNext(); )
+            if (t.NumVar == v) c += t.Value;
+        return c;
+    }
+
+    [Fact]
+    public void GivesTheRayAndDivergingColumnOfAnUnboundedProgram()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, double.MaxValue, "x"), y = m.NumVar(0, 5, "y");
+            m.AddGe(m.Diff(x, m.Prod(2, y)), -1);
+            m.AddMinimize(m.Diff(y, x));
+            m.Solve();
+            Assert.Equal(Selvato.Status.Unbounded, m.GetStatus());
+            ILinearNumExpr ray = m.GetRay();
+            Assert.True(Coef(ray, x) > 0.0);
+            Assert.Equal(0.0, Coef(ray, y));
+            Assert.Same(x, m.GetDiverging());
+        }
+    }
+
+    [Fact]
+    public void GivesTheFarkasCertificateAndDivergingRowOfAnInfeasibleProgram()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x"), y = m.NumVar(0, 10, "y");
+            IRange c1 = m.AddLe(m.Sum(x, y), 4, "c1"), c2 = m.AddGe(m.Sum(x, m.Prod(2, y)), 9, "c2"), c3 = m.AddLe(x, 8, "c3");
+            m.AddMinimize(x);
+            Assert.False(m.Solve());
+            IConstraint[] rows = new IConstraint[3];
+            double[] y0 = new double[3];
+            double proof = m.DualFarkas(rows, y0);
+            Assert.Equal(new IConstraint[] { c1, c2, c3 }, rows);
+            Assert.True(y0[0] < 0 && y0[1] > 0 && y0[2] == 0.0);
+            // y'b minus the largest y'Ax within the bounds: x + 2y >= 9 against x + y <= 4 and y <= 10
+            double zx = y0[0] + y0[1], zy = y0[0] + 2 * y0[1];
+            Assert.Equal(4 * y0[0] + 9 * y0[1] - Math.Max(0, zx) * 10 - Math.Max(0, zy) * 10, proof, 6);
+            Assert.True(proof > 0);
+            Assert.Contains(m.GetDiverging(), new object[] { c1, c2 });
+        }
+    }
+
+    [Fact]
+    public void AnnotatesTheModel()
+    {
+        IIntVar[] x; IRange c;
+        using (Selvato m = Knapsack(out x, out c)) {
+            Selvato.LongAnnotation benders = m.NewLongAnnotation("cpxBendersPartition", 1);
+            Selvato.DoubleAnnotation weight = m.NewDoubleAnnotation("weight");
+            IAddable[] objs = { (IAddable)x[0], (IAddable)x[1], (IAddable)x[2], c };
+            m.SetAnnotation(benders, objs.Skip(1).ToArray(), new long[] { 2, 3, 4 });
+            m.SetAnnotation(weight, m.GetObjective(), 0.5);
+            Assert.Equal(new long[] { 1, 2, 3, 4 }, objs.Select(o => m.GetAnnotation(benders, o)));
+            Assert.Equal(0.5, m.GetAnnotation(weight, m.GetObjective()));
+            Assert.Equal(0.0, m.GetAnnotation(weight, objs[0]));
+            Assert.Equal("weight", m.GetName(m.FindDoubleAnnotation("weight")));
+            Assert.Equal(1L, m.GetDefaultValue(benders));
+            m.Delete(benders);
+            Assert.False(benders.Valid);
+            Assert.Equal(0, m.GetNumLongAnnotations());
+            Assert.Equal(weight, m.GetDoubleAnnotation(0));
+            Assert.Throws<CpxException>(() => m.NewDoubleAnnotation("weight"));
+        }
+    }
 }
