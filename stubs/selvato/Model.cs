@@ -150,6 +150,7 @@ namespace ILOG.SELVATO
                 }
             }
             p.DeleteCols(deleted);
+            KeepBasis(p, delstat, null);            // Presolve.cs
             return 0;
         }
 
@@ -395,6 +396,7 @@ namespace ILOG.SELVATO
             for (int i = 0, k = 0; i < delstat.Length; i++)
                 delstat[i] = delstat[i] != 0 ? -1 : k++;
             SelvatoProblem.Renumber(p.Rows);
+            KeepBasis(p, null, delstat);            // Presolve.cs
             return 0;
         }
 

@@ -99,6 +99,7 @@ namespace ILOG.SELVATO
             if (unsupported != null)
                 return PackageError("Google.OrTools cannot take " + unsupported + ".");
             bool mip = p.IsMip() && !fixedType;
+            StartHint(p, m);                          // Starts.cs
             if (BeforeSolve(env, lp, p, m, mip))      // CallbackRun.cs: cuts, MIP starts, callbacks
                 return 0;
             bool linear = m.QuadraticObjective == null && m.GeneralConstraint.Count == 0 && !HasInteger(m);

@@ -12,11 +12,6 @@ namespace ILOG.SELVATO
     {
         // ---- solution and status queries
 
-        internal static int CPXEcangetbase(IntPtr env, IntPtr lp)
-        {
-            return 0;
-        }
-
         internal static long CPXSgetbaritcnt(IntPtr env, IntPtr lp)
         {
             return 0L;
@@ -134,33 +129,11 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXNETgetprobname_aux");
         }
 
-        // ---- solving
-
-        internal static int CPXbasicpresolve(IntPtr env, IntPtr lp, double[] a3, double[] a4, int[] a5)
-        {
-            return NotInStandIn("CPXbasicpresolve");
-        }
-
-        internal static int CPXpivotin(IntPtr env, IntPtr lp, int[] a3, int a4)
-        {
-            return NotInStandIn("CPXpivotin");
-        }
-
-        internal static int CPXpivotout(IntPtr env, IntPtr lp, int[] a3, int a4)
-        {
-            return NotInStandIn("CPXpivotout");
-        }
-
         // ---- starting point
 
         internal static int CPXcopyprotected(IntPtr env, IntPtr lp, int a3, int[] a4)
         {
             return NotInStandIn("CPXcopyprotected");
-        }
-
-        internal static int CPXcopystart(IntPtr env, IntPtr lp, int[] a3, int[] a4, double[] a5, double[] a6, double[] a7, double[] a8)
-        {
-            return NotInStandIn("CPXcopystart");
         }
 
         // ---- quadratic constraints: solution

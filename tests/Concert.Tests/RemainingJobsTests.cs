@@ -117,4 +117,61 @@ public class RemainingJobsTests
             Assert.Throws<CpxException>(() => m.NewDoubleAnnotation("weight"));
         }
     }
+
+    [Fact]
+    public void HandsTheStartToThePackage()
+    {
+        foreach (bool start in new[] { false, true }) {
+            using (Selvato m = new Selvato()) {
+                m.SetOut(null);
+                double[] w = Enumerable.Range(0, 12).Select(i => (double)((i * 37 + 11) % 53 + 20)).ToArray();
+                double[] v = Enumerable.Range(0, 12).Select(i => (double)((i * 29 + 7) % 47 + 15)).ToArray();
+                IIntVar[] x = m.BoolVarArray(12);
+                m.AddLe(m.ScalProd(x, w), w.Sum() / 3);
+                m.AddLe(m.ScalProd(x, v), v.Sum() / 3 + 3);
+                m.AddMaximize(m.ScalProd(x, w));
+                m.SetParam(Selvato.Param.MIP.Tolerances.AbsMIPGap, 1e75);   // the first solution found will do
+                double[] s = new double[12];
+                s[0] = s[5] = 1;
+                if (start)
+                    m.SetStart(s, null, x, null, null, null);
+                m.Solve();
+                Assert.Equal(start ? w[0] + w[5] : 0.0, m.GetObjValue(), 6);
+            }
+        }
+    }
+
+    [Fact]
+    public void TightensBoundsAndFindsRedundantRows()
+    {
+        using (Selvato m = new Selvato()) {
+            INumVar x = m.NumVar(0, 10, "x"), y = m.NumVar(0, 10, "y");
+            IRange[] rows = { m.AddLe(m.Sum(x, y), 4), m.AddGe(x, 1), m.AddLe(m.Sum(x, y), 100) };
+            double[] lb = new double[2], ub = new double[2];
+            bool[] redundant = new bool[3];
+            m.BasicPresolve(new[] { x, y }, lb, ub, rows, redundant);
+            Assert.Equal(new[] { 1.0, 0 }, lb);
+            Assert.Equal(new[] { 4.0, 3 }, ub);
+            Assert.Equal(new[] { false, true, true }, redundant);
+        }
+    }
+
+    [Fact]
+    public void KeepsTheBasisThroughDeletionsInFixBasisMode()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x"), y = m.NumVar(0, 10, "y");
+            IRange c1 = m.AddLe(m.Sum(x, m.Prod(2, y)), 4), c2 = m.AddLe(m.Sum(m.Prod(3, x), y), 6), c3 = m.AddLe(m.Sum(x, y), 10);
+            m.AddMaximize(m.Sum(x, y));
+            m.SetDeleteMode(Selvato.DeleteMode.FixBasis);
+            Assert.True(m.Solve());
+            m.Delete(c1);
+            Selvato.BasisStatus basic = Selvato.BasisStatus.Basic;
+            Assert.Equal(2, m.GetBasisStatuses(new[] { x, y }).Concat(m.GetBasisStatuses(new IConstraint[] { c2, c3 })).Count(b => b == basic));
+            m.Delete(y);
+            Assert.Equal(2, m.GetBasisStatuses(new[] { x }).Concat(m.GetBasisStatuses(new IConstraint[] { c2, c3 })).Count(b => b == basic));
+            Assert.Equal(basic, m.GetBasisStatus(c3));
+        }
+    }
 }
