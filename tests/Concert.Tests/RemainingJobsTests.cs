@@ -48,6 +48,80 @@ public class RemainingJobsTests
         }
     }
 
+    [Fact]
+    public void FiltersThePoolAndKeepsTheFiltersInFiles()
+    {
+        IIntVar[] x; IRange c;
+        using (Selvato m = Knapsack(out x, out c)) {
+            Selvato.FilterIndex r = m.AddRangeFilter(0, 1, new INumVar[] { x[0], x[1] }, new double[] { 1, 1 }, "r");
+            m.AddDiversityFilter(0, 2, x, null, new double[] { 0, 1, 1 }, "d");
+            m.Populate();
+            // x0 + x1 <= 1 and at most 2 away from (0, 1, 1): the incumbent (1, 1, 0) and (1, 0, 0) stay out
+            Assert.Equal(new[] { 4.0, 3, 2, 1, 0 }, Enumerable.Range(0, m.GetSolnPoolNsolns()).Select(k => Math.Round(m.GetObjValue(k), 6)));
+            Assert.Equal(5.0, m.GetObjValue(), 6);
+            string f = Path.GetTempFileName();
+            m.WriteFilters(f);
+            m.DelFilter(r);
+            Selvato.FilterIndex[] read = m.ReadFilters(f);
+            File.Delete(f);
+            Assert.Equal(2, m.GetNfilters());
+            Assert.Equal(new[] { Selvato.FilterType.Range, Selvato.FilterType.Diversity }, read.Select(i => m.GetFilterType(i)));
+            Assert.Equal(2.0, m.GetFilterUpperBound(m.GetFilterIndex("d")));
+            Assert.Equal(new[] { 0.0, 1, 1 }, m.GetFilterRefVals(read[1]));
+            Assert.Equal(new INumVar[] { x[0], x[1] }, m.GetFilterVars(read[0]));
+        }
+    }
+
+    [Fact]
+    public void PoolRulesCapacityReplacementAndGaps()
+    {
+        IIntVar[] x; IRange c;
+        foreach (int replace in new[] { 0, 1 }) {
+            using (Selvato m = Knapsack(out x, out c)) {
+                m.SetParam(Selvato.Param.MIP.Pool.Capacity, 2);
+                m.SetParam(Selvato.Param.MIP.Pool.Replace, replace);
+                m.Populate();
+                // first in, first out keeps the last two of 5, 4, 3, 3, 2, 1, 0; the objective rule the best two
+                Assert.Equal(replace == 0 ? new[] { 1.0, 0 } : new[] { 5.0, 4 }, new[] { 0, 1 }.Select(k => Math.Round(m.GetObjValue(k), 6)));
+                Assert.Equal(replace == 0 ? 5 : 0, m.GetSolnPoolNreplaced());
+            }
+        }
+        using (Selvato m = Knapsack(out x, out c)) {
+            m.SetParam(Selvato.Param.MIP.Pool.AbsGap, 1.5);
+            m.Populate();
+            Assert.Equal(2, m.GetSolnPoolNsolns());
+        }
+    }
+
+    [Fact]
+    public void PoolSolutionsInOtherJobsAndErrors()
+    {
+        IIntVar[] x; IRange c;
+        using (Selvato m = Knapsack(out x, out c)) {
+            m.SetParam(Selvato.Param.MIP.Limits.Populate, 2);
+            m.Populate();
+            Assert.Equal(0.0, m.GetQuality(Selvato.QualityType.MaxPrimalInfeas, 2).GetValue());
+            string text = Temp(m, f => m.WriteSolution(f, 1));
+            Assert.Contains("solutionName=\"p2\"", text);
+            Assert.Contains("objectiveValue=\"4\"", text);
+            Assert.True(m.SolveFixed(1));
+            Assert.Equal(4.0, m.GetObjValue(), 6);
+            Assert.Equal(3, m.GetSolnPoolNsolns());
+            Assert.Throws<CpxException>(() => m.GetObjValue(3));
+            Assert.Throws<CpxException>(() => m.GetRay());
+        }
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar y = m.NumVar(0, 1);
+            m.AddMaximize(y);
+            Assert.Equal(3003, Assert.Throws<CpxException>(() => m.Populate()).GetStatus());
+            m.Solve();
+            Assert.Equal(1254, Assert.Throws<CpxException>(() => m.GetRay()).GetStatus());
+            Assert.Equal(1265, Assert.Throws<CpxException>(() => m.DualFarkas(null, null)).GetStatus());
+            Assert.Null(m.GetDiverging());
+        }
+    }
+
     private static double Coef(ILinearNumExpr e, INumVar v)
     {
         double c = 0.0;

@@ -239,6 +239,7 @@ namespace ILOG.SELVATO
         public virtual Selvato.FilterIndex[] ReadFilters(String filename)
         {
             DelFiltersFromLP();
+            _filter.Clear();
             _filters.Clear();
             CALL(CPXreadcopysolnpoolfilters(_env, _lp, GetBytes(filename)));
             Int32 num = CPXgetsolnpoolnumfilters(_env, _lp);
