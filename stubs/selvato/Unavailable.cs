@@ -107,11 +107,6 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        internal static int CPXqpindefcertificate(IntPtr env, IntPtr lp, double[] a3)
-        {
-            return NotInStandIn("CPXqpindefcertificate");
-        }
-
         // ---- network names
 
         internal static unsafe int CPXNETgetarcname_aux(IntPtr env, IntPtr lp, byte** a3, byte* a4, int a5, ref int a6, int a7, int a8)

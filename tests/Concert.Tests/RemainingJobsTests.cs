@@ -170,6 +170,24 @@ public class RemainingJobsTests
     }
 
     [Fact]
+    public void ProvesAQuadraticObjectiveIsNotConvex()
+    {
+        using (Selvato m = new Selvato()) {
+            INumVar x = m.NumVar(-1, 1, "x"), y = m.NumVar(-1, 1, "y");
+            IObjective obj = m.AddMinimize(m.Sum(m.Prod(x, x), m.Prod(3, x, y)));   // x^2 + 3xy: eigenvalues (1 +- sqrt(10)) / 2
+            INumVar[] vars = new INumVar[2];
+            double[] v = new double[2];
+            m.QpIndefCertificate(vars, v);
+            double a = v[Array.IndexOf(vars, x)], b = v[Array.IndexOf(vars, y)];
+            Assert.Equal(1.0, a * a + b * b, 6);
+            Assert.Equal((1 - Math.Sqrt(10)) / 2, a * a + 3 * a * b, 6);
+            m.Remove(obj);
+            m.AddMaximize(m.Diff(x, m.Prod(x, x)));
+            Assert.Equal(5014, Assert.Throws<CpxException>(() => m.QpIndefCertificate(vars, v)).GetStatus());
+        }
+    }
+
+    [Fact]
     public void AnnotatesTheModel()
     {
         IIntVar[] x; IRange c;

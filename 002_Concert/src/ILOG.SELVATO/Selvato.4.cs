@@ -108,6 +108,14 @@ namespace ILOG.SELVATO {
         _cplexi.WriteFilters(name);
       }
 
+      /// <summary>
+      /// Computes a vector x that proves the quadratic objective is not convex
+      /// (not concave for a maximization): x'Qx &lt; 0 (&gt; 0); vars receives the variables of x.
+      /// </summary>
+      public virtual void QpIndefCertificate(INumVar[] vars, double[] x) {
+        _cplexi.QpIndefCertificate(vars, x);
+      }
+
       /// <summary>Creates a long annotation with the given default value.</summary>
       public virtual LongAnnotation NewLongAnnotation(String name, long defval) {
         return longAnnotations.Create(_cplexi, name, defval);
