@@ -1,9 +1,13 @@
 // Stands in for the native SELVATO callable library: the entry points of the
-// parts of the engine the stand-in does not provide: presolve and pivoting,
-// rays and Farkas certificates, the solution pool and populate, network names,
-// protected columns, LP start values and annotations. They answer
+// parts of the engine the stand-in does not provide. They answer
 // CPXERR_NOT_IN_STANDIN; counters answer 0, as the package reports no such
-// counts.
+// counts. Left: crushing, presolve status and the reduced problem (called only
+// from node, solve and heuristic callbacks, which the stand-in never calls),
+// MIP kappa statistics (the package gives no node LPs), network names (no
+// caller), protected columns (SelvatoI.ProtectVariables has no caller, and the
+// package's presolve cannot be told to keep columns) and the dual slacks of
+// quadratic constraints (SelvatoI.GetQCDSlack has no caller, and the package
+// gives no duals for quadratic constraints).
 using System;
 
 namespace ILOG.SELVATO
@@ -124,7 +128,7 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXNETgetprobname_aux");
         }
 
-        // ---- starting point
+        // ---- protected columns
 
         internal static int CPXcopyprotected(IntPtr env, IntPtr lp, int a3, int[] a4)
         {
