@@ -420,10 +420,6 @@ namespace ILOG.Views.Windows.Forms {
       }
     }
 
-    private void RefreshNodes() {
-      RefreshNode(null);
-    }
-
     private IndicesComparer StoreIndices(Object node) {
       Hashtable indices = new Hashtable();
       StoreIndices(node, indices);
