@@ -3,8 +3,8 @@
 // during a MIP or LP optimization, and the entry points a running callback
 // asks. The package solves in one call and calls nothing back, so the stand-in
 // calls them at the points it has. Before the package's solve, at the root:
-// thread-up, each MIP start it checks as a candidate (generic candidate
-// context, incumbent callback), then the MIP, MIP information and global
+// thread-up, each MIP start it checks as a candidate (lazy-constraint callback,
+// generic candidate context, incumbent callback), then the MIP, MIP information and global
 // progress callbacks. After it: the lazy-constraint callback and the candidate
 // context for the solution found (constraints they add to cut it off are
 // solved again, for this optimization), the incumbent callback, the user cut
@@ -63,7 +63,7 @@ namespace ILOG.SELVATO
                             CPX_CALLBACKCONTEXT_GLOBAL_PROGRESS = 0x10, CPX_CALLBACKCONTEXT_CANDIDATE = 0x20;
         internal const int CPX_PARAM_DETTILIM = 1127;
 
-        private static readonly int[] _cutInfos = { 107, 108, 110, 111, 112, 115, 117, 119, 120, 122, 126, 133, 134, 135, 136, 137 };
+        private static readonly int[] _cutInfos = { 107, 108, 110, 111, 112, 115, 117, 119, 120, 122, 126, 133, 135, 136, 137 };
 
         // Calls the callback of a kind, when one is registered; true when it
         // asks to stop. action: 2 when it refuses the point, else its user action.
@@ -173,13 +173,15 @@ namespace ILOG.SELVATO
             return action[0] != 2;
         }
 
-        // Offers a solution; one taken that is better than the incumbent replaces it.
+        // Offers a solution, first to the lazy-constraint callback; one taken that
+        // is better than the incumbent replaces it.
         private static bool Take(IntPtr env, IntPtr lp, SelvatoProblem p, double[] x, int source, ref bool stop)
         {
             SelvatoCallbackData d = new SelvatoCallbackData();
             d.X = x;
             d.Obj = CPXEobjfromx(lp, x);
-            bool taken = Offer(env, lp, source, d, ref stop);
+            stop |= Call(env, lp, "lazyconstraint", CPX_CALLBACK_MIP_CUT_FEAS, d, null);
+            bool taken = d.Cuts.Count == 0 && Offer(env, lp, source, d, ref stop);
             p.OptCuts.AddRange(d.Cuts);
             if (taken && (p.IncX == null || p.ObjSense * (d.Obj - p.IncObj) < 0)) {
                 p.IncX = x;
@@ -211,6 +213,7 @@ namespace ILOG.SELVATO
             if (!p.Resolving) {
                 SelvatoEnv e = Env(env);
                 p.Nodes = 0;
+                p.CutsUsed = 0;
                 p.IncX = null;
                 p.OptCuts.Clear();
                 p.StartTime = e.Clock.Elapsed.TotalSeconds;
@@ -367,6 +370,8 @@ namespace ILOG.SELVATO
                 return Answer(d, 1, ref result);
             case 125:
                 return Answer(d, inc ? Math.Abs(p.IncObj - best) / (1e-10 + Math.Abs(p.IncObj)) : 1e75, ref result);
+            case 134:                                           // user cuts, as CPXgetnumcuts counts them
+                return Answer(d, p.CutsUsed, ref result);
             }
             // Counts of the package's own cut classes: it reports none.
             if (Array.IndexOf(_cutInfos, whichinfo) >= 0)

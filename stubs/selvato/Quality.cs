@@ -154,9 +154,9 @@ namespace ILOG.SELVATO
                 if (which <= 4) v = RowInfeas(r, x);
                 else if (which <= 8)
                     v = r.Sense == (byte)'L' ? Math.Max(0.0, sense * pi[i]) : r.Sense == (byte)'G' ? Math.Max(0.0, -sense * pi[i]) : 0.0;
-                else if (which >= 11 && which <= 14) v = 0.0;         // slacks are rhs - activity
+                else if (which >= 11 && which <= 14) v = 0.0;         // slacks are taken from the activity
                 else if (which == 25 || which == 26 || which == 33 || which == 34) v = pi[i];
-                else if (which == 27 || which == 28 || which == 35 || which == 36) v = r.Rhs - Activity(r, x);
+                else if (which == 27 || which == 28 || which == 35 || which == 36) v = Slack(r, Activity(r, x));
                 if (!double.IsNaN(v)) { vals.Add(v); ids.Add(which == 27 || which == 28 ? i : -i - 1); }
             }
             for (int q = 0; q < p.QConstrs.Count; q++) {
@@ -274,7 +274,7 @@ namespace ILOG.SELVATO
             if (p == null)
                 return NoProblem(env);
             for (int i = 0; i < p.Rows.Count; i++)
-                slack[i] = p.Row(i).Rhs - Activity(p.Row(i), x);
+                slack[i] = Slack(p.Row(i), Activity(p.Row(i), x));
             return 0;
         }
 

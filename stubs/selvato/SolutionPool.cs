@@ -290,7 +290,7 @@ namespace ILOG.SELVATO
             if (!InRange(p.Rows, begin, end))
                 return CPXERR_INDEX_RANGE;
             for (int i = begin; i <= end; i++)
-                slack[i - begin] = p.Row(i).Rhs - Activity(p.Row(i), x);
+                slack[i - begin] = Slack(p.Row(i), Activity(p.Row(i), x));
             return 0;
         }
 

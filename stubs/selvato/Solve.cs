@@ -344,13 +344,18 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        // The slack of a row is rhs - activity (rhs is the low end of a range).
+        // The slack of a row is rhs - activity; of a ranged row, activity - rhs (the value of its range variable).
+        private static double Slack(SelvatoRow r, double activity)
+        {
+            return r.Sense == (byte)'R' ? activity - r.Rhs : r.Rhs - activity;
+        }
+
         internal static int CPXgetslack(IntPtr env, IntPtr lp, double[] slack, int begin, int end)
         {
             int status = CPXgetax(env, lp, slack, begin, end);
             SelvatoProblem p = Prob(lp);
             for (int i = begin; status == 0 && i <= end; i++)
-                slack[i - begin] = p.Row(i).Rhs - slack[i - begin];
+                slack[i - begin] = Slack(p.Row(i), slack[i - begin]);
             return status;
         }
 

@@ -5,7 +5,7 @@
 // presolve and the cutting plane passes (MIP.Limits.CutPasses 0 or -1) of
 // SCIP; the fixed parameters keep their values. Each candidate setting solves
 // each problem once through the package's linear_solver interface (linear
-// constraints and objective only), which counts nodes and iterations: the
+// constraints and objective only), which counts nodes (MIPs) and iterations: the
 // measure is the node count, then the iteration count, summed over the
 // problems (Tune.Measure average) or of the worst problem (minmax). The
 // setting of least measure stays set, the defaults first on a tie. The tuning
@@ -65,7 +65,8 @@ namespace ILOG.SELVATO
                 if (DblParam(env, CPX_PARAM_TILIM) < 1e75)
                     s.SetTimeLimit((long)(DblParam(env, CPX_PARAM_TILIM) * 1000));
                 s.Solve();
-                count[0] += Math.Max(0L, s.Nodes());
+                if (solver == "scip")
+                    count[0] += Math.Max(0L, s.Nodes());
                 count[1] += s.Iterations();
             }
             return 0;

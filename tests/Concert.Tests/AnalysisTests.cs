@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using ILOG.Concert;
 using ILOG.SELVATO;
 using Xunit;
@@ -11,6 +12,24 @@ public class AnalysisTests
     private static double[] Round(double[] v)
     {
         return v.Select(d => Math.Round(d, 6) + 0.0).ToArray();
+    }
+
+    [DllImport("libc")] private static extern int dup(int fd);
+    [DllImport("libc")] private static extern int dup2(int fd, int fd2);
+
+    // What the process writes on its standard error (native code included) while act runs.
+    private static string Stderr(Action act)
+    {
+        string f = Path.GetTempFileName();
+        int saved = dup(2);
+        using (FileStream s = File.OpenWrite(f)) {
+            dup2((int)s.SafeFileHandle.DangerousGetHandle(), 2);
+            try { act(); }
+            finally { dup2(saved, 2); }
+        }
+        string text = File.ReadAllText(f);
+        File.Delete(f);
+        return text;
     }
 
     // c1: x + y <= 4, c2: x >= 3, c3: x - y <= 10 with y >= 2: c1, c2 and y's lower bound conflict.
@@ -106,7 +125,7 @@ public class AnalysisTests
             for (int i = 0; i < 4; i++)
                 m.AddGe(m.ScalProd(Enumerable.Range(0, 6).Select(j => (2.0 * i + 3 * j) % 7 + 1).ToArray(), x), 10 + 5 * i);
             m.AddMinimize(m.ScalProd(Enumerable.Range(0, 6).Select(j => 2.0 * j % 5 + 1).ToArray(), x));
-            Assert.Equal(Selvato.TuningStatus.Complete, m.TuneParam());
+            Assert.Equal("", Stderr(() => Assert.Equal(Selvato.TuningStatus.Complete, m.TuneParam())));
             Assert.Equal(2, m.GetParam(Selvato.IntParam.RootAlg));
             Selvato.ParameterSet primal = m.GetParameterSet();
             primal.Clear();

@@ -36,8 +36,10 @@ public class EngineFeatureTests
     {
         internal INumVar[] V;
         internal List<string> Seen = new List<string>();
+        internal int UserCuts;
         public override void Main()
         {
+            UserCuts = GetNcuts(Selvato.CutType.User);
             Seen.Add(HasIncumbent() ? GetIncumbentObjValue() + " " + string.Join(",", GetIncumbentValues(V)) + " "
                                       + GetBestObjValue() + " " + GetNnodes64() : "none " + GetNremainingNodes64());
         }
@@ -159,9 +161,11 @@ public class EngineFeatureTests
             m.AddLazyConstraint(m.Le(v[0], 2));
             m.AddUserCuts(new[] { m.Le(m.Sum(v[0], v[1]), 5), m.Le(v[1], 5) });
             Assert.Equal(new[] { 1, 2 }, new[] { m.GetNLCs(), m.GetNUCs() });
+            Info info = new Info { V = v };
+            m.Use(info);
             Assert.True(m.Solve());
             Assert.Equal(18, m.GetObjValue(), 6);
-            Assert.Equal(3, m.GetNcuts(Selvato.CutType.User));
+            Assert.Equal(new[] { 3, 3 }, new[] { m.GetNcuts(Selvato.CutType.User), info.UserCuts });
             m.ClearLazyConstraints();
             m.ClearUserCuts();
             Assert.Equal(new[] { 0, 0 }, new[] { m.GetNLCs(), m.GetNUCs() });
@@ -210,6 +214,7 @@ public class EngineFeatureTests
         INumVar[] v; IRange[] c;
         Selvato m = Mip(out v, out c);
         IntPtr env = m._cplexi.GetEnv(), lp = m._cplexi.GetLP();
+        Selvato.Aborter a = m.Use(new Selvato.Aborter());
         m.End(c[0]);
         m.End((IAddable)v[1]);
         Assert.Equal(new[] { 1, 1 }, new[] { m.Ncols, m.Nrows });
@@ -220,6 +225,7 @@ public class EngineFeatureTests
         m.Dispose();
         Assert.Null(SelvatoStubs.Lookup(lp));
         Assert.Null(SelvatoStubs.Lookup(env));
+        a.Dispose();        // as its finalizer does, with the aborter still in use
     }
 
     private class Lazy : Selvato.LazyConstraintCallback
@@ -263,6 +269,11 @@ public class EngineFeatureTests
             Assert.Equal(18, m.GetObjValue(), 6);
             Assert.Equal(2, lazy.Calls);
             Assert.Equal(0, m.GetNLCs());
+            // ... also when a MIP start breaks it.
+            m.AddMIPStart(v, new[] { 4.0, 0.0 });
+            Assert.True(m.Solve());
+            Assert.Equal(18, m.GetObjValue(), 6);
+            m.DeleteMIPStarts(0, 1);
             m.ClearCallbacks();
             // Refused solutions: the accepted MIP start (obj 13) is what remains.
             m.AddMIPStart(v, new[] { 1.0, 2.0 });

@@ -95,11 +95,17 @@ public class ModelTests
         INumVar x; INumVar[] z; IRange[] r; IObjective obj;
         using (Selvato m = Build(out x, out z, out r, out obj))
         using (Selvato copy = new Selvato()) {
+            m.Add(m.Conversion(z[0], NumVarType.Int));
+            m.AddSOS1(z, new double[] { 1, 2 });
             CloneManager cm = new SimpleCloneManager(copy);
             foreach (object o in m)
                 copy.Add((IAddable)cm.GetClone((ICopyable)o));
             Assert.Equal(m.ToString(), copy.ToString());
-            Assert.Equal(new[] { 5, 4, 8, 1, 1 }, new[] { copy.Ncols, copy.Nrows, copy.NNZs, copy.NintVars, copy.NbinVars });
+            Assert.Equal(new[] { 5, 4, 8, 2, 1 }, new[] { copy.Ncols, copy.Nrows, copy.NNZs, copy.NintVars, copy.NbinVars });
+            m.SetOut(null);
+            copy.SetOut(null);
+            Assert.True(m.Solve() && copy.Solve());
+            Assert.Equal(new[] { 10.0, 10.0, 1.0 }, new[] { m.GetObjValue(), copy.GetObjValue(), copy.GetValue((INumVar)cm.GetClone(z[1])) });
             Assert.Same(cm.GetClone(x), cm.GetClone(x));
             Assert.NotSame(x, cm.GetClone(x));
             x.UB = 3;

@@ -57,6 +57,8 @@ public class SolveTests
             Assert.Equal(new[] { 4.0, 0.0, 0.5 }, Round(m.GetValues(new[] { x, b, y })));
             Assert.Equal(12.5, m.GetBestObjValue(), 6);
             Assert.Equal(0, m.GetMIPRelativeGap(), 6);
+            Assert.Equal(7.5, m.GetSlack(c), 6);    // a ranged row: activity - low end
+            Assert.Equal(7.5, m.GetSlack(c, 0), 6);
             Assert.Throws<CpxException>(() => m.GetDual(c));
             Assert.True(m.SolveFixed());
             Assert.Equal(12.5, m.GetObjValue(), 6);

@@ -20,7 +20,7 @@ namespace ILOG.SELVATO {
       /// </summary>
       public virtual void Dispose() {
         if (_cplexi != null && _cplexi._env != IntPtr.Zero)
-          _cplexi.Finit();
+          _cplexi.CallFinit();
       }
 
       /// <summary>

@@ -123,7 +123,9 @@ namespace ILOG.SELVATO
 	 IModeler modeler = copy.Modeler;
 	 if (modeler is IMPModeler) {
 	    IMPModeler mpm = (IMPModeler)modeler;
-	    INumVar[] var = _var;
+	    INumVar[] var = new INumVar[_var.Length];
+	    for (int i = 0; i < var.Length; i++)
+	       var[i] = (INumVar)copy.GetClone(_var[i]);
 	    return mpm.Conversion(var, _type, GetName());
 	 }
 	 else {
