@@ -91,13 +91,5 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             get { return _context.back; }
         }
-
-        /// <summary>
-        /// Draws the bar as the style does by default.
-        /// </summary>
-        public void DrawDefault()
-        {
-            _style.Paint(_graphics, _context);
-        }
     }
 }

@@ -100,13 +100,5 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             get { return _arrow; }
         }
-
-        /// <summary>
-        /// Draws the link as the sheet does by default.
-        /// </summary>
-        public void DrawDefault()
-        {
-            _sheet.PaintConstraint(_graphics, _pen, _brush, _points, _arrow);
-        }
     }
 }
