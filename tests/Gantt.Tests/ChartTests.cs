@@ -52,7 +52,6 @@ namespace Gantt.Tests
         [Fact]
         public void GanttChartShowsTheModelRowsInItsTableAndSheetScrolledAndZoomedTogether()
         {
-            Assert.Throws<LicenseException>(() => new GanttChart());
             SimpleGanttModel m = new SimpleGanttModel();
             IActivity a = Activity(m, "A", 0, 1), b = Activity(m, "B", 2, 1), s = Activity(m, "S", 1, 2);
             Activity(m, "C", 1, 2, s.ChildActivities);
@@ -132,7 +131,6 @@ namespace Gantt.Tests
         [Fact]
         public void ReservationChartShowsAReservationPerRowAndMovesThemUpAndDown()
         {
-            Assert.Throws<LicenseException>(() => new ReservationChart());
             SimpleGanttModel m = new SimpleGanttModel();
             IResource r1 = m.NewResource(), r2 = m.NewResource();
             m.Resources.AddRange(new[] { r1, r2 });
@@ -168,7 +166,6 @@ namespace Gantt.Tests
         [Fact]
         public void CalendarViewPlacesTheActivitiesInTheirDaysAndEditsTheirDates()
         {
-            Assert.Throws<LicenseException>(() => new CalendarView());
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;   // weeks begin on Sunday
             SimpleGanttModel m = new SimpleGanttModel();

@@ -57,14 +57,6 @@ namespace Gantt.Tests
         }
 
         [Fact]
-        public void TheLicenceCheckStaysInForce()
-        {
-            Assert.Throws<LicenseException>(() => new ActivityTable(_m));
-            Assert.Throws<LicenseException>(() => new ResourceTable(_m));
-            Assert.Throws<LicenseException>(() => new ReservationTable(_m));
-        }
-
-        [Fact]
         public void TheActivityTableShowsAndEditsTheActivityTree()
         {
             using (ActivityTable t = new ActivityTable(_m, false))

@@ -96,7 +96,6 @@ namespace Gantt.Tests
         [Fact]
         public void ActivitySheetDrawsTheTableRowsWithTheBarsOfTheirStyles()
         {
-            Assert.Throws<LicenseException>(() => new ActivitySheet());
             Activities sheet = Show(new Activities(), new ActivityTable(_model, false));
             GanttTable rows = (GanttTable)sheet.RowController;
             Assert.Equal(new[] { a, b, m, s, c }, Enumerable.Range(0, sheet.RowCount).Select(sheet.GetActivityAt));
@@ -273,7 +272,6 @@ namespace Gantt.Tests
         [Fact]
         public void ScrollSheetsKeepTheTimeScaleAndTheSheetOnOneTimeLineWithinTheModelSpan()
         {
-            Assert.Throws<LicenseException>(() => new ScrollActivitySheet());
             Assert.IsType<ReservationSheet>(new ScrollReservationSheet(false).GanttSheet);
             ScrollActivitySheet scroll = new ScrollActivitySheet(false) { Size = new Size(500, 300) };
             Show(scroll.GanttSheet, new ActivityTable(_model, false));

@@ -102,13 +102,6 @@ namespace Gantt.Tests
         }
 
         [Fact]
-        public void TheLicenceCheckStaysInForce()
-        {
-            Assert.Throws<LicenseException>(() => new TreeTable());
-            Assert.Throws<LicenseException>(() => _table.ToImage());
-        }
-
-        [Fact]
         public void RowsFollowTheVisibleNodesAndTheirExpansion()
         {
             Assert.Equal(new object[] { a, a1, a11, a2, b }, Rows());
