@@ -40,16 +40,16 @@ namespace ILOG.Views.Gantt.Data
         /// <param name="index">The index of the first child involved.</param>
         /// <param name="children">The children involved.</param>
         public ActivitiesChangeEventArgs(ActivitiesAction action, IActivity parent,
-                                   int index, IActivity[] children) {
+                                         int index, IActivity[] children) {
             _action   = action;
-            _activity     = parent;
+            _activity = parent;
             _index    = index;
             _children = children;
         }
 
         /// <summary>
         /// Initializes an instance of the
-        /// <see cref="ActivitiesChangeEventArgs"/> class for a activity that moves
+        /// <see cref="ActivitiesChangeEventArgs"/> class for an activity that moves
         /// from one parent to another (or within its parent).
         /// </summary>
         /// <param name="activity">The activity that moves.</param>
@@ -58,9 +58,9 @@ namespace ILOG.Views.Gantt.Data
         /// <param name="newParent">The parent after the move.</param>
         /// <param name="newIndex">The index after the move.</param>
         public ActivitiesChangeEventArgs(IActivity activity, IActivity oldParent, int oldIndex,
-                                   IActivity newParent, int newIndex) {
+                                         IActivity newParent, int newIndex) {
             _action    = ActivitiesAction.Move;
-            _activity      = activity;
+            _activity  = activity;
             _children  = new IActivity[] { activity };
             _oldParent = oldParent;
             _oldIndex  = oldIndex;
@@ -79,9 +79,9 @@ namespace ILOG.Views.Gantt.Data
         /// <param name="value">The new value of the changed property.</param>
         /// <param name="oldValue">The old value of the changed property.</param>
         public ActivitiesChangeEventArgs(IActivity activity, string propertyName,
-                                   object value, object oldValue) {
+                                         object value, object oldValue) {
             _action   = ActivitiesAction.PropertyChange;
-            _activity     = activity;
+            _activity = activity;
             _children = new IActivity[] { activity };
             _property = propertyName;
             _value    = value;

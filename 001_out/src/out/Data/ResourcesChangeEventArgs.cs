@@ -40,9 +40,9 @@ namespace ILOG.Views.Gantt.Data
         /// <param name="index">The index of the first child involved.</param>
         /// <param name="children">The children involved.</param>
         public ResourcesChangeEventArgs(ResourcesAction action, IResource parent,
-                                   int index, IResource[] children) {
+                                        int index, IResource[] children) {
             _action   = action;
-            _resource     = parent;
+            _resource = parent;
             _index    = index;
             _children = children;
         }
@@ -58,9 +58,9 @@ namespace ILOG.Views.Gantt.Data
         /// <param name="newParent">The parent after the move.</param>
         /// <param name="newIndex">The index after the move.</param>
         public ResourcesChangeEventArgs(IResource resource, IResource oldParent, int oldIndex,
-                                   IResource newParent, int newIndex) {
+                                        IResource newParent, int newIndex) {
             _action    = ResourcesAction.Move;
-            _resource      = resource;
+            _resource  = resource;
             _children  = new IResource[] { resource };
             _oldParent = oldParent;
             _oldIndex  = oldIndex;
@@ -79,9 +79,9 @@ namespace ILOG.Views.Gantt.Data
         /// <param name="value">The new value of the changed property.</param>
         /// <param name="oldValue">The old value of the changed property.</param>
         public ResourcesChangeEventArgs(IResource resource, string propertyName,
-                                   object value, object oldValue) {
+                                        object value, object oldValue) {
             _action   = ResourcesAction.PropertyChange;
-            _resource     = resource;
+            _resource = resource;
             _children = new IResource[] { resource };
             _property = propertyName;
             _value    = value;
