@@ -91,13 +91,6 @@ namespace ILOG.SELVATO
             return status;
         }
 
-        private static int AnnotationName(IntPtr env, IntPtr lp, AnnotationsOf list, int idx, byte[] buf, int bufspace, ref int surplus_p)
-        {
-            SelvatoAnnotation a;
-            int status = Annotation(env, lp, list, idx, out a);
-            return status != 0 ? status : GetName(a.Name, true, buf, bufspace, ref surplus_p);
-        }
-
         // The values of objects begin..end of the type (their default when not set).
         private static int GetAnnotations(IntPtr env, IntPtr lp, AnnotationsOf list, int idx, int objtype, Array values, int begin, int end)
         {
@@ -181,34 +174,6 @@ namespace ILOG.SELVATO
         internal static int CPXgetdblannotationindex(IntPtr env, IntPtr lp, string annotationname_str, int[] index_p)
         {
             return AnnotationIndex(env, lp, Doubles, annotationname_str, index_p);
-        }
-
-        internal static int CPXgetlongannotationname_aux(IntPtr env, IntPtr lp, int idx, byte[] buf_str, int bufspace, ref int surplus_p)
-        {
-            return AnnotationName(env, lp, Longs, idx, buf_str, bufspace, ref surplus_p);
-        }
-
-        internal static int CPXgetdblannotationname_aux(IntPtr env, IntPtr lp, int idx, byte[] buf_str, int bufspace, ref int surplus_p)
-        {
-            return AnnotationName(env, lp, Doubles, idx, buf_str, bufspace, ref surplus_p);
-        }
-
-        internal static int CPXgetlongannotationdefval(IntPtr env, IntPtr lp, int idx, long[] defval_p)
-        {
-            SelvatoAnnotation a;
-            int status = Annotation(env, lp, Longs, idx, out a);
-            if (status == 0)
-                defval_p[0] = (long)a.Default;
-            return status;
-        }
-
-        internal static int CPXgetdblannotationdefval(IntPtr env, IntPtr lp, int idx, double[] defval_p)
-        {
-            SelvatoAnnotation a;
-            int status = Annotation(env, lp, Doubles, idx, out a);
-            if (status == 0)
-                defval_p[0] = (double)a.Default;
-            return status;
         }
 
         internal static int CPXgetlongannotations(IntPtr env, IntPtr lp, int idx, int objtype, long[] annotation, int begin, int end)

@@ -31,7 +31,6 @@ namespace ILOG.SELVATO
         internal const int CPXERR_NOT_MIP = 3003;
         internal const int CPXERR_NO_ORDER = 3016;
         internal const int CPXERR_NO_CONFLICT = 3207;
-        internal const int CPXERR_Q_NOT_INDEF = 5014;
         // The stand-in's own status: the entry point belongs to a part of the
         // engine that the stand-in does not provide (yet).
         internal const int CPXERR_NOT_IN_STANDIN = 9001;
@@ -69,7 +68,6 @@ namespace ILOG.SELVATO
             t[CPXERR_NOT_MIP] = "Not a mixed-integer problem.";
             t[CPXERR_NO_ORDER] = "No priority order exists.";
             t[CPXERR_NO_CONFLICT] = "No conflict is available.";
-            t[CPXERR_Q_NOT_INDEF] = "Q is not indefinite.";
             return t;
         }
 

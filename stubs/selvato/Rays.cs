@@ -8,11 +8,8 @@
 // y'b - sum(z_j > 0) z_j u_j - sum(z_j < 0) z_j l_j > 0 shows no x within the
 // bounds reaches it (the largest such proof is taken). The diverging object
 // is the column of the ray that improves the objective most, or the row with
-// the largest multiplier of the certificate. The certificate that a quadratic
-// objective is not convex (concave for a maximization) is the eigenvector of
-// its matrix Q with the smallest (largest) eigenvalue, by Jacobi rotations.
+// the largest multiplier of the certificate.
 using System;
-using System.Collections;
 using OperationsResearch;
 
 namespace ILOG.SELVATO
@@ -160,74 +157,6 @@ namespace ILOG.SELVATO
                     if (unbounded) j_p[0] = k; else i_p[0] = k;
                 }
             }
-            return 0;
-        }
-
-        // The eigenvalues (diagonal of a) and eigenvectors (columns of v) of the
-        // symmetric matrix a, by cyclic Jacobi rotations.
-        private static double[,] Eigen(double[,] a)
-        {
-            int n = a.GetLength(0);
-            double[,] v = new double[n, n];
-            for (int i = 0; i < n; i++)
-                v[i, i] = 1.0;
-            for (int sweep = 0; sweep < 100; sweep++) {
-                double off = 0.0;
-                for (int i = 0; i < n; i++)
-                    for (int j = i + 1; j < n; j++)
-                        off += a[i, j] * a[i, j];
-                if (off < 1e-24)
-                    break;
-                for (int p = 0; p < n; p++) {
-                    for (int q = p + 1; q < n; q++) {
-                        if (a[p, q] == 0.0)
-                            continue;
-                        double theta = (a[q, q] - a[p, p]) / (2 * a[p, q]);
-                        double t = Math.Sign(theta == 0.0 ? 1.0 : theta) / (Math.Abs(theta) + Math.Sqrt(theta * theta + 1));
-                        double c = 1 / Math.Sqrt(t * t + 1), s = t * c;
-                        for (int k = 0; k < n; k++) {           // a = J' a J, v = v J
-                            double akp = a[k, p], akq = a[k, q];
-                            a[k, p] = c * akp - s * akq;
-                            a[k, q] = s * akp + c * akq;
-                        }
-                        for (int k = 0; k < n; k++) {
-                            double apk = a[p, k], aqk = a[q, k];
-                            a[p, k] = c * apk - s * aqk;
-                            a[q, k] = s * apk + c * aqk;
-                        }
-                        for (int k = 0; k < n; k++) {
-                            double vkp = v[k, p], vkq = v[k, q];
-                            v[k, p] = c * vkp - s * vkq;
-                            v[k, q] = s * vkp + c * vkq;
-                        }
-                    }
-                }
-            }
-            return v;
-        }
-
-        internal static int CPXqpindefcertificate(IntPtr env, IntPtr lp, double[] x)
-        {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            int n = p.Cols.Count;
-            double[,] q = new double[n, n];
-            foreach (DictionaryEntry e in p.Quad) {
-                DictionaryEntry k = (DictionaryEntry)e.Key;
-                q[((SelvatoColumn)k.Key).Index, ((SelvatoColumn)k.Value).Index] += p.ObjSense * (double)e.Value;
-            }
-            for (int i = 0; i < n; i++)                 // as the objective reads it: (Q + Q') / 2
-                for (int j = i + 1; j < n; j++)
-                    q[i, j] = q[j, i] = (q[i, j] + q[j, i]) / 2;
-            double[,] v = Eigen(q);
-            int min = 0;
-            for (int i = 1; i < n; i++)
-                if (q[i, i] < q[min, min]) min = i;
-            if (n == 0 || q[min, min] >= -1e-9)
-                return CPXERR_Q_NOT_INDEF;
-            for (int j = 0; j < n; j++)
-                x[j] = v[j, min];
             return 0;
         }
     }

@@ -7,12 +7,8 @@
 // populate limit. A solution enters the pool when it passes the filters
 // (range: lb <= sum w x <= ub; diversity: lb <= sum w |x - ref| <= ub); a full
 // pool replaces its oldest (Replace 0), worst (1) or least diverse (2) one.
-// Filter files are XML (SELVATOFilters).
 using System;
 using System.Collections;
-using System.Globalization;
-using System.IO;
-using System.Xml;
 using OperationsResearch;
 
 namespace ILOG.SELVATO
@@ -29,7 +25,6 @@ namespace ILOG.SELVATO
     {
         internal int Type;                  // 1 diversity, 2 range
         internal double Lb, Ub;
-        internal string Name;
         internal SelvatoLinear Weights, RefVals;    // the same columns
     }
 
@@ -37,7 +32,7 @@ namespace ILOG.SELVATO
     {
         internal readonly ArrayList Pool = new ArrayList();        // SelvatoPoolSolution
         internal readonly ArrayList Filters = new ArrayList();     // SelvatoFilter
-        internal int PoolReplaced, PoolNames;
+        internal int PoolNames;
     }
 
     public partial class SelvatoStubs
@@ -127,7 +122,6 @@ namespace ILOG.SELVATO
                         return false;
                 }
                 p.Pool.RemoveAt(drop);
-                p.PoolReplaced++;
             }
             SelvatoPoolSolution n = new SelvatoPoolSolution();
             n.Name = "p" + ++p.PoolNames;
@@ -141,7 +135,6 @@ namespace ILOG.SELVATO
         internal static void NewPool(IntPtr env, IntPtr lp, SelvatoProblem p)
         {
             p.Pool.Clear();
-            p.PoolReplaced = 0;
             if (p.Soln != null && p.Soln.X != null)
                 PoolOffer(env, lp, p, p.Soln.X);
         }
@@ -242,26 +235,6 @@ namespace ILOG.SELVATO
             return p == null ? 0 : p.Pool.Count;
         }
 
-        internal static int CPXgetsolnpoolnumreplaced(IntPtr env, IntPtr lp)
-        {
-            SelvatoProblem p = Prob(lp);
-            return p == null ? 0 : p.PoolReplaced;
-        }
-
-        internal static int CPXgetsolnpoolmeanobjval(IntPtr env, IntPtr lp, double[] meanobjval_p)
-        {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            if (p.Pool.Count == 0)
-                return CPXERR_NO_SOLN;
-            double sum = 0.0;
-            foreach (SelvatoPoolSolution s in p.Pool)
-                sum += CPXEobjfromx(lp, PoolX(p, s));
-            meanobjval_p[0] = sum / p.Pool.Count;
-            return 0;
-        }
-
         internal static int CPXgetsolnpoolobjval(IntPtr env, IntPtr lp, int soln, double[] objval_p)
         {
             SelvatoProblem p;
@@ -308,11 +281,6 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        internal static int CPXdelsolnpoolsolns(IntPtr env, IntPtr lp, int begin, int end)
-        {
-            return DelRange(env, lp, begin, end, delegate(SelvatoProblem p) { return p.Pool; });
-        }
-
         // All solutions of the pool into one file of the XML solution form.
         internal static int CPXsolwritesolnpoolall(IntPtr env, IntPtr lp, byte[] filename_str)
         {
@@ -327,13 +295,12 @@ namespace ILOG.SELVATO
         // ---- filters
 
         private static SelvatoFilter NewFilter(SelvatoProblem p, int type, double lb, double ub, int nzcnt, int[] ind,
-                                               double[] val, double[] refval, string name)
+                                               double[] val, double[] refval)
         {
             SelvatoFilter f = new SelvatoFilter();
             f.Type = type;
             f.Lb = lb;
             f.Ub = ub;
-            f.Name = name;
             f.Weights = new SelvatoLinear(p, 0, nzcnt, ind, val);
             f.RefVals = new SelvatoLinear(p, 0, nzcnt, ind, refval ?? new double[nzcnt]);
             return f;
@@ -355,7 +322,7 @@ namespace ILOG.SELVATO
             if (p != null && !InRange(p.Cols, ind, nzcnt))
                 return CPXERR_INDEX_RANGE;
             return p == null ? NoProblem(env)
-                 : AddFilter(env, lp, NewFilter(p, 1, lower_cutoff, upper_cutoff, nzcnt, ind, weight, refval, lname_str));
+                 : AddFilter(env, lp, NewFilter(p, 1, lower_cutoff, upper_cutoff, nzcnt, ind, weight, refval));
         }
 
         internal static int CPXaddsolnpoolrngfilter(IntPtr env, IntPtr lp, double lb, double ub, int nzcnt, int[] ind,
@@ -364,7 +331,7 @@ namespace ILOG.SELVATO
             SelvatoProblem p = Prob(lp);
             if (p != null && !InRange(p.Cols, ind, nzcnt))
                 return CPXERR_INDEX_RANGE;
-            return p == null ? NoProblem(env) : AddFilter(env, lp, NewFilter(p, 2, lb, ub, nzcnt, ind, val, null, lname_str));
+            return p == null ? NoProblem(env) : AddFilter(env, lp, NewFilter(p, 2, lb, ub, nzcnt, ind, val, null));
         }
 
         internal static int CPXdelsolnpoolfilters(IntPtr env, IntPtr lp, int begin, int end)
@@ -376,118 +343,6 @@ namespace ILOG.SELVATO
         {
             SelvatoProblem p = Prob(lp);
             return p == null ? 0 : p.Filters.Count;
-        }
-
-        // Filter which: its type, bounds and terms; a short space answers the
-        // surplus only.
-        internal static int CPXEgetsolnpoolfilter(IntPtr env, IntPtr lp, int[] type_p, double[] lb_p, double[] ub_p,
-                                                  double[] unused, int[] ind, double[] val, double[] refval, int space,
-                                                  int[] surplus_p, int which)
-        {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            if (which < 0 || which >= p.Filters.Count)
-                return CPXERR_INDEX_RANGE;
-            SelvatoFilter f = (SelvatoFilter)p.Filters[which];
-            if (type_p != null) type_p[0] = f.Type;
-            if (lb_p != null) lb_p[0] = f.Lb;
-            if (ub_p != null) ub_p[0] = f.Ub;
-            surplus_p[0] = space - f.Weights.Cols.Count;
-            if (surplus_p[0] < 0)
-                return CPXERR_NEGATIVE_SURPLUS;
-            for (int k = 0; k < f.Weights.Cols.Count; k++) {
-                if (ind != null) ind[k] = ((SelvatoColumn)f.Weights.Cols[k]).Index;
-                if (val != null) val[k] = (double)f.Weights.Vals[k];
-                if (refval != null) refval[k] = (double)f.RefVals.Vals[k];
-            }
-            return 0;
-        }
-
-        internal static unsafe int CPXgetsolnpoolfiltername_aux(IntPtr env, IntPtr lp, byte* buf_str, int bufspace,
-                                                                ref int surplus_p, int which)
-        {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            if (which < 0 || which >= p.Filters.Count)
-                return CPXERR_INDEX_RANGE;
-            return GetName(((SelvatoFilter)p.Filters[which]).Name, true, buf_str, bufspace, ref surplus_p);
-        }
-
-        // Writes the filters (SELVATOFilters: a filter element with its type,
-        // name and bounds, a variable element for each term).
-        internal static int CPXfltwrite(IntPtr env, IntPtr lp, byte[] filename_str)
-        {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            try {
-                using (XmlWriter w = SolutionWriter(ParamString(filename_str))) {
-                    w.WriteStartElement("SELVATOFilters");
-                    foreach (SelvatoFilter f in p.Filters) {
-                        w.WriteStartElement("filter");
-                        w.WriteAttributeString("type", f.Type == 1 ? "diversity" : "range");
-                        if (f.Name != null) w.WriteAttributeString("name", f.Name);
-                        w.WriteAttributeString("lowerBound", Num(f.Lb));
-                        w.WriteAttributeString("upperBound", Num(f.Ub));
-                        for (int k = 0; k < f.Weights.Cols.Count; k++) {
-                            SelvatoColumn c = (SelvatoColumn)f.Weights.Cols[k];
-                            w.WriteStartElement("variable");
-                            w.WriteAttributeString("name", c.Name ?? "x" + (c.Index + 1));
-                            w.WriteAttributeString("index", c.Index.ToString(CultureInfo.InvariantCulture));
-                            w.WriteAttributeString("weight", Num((double)f.Weights.Vals[k]));
-                            if (f.Type == 1) w.WriteAttributeString("reference", Num((double)f.RefVals.Vals[k]));
-                            w.WriteEndElement();
-                        }
-                        w.WriteEndElement();
-                    }
-                    w.WriteEndElement();
-                }
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
-                return CPXERR_FAIL_OPEN_WRITE;
-            }
-            return 0;
-        }
-
-        // Replaces the filters by those of a file CPXfltwrite wrote.
-        internal static int CPXreadcopysolnpoolfilters(IntPtr env, IntPtr lp, byte[] filename_str)
-        {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            string name = ParamString(filename_str);
-            if (!File.Exists(name))
-                return CPXERR_FAIL_OPEN_READ;
-            ArrayList filters = new ArrayList();
-            try {
-                XmlDocument doc = new XmlDocument();
-                doc.Load(name);
-                foreach (XmlElement e in doc.GetElementsByTagName("filter")) {
-                    XmlNodeList vars = e.GetElementsByTagName("variable");
-                    int[] ind = new int[vars.Count];
-                    double[] val = new double[vars.Count], refval = new double[vars.Count];
-                    for (int k = 0; k < vars.Count; k++) {
-                        XmlElement v = (XmlElement)vars[k];
-                        SelvatoColumn c = ColumnOf(p, v);
-                        if (c == null)
-                            return CPXERR_NAME_NOT_FOUND;
-                        ind[k] = c.Index;
-                        val[k] = Attr(v, "weight");
-                        refval[k] = v.HasAttribute("reference") ? Attr(v, "reference") : 0.0;
-                    }
-                    filters.Add(NewFilter(p, e.GetAttribute("type") == "diversity" ? 1 : 2, Attr(e, "lowerBound"),
-                                          Attr(e, "upperBound"), ind.Length, ind, val, refval,
-                                          e.HasAttribute("name") ? e.GetAttribute("name") : null));
-                }
-            }
-            catch (Exception e) when (e is XmlException || e is FormatException) {
-                return PackageError("not a filter file: " + name + ": " + e.Message);
-            }
-            p.Filters.Clear();
-            p.Filters.AddRange(filters);
-            return 0;
         }
     }
 }

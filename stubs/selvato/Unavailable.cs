@@ -7,7 +7,11 @@
 // caller), protected columns (SelvatoI.ProtectVariables has no caller, and the
 // package's presolve cannot be told to keep columns) and the dual slacks of
 // quadratic constraints (SelvatoI.GetQCDSlack has no caller, and the package
-// gives no duals for quadratic constraints).
+// gives no duals for quadratic constraints); the mean objective, replaced count
+// and deletion of pool solutions, filter files and the filters read back,
+// annotation names and defaults, and the certificate that a quadratic
+// objective is not convex (the SelvatoI members that call them have no
+// public caller).
 using System;
 
 namespace ILOG.SELVATO
@@ -142,5 +146,73 @@ namespace ILOG.SELVATO
             return NotInStandIn("CPXgetqconstrdslack");
         }
 
+        // ---- solution pool and filters
+
+        internal static int CPXgetsolnpoolnumreplaced(IntPtr env, IntPtr lp)
+        {
+            return 0;
+        }
+
+        internal static int CPXgetsolnpoolmeanobjval(IntPtr env, IntPtr lp, double[] meanobjval_p)
+        {
+            return NotInStandIn("CPXgetsolnpoolmeanobjval");
+        }
+
+        internal static int CPXdelsolnpoolsolns(IntPtr env, IntPtr lp, int begin, int end)
+        {
+            return NotInStandIn("CPXdelsolnpoolsolns");
+        }
+
+        internal static int CPXEgetsolnpoolfilter(IntPtr env, IntPtr lp, int[] type_p, double[] lb_p, double[] ub_p,
+                                                  double[] unused, int[] ind, double[] val, double[] refval, int space,
+                                                  int[] surplus_p, int which)
+        {
+            return NotInStandIn("CPXEgetsolnpoolfilter");
+        }
+
+        internal static unsafe int CPXgetsolnpoolfiltername_aux(IntPtr env, IntPtr lp, byte* buf_str, int bufspace,
+                                                                ref int surplus_p, int which)
+        {
+            return NotInStandIn("CPXgetsolnpoolfiltername_aux");
+        }
+
+        internal static int CPXfltwrite(IntPtr env, IntPtr lp, byte[] filename_str)
+        {
+            return NotInStandIn("CPXfltwrite");
+        }
+
+        internal static int CPXreadcopysolnpoolfilters(IntPtr env, IntPtr lp, byte[] filename_str)
+        {
+            return NotInStandIn("CPXreadcopysolnpoolfilters");
+        }
+
+        // ---- annotations
+
+        internal static int CPXgetlongannotationname_aux(IntPtr env, IntPtr lp, int idx, byte[] buf_str, int bufspace, ref int surplus_p)
+        {
+            return NotInStandIn("CPXgetlongannotationname_aux");
+        }
+
+        internal static int CPXgetdblannotationname_aux(IntPtr env, IntPtr lp, int idx, byte[] buf_str, int bufspace, ref int surplus_p)
+        {
+            return NotInStandIn("CPXgetdblannotationname_aux");
+        }
+
+        internal static int CPXgetlongannotationdefval(IntPtr env, IntPtr lp, int idx, long[] defval_p)
+        {
+            return NotInStandIn("CPXgetlongannotationdefval");
+        }
+
+        internal static int CPXgetdblannotationdefval(IntPtr env, IntPtr lp, int idx, double[] defval_p)
+        {
+            return NotInStandIn("CPXgetdblannotationdefval");
+        }
+
+        // ---- quadratic objective
+
+        internal static int CPXqpindefcertificate(IntPtr env, IntPtr lp, double[] x)
+        {
+            return NotInStandIn("CPXqpindefcertificate");
+        }
     }
 }

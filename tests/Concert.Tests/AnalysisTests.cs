@@ -252,4 +252,66 @@ public class AnalysisTests
             Assert.Equal(Selvato.SelvatoStatus.MultiObjInfeasible, m.GetSelvatoStatus());
         }
     }
+
+    private static double Coef(ILinearNumExpr e, INumVar v)
+    {
+        double c = 0.0;
+        for (ILinearNumExprEnumerator t = e.GetLinearEnumerator(); t.MoveNext(); )
+            if (t.NumVar == v) c += t.Value;
+        return c;
+    }
+
+    [Fact]
+    public void GivesTheRayAndDivergingColumnOfAnUnboundedProgram()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar y = m.NumVar(0, 5, "y"), x = m.NumVar(0, double.MaxValue, "x");
+            m.AddGe(m.Sum(m.Prod(-2, y), x), -1);
+            m.AddMinimize(m.Diff(y, x));
+            m.Solve();
+            Assert.Equal(Selvato.Status.Unbounded, m.GetStatus());
+            ILinearNumExpr ray = m.GetRay();
+            Assert.True(Coef(ray, x) > 0.0);
+            Assert.Equal(0.0, Coef(ray, y));
+            Assert.Same(x, m.GetDiverging());
+        }
+    }
+
+    [Fact]
+    public void GivesTheFarkasCertificateAndDivergingRowOfAnInfeasibleProgram()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x"), y = m.NumVar(0, 10, "y");
+            IRange c3 = m.AddLe(x, 8, "c3"), c1 = m.AddLe(m.Sum(x, y), 4, "c1"), c2 = m.AddGe(m.Sum(x, m.Prod(2, y)), 9, "c2");
+            m.AddMinimize(x);
+            Assert.False(m.Solve());
+            IConstraint[] rows = new IConstraint[3];
+            double[] y0 = new double[3];
+            double proof = m.DualFarkas(rows, y0);
+            Assert.Equal(new IConstraint[] { c3, c1, c2 }, rows);
+            Assert.True(y0[1] < 0 && y0[2] > 0 && y0[0] == 0.0);
+            // y'b minus the largest y'Ax within the bounds: x + 2y >= 9 against x + y <= 4 and y <= 10
+            double zx = y0[1] + y0[2], zy = y0[1] + 2 * y0[2];
+            Assert.Equal(4 * y0[1] + 9 * y0[2] - Math.Max(0, zx) * 10 - Math.Max(0, zy) * 10, proof, 6);
+            Assert.True(proof > 0);
+            Assert.Same(Math.Abs(y0[1]) > Math.Abs(y0[2]) ? c1 : c2, m.GetDiverging());
+        }
+    }
+
+    [Fact]
+    public void TightensBoundsAndFindsRedundantRows()
+    {
+        using (Selvato m = new Selvato()) {
+            INumVar x = m.NumVar(0, 10, "x"), y = m.IntVar(0, 10, "y");
+            IRange[] rows = { m.AddLe(m.Prod(2, m.Sum(x, y)), 9), m.AddGe(x, 1), m.AddLe(m.Sum(x, y), 100) };
+            double[] lb = new double[2], ub = new double[2];
+            bool[] redundant = new bool[3];
+            m.BasicPresolve(new[] { x, y }, lb, ub, rows, redundant);
+            Assert.Equal(new[] { 1.0, 0 }, lb);
+            Assert.Equal(new[] { 4.5, 3 }, ub);         // y is integer
+            Assert.Equal(new[] { false, true, true }, redundant);
+        }
+    }
 }

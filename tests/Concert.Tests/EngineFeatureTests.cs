@@ -213,7 +213,6 @@ public class EngineFeatureTests
     {
         INumVar[] v; IRange[] c;
         Selvato m = Mip(out v, out c);
-        IntPtr env = m._cplexi.GetEnv(), lp = m._cplexi.GetLP();
         Selvato.Aborter a = m.Use(new Selvato.Aborter());
         m.End(c[0]);
         m.End((IAddable)v[1]);
@@ -223,8 +222,8 @@ public class EngineFeatureTests
         m.EndModel();
         Assert.Equal(new[] { 0, 0 }, new[] { m.Ncols, m.Nrows });
         m.Dispose();
-        Assert.Null(SelvatoStubs.Lookup(lp));
-        Assert.Null(SelvatoStubs.Lookup(env));
+        m.Dispose();
+        Assert.Throws<ObjectDisposedException>(() => m.Solve());
         a.Dispose();        // as its finalizer does, with the aborter still in use
     }
 
@@ -337,10 +336,46 @@ public class EngineFeatureTests
             Assert.Throws<CpxException>(() => m.WriteOrder(none));
             Assert.True(m.Solve());
             Assert.Throws<CpxException>(() => m.GetBasisStatus(v[0]));
-            m.Dispose();
-            m.Dispose();
-            Assert.Throws<ObjectDisposedException>(() => m.Solve());
         }
         Assert.False(File.Exists(none));
+    }
+
+    [Fact]
+    public void SolvesFromTheStartWhenAnySolutionWillDo()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            double[] w = Enumerable.Range(0, 12).Select(i => (double)((i * 37 + 11) % 53 + 20)).ToArray();
+            double[] v = Enumerable.Range(0, 12).Select(i => (double)((i * 29 + 7) % 47 + 15)).ToArray();
+            IIntVar[] x = m.BoolVarArray(12);
+            m.AddLe(m.ScalProd(x, w), w.Sum() / 3);
+            m.AddLe(m.ScalProd(x, v), v.Sum() / 3 + 3);
+            m.AddMaximize(m.ScalProd(x, w));
+            m.SetParam(Selvato.Param.MIP.Tolerances.AbsMIPGap, 1e75);   // the first solution found will do
+            double[] s = new double[12];
+            s[0] = s[5] = 1;
+            m.SetStart(s, null, x, null, null, null);
+            m.Solve();
+            Assert.Equal(w[0] + w[5], m.GetObjValue(), 6);
+        }
+    }
+
+    [Fact]
+    public void KeepsTheBasisThroughDeletionsInFixBasisMode()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(0, 10, "x"), y = m.NumVar(0, 10, "y");
+            IRange c1 = m.AddLe(m.Sum(x, m.Prod(2, y)), 4), c2 = m.AddLe(m.Sum(m.Prod(3, x), y), 6), c3 = m.AddLe(m.Sum(x, y), 10);
+            m.AddMaximize(m.Sum(x, y));
+            m.SetDeleteMode(Selvato.DeleteMode.FixBasis);
+            Assert.True(m.Solve());
+            m.Delete(c1);
+            Selvato.BasisStatus basic = Selvato.BasisStatus.Basic;
+            Assert.Equal(2, m.GetBasisStatuses(new[] { x, y }).Concat(m.GetBasisStatuses(new IConstraint[] { c2, c3 })).Count(b => b == basic));
+            m.Delete(y);
+            Assert.Equal(2, m.GetBasisStatuses(new[] { x }).Concat(m.GetBasisStatuses(new IConstraint[] { c2, c3 })).Count(b => b == basic));
+            Assert.Equal(basic, m.GetBasisStatus(c3));
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ILOG.Concert;
 using ILOG.SELVATO;
 using Xunit;
@@ -110,6 +111,25 @@ public class ModelTests
             Assert.NotSame(x, cm.GetClone(x));
             x.UB = 3;
             Assert.Equal(10, ((INumVar)cm.GetClone(x)).UB);
+        }
+    }
+
+    [Fact]
+    public void AnnotatesTheModel()
+    {
+        INumVar x; INumVar[] z; IRange[] r; IObjective obj;
+        using (Selvato m = Build(out x, out z, out r, out obj)) {
+            Selvato.LongAnnotation benders = m.NewLongAnnotation("cpxBendersPartition", 1);
+            Selvato.DoubleAnnotation weight = m.NewDoubleAnnotation("weight");
+            IAddable[] objs = { (IAddable)x, (IAddable)z[0], (IAddable)z[1], r[0] };
+            m.SetAnnotation(benders, objs.Skip(1).ToArray(), new long[] { 2, 3, 4 });
+            m.SetAnnotation(weight, obj, 0.5);
+            Assert.Equal(new long[] { 1, 2, 3, 4 }, objs.Select(o => m.GetAnnotation(benders, o)));
+            Assert.Equal(0.5, m.GetAnnotation(weight, obj));
+            Assert.Equal(0.0, m.GetAnnotation(weight, objs[0]));
+            m.Delete(benders);
+            Assert.False(benders.Valid);
+            Assert.Throws<CpxException>(() => m.NewDoubleAnnotation("weight"));
         }
     }
 }

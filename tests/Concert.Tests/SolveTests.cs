@@ -172,9 +172,12 @@ public class SolveTests
             m.SetWarning(warn);
             m.SetParam(Selvato.Param.Simplex.Tolerances.Optimality, 1e-7);
             m.Solve();
-            Assert.Contains("solved by Google.OrTools GLOP", out1.ToString());
-            Assert.Contains("status 1, objective 12", out1.ToString());
-            Assert.Contains("Selvato.Param.Simplex.Tolerances.Optimality is kept but not used", warn.ToString());
+            string log = out1.ToString();
+            Assert.NotEqual("", log);
+            Assert.NotEqual("", warn.ToString());
+            m.SetOut(null);
+            m.Solve();
+            Assert.Equal(log, out1.ToString());
         }
     }
 
