@@ -292,5 +292,35 @@ namespace Gantt.Tests
             Assert.Same(a, m.FindActivity("A"));
             Assert.Same(ra, m.FindReservation("A", "R"));
         }
+
+        [Fact]
+        public void AdaptersSkipDeletedRows()
+        {
+            SimpleGanttModel m = new SimpleGanttModel();
+            IActivity a = Act(m, "A", 0, 1), b = Act(m, "B", 1, 1), c = Act(m, "C", 2, 1);
+            IResource r = Res(m, "R"), s = Res(m, "S");
+            m.Constraints.AddRange(new[] { m.NewConstraint(a, b, ConstraintType.EndToStart), m.NewConstraint(b, c, ConstraintType.EndToStart) });
+            m.Reservations.AddRange(new[] { m.NewReservation(b, r), m.NewReservation(c, r) });
+            GanttDataSet ds = new GanttDataSet();
+            GenericGanttModelAdapter ad = new GenericGanttModelAdapter { GanttModel = m, ActivitiesTableName = "Activities", ActivityIDColumnName = "ID",
+                ResourcesTableName = "Resources", ResourceIDColumnName = "ID", ConstraintsTableName = "Constraints",
+                ConstraintFromActivityIDColumnName = "FromActivityID", ConstraintToActivityIDColumnName = "ToActivityID",
+                ReservationsTableName = "Reservations", ReservationActivityIDColumnName = "ActivityID", ReservationResourceIDColumnName = "ResourceID" };
+            ad.Fill(ds);
+            ds.AcceptChanges();
+            ds.Activities.Select("ID = 'A'")[0].Delete();
+            ds.Resources.Select("ID = 'S'")[0].Delete();
+            ds.Constraints.Select("FromActivityID = 'A'")[0].Delete();
+            ds.Reservations.Select("ActivityID = 'C'")[0].Delete();
+            ad.Update(ds);
+            Assert.Equal("B,C", Ids(m.Activities));
+            Assert.Equal("R", m.Resources.Single().ID);
+            Assert.Equal("C", m.Constraints.Single().ToActivity.ID);
+            Assert.Equal("B", m.Reservations.Single().Activity.ID);
+            ad.Fill(ds); // the deletions are still pending: neither adapter reads them
+            new GanttModelAdapter { GanttModel = m }.Fill(ds);
+            Assert.Equal(2, ds.Activities.Select().Length);
+            Assert.Single(ds.Reservations.Select());
+        }
     }
 }

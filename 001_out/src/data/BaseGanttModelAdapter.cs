@@ -359,7 +359,7 @@ namespace ILOG.Views.Gantt.Data {
             Hashtable htable = new Hashtable();
             ArrayList garbage = new ArrayList();
             IActivity activity;
-            foreach ( DataRow row in table.Rows ) {
+            foreach ( DataRow row in table.Select() ) {
                 activity = FindActivity( row );
                 if ( activity != null ) {
                     htable[ activity ] = row;
@@ -402,7 +402,7 @@ namespace ILOG.Views.Gantt.Data {
             Hashtable htable = new Hashtable();
             ArrayList garbage = new ArrayList();
             IResource resource;
-            foreach ( DataRow row in table.Rows ) {
+            foreach ( DataRow row in table.Select() ) {
                 resource = FindResource( row );
                 if ( resource != null ) {
                     htable[ resource ] = row;
@@ -441,7 +441,7 @@ namespace ILOG.Views.Gantt.Data {
             Hashtable htable = new Hashtable();
             ArrayList garbage = new ArrayList();
             IConstraint constraint;
-            foreach ( DataRow row in table.Rows ) {
+            foreach ( DataRow row in table.Select() ) {
                 constraint = FindConstraint( row );
                 if ( constraint != null ) {
                     htable[ constraint ] = row;
@@ -480,7 +480,7 @@ namespace ILOG.Views.Gantt.Data {
             Hashtable htable = new Hashtable();
             ArrayList garbage = new ArrayList();
             IReservation reservation;
-            foreach ( DataRow row in table.Rows ) {
+            foreach ( DataRow row in table.Select() ) {
                 reservation = FindReservation( row );
                 if ( reservation != null ) {
                     htable[ reservation ] = row;

@@ -765,7 +765,7 @@ namespace ILOG.Views.Gantt.Data {
             Dictionary<IActivity, DataRow> htable = new Dictionary<IActivity, DataRow>();
             List<DataRow> rows = new List<DataRow>();
             IActivity activity;
-            foreach (DataRow row in table.Rows)
+            foreach (DataRow row in table.Select())
             {
                 activity = FindActivity(row);
                 if (activity != null)
@@ -824,7 +824,7 @@ namespace ILOG.Views.Gantt.Data {
             Dictionary<IResource, DataRow> htable = new Dictionary<IResource, DataRow>();
             List<DataRow> rows = new List<DataRow>();
             IResource resource;
-            foreach (DataRow row in table.Rows)
+            foreach (DataRow row in table.Select())
             {
                 resource = FindResource(row);
                 if (resource != null)
@@ -883,7 +883,7 @@ namespace ILOG.Views.Gantt.Data {
             Dictionary<IConstraint, DataRow> htable = new Dictionary<IConstraint, DataRow>();
             List<DataRow> rows = new List<DataRow>();
             IConstraint constraint;
-            foreach (DataRow row in table.Rows)
+            foreach (DataRow row in table.Select())
             {
                 constraint = FindConstraint(row);
                 if (constraint != null)
@@ -936,7 +936,7 @@ namespace ILOG.Views.Gantt.Data {
             Dictionary<IReservation, DataRow> htable = new Dictionary<IReservation, DataRow>();
             List<DataRow> rows = new List<DataRow>();
             IReservation reservation;
-            foreach (DataRow row in table.Rows)
+            foreach (DataRow row in table.Select())
             {
                 reservation = FindReservation(row);
                 if (reservation != null)
@@ -1026,6 +1026,10 @@ namespace ILOG.Views.Gantt.Data {
             IActivity activity;
             foreach (DataRow row in table.Rows)
             {
+                if (row.RowState == DataRowState.Deleted)
+                {
+                    continue;
+                }
                 activity = _model.NewActivity();
                 UpdateActivity(activity, row);
                 l.Add(new DictionaryEntry(row, activity));
@@ -1071,6 +1075,10 @@ namespace ILOG.Views.Gantt.Data {
             IResource resource;
             foreach (DataRow row in table.Rows)
             {
+                if (row.RowState == DataRowState.Deleted)
+                {
+                    continue;
+                }
                 resource = _model.NewResource();
                 UpdateResource(resource, row);
                 l.Add(new DictionaryEntry(row, resource));
@@ -1116,6 +1124,10 @@ namespace ILOG.Views.Gantt.Data {
             IConstraint constraint;
             foreach (DataRow row in table.Rows)
             {
+                if (row.RowState == DataRowState.Deleted)
+                {
+                    continue;
+                }
                 from = FindFromActivity(row);
                 to = FindToActivity(row);
                 if (from != null && to != null)
@@ -1138,6 +1150,10 @@ namespace ILOG.Views.Gantt.Data {
             IReservation reservation;
             foreach (DataRow row in table.Rows)
             {
+                if (row.RowState == DataRowState.Deleted)
+                {
+                    continue;
+                }
                 activity = FindReservationActivity(row);
                 resource = FindReservationResource(row);
                 if (activity != null && resource != null)
