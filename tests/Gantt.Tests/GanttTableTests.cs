@@ -203,7 +203,7 @@ namespace Gantt.Tests
                 d.TableRowType = typeof(BaseActivity);
                 ListBox properties = d.Controls.OfType<ListBox>().Single();
                 ComboBox formats = d.Controls.OfType<ComboBox>().Single();
-                Assert.Equal("ID,Name,Info,Milestone,WorkComplete,AllowSummary,IsSummary,StartTime,EndTime,Duration,TimeInterval",
+                Assert.Equal("ID,Name,Info,Milestone,WorkComplete,AllowSummary,IsSummary,StartTime,EndTime,Duration,TimeInterval,ChildActivities,Reservations,ToConstraints,FromConstraints",
                     string.Join(",", properties.Items.Cast<string>()));
                 Assert.Equal("EndTime", properties.SelectedItem);
                 Assert.Equal(new[] { "Default" }, formats.Items.Cast<string>());
@@ -219,6 +219,33 @@ namespace Gantt.Tests
                 Assert.Equal("TimeInterval", column.MappingName);
                 Assert.Equal("e", column.Format);
                 Assert.Equal("When", column.HeaderText);
+            }
+            // the column shows the end, the start or the whole interval, as its format says
+            using (ActivityTable t = new ActivityTable(_m, false))
+            {
+                t.Columns.Add(column);
+                Assert.Equal(new DateTime(2024, 1, 2).ToString(), column.GetTextValue(0));
+                column.Format = "s";
+                Assert.Equal(new DateTime(2024, 1, 1).ToString(), column.GetTextValue(0));
+                column.Format = "";
+                Assert.Equal(a.TimeInterval.ToString(), column.GetTextValue(0));
+            }
+        }
+
+        [Fact]
+        public void TheColumnDialogOpensOnTheResourcesColumnOfTheActivityTable()
+        {
+            using (ActivityTable t = new ActivityTable(_m, false))
+            using (GanttTableColumnDialog d = new GanttTableColumnDialog())
+            {
+                d.TableRowType = typeof(BaseActivity);
+                d.TableColumn = t.Columns[5]; // Resources
+                Assert.Equal("Reservations", d.Controls.OfType<ListBox>().Single().SelectedItem);
+                Assert.Equal(5, d.Controls.OfType<ComboBox>().Single().Items.Count);
+                Assert.True(d.Controls.OfType<Button>().First().Enabled);
+                d.TableRowType = typeof(BaseResource);
+                Assert.Equal("Reservations", d.Controls.OfType<ListBox>().Single().SelectedItem);
+                Assert.Contains("ChildResources", d.Controls.OfType<ListBox>().Single().Items.Cast<string>());
             }
         }
     }

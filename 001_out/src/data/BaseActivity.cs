@@ -180,7 +180,7 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Gets the child activities.
         /// </summary>
-        [GanttProperty(false)]
+        [GanttProperty(true, false)]
         public IActivityCollection ChildActivities
         {
             get { return _children; }
@@ -189,7 +189,7 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Gets the reservations of the activity.
         /// </summary>
-        [GanttProperty(false)]
+        [GanttProperty(true, false)]
         public ICollection Reservations
         {
             get { return _reservations; }
@@ -198,7 +198,7 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Gets the constraints whose destination is this activity.
         /// </summary>
-        [GanttProperty(false)]
+        [GanttProperty(true, false)]
         public ICollection ToConstraints
         {
             get { return _toConstraints; }
@@ -207,7 +207,7 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Gets the constraints whose source is this activity.
         /// </summary>
-        [GanttProperty(false)]
+        [GanttProperty(true, false)]
         public ICollection FromConstraints
         {
             get { return _fromConstraints; }

@@ -97,7 +97,7 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Gets the child resources.
         /// </summary>
-        [GanttProperty(false)]
+        [GanttProperty(true, false)]
         public IResourceCollection ChildResources
         {
             get { return _children; }
@@ -106,7 +106,7 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Gets the reservations of the resource.
         /// </summary>
-        [GanttProperty(false)]
+        [GanttProperty(true, false)]
         public ICollection Reservations
         {
             get { return _reservations; }

@@ -9,7 +9,7 @@ namespace ILOG.Views.Gantt {
     /// <see cref="Union"/> and <see cref="SetInterval"/> change it in place.
     /// </remarks>
     [Serializable]
-    public struct DateTimeInterval {
+    public struct DateTimeInterval : IFormattable {
 
         private DateTime _start;
         private DateTime _end;
@@ -154,6 +154,19 @@ namespace ILOG.Views.Gantt {
         /// </summary>
         public override string ToString() {
             return "[" + _start + " - " + _end + "]";
+        }
+
+        /// <summary>
+        /// Returns the interval as text: its start with the format "s", its end with "e".
+        /// </summary>
+        public string ToString(string format, IFormatProvider formatProvider) {
+            if (format == "s") {
+                return _start.ToString(formatProvider);
+            }
+            if (format == "e") {
+                return _end.ToString(formatProvider);
+            }
+            return ToString();
         }
     }
 }
