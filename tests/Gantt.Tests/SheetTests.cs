@@ -127,6 +127,24 @@ namespace Gantt.Tests
             sheet.ActivityBarStyles.Add(late);
             Assert.Equal("Activity,Progress,Late", styles(b));
             Assert.Equal("Activity,Progress", styles(a));
+
+            // a change of the reservations chooses the styles again
+            IResource plumber = _model.NewResource();
+            plumber.Name = "Plumber";
+            _model.Resources.Add(plumber);
+            sheet.ActivityBarStyles.Add(new ActivityBarStyle { Name = "Plumbing", StyleFor = "Resource(0).Name == 'Plumber'" });
+            Assert.Equal("Activity,Progress", styles(a));
+            IReservation plumbing = Reserve(a, plumber);
+            Assert.Equal("Activity,Progress,Plumbing", styles(a));
+            _model.Reservations.Remove(plumbing);
+            Assert.Equal("Activity,Progress", styles(a));
+
+            // the progress bar covers the completed part of the activity (1 for all of it); its end sets it
+            ActivityBarStyle progress = sheet.ActivityBarStyles["Progress"];
+            a.WorkComplete = 1;
+            Assert.Equal(a.TimeInterval, progress.GetTimeInterval(a));
+            progress.SetToPropertyValue(a, a.StartTime.AddTicks(a.Duration.Ticks / 4));
+            Assert.Equal(0.25f, a.WorkComplete);
         }
 
         [Fact]
@@ -296,6 +314,13 @@ namespace Gantt.Tests
             Rectangle bar = sheet.TimeScrollBar.Bounds;
             scroll.OnImageClick(new Point(sheet.Left + bar.Right - 3, sheet.Top + bar.Y + bar.Height / 2));
             Assert.Equal(sheet.TimeScrollBar.SmallIncrement, (int)Math.Round(sheet.TimeLine.GetUnits(D0.AddDays(1), sheet.FirstVisibleTime)));
+
+            // the reservation sheet takes the reservation rows, as ReservationChart sets them
+            ScrollReservationSheet reservations = new ScrollReservationSheet(false);
+            ReservationTable table = new ReservationTable(_model, false);
+            _controls.AddRange(new IDisposable[] { reservations, table });
+            ((ScrollGanttSheet)reservations).RowController = table;
+            Assert.Same(table, reservations.RowController);
         }
 
         [Fact]

@@ -269,8 +269,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         /// <summary>
         /// Gets or sets the property that gives the end of the bar: a date, a duration
-        /// from the start of the activity, or a percentage of the activity (such as
-        /// <c>WorkComplete</c>).
+        /// from the start of the activity, or a part of the activity, 1 for all of it
+        /// (such as <c>WorkComplete</c>).
         /// </summary>
         [DefaultValue("EndTime")]
         public string ToProperty
@@ -589,7 +589,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 return interval.Start.Add((TimeSpan)value);
             }
             double percent = Convert.ToDouble(value);
-            return interval.Start.AddTicks((long)(interval.Duration.Ticks * percent / 100));
+            return interval.Start.AddTicks((long)(interval.Duration.Ticks * percent));
         }
 
         private static void SetTimeValue(object obj, string name, DateTime time)
@@ -609,9 +609,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 return;
             }
             long duration = interval.Duration.Ticks;
-            double percent = duration == 0 ? (time > interval.Start ? 100 : 0)
-                : (time - interval.Start).Ticks * 100.0 / duration;
-            percent = Math.Max(0, Math.Min(100, percent));
+            double percent = duration == 0 ? (time > interval.Start ? 1 : 0)
+                : (time - interval.Start).Ticks * 1.0 / duration;
+            percent = Math.Max(0, Math.Min(1, percent));
             property.SetValue(owner, Convert.ChangeType(percent, type));
         }
 

@@ -583,9 +583,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
                         ReservationsChangeEventArgs e) {
       if (e.Action == ReservationsAction.Reset ||
           e.Reservations.Length >= 20) {
+        ResetActivityBarStylesCache();
         InternalInvalidate();
       } else {
         foreach (IReservation reservation in e.Reservations) {
+          ResetActivityBarStyleCache(reservation.Activity);
           InvalidateActivity(reservation.Activity);
         }
       }

@@ -55,9 +55,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
     [DefaultValue(null)]
     [Category("Data")]
     [Description("The row controller of the reservation sheet.")]
-    public new IResourceRowController RowController {
+    public new IReservationRowController RowController {
       get {
-        return (IResourceRowController)base.RowController;
+        return (IReservationRowController)base.RowController;
       }
       set {
         base.RowController = value;
