@@ -493,6 +493,16 @@ namespace ILOG.SELVATO
             surplus_p[0] = breakspace - n;
             if (surplus_p[0] < 0)
                 return CPXERR_NEGATIVE_SURPLUS;
+            Array.Copy(PwlValues(g), breaky, n);
+            Array.Copy(g.Points, breakx, n);
+            return 0;
+        }
+
+        // The values of f at the points.
+        internal static double[] PwlValues(SelvatoGConstr g)
+        {
+            int n = g.Points.Length;
+            double[] breaky = new double[n];
             int s = 0;                             // the segment of a
             while (s < n && g.Points[s] <= g.A)
                 s++;
@@ -502,8 +512,7 @@ namespace ILOG.SELVATO
             for (int k = s - 1; k >= 0; k--)
                 breaky[k] = k == s - 1 ? g.Fa - g.Slopes[s] * (g.A - g.Points[k])
                           : breaky[k + 1] - Step(g, k + 1, k);
-            Array.Copy(g.Points, breakx, n);
-            return 0;
+            return breaky;
         }
 
         // The change of f from point k-1 to point k.

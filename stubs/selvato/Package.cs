@@ -163,6 +163,75 @@ namespace ILOG.SELVATO
             return true;
         }
 
+        // A semi-continuous column, 0 or within its bounds, is written with a
+        // binary z: lb z <= x <= ub z (the bounds of x are widened to take 0).
+        private static void AddSemiCont(MPModelProto m, SelvatoColumn c)
+        {
+            int z = AddVar(m, 0, 1, true, "_sc");
+            foreach (bool upper in new bool[] { true, false }) {
+                MPConstraintProto r = upper ? Linear(new ArrayList(), new ArrayList(), double.NegativeInfinity, 0.0, null)
+                                            : Linear(new ArrayList(), new ArrayList(), 0.0, double.PositiveInfinity, null);
+                r.VarIndex.Add(new int[] { c.Index, z });
+                r.Coefficient.Add(new double[] { 1.0, -Bound(upper ? c.Ub : c.Lb) });
+                m.Constraint.Add(r);
+            }
+        }
+
+        // A piecewise linear function y = f(x) in the convex-combination form
+        // over the breakpoints CPXgetpwl answers: x and y are sums of weights
+        // on the breakpoints, which add up to 1, and of a ray before the first
+        // and one after the last where x may go past them. Rays and weights, in
+        // the order of x, are an SOS2 written with binaries (as an SOS with
+        // bounded members): a weight is nonzero only under one of its two
+        // segments, a ray, which has no bound, only under its own (an indicator).
+        private static void AddPwl(MPModelProto m, SelvatoGConstr g)
+        {
+            int n = g.Points.Length;
+            double[] fy = PwlValues(g);
+            bool before = Bound(g.X.Lb) < g.Points[0], after = Bound(g.X.Ub) > g.Points[n - 1];
+            int members = n + (before ? 1 : 0) + (after ? 1 : 0), first = m.Variable.Count;
+            MPConstraintProto pick = Linear(new ArrayList(), new ArrayList(), 0.0, 1.0, g.Name);
+            for (int i = 0; i < Math.Max(members - 1, 1); i++) {
+                pick.VarIndex.Add(AddVar(m, 0, 1, true, "_pwl"));
+                pick.Coefficient.Add(1.0);
+            }
+            m.Constraint.Add(pick);
+            MPConstraintProto x = Linear(new ArrayList(), new ArrayList(), 0.0, 0.0, null),
+                              y = Linear(new ArrayList(), new ArrayList(), 0.0, 0.0, null),
+                              sum = Linear(new ArrayList(), new ArrayList(), 1.0, 1.0, null);
+            x.VarIndex.Add(g.X.Index);
+            x.Coefficient.Add(-1.0);
+            y.VarIndex.Add(g.Result.Index);
+            y.Coefficient.Add(-1.0);
+            for (int j = 0; j < members; j++) {
+                int k = before ? j - 1 : j;                         // the breakpoint; -1 and n are the rays
+                bool ray = k < 0 || k >= n;
+                int v = AddVar(m, 0, ray ? double.PositiveInfinity : 1, false, "_pwl");
+                x.VarIndex.Add(v);
+                x.Coefficient.Add(k < 0 ? -1.0 : k < n ? g.Points[k] : 1.0);
+                y.VarIndex.Add(v);
+                y.Coefficient.Add(k < 0 ? -g.Slopes[0] : k < n ? fy[k] : g.Slopes[n]);
+                MPConstraintProto r = Linear(new ArrayList(), new ArrayList(), double.NegativeInfinity, 0.0, null);
+                r.VarIndex.Add(v);
+                r.Coefficient.Add(1.0);
+                if (ray) {
+                    m.GeneralConstraint.Add(Indicator(first + (k < 0 ? 0 : members - 2), false, r, null));
+                    continue;
+                }
+                sum.VarIndex.Add(v);
+                sum.Coefficient.Add(1.0);
+                for (int b = j - 1; b <= j; b++)
+                    if (b >= 0 && b < pick.VarIndex.Count) {
+                        r.VarIndex.Add(first + b);
+                        r.Coefficient.Add(-1.0);
+                    }
+                m.Constraint.Add(r);
+            }
+            m.Constraint.Add(x);
+            m.Constraint.Add(y);
+            m.Constraint.Add(sum);
+        }
+
         // Min and max take variables: each expression gets a free variable equal to it.
         private static MPArrayWithConstantConstraint MinMax(MPModelProto m, SelvatoGConstr g)
         {
@@ -204,13 +273,16 @@ namespace ILOG.SELVATO
                 v.UpperBound = Bound(c.Ub);
                 v.ObjectiveCoefficient = c.Obj;
                 v.Name = c.Name ?? "";
-                v.IsInteger = c.Type == CPX_INTEGER || c.Type == CPX_BINARY;
+                v.IsInteger = c.Type == CPX_INTEGER || c.Type == CPX_BINARY || c.Type == CPX_SEMIINT;
                 if (c.Type == CPX_BINARY) {
                     v.LowerBound = Math.Max(v.LowerBound, 0.0);
                     v.UpperBound = Math.Min(v.UpperBound, 1.0);
                 }
-                if (c.Type == CPX_SEMICONT || c.Type == CPX_SEMIINT)
-                    unsupported = "semi-continuous variables";
+                if (c.Type == CPX_SEMICONT || c.Type == CPX_SEMIINT) {
+                    v.LowerBound = Math.Min(v.LowerBound, 0.0);
+                    if (double.IsPositiveInfinity(v.UpperBound))
+                        unsupported = "semi-continuous variables with an infinite upper bound";
+                }
                 if (fixedx != null && v.IsInteger) {
                     v.LowerBound = v.UpperBound = fixedx[c.Index];
                     v.IsInteger = false;
@@ -219,6 +291,9 @@ namespace ILOG.SELVATO
             }
             foreach (SelvatoRow r in p.Rows)
                 m.Constraint.Add(Row(r));
+            foreach (SelvatoColumn c in p.Cols)
+                if (c.Type == CPX_SEMICONT || c.Type == CPX_SEMIINT)
+                    AddSemiCont(m, c);
             if (p.Quad.Count > 0) {
                 m.QuadraticObjective = new MPQuadraticObjective();
                 foreach (DictionaryEntry e in p.Quad) {
@@ -267,7 +342,7 @@ namespace ILOG.SELVATO
                 MPGeneralConstraintProto g = new MPGeneralConstraintProto();
                 g.Name = gc.Name ?? "";
                 if (gc.IsPwl) {
-                    unsupported = "piecewise linear functions";
+                    AddPwl(m, gc);
                     continue;
                 }
                 if (gc.GcType == SelvatoGConstr.Abs) {

@@ -98,12 +98,30 @@ public class SolveTests
             Assert.True(m.Solve());
             Assert.Equal(new[] { 0.0, 4.0, 0.0, 1.0 }, Round(m.GetValues(new[] { x, y, s[0], s[1] })));
         }
-        using (Selvato m = new Selvato()) {
+        string f = Path.Combine(Path.GetTempPath(), "selvato-binaries.lp");
+        using (Selvato m = new Selvato()) {          // machines a, b run 0 or 20..50 units; 55 are needed
             m.SetOut(null);
-            INumVar x = m.NumVar(0, 10, "x");
-            m.AddMinimize(m.PiecewiseLinear(x, new double[] { 2 }, new double[] { -1, 1 }, 0, 0));
-            Assert.Contains("cannot take piecewise linear functions", Assert.Throws<CpxException>(() => m.Solve()).Message);
+            INumVar a = m.SemiContVar(20, 50, NumVarType.Float, "a"), b = m.SemiContVar(20, 50, NumVarType.Int, "b");
+            INumVar buy = m.NumVar(0, 100, "buy");
+            m.AddEq(m.Sum(a, b, buy), 55);
+            m.AddMinimize(m.Sum(a, m.Prod(2, b), m.Prod(4, buy)));
+            Assert.True(m.Solve());
+            Assert.Equal(70, m.GetObjValue(), 6);
+            Assert.Equal(new[] { 50.0, 0.0, 5.0 }, Round(m.GetValues(new[] { a, b, buy })));
+            Assert.Equal(new[] { 3, 1 }, new[] { m.Ncols, m.Nrows });
+            m.ExportModel(f);
         }
+        using (Selvato m = new Selvato()) {          // unit prices 10, 8, 5, 3 with breaks at 100, 200, 300
+            m.SetOut(null);
+            INumVar q = m.NumVar(150, 400, "q");
+            INumExpr cost = m.PiecewiseLinear(q, new double[] { 100, 200, 300 }, new double[] { 10, 8, 5, 3 }, 0, 0);
+            m.AddMinimize(cost);
+            Assert.True(m.Solve());
+            Assert.Equal(new[] { 150.0, 1400.0 }, Round(new[] { m.GetValue(q), m.GetValue(cost) }));
+            Assert.Equal(new[] { 3, 1 }, new[] { m.Ncols, m.Nrows });
+            m.ExportModel(f);
+        }
+        File.Delete(f);
     }
 
     [Fact]
