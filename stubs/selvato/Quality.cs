@@ -26,10 +26,12 @@ namespace ILOG.SELVATO
             return a;
         }
 
+        // A semi-continuous column may also take 0: the nearer of the two counts.
         private static double ColInfeas(SelvatoColumn c, double v)
         {
-            return Outside(v, c.Type == CPX_BINARY ? Math.Max(c.Lb, 0.0) : Bound(c.Lb),
-                           c.Type == CPX_BINARY ? Math.Min(c.Ub, 1.0) : Bound(c.Ub));
+            double o = Outside(v, c.Type == CPX_BINARY ? Math.Max(c.Lb, 0.0) : Bound(c.Lb),
+                               c.Type == CPX_BINARY ? Math.Min(c.Ub, 1.0) : Bound(c.Ub));
+            return (c.Type == CPX_SEMICONT || c.Type == CPX_SEMIINT) && Math.Abs(v) < Math.Abs(o) ? v : o;
         }
 
         private static double RowInfeas(SelvatoRow r, double[] x)

@@ -84,6 +84,27 @@ namespace ILOG.SELVATO
             return false;
         }
 
+        // In a fixed problem, the binaries that ToProto adds for SOS, semi-continuous
+        // columns and piecewise linear functions are fixed as the integer columns
+        // are: at values that give the columns the values they are fixed from.
+        private static void FixHelpers(IntPtr env, SelvatoProblem p, MPModelProto m)
+        {
+            if (!HasInteger(m))
+                return;
+            MPModelProto f = NoObjective(m.Clone());
+            double tol = DblParam(env, CPX_PARAM_EPRHS);
+            for (int j = 0; j < p.Cols.Count; j++) {
+                f.Variable[j].LowerBound = p.Fixed[j] - tol;
+                f.Variable[j].UpperBound = p.Fixed[j] + tol;
+            }
+            double[] x = Trial(env, f, true).X;
+            for (int j = p.Cols.Count; x != null && j < m.Variable.Count; j++)
+                if (m.Variable[j].IsInteger) {
+                    m.Variable[j].LowerBound = m.Variable[j].UpperBound = Math.Round(x[j]);
+                    m.Variable[j].IsInteger = false;
+                }
+        }
+
         // Solves the problem; the package's answer becomes its solution. The
         // log goes to the results channel when the display parameter of the
         // problem's kind is on; from the next level on the package logs too.
@@ -98,6 +119,8 @@ namespace ILOG.SELVATO
             MPModelProto m = ToProto(p, fixedType ? p.Fixed : null, out unsupported);
             if (unsupported != null)
                 return PackageError("Google.OrTools cannot take " + unsupported + ".");
+            if (fixedType)
+                FixHelpers(env, p, m);
             bool mip = p.IsMip() && !fixedType;
             StartHint(p, m);                          // Starts.cs
             if (BeforeSolve(env, lp, p, m, mip))      // CallbackRun.cs: cuts, MIP starts, callbacks

@@ -64,6 +64,23 @@ public class SolveTests
             Assert.Equal(12.5, m.GetObjValue(), 6);
             Assert.Equal(1, m.GetDual(c), 6);
         }
+        foreach (bool sos in new[] { true, false }) {   // the binaries of an SOS or a semi-continuous column are fixed too
+            using (Selvato m = new Selvato()) {
+                m.SetOut(null);
+                INumVar[] x = m.NumVarArray(3, 0, 4);
+                if (sos)
+                    m.AddSOS1(x, new double[] { 1, 2, 3 });
+                else
+                    x[0] = m.SemiContVar(2, 10, NumVarType.Float);
+                IIntVar n = m.IntVar(0, 5);
+                IRange c1 = m.AddGe(m.Sum(m.Sum(x), n), 3, "c1");
+                m.AddMinimize(m.Sum(m.ScalProd(x, sos ? new double[] { 2, 1, 3 } : new double[] { 1, 3, 3 }), m.Prod(2.5, n)));
+                Assert.True(m.Solve());
+                Assert.True(m.SolveFixed());
+                Assert.Equal(3, m.GetObjValue(), 6);
+                Assert.Equal(1, m.GetDual(c1), 6);
+            }
+        }
     }
 
     [Fact]
@@ -110,6 +127,7 @@ public class SolveTests
             Assert.True(m.Solve());
             Assert.Equal(70, m.GetObjValue(), 6);
             Assert.Equal(new[] { 50.0, 0.0, 5.0 }, Round(m.GetValues(new[] { a, b, buy })));
+            Assert.Equal(0, m.GetInfeasibility(b));     // 0 is one of its values
             Assert.Equal(new[] { 3, 1 }, new[] { m.Ncols, m.Nrows });
             m.ExportModel(f);
         }
@@ -124,6 +142,24 @@ public class SolveTests
             m.ExportModel(f);
         }
         File.Delete(f);
+    }
+
+    [Fact]
+    public void PiecewiseLinearFunctionsFromBreakpointsTakeTheirValues()
+    {
+        Func<double, bool, double> value = (at, step) => {
+            using (Selvato m = new Selvato()) {
+                m.SetOut(null);
+                INumVar x = m.NumVar(at, at, "x");
+                INumExpr f = step ? m.PiecewiseLinear(x, 0, new double[] { 2, 2 }, new double[] { 0, 5 }, 0)   // 0, then 5 past 2
+                                  : m.PiecewiseLinear(x, 0, new double[] { 9, 9, 1, 3 }, 2, 2, new double[] { 7, 0, 2, 8 }, 1, 0);
+                m.AddMinimize(f);
+                Assert.True(m.Solve());
+                return Math.Round(m.GetValue(f), 6) + 0.0;
+            }
+        };
+        Assert.Equal(new[] { 0.0, 5.0 }, new[] { value(1, true), value(3, true) });
+        Assert.Equal(new[] { 0.0, 1.0, 2.0 }, new[] { value(0.5, false), value(2, false), value(4, false) });   // (1, 0) to (3, 2)
     }
 
     [Fact]

@@ -1501,24 +1501,29 @@ namespace ILOG.SELVATO
                 slope = new double[num + 1];
                 slope[0] = firstSlope;
                 for (i = 1; i < num; i++) {
-                    if (points[i] != points[i - 1]) {
+                    if (points[startPoints + i] != points[startPoints + i - 1]) {
 
                         // Compute potential a.
-                        double p = 0.5 * (points[i - 1] + points[i]);
+                        double p = 0.5 * (points[startPoints + i - 1] + points[startPoints + i]);
                         if (p < a && -p < a) {
                             a = p;
-                            fa = 0.5 * (values[i - 1] + values[i]);
+                            fa = 0.5 * (values[startSlopes + i - 1] + values[startSlopes + i]);
                         }
 
                         // Compute slope.
-                        slope[i] = (values[i] - values[i - 1])
-                            / (points[i] - points[i - 1]);
+                        slope[i] = (values[startSlopes + i] - values[startSlopes + i - 1])
+                            / (points[startPoints + i] - points[startPoints + i - 1]);
                     }
                     else {
-                        slope[i] = values[i] - values[i - 1];
+                        slope[i] = values[startSlopes + i] - values[startSlopes + i - 1];
                     }
                 }
                 slope[num] = lastSlope;
+                if (num > 1 && a == System.Double.MaxValue) {
+                    // Only steps: a on the first slope, left of the first point.
+                    a = points[startPoints] - 1.0;
+                    fa = values[startSlopes] - firstSlope;
+                }
             }
         }
 
