@@ -139,6 +139,23 @@ namespace Gantt.Tests
         }
 
         [Fact]
+        public void UndoManagerUndoesAndRedoesCustomProperties()
+        {
+            SimpleGanttModel m = new SimpleGanttModel();
+            m.CustomActivityProperties.Add("Cost", typeof(double), 0.0);
+            BaseActivity a = (BaseActivity)Act(m, "A", 0, 2);
+            GanttModelUndoManager u = new GanttModelUndoManager(m);
+            a["Cost"] = 12.5;
+            a["Cost"] = 20.0;
+            while (u.CanUndo)
+                u.Undo();
+            Assert.Equal(0.0, a["Cost"]);
+            while (u.CanRedo)
+                u.Redo();
+            Assert.Equal(20.0, a["Cost"]);
+        }
+
+        [Fact]
         public void GenericAdapterFillsModelFromColumnMappingsAndWritesBack()
         {
             DataSet ds = new DataSet();

@@ -119,7 +119,7 @@ namespace Gantt.Tests
             Assert.Equal(D(2, 17), q.EndTime);
             Assert.Equal(TimeSpan.FromDays(2), q.LevelingDelay);
             Assert.Equal(D(0, 8), q.PreleveledStart);
-            Assert.Equal(1f, progress.Last());
+            Assert.Equal(new[] { 50f, 100f }, progress);
 
             m.ClearLeveling();
             Assert.Equal(TimeSpan.Zero, q.LevelingDelay);

@@ -266,6 +266,7 @@ namespace ILOG.Views.Gantt.Data
 
         private bool OnLeveling(LevelingProgressEventArgs e)
         {
+            e.progress *= 100;
             if (LevelingProgress != null)
                 LevelingProgress(this, e);
             return e.Skip;

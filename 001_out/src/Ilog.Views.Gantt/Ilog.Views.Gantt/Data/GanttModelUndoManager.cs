@@ -395,7 +395,8 @@ namespace ILOG.Views.Gantt.Data
     private void SetPropertyValue(object instance, string property, object value)
     {
       PropertyDescriptorCollection pdc = TypeDescriptor.GetProperties(instance);
-      PropertyDescriptor pd = pdc[property];
+      PropertyDescriptor pd = pdc[property] ?? ((IPropertyDescriptorProvider)GanttDescriptor.GetGanttModel(instance))
+        .GetProperties(GanttDescriptor.GetBaseType(instance), instance.GetType(), null)[property];
       // SetValue would throw InvalidOperationException if property is read only --- ignore
       // in that case
       if (!pd.IsReadOnly)
