@@ -259,7 +259,8 @@ namespace ILOG.SELVATO
 
         // The model as the package takes it; the columns keep their indices and
         // new variables follow them. What the package cannot take is named in
-        // unsupported. With fixed, integer columns are fixed at those values.
+        // unsupported. With fixed, integer columns are fixed at those values, and
+        // the binaries added for them at values that agree (FixHelpers).
         internal static MPModelProto ToProto(SelvatoProblem p, double[] fixedx, out string unsupported)
         {
             unsupported = null;
@@ -358,6 +359,8 @@ namespace ILOG.SELVATO
             }
             if (p.Objectives.Count > 1)
                 unsupported = "multi-objective models";
+            if (fixedx != null && unsupported == null)
+                FixHelpers(p, fixedx, m);
             return m;
         }
 

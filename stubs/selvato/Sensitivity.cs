@@ -85,7 +85,7 @@ namespace ILOG.SELVATO
                 return status;
             string unsupported;
             MPModelProto m = Proto(p, null, out unsupported);
-            int n = p.Cols.Count, rows = p.Rows.Count;
+            int n = m.Variable.Count, rows = m.Constraint.Count;   // with the fixed binaries of a fixed problem
             SelvatoBasis s = new SelvatoBasis();
             s.N = n;
             s.M = new double[n + rows][];

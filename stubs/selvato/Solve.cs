@@ -87,17 +87,17 @@ namespace ILOG.SELVATO
         // In a fixed problem, the binaries that ToProto adds for SOS, semi-continuous
         // columns and piecewise linear functions are fixed as the integer columns
         // are: at values that give the columns the values they are fixed from.
-        private static void FixHelpers(IntPtr env, SelvatoProblem p, MPModelProto m)
+        private static void FixHelpers(SelvatoProblem p, double[] fixedx, MPModelProto m)
         {
             if (!HasInteger(m))
                 return;
             MPModelProto f = NoObjective(m.Clone());
-            double tol = DblParam(env, CPX_PARAM_EPRHS);
+            double tol = DblParam(p.Env, CPX_PARAM_EPRHS);
             for (int j = 0; j < p.Cols.Count; j++) {
-                f.Variable[j].LowerBound = p.Fixed[j] - tol;
-                f.Variable[j].UpperBound = p.Fixed[j] + tol;
+                f.Variable[j].LowerBound = fixedx[j] - tol;
+                f.Variable[j].UpperBound = fixedx[j] + tol;
             }
-            double[] x = Trial(env, f, true).X;
+            double[] x = Trial(p.Env, f, true).X;
             for (int j = p.Cols.Count; x != null && j < m.Variable.Count; j++)
                 if (m.Variable[j].IsInteger) {
                     m.Variable[j].LowerBound = m.Variable[j].UpperBound = Math.Round(x[j]);
@@ -119,8 +119,6 @@ namespace ILOG.SELVATO
             MPModelProto m = ToProto(p, fixedType ? p.Fixed : null, out unsupported);
             if (unsupported != null)
                 return PackageError("Google.OrTools cannot take " + unsupported + ".");
-            if (fixedType)
-                FixHelpers(env, p, m);
             bool mip = p.IsMip() && !fixedType;
             StartHint(p, m);                          // Starts.cs
             if (BeforeSolve(env, lp, p, m, mip))      // CallbackRun.cs: cuts, MIP starts, callbacks
