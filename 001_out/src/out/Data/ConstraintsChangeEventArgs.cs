@@ -31,21 +31,6 @@ namespace ILOG.Views.Gantt.Data
         /// <summary>
         /// Initializes an instance of the
         /// <see cref="ConstraintsChangeEventArgs"/> class, with
-        /// the specified constraint and action.
-        /// </summary>
-        /// <param name="constraint">The constraint involved.</param>
-        /// <param name="action">The action on the constraints.</param>
-        public ConstraintsChangeEventArgs(IConstraint constraint,
-                                           ConstraintsAction action) {
-            _constraints = new IConstraint[] {constraint};
-            _action       = action;
-            _property     = null;
-            _value        = null;
-        }
-
-        /// <summary>
-        /// Initializes an instance of the
-        /// <see cref="ConstraintsChangeEventArgs"/> class, with
         /// the specified constraint, and the name, the value and
         /// the previous value of the constraint's property that changed.
         /// </summary>
