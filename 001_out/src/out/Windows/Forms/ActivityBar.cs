@@ -22,12 +22,6 @@ namespace ILOG.Views.Gantt.Windows.Forms
             _style = style;
         }
 
-        internal ActivityBarStyle Style
-        {
-            get { return _style; }
-            set { _style = value; }
-        }
-
         /// <summary>
         /// Gets or sets the color that fills the bar.
         /// </summary>

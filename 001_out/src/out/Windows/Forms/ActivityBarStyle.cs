@@ -552,7 +552,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             return _context;
         }
 
-        private static IActivity GetActivity(object obj)
+        internal static IActivity GetActivity(object obj)
         {
             IReservation reservation = obj as IReservation;
             return reservation != null ? reservation.Activity : obj as IActivity;
@@ -704,8 +704,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             float start, end;
             GetEnds(obj, sheet, out start, out end);
-            int top = yPos + VerticalMargin + TopLinesCount * sheet.GetFontHeight();
-            RectangleF normal = new RectangleF(Math.Min(start, end), top, Math.Abs(end - start), sheet.ActivityBarHeight);
+            RectangleF normal = GetNormalBarBounds(g, obj, sheet, yPos, sheet.IsRightToLeft());
             RectangleF bounds = _bar.GetBounds(normal);
             if (_startSymbol.Shape != BarSymbolShape.None)
             {

@@ -69,8 +69,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 return;
             }
             StringBuilder text = new StringBuilder();
-            IReservation reservation = _object as IReservation;
-            IActivity activity = reservation != null ? reservation.Activity : _object as IActivity;
+            IActivity activity = ActivityBarStyle.GetActivity(_object);
             if (activity != null && activity.Name != null)
             {
                 text.Append(activity.Name);
