@@ -218,7 +218,7 @@ namespace ILOG.Views.Gantt.Data
         [GanttProperty(false)]
         public DateTime PreLevelLateStart
         {
-            get { return _levelingDelay == TimeSpan.Zero ? _lateStart : _lateStart - _levelingDelay; }
+            get { return _lateStart - _levelingDelay; }
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace ILOG.Views.Gantt.Data
         [GanttProperty(false)]
         public DateTime PreLevelLateFinish
         {
-            get { return _levelingDelay == TimeSpan.Zero ? _lateFinish : _lateFinish - _levelingDelay; }
+            get { return _lateFinish - _levelingDelay; }
         }
 
         /// <summary>
@@ -365,17 +365,7 @@ namespace ILOG.Views.Gantt.Data
                 default:
                     return start;
             }
-            switch (_constraint)
-            {
-                case ActivityConstraintType.StartNoEarlierThan:
-                case ActivityConstraintType.FinishNoEarlierThan:
-                    return TimeUtil.Max(start, date);
-                case ActivityConstraintType.StartNoLaterThan:
-                case ActivityConstraintType.FinishNoLaterThan:
-                    return TimeUtil.Min(start, date);
-                default:
-                    return date;
-            }
+            return Bound(start, date);
         }
 
         // Moves an end date as the constraint of the activity says
@@ -398,14 +388,20 @@ namespace ILOG.Views.Gantt.Data
                 default:
                     return end;
             }
+            return Bound(end, date);
+        }
+
+        // Bounds a time by the date of the constraint of the activity
+        private DateTime Bound(DateTime time, DateTime date)
+        {
             switch (_constraint)
             {
                 case ActivityConstraintType.StartNoEarlierThan:
                 case ActivityConstraintType.FinishNoEarlierThan:
-                    return TimeUtil.Max(end, date);
+                    return TimeUtil.Max(time, date);
                 case ActivityConstraintType.StartNoLaterThan:
                 case ActivityConstraintType.FinishNoLaterThan:
-                    return TimeUtil.Min(end, date);
+                    return TimeUtil.Min(time, date);
                 default:
                     return date;
             }
