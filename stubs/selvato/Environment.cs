@@ -260,41 +260,33 @@ namespace ILOG.SELVATO
             return status;
         }
 
-        // Defaults and ranges answer from the table of Parameters.cs.
-        internal static int CPXinfointparam(IntPtr env, int whichparam, int[] default_p, int[] minimum_p, int[] maximum_p)
+        // Defaults and ranges answer from the table of Parameters.cs, as the type of the arrays.
+        private static int InfoParam(IntPtr env, int whichparam, Array default_p, Array minimum_p, Array maximum_p)
         {
             if (Env(env) == null)
                 return CPXERR_NO_ENVIRONMENT;
             if (ParamInfo(whichparam, 0) == null)
                 return CPXERR_BAD_PARAM_NUM;
-            if (default_p != null) default_p[0] = Convert.ToInt32(ParamInfo(whichparam, 0));
-            if (minimum_p != null) minimum_p[0] = Convert.ToInt32(ParamInfo(whichparam, 1));
-            if (maximum_p != null) maximum_p[0] = Convert.ToInt32(ParamInfo(whichparam, 2));
+            Array[] info = { default_p, minimum_p, maximum_p };
+            for (int k = 0; k < info.Length; k++)
+                if (info[k] != null)
+                    info[k].SetValue(Convert.ChangeType(ParamInfo(whichparam, k), info[k].GetType().GetElementType()), 0);
             return 0;
+        }
+
+        internal static int CPXinfointparam(IntPtr env, int whichparam, int[] default_p, int[] minimum_p, int[] maximum_p)
+        {
+            return InfoParam(env, whichparam, default_p, minimum_p, maximum_p);
         }
 
         internal static int CPXinfolongparam(IntPtr env, int whichparam, long[] default_p, long[] minimum_p, long[] maximum_p)
         {
-            if (Env(env) == null)
-                return CPXERR_NO_ENVIRONMENT;
-            if (ParamInfo(whichparam, 0) == null)
-                return CPXERR_BAD_PARAM_NUM;
-            if (default_p != null) default_p[0] = Convert.ToInt64(ParamInfo(whichparam, 0));
-            if (minimum_p != null) minimum_p[0] = Convert.ToInt64(ParamInfo(whichparam, 1));
-            if (maximum_p != null) maximum_p[0] = Convert.ToInt64(ParamInfo(whichparam, 2));
-            return 0;
+            return InfoParam(env, whichparam, default_p, minimum_p, maximum_p);
         }
 
         internal static int CPXinfodblparam(IntPtr env, int whichparam, double[] default_p, double[] minimum_p, double[] maximum_p)
         {
-            if (Env(env) == null)
-                return CPXERR_NO_ENVIRONMENT;
-            if (ParamInfo(whichparam, 0) == null)
-                return CPXERR_BAD_PARAM_NUM;
-            if (default_p != null) default_p[0] = Convert.ToDouble(ParamInfo(whichparam, 0));
-            if (minimum_p != null) minimum_p[0] = Convert.ToDouble(ParamInfo(whichparam, 1));
-            if (maximum_p != null) maximum_p[0] = Convert.ToDouble(ParamInfo(whichparam, 2));
-            return 0;
+            return InfoParam(env, whichparam, default_p, minimum_p, maximum_p);
         }
 
         internal static int CPXinfostrparam(IntPtr env, int whichparam, byte[] default_str)
@@ -491,9 +483,8 @@ namespace ILOG.SELVATO
         // The thread count parameter, all cores when it is 0.
         internal static int CPXEgetmaxthreads(IntPtr env)
         {
-            int[] threads = new int[1];
-            CPXgetintparam(env, CPX_PARAM_THREADS, threads);
-            return threads[0] > 0 ? threads[0] : System.Environment.ProcessorCount;
+            int threads = IntParam(env, CPX_PARAM_THREADS);       // Solve.cs
+            return threads > 0 ? threads : System.Environment.ProcessorCount;
         }
 
         // Seconds since the environment was opened.

@@ -138,7 +138,7 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        private static int DelCols(IntPtr env, SelvatoProblem p, int[] delstat)
+        private static int DelCols(SelvatoProblem p, int[] delstat)
         {
             Hashtable deleted = new Hashtable();
             for (int j = 0, k = 0; j < p.Cols.Count; j++) {
@@ -165,7 +165,7 @@ namespace ILOG.SELVATO
             int[] delstat = new int[p.Cols.Count];
             for (int j = begin; j <= end; j++)
                 delstat[j] = 1;
-            return DelCols(env, p, delstat);
+            return DelCols(p, delstat);
         }
 
         internal static int CPXdelsetcols(IntPtr env, IntPtr lp, int[] delstat)
@@ -174,62 +174,51 @@ namespace ILOG.SELVATO
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
-            return DelCols(env, p, delstat);
+            return DelCols(p, delstat);
+        }
+
+        // Changes a field of the columns at indices[0..cnt-1].
+        private delegate void ColumnField(SelvatoColumn c, int k);
+
+        private static int ChgCols(IntPtr env, IntPtr lp, int cnt, int[] indices, ColumnField f)
+        {
+            SelvatoProblem p = Prob(lp);
+            if (p == null)
+                return NoProblem(env);
+            if (!InRange(p.Cols, indices, cnt))
+                return CPXERR_INDEX_RANGE;
+            for (int k = 0; k < cnt; k++)
+                f(p.Col(indices[k]), k);
+            return 0;
         }
 
         internal static int CPXchgbds(IntPtr env, IntPtr lp, int cnt, int[] indices, byte[] lu, double[] bd)
         {
             DropSolution(lp);
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            if (!InRange(p.Cols, indices, cnt))
-                return CPXERR_INDEX_RANGE;
-            for (int k = 0; k < cnt; k++) {
-                SelvatoColumn c = p.Col(indices[k]);
+            return ChgCols(env, lp, cnt, indices, delegate(SelvatoColumn c, int k) {
                 if (lu[k] == (byte)'L' || lu[k] == (byte)'B') c.Lb = bd[k];
                 if (lu[k] == (byte)'U' || lu[k] == (byte)'B') c.Ub = bd[k];
-            }
-            return 0;
+            });
         }
 
         internal static int CPXchgctype(IntPtr env, IntPtr lp, int cnt, int[] indices, byte[] xctype)
         {
             DropSolution(lp);
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            if (!InRange(p.Cols, indices, cnt))
-                return CPXERR_INDEX_RANGE;
-            p.Promote(true, false, false);
-            for (int k = 0; k < cnt; k++)
-                p.Col(indices[k]).Type = xctype[k];
-            return 0;
+            int status = ChgCols(env, lp, cnt, indices, delegate(SelvatoColumn c, int k) { c.Type = xctype[k]; });
+            if (status == 0)
+                Prob(lp).Promote(true, false, false);
+            return status;
         }
 
         internal static int CPXchgobj(IntPtr env, IntPtr lp, int cnt, int[] indices, double[] values)
         {
             DropSolution(lp);
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            if (!InRange(p.Cols, indices, cnt))
-                return CPXERR_INDEX_RANGE;
-            for (int k = 0; k < cnt; k++)
-                p.Col(indices[k]).Obj = values[k];
-            return 0;
+            return ChgCols(env, lp, cnt, indices, delegate(SelvatoColumn c, int k) { c.Obj = values[k]; });
         }
 
         internal static int CPXchgcolname(IntPtr env, IntPtr lp, int cnt, int[] indices, string[] newname)
         {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
-            if (!InRange(p.Cols, indices, cnt))
-                return CPXERR_INDEX_RANGE;
-            for (int k = 0; k < cnt; k++)
-                p.Col(indices[k]).Name = newname[k];
-            return 0;
+            return ChgCols(env, lp, cnt, indices, delegate(SelvatoColumn c, int k) { c.Name = newname[k]; });
         }
 
         internal static int CPXgetnumcols(IntPtr env, IntPtr lp)
@@ -270,8 +259,6 @@ namespace ILOG.SELVATO
         }
 
         // Copies a field of the columns begin..end.
-        private delegate void ColumnField(SelvatoColumn c, int k);
-
         private static int GetCols(IntPtr env, IntPtr lp, int begin, int end, ColumnField f)
         {
             SelvatoProblem p = Prob(lp);
@@ -390,11 +377,7 @@ namespace ILOG.SELVATO
 
         private static int DelRows(SelvatoProblem p, int[] delstat)
         {
-            for (int i = p.Rows.Count - 1; i >= 0; i--)
-                if (delstat[i] != 0)
-                    p.Rows.RemoveAt(i);
-            for (int i = 0, k = 0; i < delstat.Length; i++)
-                delstat[i] = delstat[i] != 0 ? -1 : k++;
+            DelSet(p.Rows, delstat);                // Constraints.cs
             SelvatoProblem.Renumber(p.Rows);
             KeepBasis(p, null, delstat);            // Presolve.cs
             return 0;

@@ -124,6 +124,14 @@ namespace ILOG.SELVATO
             return ParamInfo(which, 0);
         }
 
+        // Whether v is the default of the parameter (a parameter the engine does not know has none).
+        internal static bool IsDefault(int which, object v)
+        {
+            object d = ParamDefault(which);
+            return d != null && (v is byte[] ? ParamString((byte[])v) == ParamString((byte[])d)
+                                             : Convert.ToDouble(v) == Convert.ToDouble(d));
+        }
+
         // The status for a value outside the parameter's range.
         private static int CheckRange(int which, double value)
         {
@@ -232,12 +240,9 @@ namespace ILOG.SELVATO
             if (e == null)
                 return CPXERR_NO_ENVIRONMENT;
             Hashtable changed = new Hashtable();
-            foreach (DictionaryEntry p in e.Params) {
-                object d = ParamDefault((int)p.Key);
-                if (d == null || (p.Value is byte[] ? ParamString((byte[])p.Value) != ParamString((byte[])d)
-                                                    : Convert.ToDouble(p.Value) != Convert.ToDouble(d)))
+            foreach (DictionaryEntry p in e.Params)
+                if (!IsDefault((int)p.Key, p.Value))
                     changed[p.Key] = p.Value;
-            }
             return WriteParams(filename, changed);
         }
 

@@ -61,11 +61,7 @@ namespace ILOG.SELVATO
         // unbounded"): the problem without objective tells whether it is feasible.
         private static int Classify(IntPtr env, string solver, MPModelProto m, bool mip)
         {
-            MPModelProto f = m.Clone();
-            foreach (MPVariableProto v in f.Variable)
-                v.ObjectiveCoefficient = 0.0;
-            f.QuadraticObjective = null;
-            using (ModelBuilderHelper h = Helper(f))
+            using (ModelBuilderHelper h = Helper(NoObjective(m.Clone())))
             using (ModelSolverHelper s = Run(env, solver, h, false)) {
                 SolveStatus st = s.Status();
                 if (st == SolveStatus.OPTIMAL || st == SolveStatus.FEASIBLE)
@@ -183,10 +179,7 @@ namespace ILOG.SELVATO
             ArrayList ids = new ArrayList(e.Params.Keys);
             ids.Sort();
             foreach (int id in ids) {
-                if (e.Fixed.ContainsKey(id) || Array.IndexOf(_usedParams, id) >= 0)
-                    continue;
-                object v = e.Params[id], d = ParamDefault(id);
-                if (d != null && (v is byte[] ? ParamString((byte[])v) == ParamString((byte[])d) : Convert.ToDouble(v) == Convert.ToDouble(d)))
+                if (e.Fixed.ContainsKey(id) || Array.IndexOf(_usedParams, id) >= 0 || IsDefault(id, e.Params[id]))
                     continue;
                 Selvato.Param p = Selvato.Param.FindParam(id);
                 CPXmsg(warning[0], "SELVATO stand-in: parameter " + (p != null ? p._name : id.ToString())
@@ -388,15 +381,9 @@ namespace ILOG.SELVATO
                 return status;
             if (!InRange(p.QConstrs, begin, end))
                 return CPXERR_INDEX_RANGE;
-            double[] x = p.Soln.X;
             for (int i = begin; i <= end; i++) {
                 SelvatoQConstr q = (SelvatoQConstr)p.QConstrs[i];
-                double a = 0.0;
-                for (int k = 0; k < q.Lin.Cols.Count; k++)
-                    a += (double)q.Lin.Vals[k] * x[((SelvatoColumn)q.Lin.Cols[k]).Index];
-                for (int k = 0; k < q.QVals.Count; k++)
-                    a += (double)q.QVals[k] * x[((SelvatoColumn)q.QRows[k]).Index] * x[((SelvatoColumn)q.QCols[k]).Index];
-                qcslack[i - begin] = q.Rhs - a;
+                qcslack[i - begin] = q.Rhs - QcActivity(q, p.Soln.X);      // Quality.cs
             }
             return 0;
         }
