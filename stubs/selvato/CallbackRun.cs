@@ -398,26 +398,16 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        private static int CallbackValues(IntPtr cbdata, double[] src, double[] x, int begin, int end)
-        {
-            SelvatoCallbackData d = Data(cbdata);
-            if (d == null)
-                return CPXERR_BAD_ARGUMENT;
-            if (src == null)
-                return CPXERR_NO_SOLN;
-            return GetValues(src, d.Prob.Cols, x, begin, end);
-        }
-
         internal static int CPXgetcallbackincumbent(IntPtr env, IntPtr cbdata, int wherefrom, double[] x, int begin, int end)
         {
             SelvatoCallbackData d = Data(cbdata);
-            return CallbackValues(cbdata, d != null ? d.Prob.IncX : null, x, begin, end);
+            return PointOf(d, d != null ? d.Prob.IncX : null, 0.0, x, begin, end, null);
         }
 
         internal static int CPXgetcallbacknodex(IntPtr env, IntPtr cbdata, int wherefrom, double[] x, int begin, int end)
         {
             SelvatoCallbackData d = Data(cbdata);
-            return CallbackValues(cbdata, d != null ? d.X : null, x, begin, end);
+            return PointOf(d, d != null ? d.X : null, 0.0, x, begin, end, null);
         }
 
         internal static int CPXgetcallbacknodeobjval(IntPtr env, IntPtr cbdata, int wherefrom, double[] objval)
@@ -432,14 +422,12 @@ namespace ILOG.SELVATO
         // The bounds of the node: the stand-in's only node is the root.
         internal static int CPXgetcallbacknodelb(IntPtr env, IntPtr cbdata, int wherefrom, double[] lb, int begin, int end)
         {
-            SelvatoCallbackData d = Data(cbdata);
-            return d == null ? CPXERR_BAD_ARGUMENT : CPXgetlb(env, d.Lp, lb, begin, end);
+            return NodeBounds(cbdata, lb, begin, end, false);
         }
 
         internal static int CPXgetcallbacknodeub(IntPtr env, IntPtr cbdata, int wherefrom, double[] ub, int begin, int end)
         {
-            SelvatoCallbackData d = Data(cbdata);
-            return d == null ? CPXERR_BAD_ARGUMENT : CPXgetub(env, d.Lp, ub, begin, end);
+            return NodeBounds(cbdata, ub, begin, end, true);
         }
 
         // 0 integer feasible, 1 infeasible, as the point's values are.
@@ -540,7 +528,7 @@ namespace ILOG.SELVATO
                 return CPXERR_NO_SOLN;
             if (obj_p != null)
                 obj_p[0] = obj;
-            return end < begin ? 0 : GetValues(src, d.Prob.Cols, x, begin, end);
+            return GetValues(src, d.Prob.Cols, x, begin, end);
         }
 
         internal static int CPXcallbackcandidateispoint(IntPtr context, int[] ispoint_p)

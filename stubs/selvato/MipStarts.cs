@@ -235,7 +235,7 @@ namespace ILOG.SELVATO
         private static void WriteVariable(XmlWriter w, SelvatoColumn c, string status, double value, double[] dj)
         {
             w.WriteStartElement("variable");
-            w.WriteAttributeString("name", c.Name ?? "x" + (c.Index + 1));
+            w.WriteAttributeString("name", FileName(c));
             w.WriteAttributeString("index", c.Index.ToString(CultureInfo.InvariantCulture));
             if (status != null) w.WriteAttributeString("status", status);
             w.WriteAttributeString("value", Num(value));

@@ -258,13 +258,9 @@ namespace ILOG.SELVATO
             SelvatoProblem p;
             double[] x;
             int status = PoolPoint(env, lp, soln, out p, out x);
-            if (status != 0)
-                return status;
-            if (!InRange(p.Rows, begin, end))
-                return CPXERR_INDEX_RANGE;
-            for (int i = begin; i <= end; i++)
-                slack[i - begin] = Slack(p.Row(i), Activity(p.Row(i), x));
-            return 0;
+            return status != 0 ? status
+                 : Infeasibilities(env, lp, x, slack, begin, end, delegate(SelvatoProblem r) { return r.Rows; },
+                                   delegate(SelvatoProblem r, int i, double[] v) { return Slack(r.Row(i), Activity(r.Row(i), v)); });
         }
 
         internal static int CPXgetsolnpoolqconstrslack(IntPtr env, IntPtr lp, int soln, double[] qcslack, int begin, int end)
@@ -272,13 +268,9 @@ namespace ILOG.SELVATO
             SelvatoProblem p;
             double[] x;
             int status = PoolPoint(env, lp, soln, out p, out x);
-            if (status != 0)
-                return status;
-            if (!InRange(p.QConstrs, begin, end))
-                return CPXERR_INDEX_RANGE;
-            for (int q = begin; q <= end; q++)
-                qcslack[q - begin] = ((SelvatoQConstr)p.QConstrs[q]).Rhs - QcActivity((SelvatoQConstr)p.QConstrs[q], x);
-            return 0;
+            return status != 0 ? status
+                 : Infeasibilities(env, lp, x, qcslack, begin, end, delegate(SelvatoProblem r) { return r.QConstrs; },
+                                   delegate(SelvatoProblem r, int q, double[] v) { return ((SelvatoQConstr)r.QConstrs[q]).Rhs - QcActivity((SelvatoQConstr)r.QConstrs[q], v); });
         }
 
         // All solutions of the pool into one file of the XML solution form.
@@ -294,23 +286,20 @@ namespace ILOG.SELVATO
 
         // ---- filters
 
-        private static SelvatoFilter NewFilter(SelvatoProblem p, int type, double lb, double ub, int nzcnt, int[] ind,
-                                               double[] val, double[] refval)
+        private static int AddFilter(IntPtr env, IntPtr lp, int type, double lb, double ub, int nzcnt, int[] ind,
+                                     double[] val, double[] refval)
         {
+            SelvatoProblem p = Prob(lp);
+            if (p == null)
+                return NoProblem(env);
+            if (!InRange(p.Cols, ind, nzcnt))
+                return CPXERR_INDEX_RANGE;
             SelvatoFilter f = new SelvatoFilter();
             f.Type = type;
             f.Lb = lb;
             f.Ub = ub;
             f.Weights = new SelvatoLinear(p, 0, nzcnt, ind, val);
             f.RefVals = new SelvatoLinear(p, 0, nzcnt, ind, refval ?? new double[nzcnt]);
-            return f;
-        }
-
-        private static int AddFilter(IntPtr env, IntPtr lp, SelvatoFilter f)
-        {
-            SelvatoProblem p = Prob(lp);
-            if (p == null)
-                return NoProblem(env);
             p.Filters.Add(f);
             return 0;
         }
@@ -318,20 +307,13 @@ namespace ILOG.SELVATO
         internal static int CPXaddsolnpooldivfilter(IntPtr env, IntPtr lp, double lower_cutoff, double upper_cutoff, int nzcnt,
                                                     int[] ind, double[] weight, double[] refval, string lname_str)
         {
-            SelvatoProblem p = Prob(lp);
-            if (p != null && !InRange(p.Cols, ind, nzcnt))
-                return CPXERR_INDEX_RANGE;
-            return p == null ? NoProblem(env)
-                 : AddFilter(env, lp, NewFilter(p, 1, lower_cutoff, upper_cutoff, nzcnt, ind, weight, refval));
+            return AddFilter(env, lp, 1, lower_cutoff, upper_cutoff, nzcnt, ind, weight, refval);
         }
 
         internal static int CPXaddsolnpoolrngfilter(IntPtr env, IntPtr lp, double lb, double ub, int nzcnt, int[] ind,
                                                     double[] val, string lname_str)
         {
-            SelvatoProblem p = Prob(lp);
-            if (p != null && !InRange(p.Cols, ind, nzcnt))
-                return CPXERR_INDEX_RANGE;
-            return p == null ? NoProblem(env) : AddFilter(env, lp, NewFilter(p, 2, lb, ub, nzcnt, ind, val, null));
+            return AddFilter(env, lp, 2, lb, ub, nzcnt, ind, val, null);
         }
 
         internal static int CPXdelsolnpoolfilters(IntPtr env, IntPtr lp, int begin, int end)
