@@ -230,12 +230,7 @@ namespace ILOG.Views.Internal.Expressions
                 ParseUnary(operands, operators);
             }
             Reduce(operands, operators, int.MaxValue, false);
-            IEvaluationNode result = operands.Pop();
-            if (!operands.Empty())
-            {
-                throw Error("Expected", "operator", _pos);
-            }
-            return result;
+            return operands.Pop();
         }
 
         // Builds the operator nodes of higher priority (lower number) than
@@ -263,13 +258,11 @@ namespace ILOG.Views.Internal.Expressions
 
         private OperatorNode.OperatorFunction ReadBinaryOperator()
         {
-            SkipBlanks();
             string[] names = { "||", "&&", "==", "!=", ">=", "<=", ">", "<", "+", "-", "*", "/", "%", "^" };
             foreach (string name in names)
             {
-                if (string.CompareOrdinal(_text, _pos, name, 0, name.Length) == 0)
+                if (Accept(name))
                 {
-                    _pos += name.Length;
                     return OperatorNode.Find(name);
                 }
             }
