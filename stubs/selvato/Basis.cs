@@ -46,22 +46,10 @@ namespace ILOG.SELVATO
         {
             SelvatoSolution s = p.Soln;
             string unsupported;
-            bool fixedType = p.ProbType == CPXPROB_FIXEDMILP || p.ProbType == CPXPROB_FIXEDMIQP;
-            MPModelProto m = ToProto(p, fixedType ? p.Fixed : null, out unsupported);
-            using (Solver lp = Solver.CreateSolver("GLOP")) {
-                Variable[] v = new Variable[m.Variable.Count];
-                for (int j = 0; j < v.Length; j++) {
-                    v[j] = lp.MakeNumVar(m.Variable[j].LowerBound, m.Variable[j].UpperBound, "");
-                    lp.Objective().SetCoefficient(v[j], m.Variable[j].ObjectiveCoefficient);
-                }
-                Constraint[] c = new Constraint[m.Constraint.Count];
-                for (int i = 0; i < c.Length; i++) {
-                    MPConstraintProto r = m.Constraint[i];
-                    c[i] = lp.MakeConstraint(r.LowerBound, r.UpperBound);
-                    for (int k = 0; k < r.VarIndex.Count; k++)
-                        c[i].SetCoefficient(v[r.VarIndex[k]], r.Coefficient[k]);
-                }
-                lp.Objective().SetOptimizationDirection(m.Maximize);
+            MPModelProto m = Proto(p, null, out unsupported);
+            Variable[] v;
+            Constraint[] c;
+            using (Solver lp = LinearSolver(m, "GLOP", out v, out c)) {
                 lp.Solve();
                 s.Iterations = lp.Iterations();
                 s.CStat = new int[p.Cols.Count];

@@ -138,43 +138,12 @@ namespace ILOG.SELVATO
             return a;
         }
 
-        // Solves B y = b (or B'y = b) by Gaussian elimination; null for a singular B.
-        private static double[] SolveBasis(double[,] b, double[] rhs, bool transpose)
-        {
-            int m = rhs.Length;
-            double[,] a = new double[m, m + 1];
-            for (int i = 0; i < m; i++) {
-                for (int j = 0; j < m; j++)
-                    a[i, j] = transpose ? b[j, i] : b[i, j];
-                a[i, m] = rhs[i];
-            }
-            for (int col = 0; col < m; col++) {
-                int piv = col;
-                for (int i = col + 1; i < m; i++)
-                    if (Math.Abs(a[i, col]) > Math.Abs(a[piv, col])) piv = i;
-                if (Math.Abs(a[piv, col]) < 1e-12)
-                    return null;
-                for (int j = 0; j <= m; j++) {
-                    double t = a[col, j]; a[col, j] = a[piv, j]; a[piv, j] = t;
-                }
-                for (int i = 0; i < m; i++) {
-                    if (i == col || a[i, col] == 0.0) continue;
-                    double f = a[i, col] / a[col, col];
-                    for (int j = col; j <= m; j++)
-                        a[i, j] -= f * a[col, j];
-                }
-            }
-            double[] y = new double[m];
-            for (int i = 0; i < m; i++)
-                y[i] = a[i, m] / a[i, i];
-            return y;
-        }
-
-        // The basic variables (k of PivotColumn) in order, and the basis matrix.
-        private static int BasisMatrix(IntPtr env, IntPtr lp, out SelvatoProblem p, out ArrayList basic, out double[,] b)
+        // The basic variables (k of PivotColumn) in order, and the inverse of
+        // the basis matrix (null: singular).
+        private static int BasisMatrix(IntPtr env, IntPtr lp, out SelvatoProblem p, out ArrayList basic, out double[][] binv)
         {
             basic = null;
-            b = null;
+            binv = null;
             p = Prob(lp);
             int[] cstat, rstat;
             int status = Basis(env, lp, out cstat, out rstat);
@@ -189,12 +158,15 @@ namespace ILOG.SELVATO
                 if (rstat[i] == CPX_BASIC) basic.Add(p.Cols.Count + i);
             if (basic.Count != p.Rows.Count)
                 return CPXERR_NO_BASIS;
-            b = new double[p.Rows.Count, p.Rows.Count];
+            double[][] b = new double[p.Rows.Count][];
+            for (int i = 0; i < b.Length; i++)
+                b[i] = new double[b.Length];
             for (int k = 0; k < basic.Count; k++) {
                 double[] a = PivotColumn(p, (int)basic[k]);
                 for (int i = 0; i < a.Length; i++)
-                    b[i, k] = a[i];
+                    b[i][k] = a[i];
             }
+            binv = Inverse(b);
             return 0;
         }
 
@@ -226,19 +198,19 @@ namespace ILOG.SELVATO
             for (int k = 0; k < rlen; k++) {
                 SelvatoProblem p;
                 ArrayList basic;
-                double[,] b;
-                int status = BasisMatrix(env, lp, out p, out basic, out b);
+                double[][] binv;
+                int status = BasisMatrix(env, lp, out p, out basic, out binv);
                 if (status != 0)
                     return status;
                 int enter = p.Cols.Count + rlist[k];
                 if (basic.Contains(enter))
                     continue;
-                double[] y = SolveBasis(b, PivotColumn(p, enter), false);
-                if (y == null)
+                if (binv == null)
                     return CPXERR_NO_BASIS;
+                double[] a = PivotColumn(p, enter);
                 int leave = 0;
-                for (int r = 1; r < y.Length; r++)
-                    if (Math.Abs(y[r]) > Math.Abs(y[leave])) leave = r;
+                for (int r = 1; r < binv.Length; r++)
+                    if (Math.Abs(Dot(binv[r], a)) > Math.Abs(Dot(binv[leave], a))) leave = r;
                 Pivot(p, enter, (int)basic[leave]);
             }
             return 0;
@@ -253,27 +225,22 @@ namespace ILOG.SELVATO
             for (int k = 0; k < clen; k++) {
                 SelvatoProblem p;
                 ArrayList basic;
-                double[,] b;
-                int status = BasisMatrix(env, lp, out p, out basic, out b);
+                double[][] binv;
+                int status = BasisMatrix(env, lp, out p, out basic, out binv);
                 if (status != 0)
                     return status;
                 int at = basic.IndexOf(clist[k]);
                 if (at < 0)
                     continue;
-                double[] e = new double[p.Rows.Count];
-                e[at] = 1.0;
-                double[] u = SolveBasis(b, e, true);          // row at of B^-1
-                if (u == null)
+                if (binv == null)
                     return CPXERR_NO_BASIS;
+                double[] u = binv[at];                        // row at of B^-1
                 int enter = -1;
                 double best = 1e-9;
                 for (int q = 0; q < p.Cols.Count + p.Rows.Count; q++) {
                     if (basic.Contains(q) || Array.IndexOf(clist, q, 0, clen) >= 0)
                         continue;
-                    double[] a = PivotColumn(p, q);
-                    double v = 0.0;
-                    for (int i = 0; i < a.Length; i++)
-                        v += u[i] * a[i];
+                    double v = Dot(u, PivotColumn(p, q));
                     if (Math.Abs(v) > best) {
                         best = Math.Abs(v);
                         enter = q;

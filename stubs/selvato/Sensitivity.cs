@@ -99,9 +99,7 @@ namespace ILOG.SELVATO
                     return PackageError("GLOP does not solve the problem again to optimality.");
                 for (int k = 0; k < n + rows; k++) {
                     s.M[k] = new double[rows];
-                    Solver.BasisStatus bs = k < n ? v[k].BasisStatus() : c[k - n].BasisStatus();
-                    s.St[k] = bs == Solver.BasisStatus.BASIC ? CPX_BASIC : bs == Solver.BasisStatus.AT_UPPER_BOUND ? CPX_AT_UPPER
-                            : bs == Solver.BasisStatus.FREE ? CPX_FREE_SUPER : CPX_AT_LOWER;
+                    s.St[k] = Status(k < n ? v[k].BasisStatus() : c[k - n].BasisStatus(), true);
                     s.Lo[k] = k < n ? m.Variable[k].LowerBound : m.Constraint[k - n].LowerBound;
                     s.Hi[k] = k < n ? m.Variable[k].UpperBound : m.Constraint[k - n].UpperBound;
                     s.C[k] = k < n ? (m.Maximize ? -1.0 : 1.0) * m.Variable[k].ObjectiveCoefficient : 0.0;
@@ -204,33 +202,32 @@ namespace ILOG.SELVATO
                 a[k] = SaValue(v);
         }
 
+        // The ranges of the lower and upper ends of columns (cols) or rows.
+        private static int EndRanges(IntPtr env, IntPtr lp, bool cols, int begin, int end, double[] lblower, double[] lbupper,
+                                     double[] ublower, double[] ubupper)
+        {
+            SelvatoBasis b;
+            int status = Sa(env, lp, cols, begin, end, out b);
+            double[] r = new double[4];
+            for (int i = begin; status == 0 && i <= end; i++) {
+                BoundRanges(b, cols ? i : b.N + i, r);
+                Store(lblower, i - begin, r[0]); Store(lbupper, i - begin, r[1]);
+                Store(ublower, i - begin, r[2]); Store(ubupper, i - begin, r[3]);
+            }
+            return status;
+        }
+
         internal static int CPXboundsa(IntPtr env, IntPtr lp, int begin, int end, double[] lblower, double[] lbupper,
                                        double[] ublower, double[] ubupper)
         {
-            SelvatoBasis b;
-            int status = Sa(env, lp, true, begin, end, out b);
-            double[] r = new double[4];
-            for (int j = begin; status == 0 && j <= end; j++) {
-                BoundRanges(b, j, r);
-                Store(lblower, j - begin, r[0]); Store(lbupper, j - begin, r[1]);
-                Store(ublower, j - begin, r[2]); Store(ubupper, j - begin, r[3]);
-            }
-            return status;
+            return EndRanges(env, lp, true, begin, end, lblower, lbupper, ublower, ubupper);
         }
 
         // The ranges of the lower and upper ends of rows.
         internal static int CPXErangesa(IntPtr env, IntPtr lp, int begin, int end, double[] lblower, double[] lbupper,
                                         double[] ublower, double[] ubupper)
         {
-            SelvatoBasis b;
-            int status = Sa(env, lp, false, begin, end, out b);
-            double[] r = new double[4];
-            for (int i = begin; status == 0 && i <= end; i++) {
-                BoundRanges(b, b.N + i, r);
-                Store(lblower, i - begin, r[0]); Store(lbupper, i - begin, r[1]);
-                Store(ublower, i - begin, r[2]); Store(ubupper, i - begin, r[3]);
-            }
-            return status;
+            return EndRanges(env, lp, false, begin, end, lblower, lbupper, ublower, ubupper);
         }
 
         // The range of a right-hand side: of the upper end of a 'L' row, of
