@@ -87,7 +87,26 @@ namespace ILOG.SELVATO
             else
                 foreach (SelvatoLinear l in g.Exprs)
                     f = g.GcType == SelvatoGConstr.Min ? Math.Min(f, Activity(l, x)) : Math.Max(f, Activity(l, x));
-            return g.IsPwl ? 0.0 : x[g.Result.Index] - f;
+            return g.IsPwl ? PwlInfeas(g, x) : x[g.Result.Index] - f;
+        }
+
+        // The distance of the result of a piecewise linear function from f(x):
+        // the first and last slopes past the ends, any value of a step at its point.
+        private static double PwlInfeas(SelvatoGConstr g, double[] x)
+        {
+            double[] px = g.Points, py = PwlValues(g);          // Constraints.cs
+            int n = px.Length;
+            double v = x[g.X.Index], lo = double.PositiveInfinity, hi = double.NegativeInfinity;
+            if (v < px[0]) lo = hi = py[0] - g.Slopes[0] * (px[0] - v);
+            else if (v > px[n - 1]) lo = hi = py[n - 1] + g.Slopes[n] * (v - px[n - 1]);
+            else
+                for (int k = 0; k < n; k++)
+                    if (v == px[k] || k + 1 < n && v > px[k] && v < px[k + 1]) {
+                        double f = v == px[k] ? py[k] : py[k] + (py[k + 1] - py[k]) * (v - px[k]) / (px[k + 1] - px[k]);
+                        lo = Math.Min(lo, f);
+                        hi = Math.Max(hi, f);
+                    }
+            return Outside(x[g.Result.Index], lo, hi);
         }
 
         // Whether x satisfies the model and its lazy constraints within the tolerances.
@@ -103,7 +122,7 @@ namespace ILOG.SELVATO
                 if (Math.Abs(GcInfeas(g, x)) > tol) return false;
             foreach (SelvatoCut c in p.LazyCons) {
                 double lb, ub;
-                SenseBounds(c.Sense, c.Rhs, c.RngVal, out lb, out ub);
+                SenseBounds(c.Sense, c.Rhs, 0.0, out lb, out ub);
                 if (Math.Abs(Outside(Activity(c.Lin, x), lb, ub)) > tol) return false;
             }
             return true;
