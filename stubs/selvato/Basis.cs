@@ -142,13 +142,7 @@ namespace ILOG.SELVATO
                     b.Append(" UL ").Append(FileName(p.Col(j))).Append('\n');
             }
             b.Append("ENDATA\n");
-            try {
-                File.WriteAllText(ParamString(filename_str), b.ToString());
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
-                return CPXERR_FAIL_OPEN_WRITE;
-            }
-            return 0;
+            return WriteFile(ParamString(filename_str), b.ToString());
         }
 
         private static string RowName(SelvatoProblem p, int i)

@@ -246,13 +246,7 @@ namespace ILOG.SELVATO
             }
             using (ModelBuilderHelper h = Helper(m))
                 text = h.ExportToLpString(false);
-            try {
-                File.WriteAllText(ParamString(filename), text);
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
-                return CPXERR_FAIL_OPEN_WRITE;
-            }
-            return 0;
+            return WriteFile(ParamString(filename), text);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ILOG.SELVATO
     {
         internal string Name;
         internal byte Sense;
-        internal double Rhs, RngVal;
+        internal double Rhs;
         internal SelvatoLinear Lin;
 
         internal SelvatoCut(SelvatoProblem p, byte sense, double rhs, int beg, int cnt, int[] ind, double[] val, string name)
@@ -127,7 +127,7 @@ namespace ILOG.SELVATO
         private static MPConstraintProto CutRow(SelvatoCut c)
         {
             double lb, ub;
-            SenseBounds(c.Sense, c.Rhs, c.RngVal, out lb, out ub);
+            SenseBounds(c.Sense, c.Rhs, 0.0, out lb, out ub);
             return Linear(c.Lin.Cols, c.Lin.Vals, lb, ub, c.Name);
         }
     }

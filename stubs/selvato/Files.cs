@@ -106,6 +106,12 @@ namespace ILOG.SELVATO
                 text = type == "lp" ? h.ExportToLpString(false) : h.ExportToMpsString(false);
             if (text.Length == 0)
                 return PackageError("Google.OrTools cannot write this model in " + type.ToUpperInvariant() + " form.");
+            return WriteFile(name, text);
+        }
+
+        // Writes the text to the file: 0, or CPXERR_FAIL_OPEN_WRITE when it cannot be opened.
+        internal static int WriteFile(string name, string text)
+        {
             try {
                 File.WriteAllText(name, text);
             }

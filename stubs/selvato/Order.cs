@@ -43,13 +43,7 @@ namespace ILOG.SELVATO
                     b.AppendFormat(CultureInfo.InvariantCulture, " {0} {1} {2}\n",
                                    c.Direction > 0 ? "UP" : c.Direction < 0 ? "DN" : "  ", FileName(c), c.Priority);
             b.Append("ENDATA\n");
-            try {
-                File.WriteAllText(ParamString(filename_str), b.ToString());
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
-                return CPXERR_FAIL_OPEN_WRITE;
-            }
-            return 0;
+            return WriteFile(ParamString(filename_str), b.ToString());
         }
 
         // Replaces the order by the one of the file.

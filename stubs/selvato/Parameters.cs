@@ -160,16 +160,7 @@ namespace ILOG.SELVATO
                          : v is double ? ((double)v).ToString("R", CultureInfo.InvariantCulture) : v.ToString());
                 b.Append('\n');
             }
-            try {
-                File.WriteAllText(ParamString(filename), b.ToString());
-            }
-            catch (IOException) {
-                return CPXERR_FAIL_OPEN_WRITE;
-            }
-            catch (UnauthorizedAccessException) {
-                return CPXERR_FAIL_OPEN_WRITE;
-            }
-            return 0;
+            return WriteFile(ParamString(filename), b.ToString());      // Files.cs
         }
 
         // The identifier of a parameter of the Selvato.Param tree by its name, -1 if none.
