@@ -41,10 +41,8 @@ namespace ILOG.SELVATO
         internal SelvatoProblem View(Hashtable drop)
         {
             SelvatoProblem v = new SelvatoProblem(Env, Name);
-            v.ProbType = ProbType;
             v.ObjSense = ObjSense;
             v.ObjOffset = ObjOffset;
-            v.Fixed = Fixed;
             v.Cols.AddRange(Cols);
             foreach (DictionaryEntry e in Quad)
                 v.Quad[e.Key] = e.Value;

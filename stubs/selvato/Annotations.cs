@@ -39,9 +39,7 @@ namespace ILOG.SELVATO
 
     public partial class SelvatoStubs
     {
-        private delegate ArrayList AnnotationsOf(SelvatoProblem p);
-
-        private static int NewAnnotation(IntPtr env, IntPtr lp, AnnotationsOf list, string name, object defval)
+        private static int NewAnnotation(IntPtr env, IntPtr lp, ListOf list, string name, object defval)
         {
             SelvatoProblem p = Prob(lp);
             if (p == null)
@@ -56,7 +54,7 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        private static int Annotation(IntPtr env, IntPtr lp, AnnotationsOf list, int idx, out SelvatoAnnotation a)
+        private static int Annotation(IntPtr env, IntPtr lp, ListOf list, int idx, out SelvatoAnnotation a)
         {
             a = null;
             SelvatoProblem p = Prob(lp);
@@ -68,7 +66,7 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        private static int AnnotationIndex(IntPtr env, IntPtr lp, AnnotationsOf list, string name, int[] index_p)
+        private static int AnnotationIndex(IntPtr env, IntPtr lp, ListOf list, string name, int[] index_p)
         {
             SelvatoProblem p = Prob(lp);
             if (p == null)
@@ -82,7 +80,7 @@ namespace ILOG.SELVATO
             return CPXERR_NAME_NOT_FOUND;
         }
 
-        private static int DelAnnotation(IntPtr env, IntPtr lp, AnnotationsOf list, int idx)
+        private static int DelAnnotation(IntPtr env, IntPtr lp, ListOf list, int idx)
         {
             SelvatoAnnotation a;
             int status = Annotation(env, lp, list, idx, out a);
@@ -92,7 +90,7 @@ namespace ILOG.SELVATO
         }
 
         // The values of objects begin..end of the type (their default when not set).
-        private static int GetAnnotations(IntPtr env, IntPtr lp, AnnotationsOf list, int idx, int objtype, Array values, int begin, int end)
+        private static int GetAnnotations(IntPtr env, IntPtr lp, ListOf list, int idx, int objtype, Array values, int begin, int end)
         {
             SelvatoAnnotation a;
             int status = Annotation(env, lp, list, idx, out a);
@@ -108,7 +106,7 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        private static int SetAnnotations(IntPtr env, IntPtr lp, AnnotationsOf list, int idx, int objtype, int cnt, int[] indices, Array values)
+        private static int SetAnnotations(IntPtr env, IntPtr lp, ListOf list, int idx, int objtype, int cnt, int[] indices, Array values)
         {
             SelvatoAnnotation a;
             int status = Annotation(env, lp, list, idx, out a);

@@ -42,7 +42,7 @@ namespace ILOG.SELVATO
         internal bool Resolving;        // solving again with the constraints a callback added
         internal double[] IncX;         // the incumbent of the running optimization; null: none
         internal double IncObj;
-        internal double StartTime, StartTicks;
+        internal double StartTime;
         internal readonly ArrayList OptCuts = new ArrayList();  // SelvatoCut, added by callbacks in the running optimization
     }
 
@@ -217,7 +217,6 @@ namespace ILOG.SELVATO
                 p.IncX = null;
                 p.OptCuts.Clear();
                 p.StartTime = e.Clock.Elapsed.TotalSeconds;
-                p.StartTicks = e.DetTicks;
                 p.CStat = p.RStat = null;
                 stop = Terminated(env);
                 if (mip && !stop) {
@@ -346,11 +345,11 @@ namespace ILOG.SELVATO
             case 19:                                            // end time and end ticks: the limits
                 return Answer(d, p.StartTime + DblParam(env, CPX_PARAM_TILIM), ref result);
             case 27:
-                return Answer(d, p.StartTicks + DblParam(env, CPX_PARAM_DETTILIM), ref result);
+                return Answer(d, DblParam(env, CPX_PARAM_DETTILIM), ref result);
             case 28:
                 return Answer(d, p.StartTime, ref result);
             case 29:
-                return Answer(d, p.StartTicks, ref result);
+                return Answer(d, 0.0, ref result);
             case 101:                                           // best integer, best bound, cutoff
             case 106:
                 return Answer(d, inc ? p.IncObj : p.ObjSense * 1e75, ref result);
@@ -475,14 +474,13 @@ namespace ILOG.SELVATO
             SelvatoProblem p = d.Prob;
             bool inc = p.IncX != null;
             switch (what) {
-            case 0: case 2: case 9: case 10: case 12: case 13: break;     // thread, iterations, node, depth, restarts, cut loop
+            case 0: case 2: case 8: case 9: case 10: case 12: case 13: break;     // thread, iterations, ticks, node, depth, restarts, cut loop
             case 1: value = p.Nodes; break;
             case 3: value = inc ? p.IncObj : p.ObjSense * 1e75; break;
             case 4: value = p.Soln != null && p.Soln.X != null ? p.Soln.Best : p.ObjSense * -1e75; break;
             case 5: value = 1; break;
             case 6: value = inc ? 1 : 0; break;
             case 7: value = Env(d.Env).Clock.Elapsed.TotalSeconds; break;
-            case 8: value = Env(d.Env).DetTicks; break;
             case 11: value = d.Source; break;
             case 14: value = p.Soln != null ? 0 : 1; break;
             default: return NotInStandIn("CPXcallbackgetinfo (" + what + ")");

@@ -173,11 +173,10 @@ namespace ILOG.SELVATO
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
+            if (!InRange(p.Cols, sosind, numsosnz))
+                return CPXERR_INDEX_RANGE;
             for (int i = 0; i < numsos; i++) {
                 int last = i + 1 < numsos ? sosbeg[i + 1] : numsosnz;
-                for (int k = sosbeg[i]; k < last; k++)
-                    if (sosind[k] < 0 || sosind[k] >= p.Cols.Count)
-                        return CPXERR_INDEX_RANGE;
                 SelvatoSos s = new SelvatoSos();
                 s.Type = sostype[i];
                 s.Name = sosname != null ? sosname[i] : null;

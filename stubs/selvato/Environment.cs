@@ -15,7 +15,6 @@ namespace ILOG.SELVATO
         internal readonly IntPtr[] Channels = new IntPtr[4];     // results, warning, error, log
         internal readonly Hashtable Callbacks = new Hashtable(); // kind -> object[] { function, handle }
         internal readonly Stopwatch Clock = Stopwatch.StartNew();
-        internal double DetTicks;
         internal IntPtr Terminate;
     }
 
@@ -163,15 +162,7 @@ namespace ILOG.SELVATO
         private static int ParamType(SelvatoEnv e, int which)
         {
             object v = ParamValue(e, which);
-            if (v == null) {
-                Selvato.Param p = Selvato.Param.FindParam(which);
-                if (p is Selvato.IntParam || p is Selvato.BooleanParam) return 1;
-                if (p is Selvato.DoubleParam) return 2;
-                if (p is Selvato.StringParam) return 3;
-                if (p is Selvato.LongParam) return 4;
-                return 0;
-            }
-            return v is int ? 1 : v is double ? 2 : v is byte[] ? 3 : 4;
+            return v == null ? 0 : v is int ? 1 : v is double ? 2 : v is byte[] ? 3 : 4;
         }
 
         internal static int CPXgetparamtype(IntPtr env, int whichparam, int[] paramtype)
@@ -497,13 +488,12 @@ namespace ILOG.SELVATO
             return 0;
         }
 
-        // Deterministic ticks the engine has spent in this environment.
+        // Deterministic ticks: the package counts none.
         internal static int CPXgetdettime(IntPtr env, double[] dettimestamp)
         {
-            SelvatoEnv e = Env(env);
-            if (e == null)
+            if (Env(env) == null)
                 return CPXERR_NO_ENVIRONMENT;
-            dettimestamp[0] = e.DetTicks;
+            dettimestamp[0] = 0.0;
             return 0;
         }
 
