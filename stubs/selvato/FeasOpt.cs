@@ -73,16 +73,6 @@ namespace ILOG.SELVATO
             return status != 0 ? status : FeasOpt(env, p, groups);
         }
 
-        private static MPConstraintProto Term(int var, double coef, double lb, double ub)
-        {
-            MPConstraintProto r = new MPConstraintProto();
-            r.VarIndex.Add(var);
-            r.Coefficient.Add(coef);
-            r.LowerBound = lb;
-            r.UpperBound = ub;
-            return r;
-        }
-
         private static int FeasOpt(IntPtr env, SelvatoProblem p, ArrayList groups)
         {
             string unsupported;

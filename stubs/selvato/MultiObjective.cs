@@ -156,12 +156,8 @@ namespace ILOG.SELVATO
                 r.UpperBound = m.Maximize ? double.PositiveInfinity : t.Obj - m.ObjectiveOffset + tol;
                 m.Constraint.Add(r);
             }
-            if (s.X != null) {
-                s.Obj = p.ObjOffset;
-                for (int j = 0; j < n; j++)
-                    s.Obj += p.Col(j).Obj * s.X[j];
-                s.Best = s.Obj;
-            }
+            if (s.X != null)
+                s.Obj = s.Best = CPXEobjfromx(lp, s.X);     // Model.cs
             p.Soln = s;
             return 0;
         }

@@ -43,6 +43,17 @@ namespace ILOG.SELVATO
             return r;
         }
 
+        // The constraint lb <= coef var <= ub.
+        private static MPConstraintProto Term(int var, double coef, double lb, double ub)
+        {
+            MPConstraintProto r = new MPConstraintProto();
+            r.VarIndex.Add(var);
+            r.Coefficient.Add(coef);
+            r.LowerBound = lb;
+            r.UpperBound = ub;
+            return r;
+        }
+
         private static MPConstraintProto Row(SelvatoRow row)
         {
             double lb, ub;
@@ -147,10 +158,8 @@ namespace ILOG.SELVATO
             for (int i = 0; i < n; i++) {
                 SelvatoColumn c = (SelvatoColumn)s.Members.Cols[order[i]];
                 foreach (bool upper in new bool[] { true, false }) {
-                    MPConstraintProto r = upper ? Linear(new ArrayList(), new ArrayList(), double.NegativeInfinity, 0.0, null)
-                                                : Linear(new ArrayList(), new ArrayList(), 0.0, double.PositiveInfinity, null);
-                    r.VarIndex.Add(c.Index);
-                    r.Coefficient.Add(1.0);
+                    MPConstraintProto r = upper ? Term(c.Index, 1.0, double.NegativeInfinity, 0.0)
+                                                : Term(c.Index, 1.0, 0.0, double.PositiveInfinity);
                     double bound = upper ? Bound(c.Ub) : Bound(c.Lb);
                     for (int b = sos2 ? i - 1 : i; b <= i; b++)
                         if (b >= 0 && b < pick.VarIndex.Count) {
@@ -196,13 +205,8 @@ namespace ILOG.SELVATO
                 pick.Coefficient.Add(1.0);
             }
             m.Constraint.Add(pick);
-            MPConstraintProto x = Linear(new ArrayList(), new ArrayList(), 0.0, 0.0, null),
-                              y = Linear(new ArrayList(), new ArrayList(), 0.0, 0.0, null),
+            MPConstraintProto x = Term(g.X.Index, -1.0, 0.0, 0.0), y = Term(g.Result.Index, -1.0, 0.0, 0.0),
                               sum = Linear(new ArrayList(), new ArrayList(), 1.0, 1.0, null);
-            x.VarIndex.Add(g.X.Index);
-            x.Coefficient.Add(-1.0);
-            y.VarIndex.Add(g.Result.Index);
-            y.Coefficient.Add(-1.0);
             for (int j = 0; j < members; j++) {
                 int k = before ? j - 1 : j;                         // the breakpoint; -1 and n are the rays
                 bool ray = k < 0 || k >= n;
@@ -211,9 +215,7 @@ namespace ILOG.SELVATO
                 x.Coefficient.Add(k < 0 ? -1.0 : k < n ? g.Points[k] : 1.0);
                 y.VarIndex.Add(v);
                 y.Coefficient.Add(k < 0 ? -g.Slopes[0] : k < n ? fy[k] : g.Slopes[n]);
-                MPConstraintProto r = Linear(new ArrayList(), new ArrayList(), double.NegativeInfinity, 0.0, null);
-                r.VarIndex.Add(v);
-                r.Coefficient.Add(1.0);
+                MPConstraintProto r = Term(v, 1.0, double.NegativeInfinity, 0.0);
                 if (ray) {
                     m.GeneralConstraint.Add(Indicator(first + (k < 0 ? 0 : members - 2), false, r, null));
                     continue;

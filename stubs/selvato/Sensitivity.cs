@@ -183,11 +183,6 @@ namespace ILOG.SELVATO
             }
         }
 
-        private static double SaValue(double v)
-        {
-            return Math.Max(-CPX_INFBOUND, Math.Min(CPX_INFBOUND, v));
-        }
-
         private static int Sa(IntPtr env, IntPtr lp, bool cols, int begin, int end, out SelvatoBasis b)
         {
             int status = Basis(env, lp, out b);
@@ -199,7 +194,7 @@ namespace ILOG.SELVATO
         private static void Store(double[] a, int k, double v)
         {
             if (a != null)
-                a[k] = SaValue(v);
+                a[k] = Unbound(v);          // Package.cs
         }
 
         // The ranges of the lower and upper ends of columns (cols) or rows.

@@ -159,11 +159,7 @@ namespace ILOG.SELVATO
                 }
                 foreach (bool up in new bool[] { true, false }) {
                     int b = AddVar(m, 0, 1, true, "_nogood");
-                    MPConstraintProto r = new MPConstraintProto();
-                    r.VarIndex.Add(c.Index);
-                    r.Coefficient.Add(1.0);
-                    r.LowerBound = up ? a + 1.0 : double.NegativeInfinity;
-                    r.UpperBound = up ? double.PositiveInfinity : a - 1.0;
+                    MPConstraintProto r = Term(c.Index, 1.0, up ? a + 1.0 : double.NegativeInfinity, up ? double.PositiveInfinity : a - 1.0);
                     m.GeneralConstraint.Add(Indicator(b, true, r, null));
                     cut.VarIndex.Add(b);
                     cut.Coefficient.Add(1.0);
