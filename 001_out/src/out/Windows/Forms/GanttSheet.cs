@@ -1576,10 +1576,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// <summary>
         /// Creates the default time bounds; the sheets follow their model.
         /// </summary>
-        protected virtual ITimeRange CreateDefaultTimeRange()
-        {
-            return new TimeRange();
-        }
+        protected abstract ITimeRange CreateDefaultTimeRange();
 
         /// <summary>
         /// Gets or sets the margin, in pixels, that the time scroll bar adds before and
@@ -2072,16 +2069,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
         #region Hit testing
 
         /// <summary>
-        /// Gets the row and the date at a point; the sheets add the objects there.
+        /// Gets the row, the date and the objects at a point.
         /// </summary>
-        public virtual HitTestInfo HitTest(Point point)
-        {
-            HitTestInfo info = new HitTestInfo();
-            info.type = HitTestType.None;
-            info.date = GetTime(point.X);
-            info.rowIndex = TimeRectangle.Contains(point) ? RowFromPosition(point.Y) : -1;
-            return info;
-        }
+        public abstract HitTestInfo HitTest(Point point);
 
         #endregion
 
