@@ -18,6 +18,7 @@ namespace ILOG.Views.Gantt.Data
     /// its time interval spans the time intervals of its children.
     /// </para>
     /// </summary>
+    [TypeDescriptionProvider(typeof(GanttTypeDescriptionProvider))]
     public class BaseActivity : IActivity, INamedIndexerProvider
     {
         /// <summary>

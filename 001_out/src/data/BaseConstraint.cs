@@ -16,6 +16,7 @@ namespace ILOG.Views.Gantt.Data
     /// <see cref="BaseGanttModel.ConstraintsChanged"/> events.
     /// </para>
     /// </summary>
+    [TypeDescriptionProvider(typeof(GanttTypeDescriptionProvider))]
     public class BaseConstraint : IConstraint, INamedIndexerProvider
     {
         /// <summary>

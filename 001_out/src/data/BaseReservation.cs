@@ -16,6 +16,7 @@ namespace ILOG.Views.Gantt.Data
     /// <see cref="BaseGanttModel.ReservationsChanged"/> events.
     /// </para>
     /// </summary>
+    [TypeDescriptionProvider(typeof(GanttTypeDescriptionProvider))]
     public class BaseReservation : IReservation, INamedIndexerProvider
     {
         /// <summary>

@@ -16,6 +16,7 @@ namespace ILOG.Views.Gantt.Data
     /// <see cref="BaseGanttModel.ResourcesChanged"/> events.
     /// </para>
     /// </summary>
+    [TypeDescriptionProvider(typeof(GanttTypeDescriptionProvider))]
     public class BaseResource : IResource, INamedIndexerProvider
     {
         /// <summary>

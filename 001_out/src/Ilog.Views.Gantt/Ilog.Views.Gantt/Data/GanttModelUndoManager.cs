@@ -395,8 +395,7 @@ namespace ILOG.Views.Gantt.Data
     private void SetPropertyValue(object instance, string property, object value)
     {
       PropertyDescriptorCollection pdc = TypeDescriptor.GetProperties(instance);
-      PropertyDescriptor pd = pdc[property] ?? ((IPropertyDescriptorProvider)GanttDescriptor.GetGanttModel(instance))
-        .GetProperties(GanttDescriptor.GetBaseType(instance), instance.GetType(), null)[property];
+      PropertyDescriptor pd = pdc[property];
       // SetValue would throw InvalidOperationException if property is read only --- ignore
       // in that case
       if (!pd.IsReadOnly)
