@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using ILOG.Concert;
 using ILOG.SELVATO;
@@ -9,16 +8,13 @@ public class ModelTests
     // The columns the engine holds: bounds, objective and types.
     private static string Columns(Selvato m)
     {
-        IntPtr env = m._cplexi.GetEnv(), lp = m._cplexi.GetLP();
-        int n = SelvatoStubs.CPXgetnumcols(env, lp);
+        SelvatoI cpx = m._cplexi;
+        int n = cpx._getNcols();
         double[] lb = new double[n], ub = new double[n], obj = new double[n];
         byte[] type = new byte[n];
-        SelvatoStubs.CPXgetlb(env, lp, lb, 0, n - 1);
-        SelvatoStubs.CPXgetub(env, lp, ub, 0, n - 1);
-        SelvatoStubs.CPXgetobj(env, lp, obj, 0, n - 1);
-        SelvatoStubs.CPXgetctype(env, lp, type, 0, n - 1);
+        cpx._getVariables(n, obj, lb, ub, type);
         return string.Join(",", lb) + " " + string.Join(",", ub) + " " + string.Join(",", obj) + " "
-            + System.Text.Encoding.ASCII.GetString(type) + " " + SelvatoStubs.CPXgetobjsen(env, lp);
+            + System.Text.Encoding.ASCII.GetString(type) + " " + cpx._getSense();
     }
 
     private static Selvato Build(out INumVar x, out INumVar[] z, out IRange[] rows, out IObjective obj)

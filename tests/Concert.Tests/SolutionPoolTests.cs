@@ -18,7 +18,7 @@ public class SolutionPoolTests
         return m;
     }
 
-    private static string Temp(Selvato m, Action<string> write)
+    private static string Temp(Action<string> write)
     {
         string f = Path.GetTempFileName();
         write(f);
@@ -38,7 +38,7 @@ public class SolutionPoolTests
             Assert.Equal(new[] { 5.0, 4, 3, 3 }, Enumerable.Range(0, 4).Select(k => Math.Round(m.GetObjValue(k), 6)));
             Assert.Equal(new[] { 1.0, 0, 1 }, m.GetValues(x, 1).Select(v => Math.Round(v)));
             Assert.Equal(0.0, m.GetSlack(c, 1), 6);
-            string all = Temp(m, f => m.WriteSolutions(f));
+            string all = Temp(f => m.WriteSolutions(f));
             Assert.Equal(4, all.Split(new[] { "<SELVATOSolution " }, StringSplitOptions.None).Length - 1);
         }
     }
@@ -90,7 +90,7 @@ public class SolutionPoolTests
             m.SetParam(Selvato.Param.MIP.Limits.Populate, 2);
             m.Populate();
             Assert.Equal(0.0, m.GetQuality(Selvato.QualityType.MaxPrimalInfeas, 2).GetValue());
-            string text = Temp(m, f => m.WriteSolution(f, 1));
+            string text = Temp(f => m.WriteSolution(f, 1));
             Assert.Contains("solutionName=\"p2\"", text);
             Assert.Contains("objectiveValue=\"4\"", text);
             Assert.True(m.SolveFixed(1));
