@@ -220,6 +220,11 @@ namespace Gantt.Tests
                 Assert.Equal(new DateTime(2024, 1, 1).ToString(), column.GetTextValue(0));
                 column.Format = "";
                 Assert.Equal(a.TimeInterval.ToString(), column.GetTextValue(0));
+                // a column of a custom property the dialog listed shows its value
+                TableColumn cost = new TableColumn("Cost", "Cost");
+                t.Columns.Add(cost);
+                ((BaseActivity)a)["Cost"] = 7;
+                Assert.Equal("7", cost.GetTextValue(0));
             }
         }
 

@@ -195,7 +195,7 @@ namespace Gantt.Tests
             Assert.True(_table.IsHandleCreated);
             _table.HorizontalOffset = 40;
             Assert.Equal(40, _table.HorizontalOffset);
-            Assert.Equal(_table.GetColumnBounds(0).X, 35 - 40);
+            Assert.Equal(35 - 40, _table.GetColumnBounds(0).X);
         }
 
         [Fact]
