@@ -8,7 +8,6 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 
 namespace ILOG.SELVATO
@@ -163,31 +162,6 @@ namespace ILOG.SELVATO
             return WriteFile(ParamString(filename), b.ToString());      // Files.cs
         }
 
-        // The identifier of a parameter of the Selvato.Param tree by its name, -1 if none.
-        private static Hashtable _paramIds;
-
-        private static int ParamId(string name)
-        {
-            if (_paramIds == null) {
-                Hashtable t = new Hashtable();
-                AddParamIds(typeof(Selvato.Param), t);
-                _paramIds = t;
-            }
-            object id = _paramIds[name];
-            return id == null ? -1 : (int)id;
-        }
-
-        private static void AddParamIds(Type type, Hashtable t)
-        {
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Static)) {
-                Selvato.Param p = f.GetValue(null) as Selvato.Param;
-                if (p != null)
-                    t[p._name] = p._id;
-            }
-            foreach (Type n in type.GetNestedTypes(BindingFlags.Public))
-                AddParamIds(n, t);
-        }
-
         // Reads the file into values (id -> value, typed as the parameter).
         private static int ReadParams(byte[] filename, IDictionary values)
         {
@@ -208,8 +182,12 @@ namespace ILOG.SELVATO
                 int sp = line.IndexOf(' ');
                 string name = sp < 0 ? line : line.Substring(0, sp), text = sp < 0 ? "" : line.Substring(sp).Trim();
                 int id;
-                if (!int.TryParse(name, out id) && (id = ParamId(name)) < 0)
-                    return CPXERR_PRM_DATA;
+                if (!int.TryParse(name, out id)) {
+                    Selvato.Param p = Selvato.Param.FindParam(name);
+                    if (p == null)
+                        return CPXERR_PRM_DATA;
+                    id = p._id;
+                }
                 object d = ParamDefault(id);
                 try {
                     if (d is byte[]) values[id] = StrParam(text.Trim('"'));

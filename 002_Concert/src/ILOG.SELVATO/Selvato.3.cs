@@ -185,15 +185,30 @@ namespace ILOG.SELVATO {
               Load(n);
         }
 
-        /// <summary>Returns the parameter of the hierarchy with the given identifier, or null.</summary>
-        internal static Param FindParam(int id) {
+        // The parameters by identifier, all of them registered.
+        private static Hashtable Loaded() {
           if (!_loaded) {
             Load(typeof(Param));
             _loaded = true;
           }
-          lock (_params) {
+          return _params;
+        }
+
+        /// <summary>Returns the parameter of the hierarchy with the given identifier, or null.</summary>
+        internal static Param FindParam(int id) {
+          lock (Loaded()) {
             return (Param)_params[id];
           }
+        }
+
+        /// <summary>Returns the parameter of the hierarchy with the given name, or null.</summary>
+        internal static Param FindParam(String name) {
+          lock (Loaded()) {
+            foreach (Param p in _params.Values)           // aliases differ in case only
+              if (String.Equals(p._name, name, StringComparison.OrdinalIgnoreCase))
+                return p;
+          }
+          return null;
         }
       }
   }
