@@ -118,6 +118,24 @@ namespace Gantt.Tests
         }
 
         [Fact]
+        public void TheInfoColumnShowsOnlyTheActivityIconsThatAreSwitchedOn()
+        {
+            ProjectSchedulingModel m = new ProjectSchedulingModel();
+            SchedulingActivity x = (SchedulingActivity)m.NewActivity();
+            x.Duration = TimeSpan.FromDays(1);
+            x.Calendar = WorkCalendar.TwentyFourHours;
+            x.Constraint = ActivityConstraintType.StartNoEarlierThan;
+            m.Activities.Add(x);
+            using (ActivityTable t = new ActivityTable(m, false))
+            {
+                InfoColumn info = (InfoColumn)t.Columns[0];
+                Assert.Equal(3, info.GetToolTipAreas(0).Length); // constraint, calendar, no resource
+                info.ShowActivityCalendarIcon = info.ShowActivityConstraintIcon = info.ShowNotAffectedIcon = false;
+                Assert.Empty(info.GetToolTipAreas(0));
+            }
+        }
+
+        [Fact]
         public void TheResourceTableShowsAndEditsTheResourceTree()
         {
             using (ResourceTable t = new ResourceTable(_m, false))

@@ -338,5 +338,32 @@ namespace Gantt.Tests
                 Assert.NotEqual(Color.LightSkyBlue.ToArgb(), image.GetPixel(p.X, Center(sheet.GetActivityBarBounds(a)).Y).ToArgb());
             }
         }
+
+        [Fact]
+        public void TheInsideTextIsDrawnAtTheVerticalPositionOfItsTextPosition()
+        {
+            Activities sheet = Show(new Activities(), new ActivityTable(_model, false));
+            sheet.ActivityBarHeight = 40;
+            ActivityBarText text = sheet.ActivityBarStyles["Activity"].InsideText;
+            text.Value = "'XXXX'";
+            // the first and the last row of the bar that hold text, from the top of the bar
+            // (in its left half, away from the link to B)
+            Func<StringAlignment, int[]> rows = position =>
+            {
+                text.TextPosition = position;
+                Rectangle bar = Rectangle.Round(sheet.GetActivityBarBounds(a));
+                using (Bitmap image = new Bitmap(sheet.ClientSize.Width, sheet.ClientSize.Height))
+                using (Graphics g = Graphics.FromImage(image))
+                {
+                    sheet.PaintSheet(g);
+                    int[] inked = Enumerable.Range(1, bar.Height - 2).Where(y => Enumerable.Range(bar.X + 2, bar.Width / 2)
+                        .Any(x => image.GetPixel(x, bar.Y + y).ToArgb() != Color.LightSkyBlue.ToArgb())).ToArray();
+                    return new[] { inked.First(), inked.Last() };
+                }
+            };
+            Assert.InRange(rows(StringAlignment.Near)[0], 1, 6);
+            Assert.InRange(rows(StringAlignment.Center).Sum(), 36, 40);
+            Assert.InRange(rows(StringAlignment.Far)[1], 33, 38);
+        }
     }
 }

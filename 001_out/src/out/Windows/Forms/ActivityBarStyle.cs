@@ -789,7 +789,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         }
 
         private static void DrawText(Graphics g, GanttSheet sheet, string text, Font font, Brush brush, Color color,
-            RectangleF rect, StringAlignment align)
+            RectangleF rect, StringAlignment align, StringAlignment position)
         {
             bool rtl = sheet.IsRightToLeft();
             if (sheet.UseCompatibleTextRendering)
@@ -797,7 +797,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 using (StringFormat format = new StringFormat())
                 {
                     format.Alignment = align;
-                    format.LineAlignment = StringAlignment.Center;
+                    format.LineAlignment = position;
                     if (rtl)
                     {
                         format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
@@ -823,7 +823,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     color = solid != null ? solid.Color : sheet.ForeColor;
                 }
                 TextRenderer.DrawText(g, text, font, Rectangle.Round(rect), color,
-                    DrawUtil.ConvertTextAlignForGDI(align, rtl) | TextFormatFlags.VerticalCenter |
+                    DrawUtil.ConvertTextAlignForGDI(align, rtl) | DrawUtil.ConvertTextPositionForGDI(position) |
                     TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix);
             }
         }
@@ -871,7 +871,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     }
                     DrawText(g, sheet, s, context.font, context.fore,
                         selected ? text.SelectionTextColor : text.TextColor, rect,
-                        text == _insideText ? text.TextAlign : StringAlignment.Near);
+                        text == _insideText ? text.TextAlign : StringAlignment.Near,
+                        text == _insideText ? text.TextPosition : StringAlignment.Center);
                 }
                 finally
                 {

@@ -631,11 +631,12 @@ namespace ILOG.Views.Gantt.Windows.Forms {
             // Add constraint issues.
             if (activity is SchedulingActivity) {
                 SchedulingActivity schedAct = activity as SchedulingActivity;
-                if ( schedAct.Constraint != ActivityConstraintType.AsLateAsPossible &&
+                if ( ShowActivityConstraintIcon &&
+                    schedAct.Constraint != ActivityConstraintType.AsLateAsPossible &&
                     schedAct.Constraint != ActivityConstraintType.Default ) {
                     images.Add(this.ActivityConstraintIcon);
                 }
-                if (schedAct.Calendar != null) {
+                if (ShowActivityCalendarIcon && schedAct.Calendar != null) {
                     images.Add(this.ActivityCalendarIcon);
                 }
             }
