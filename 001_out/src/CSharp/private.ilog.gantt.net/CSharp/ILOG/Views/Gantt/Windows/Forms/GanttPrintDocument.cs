@@ -740,7 +740,7 @@ namespace ILOG.Views.Gantt.Windows.Forms.Printing
         {
             int firstRow = (int)_firstRowsIndices[vIndex];
             float result = _chart.GanttTable.GetRowPosition(firstRow) - _chart.GanttTable.GetRowPosition(0);
-            for (int j = vIndex - 1; vIndex > 0 && firstRow == (int)_firstRowsIndices[j]; vIndex--) {
+            for (int j = vIndex - 1; j >= 0 && firstRow == (int)_firstRowsIndices[j]; j--) {
                 result += _ganttTableGridAreaBounds.Height;
             }
             return result;
