@@ -13,6 +13,9 @@ namespace ILOG.Views.Internal.Collections {
 
         protected BaseSet(IDictionary dictionary) {
             _dictionary = dictionary;
+            foreach (Object key in dictionary.Keys) {
+                _hashCode += key.GetHashCode();
+            }
         }
 
         internal IDictionary Dictionary {
