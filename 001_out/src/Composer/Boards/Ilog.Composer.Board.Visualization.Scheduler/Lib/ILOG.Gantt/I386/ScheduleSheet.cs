@@ -2298,6 +2298,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 					}
 					_movedReservation = null;
 					_movedReservationBarStyleInfo.Reset();
+					_toResource = null;
 				}
 				else if (GetFlag(FlagSelectingRows))
 				{
