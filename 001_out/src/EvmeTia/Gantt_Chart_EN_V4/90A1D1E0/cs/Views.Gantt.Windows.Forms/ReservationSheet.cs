@@ -664,6 +664,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     SetFlag(FlagInteractionStart, false);
                     TimeLine.Adjusting = _oldTimeLineAdjusting;
                     InvalidateActivityGhost();
+                    _movedReservation = null;
+                    _movedReservationBarStyleInfo.Reset();
                 }
                 else if (GetFlag(FlagMovingActivity))
                 {
