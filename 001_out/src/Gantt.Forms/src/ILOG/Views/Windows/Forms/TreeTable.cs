@@ -411,7 +411,7 @@ namespace ILOG.Views.Windows.Forms
 			}
 			else
 			{
-				if(nodeExpanded && !IsLeaf(node))
+				if(!nodeExpanded && !IsLeaf(node))
 					expandedCollapsedRows.Add(node);
 			}
 		}
