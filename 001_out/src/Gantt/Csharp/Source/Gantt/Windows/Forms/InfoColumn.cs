@@ -134,8 +134,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         public Image InfoIcon {
             get {
                 if (ImageList != null && _infoIconIndex != -1
-                    && InfoIconIndex >= 0) {
-                    return ImageList.Images[_infoIconIndex];
+                    && InfoIconIndex < ImageList.Images.Count) {
+                    return ImageList.Images[InfoIconIndex];
                 } else { 
                     return _infoIcon;
                 }                
@@ -224,8 +224,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         public Image CompletedIcon {
             get {
                 if (ImageList != null && _completedIconIndex != -1
-                    && CompletedIconIndex >= 0) {
-                    return ImageList.Images[_completedIconIndex];
+                    && CompletedIconIndex < ImageList.Images.Count) {
+                    return ImageList.Images[CompletedIconIndex];
                 } else { 
                     return _completedIcon;
                 }                
@@ -312,8 +312,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         public Image ActivityCalendarIcon {
             get {
                 if (ImageList != null && _calendarIconIndex != -1
-                    && ActivityCalendarIconIndex >= 0) {
-                    return ImageList.Images[_calendarIconIndex];
+                    && ActivityCalendarIconIndex < ImageList.Images.Count) {
+                    return ImageList.Images[ActivityCalendarIconIndex];
                 } else { 
                     return _calendarIcon;
                 }                
@@ -402,8 +402,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         public Image ActivityConstraintIcon {
             get {
                 if (ImageList != null && _constraintIconIndex != -1
-                    && ActivityConstraintIconIndex >= 0) {
-                    return ImageList.Images[_constraintIconIndex];
+                    && ActivityConstraintIconIndex < ImageList.Images.Count) {
+                    return ImageList.Images[ActivityConstraintIconIndex];
                 } else { 
                     return _constraintIcon;
                 }                
@@ -492,8 +492,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         public Image ViolatedConstraintIcon {
             get {
                 if (ImageList != null && _violatedConstraintIconIndex != -1
-                    && ViolatedConstraintIconIndex >= 0) {
-                    return ImageList.Images[_violatedConstraintIconIndex];
+                    && ViolatedConstraintIconIndex < ImageList.Images.Count) {
+                    return ImageList.Images[ViolatedConstraintIconIndex];
                 } else { 
                     return _violatedConstraintIcon;
                 }                
@@ -588,8 +588,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         public Image NotAffectedIcon {
             get {
                 if (ImageList != null && _notAffectedIconIndex != -1
-                    && NotAffectedIconIndex >= 0) {
-                    return ImageList.Images[_notAffectedIconIndex];
+                    && NotAffectedIconIndex < ImageList.Images.Count) {
+                    return ImageList.Images[NotAffectedIconIndex];
                 } else { 
                     return _notAffectedIcon;
                 }                
