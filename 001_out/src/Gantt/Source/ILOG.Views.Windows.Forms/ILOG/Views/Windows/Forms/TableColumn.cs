@@ -240,6 +240,7 @@ namespace ILOG.Views.Windows.Forms
             {
                 if (_formatInfo == null || !_formatInfo.Equals(value))
                 {
+                    _textValueCache.Clear();
                     _formatInfo = value;
                 }
                 if (_table != null)
