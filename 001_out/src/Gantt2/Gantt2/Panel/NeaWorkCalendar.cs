@@ -156,8 +156,22 @@ namespace ILOG.Views.Gantt
       }
       if(cal.BaseCalendar != BaseCalendar)
       {
-        //We inherit the periods of the new base calendar
-        InheritBasePeriods();
+        if(_baseCalendar != null)
+        {
+          _baseCalendar.RemoveSubcalendar(this);
+        }
+        else
+        {
+          // As the BaseCalendar setter does, the sub calendars go back to the standard calendar
+          ResetSubcalendars();
+        }
+        _baseCalendar = cal.BaseCalendar;
+        if(_baseCalendar != null)
+        {
+          _baseCalendar.AddSubcalendar(this);
+          //We inherit the periods of the new base calendar
+          InheritBasePeriods();
+        }
       }
       this.OnChanged(EventArgs.Empty);
     }
@@ -380,20 +394,7 @@ namespace ILOG.Views.Gantt
         {
           if(IsBaseCalendar)
           {
-            // Set all the subcalendars with a standard calendar
-            if(_subCalendars!=null)
-            {
-              WeakReference[] refs = (WeakReference[])_subCalendars.ToArray(typeof(WeakReference));
-              _subCalendars.Clear();
-              foreach(WeakReference wr in refs)
-              {
-                WorkCalendar wc = (WorkCalendar)wr.Target;
-                if(wc != null)
-                {
-                  wc.BaseCalendar = Standard;
-                }
-              }
-            }               
+            ResetSubcalendars();
                       
             //The base calendar becomes a non base calendar
             //Compare the working days and periods
@@ -486,6 +487,24 @@ namespace ILOG.Views.Gantt
           {
             _subCalendars.Remove(wr);
             break;
+          }
+        }
+      }
+    }
+
+    private void ResetSubcalendars()
+    {
+      // Set all the subcalendars with a standard calendar
+      if(_subCalendars!=null)
+      {
+        WeakReference[] refs = (WeakReference[])_subCalendars.ToArray(typeof(WeakReference));
+        _subCalendars.Clear();
+        foreach(WeakReference wr in refs)
+        {
+          WorkCalendar wc = (WorkCalendar)wr.Target;
+          if(wc != null)
+          {
+            wc.BaseCalendar = Standard;
           }
         }
       }
