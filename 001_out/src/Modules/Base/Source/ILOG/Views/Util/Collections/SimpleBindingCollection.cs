@@ -142,7 +142,7 @@ namespace ILOG.Views.Util.Collections {
 				OnListChanged(ResetEvent);
 			} else {
 				for (int i = 0; i < value.Count; i++) {
-					OnListChanged(new ListChangedEventArgs(ListChangedType.ItemDeleted, i + index));
+					OnListChanged(new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
 				}
 			}
 		}
