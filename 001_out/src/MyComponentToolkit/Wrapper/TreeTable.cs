@@ -108,6 +108,8 @@ namespace ILOG.Views.Windows.Forms
                list.Add(children[i]);
             if (AutoExpand)
                list.AddRange(GetVisibleRows(children[i]));
+            if (_hideExpandedParents && (_view.IsLeaf(children[i]) || !AutoExpand))
+               list.Add(children[i]);
          }
          InsertRows(index, list, false);
       }
