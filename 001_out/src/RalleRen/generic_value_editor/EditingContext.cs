@@ -84,7 +84,8 @@ namespace ILOG.Views.Internal
     void System.ComponentModel.ITypeDescriptorContext.OnComponentChanged()
     {
       System.ComponentModel.Design.IComponentChangeService changeService = GetChangeService();
-      changeService.OnComponentChanged(instance, property, null, null);
+      if (changeService != null)
+        changeService.OnComponentChanged(instance, property, null, null);
     }
 
 
@@ -100,7 +101,8 @@ namespace ILOG.Views.Internal
     bool System.ComponentModel.ITypeDescriptorContext.OnComponentChanging()
     {
       System.ComponentModel.Design.IComponentChangeService changeService = GetChangeService();
-      changeService.OnComponentChanging(instance, property);
+      if (changeService != null)
+        changeService.OnComponentChanging(instance, property);
       return true;
     }
 
