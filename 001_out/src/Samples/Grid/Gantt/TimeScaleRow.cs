@@ -143,6 +143,11 @@ namespace ILOG.Views.Gantt.Windows.Forms
             this._timeUnit = source._timeUnit;
             this._unitDuration = source._unitDuration;
             this._steps = source._steps;
+            this._backColor = source._backColor;
+            this._tickColor = source._tickColor;
+            this._paintTicks = source._paintTicks;
+            this._textOnTicks = source._textOnTicks;
+            this._subTicksFrequency = source._subTicksFrequency;
         }
 
         #endregion
@@ -180,7 +185,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
             set
             {
-                if (((this._subTicksFrequency <= 0)))
+                if (((value <= 0)))
                 {
                     throw new ArgumentOutOfRangeException("SubTicksFrequency", "Cannot be negative of null !");
                 }
