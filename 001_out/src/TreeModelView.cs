@@ -692,7 +692,9 @@ namespace ILOG.Views.Windows.Forms {
       if (n.Subnodes.Count == l.Count) {
         if (e.Node == null || FilterRow(e.Node)) {
           Object[] removed = n.SubnodeValues;
-          n.RemoveChildren();
+          foreach (Node child in l) {
+            _tree.RemoveNode(child);
+          }
           OnTreeModelChanged(new TreeModelChangeEventArgs(TreeModelAction.Delete,
                                                           e.Node, 0, removed));
         } else {
@@ -740,6 +742,7 @@ namespace ILOG.Views.Windows.Forms {
             Node parentNode = GetFirstFilteredParent(e.OldParent);
             Node parent = _tree.GetNodeInParentHierarchy(parentNode, oldParentNode);
             int index = parentNode.Subnodes.IndexOf(parent);
+            _tree.RemoveNode(parent);
             OnTreeModelChanged(new TreeModelChangeEventArgs(TreeModelAction.Delete,
                                                             parentNode.Value, index,
                                                             new Object[] { parent.Value }));
