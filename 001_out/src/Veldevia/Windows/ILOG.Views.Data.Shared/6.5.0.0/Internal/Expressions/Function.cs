@@ -568,12 +568,11 @@ namespace ILOG.Views.Internal.Expressions
 
             public override double EvalDouble(object[] args)
             {
-                if (args == null || args.Length != 2)
-                    throw new FormatException("Error: function " + GetName() + " expects two and only two arguments.");
+                if (args == null || args.Length != 1)
+                    throw new FormatException("Error: function " + GetName() + " expects one and only one argument.");
 
                 double v1 = Convert.ToDouble(args[0],System.Globalization.CultureInfo.InvariantCulture);
-                double v2 = Convert.ToDouble(args[1],System.Globalization.CultureInfo.InvariantCulture);
-                return Math.Sqrt(v1 * v1 + v2 * v2);
+                return Math.Sqrt(v1);
             }
         }
 
