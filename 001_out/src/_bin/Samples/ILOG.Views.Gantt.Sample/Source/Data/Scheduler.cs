@@ -1015,7 +1015,8 @@ namespace ILOG.Views.Gantt.Data
                                         bool hasPred = this.HasNonLeveledPred(a, t, levelingActivitiesTable);
                                         if (hasPred)
                                             actOnHold.Add(a);
-                                        actOnHold.Insert(progresses++, a);
+                                        else
+                                            actOnHold.Insert(progresses++, a);
                                     }
                                 }
                             }
