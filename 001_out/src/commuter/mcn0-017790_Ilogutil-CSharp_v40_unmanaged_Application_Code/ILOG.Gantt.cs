@@ -512,6 +512,10 @@ public sealed class GanttModelUtil {
     public int Compare(object x, object y) {
       object cx = _pd.GetValue(x);
       object cy = _pd.GetValue(y);
+      if (cx == null || cy == null) {
+        int n = (cx == null ? 0 : 1) - (cy == null ? 0 : 1);
+        return _ascending ? n : -n;
+      }
       if (cx is IComparable && cy.GetType() == cx.GetType()) {
         int ret = ((IComparable) cx).CompareTo(cy);
         return _ascending ? ret : -ret;
