@@ -1009,7 +1009,7 @@ namespace ILOG.Views.Gantt.Data
                         }
                     }
                 }
-                if (clist.Count > 0 && clist.Count != properties.Count)
+                if (clist.Count != properties.Count)
                     properties = clist;
             }
             return properties;
@@ -1370,14 +1370,14 @@ namespace ILOG.Views.Gantt.Data
                 }
 
                 IResource resource = reservation.Resource;
-                if (!resource.IsInModel)
+                if (resource != null && !resource.IsInModel)
                 {
                     throw new InvalidOperationException(msg + "The resource for the reservation is not part of the model !");
                 }
 
                 foreach (IReservation r in activity.Reservations)
                 {
-                    if (r.Resource.ID == resource.ID)
+                    if (resource != null && r.Resource != null && r.Resource.ID == resource.ID)
                     {
                         throw new InvalidOperationException(msg + "The same reservation already exists in the model !");
                     }
