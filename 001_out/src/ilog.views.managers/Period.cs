@@ -133,7 +133,7 @@ namespace ILOG.Views.Gantt {
 				days -= n;
 			}
 			if (duration != 0 && days != 0)
-				time = AddWorkInDay(time, ref duration);
+				time = AddWorkInDay(time.TimeOfDay == TimeSpan.Zero ? time : time.Date.AddDays(1), ref duration);
 			return time;
 		}
 
@@ -162,7 +162,7 @@ namespace ILOG.Views.Gantt {
 				days -= n;
 			}
 			if (duration != 0 && days != 0)
-				time = RemoveWorkInDay(time, ref duration);
+				time = RemoveWorkInDay(time.Date, ref duration);
 			return time;
 		}
 
