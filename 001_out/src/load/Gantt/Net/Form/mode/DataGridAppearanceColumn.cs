@@ -13,7 +13,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 		protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds,
 			bool readOnly, string instantText, bool cellIsVisible)
 		{
-			if (SelectedRow > -1 && SelectedRow<source.List.Count-1)
+			if (SelectedRow > -1 && SelectedRow<source.List.Count)
 			{
 				DataGridTableStyle.DataGrid.UnSelect (SelectedRow);
 			}
