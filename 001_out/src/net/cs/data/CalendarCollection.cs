@@ -129,6 +129,16 @@ namespace ILOG.Views.Gantt.Data {
 			this.OnCollectionChanged(EventArgs.Empty);
 		}
 		
+		protected override void OnRemove(int index, object value) {
+			this.CheckRemove((WorkCalendar)value);
+		}
+		
+		protected override void OnClear() {
+			WorkCalendar[] cals = new WorkCalendar[InnerList.Count];
+			InnerList.CopyTo(cals);
+			this.CheckRemove(cals);
+		}
+		
 		protected override void OnRemoveComplete(int index, object value) {
 			this.OnCollectionChanged(EventArgs.Empty);
 		}
