@@ -59,6 +59,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 		/// </summary>
 		/// <param name="collection">New collection content</param>
 		public void Set(TimeScaleRow[] collection) {
+			OnClear();
 			InnerList.Clear();
 			AddRange(collection);
 		}
