@@ -680,7 +680,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
       RectangleF New = new RectangleF(r.X, r.Y, r.Width, 0);
 
       int p = Rows.Count;
-      TimeScaleRow last = _rows[p - 1];
+      TimeScaleRow last = p == 0 ? null : _rows[p - 1];
       Font font = Font;
 
       int j = 0;
