@@ -379,7 +379,9 @@ class CpxBranchCallback : CpxControlCallback {
             if (range.IsQC())
                 throw new System.NotSupportedException("branching on quadratic constraint");
 
-            int num = ((CpxQLExpr)range.GetCpxExpr()).GetLinearNum();
+            CpxQLExpr cexpr = (CpxQLExpr)range.GetCpxExpr();
+            cexpr._lin.RemoveDuplicatesSafe(_mark);
+            int num = cexpr.GetLinearNum();
             double lb = range.LB;
             double ub = range.UB;
             if (lb == ub)
