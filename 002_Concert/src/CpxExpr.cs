@@ -57,6 +57,11 @@ namespace ILOG.SELVATO
                CpxRange range = (CpxRange)d.Current;
                range.InstallCon(cpx);
             }
+            d = _conv.GetListEnumerator();
+            while ( d.MoveNext() ) {
+               CpxConversion conv = (CpxConversion)d.Current;
+               conv.InstallCon(cpx);
+            }
             d = _gc.GetListEnumerator();
             while ( d.MoveNext() ) {
                CpxGC gc = (CpxGC)d.Current;
@@ -374,9 +379,12 @@ namespace ILOG.SELVATO
          }
          ListEnumerator d = _var.GetListEnumerator();
          while ( d.HasNext() ) {
+            CpxNumVar v = (CpxNumVar)d.Next();
+            if ( v._varIndex != mark )
+               continue;
             // call cpx.UnUseVar
             if ( _cplexi != null )
-               _cplexi.UnUseVar((CpxNumVar)d.Next()); // remove cplexnumvar if exist
+               _cplexi.UnUseVar(v); // remove cplexnumvar if exist
             d.Remove();
          }
          if ( _obj != null )
