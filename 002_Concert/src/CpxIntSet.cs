@@ -23,7 +23,8 @@ namespace ILOG.SELVATO {
       Add(values);
     }
     public virtual void Add(int element) {
-      _elements.Add(element);
+      if (!_elements.Contains(element))
+        _elements.Add(element);
     }
     public virtual void Add(int[] elements) {
       for (int i = 0; i < elements.Length; i++) {
