@@ -64,8 +64,10 @@ namespace ILOG.SELVATO {
 		}
 
 		public override ICopyable MakeClone(CloneManager copy) {
+			double[]  lp = new double[_point.Length - 2];
+			Array.Copy(_point, 0, lp, 0, lp.Length);
 			return ((IMPModeler) copy.Modeler).PiecewiseLinear(
-				(INumExpr) copy.GetClone((ICopyable) _base), _point,
+				(INumExpr) copy.GetClone((ICopyable) _base), lp,
 				_slope, _a, _fa);
 		}
 
