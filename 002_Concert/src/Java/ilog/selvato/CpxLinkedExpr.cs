@@ -88,7 +88,8 @@ public class CpxLinkedExpr : CpxNumExpr, CpxCopyable {
       {
         last.next = ie.first; 
       }
-      last  = ie.last;
+      if (ie.last != null)
+        last  = ie.last;
       ie.isSubExpr = true;//old shell of linked expr
     }
     else
