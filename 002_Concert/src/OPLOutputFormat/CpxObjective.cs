@@ -27,7 +27,9 @@ namespace ILOG.SELVATO
 			if(modeler is IMPModeler)
 			{
 				ILinearNumExpr objExpr = (ILinearNumExpr) copy.GetClone(_expr._lin);
-				CpxQExpr qexpr = _expr._quad.MakeClone();
+				CpxQExpr qexpr = new CpxQuadNumExpr();
+				for (int i = 0; i < _expr._quad.GetNum(); i++)
+					qexpr.AddCoef((CpxNumVar) copy.GetClone(_expr._quad.GetNumVar1()[i]), (CpxNumVar) copy.GetClone(_expr._quad.GetNumVar2()[i]), _expr._quad.GetValues()[i]);
 				CpxObjective objRes = (CpxObjective) modeler.Objective(_sense, objExpr, GetName());
 				objRes._expr._quad = qexpr;
 				return objRes;
@@ -775,7 +777,11 @@ namespace ILOG.SELVATO
 			
 			set
 			{
+				SelvatoI cpx = GetSelvatoI();
+				UninstallCon();
 				_expr._lin._const = value;
+				if (cpx != null)
+					InstallCon(cpx);
 			}
 			
 		}
@@ -1055,7 +1061,8 @@ namespace ILOG.SELVATO
 			{
 				if (sc._const != 0.0 || sc.GetNum() != 1)
 					return null;
-				VisitNumVar(sc.GetNumVars()[0]);
+				if (VisitNumVar(sc.GetNumVars()[0]) == null)
+					return null;
 				val *= sc.GetValues()[0];
 			}
 			return this;
