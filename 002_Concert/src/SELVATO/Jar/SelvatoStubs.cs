@@ -373,6 +373,7 @@ namespace ILOG.SELVATO {
             int[] useraction_temp = new int[1];
 
             Marshal.Copy(objval, objval_temp, 0, 1);
+            Marshal.Copy(x, x_temp, 0, numcols);
             Marshal.Copy(checkfeas_p, checkfeas_p_temp, 0, 1);
             Marshal.Copy(useraction, useraction_temp, 0, 1);
             int retVal = heuristiccb.CallIt(xenv, cbdata, wherefrom,
