@@ -90,6 +90,7 @@ namespace ILOG.SELVATO
 			}
 			catch (ILOG.Concert.Exception)
 			{
+				throw;
 			}
 			return 0.0;
 		}
@@ -123,6 +124,7 @@ namespace ILOG.SELVATO
 			}
 			catch (ILOG.Concert.Exception)
 			{
+				throw;
 			}
 		}
 
