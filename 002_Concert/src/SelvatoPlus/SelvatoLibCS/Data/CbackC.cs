@@ -185,6 +185,7 @@ namespace ILOG.SELVATO
             if (length == 0)
                 return (double[])new double[0];
 
+            inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
             double[] vals =
                 this.cpx._cplexi.CallbackGetCandidatePoint(this.contextPtr,
@@ -339,6 +340,7 @@ namespace ILOG.SELVATO
             if (length == 0)
                 return (double[])new double[0];
 
+            inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
             double[] vals =
                 this.cpx._cplexi.CallbackGetRelaxationPoint(this.contextPtr,
@@ -552,6 +554,7 @@ namespace ILOG.SELVATO
             if (length == 0)
                 return (double[])new double[0];
 
+            inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
             double[] vals =
                 this.cpx._cplexi.CallbackGetIncumbent(this.contextPtr,
@@ -589,6 +592,7 @@ namespace ILOG.SELVATO
             if (length == 0)
                 return (double[])new double[0];
 
+            inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
             double[] vals =
                 this.cpx._cplexi.CallbackGetLocalLB(this.contextPtr,
@@ -615,6 +619,7 @@ namespace ILOG.SELVATO
             if (length == 0)
                 return (double[])new double[0];
 
+            inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
             double[] vals =
                 this.cpx._cplexi.CallbackGetLocalUB(this.contextPtr,
@@ -642,6 +647,7 @@ namespace ILOG.SELVATO
             if (length == 0)
                 return (double[])new double[0];
 
+            inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
             double[] vals =
                 this.cpx._cplexi.CallbackGetGlobalLB(this.contextPtr,
@@ -669,6 +675,7 @@ namespace ILOG.SELVATO
             if (length == 0)
                 return (double[])new double[0];
 
+            inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
             double[] vals =
                 this.cpx._cplexi.CallbackGetGlobalUB(this.contextPtr,
@@ -730,6 +737,15 @@ namespace ILOG.SELVATO
                     }
                 }
             }
+        }
+
+        private static int[] SelectIndices(int[] inds, int start, int length)
+        {
+            if (start == 0 && length == inds.Length)
+                return inds;
+            int[] sel = new int[length];
+            Array.Copy(inds, start, sel, 0, length);
+            return sel;
         }
 
         private int[] GetVarRange(int[] inds)
