@@ -384,6 +384,7 @@ namespace ILOG.SELVATO
                     if (mincol > varix) mincol = varix;
                     if (maxcol < varix) maxcol = varix;
                 }
+                if (mincol > maxcol) mincol = maxcol;
                 int[] bx = new int[maxcol - mincol + 1 + 1];
                 GetSelvatoI().GetColumns(mincol, maxcol, bx, ind, val);
                 int nr = GetSelvatoI().GetNrows();
