@@ -42,6 +42,7 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
         for(int i=0;i<num;i++) {
             CpxRange crange=rng[i];
             if(crange.GetSelvatoI()!=null) {
+                if(cpxi==null) cpxi=crange.GetSelvatoI();
                 if(crange.IsQC()) {
                     crange.End();
                 } else {
@@ -54,7 +55,7 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
             }
         }
 
-        cpxi.DelRows(index,0,cur);
+        if (cpxi != null) cpxi.DelRows(index,0,cur);
     }
 
     internal virtual bool IsInstalledCon() {
@@ -86,7 +87,6 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
       SelvatoI cpx = GetSelvatoI();
       if ( cpx != null) {
         int         tmp_con_cnt = _conUseCnt;
-        SelvatoIndex  tmp_con = _conIndex;
         try {
           if (tmp_con_cnt > 0) {
             _conUseCnt = 1;
@@ -104,7 +104,6 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
           throw new System.IO.IOException(ex.Message, ex);
         }
         _conUseCnt = tmp_con_cnt;
-        _conIndex = tmp_con;
       } else {
         serInfo.AddValue("_conUseCnt", _conUseCnt);
         serInfo.AddValue("_conIndex", _conIndex);
@@ -363,7 +362,7 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
         double ub;
 
         if (_conIndex.GetIndex() < 0) {
-            expr = ((ExternalRow)_conIndex)._expr;
+            expr = ((ExternalRow)_conIndex)._expr.MakeClone();
             lb = ((ExternalRow)_conIndex)._lb;
             ub = ((ExternalRow)_conIndex)._ub;
         } else if (GetSelvatoI().IsQC(this)) {
@@ -398,6 +397,7 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
         } else {
             string name = null;
             if (GetName() != null) name = GetName()+"_and";
+            if (cm == null) cm = GetSelvatoI().Modeler;
 
             data._and = (CpxAnd)cm.And(cm.Ge(GetExpr(),lb),
                                        cm.Le(GetExpr(),ub),
@@ -541,7 +541,7 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
             numLinTerms = expr.GetLinearNum();
             linvars = expr.GetLinearVars();
             GetSelvatoI().UnUseVars(linvars,0,numLinTerms);
-            if (_data!=null && null != _data._rowindex) GetSelvatoI().DelRows(_data._rowindex);
+            if (expr.GetQuadNum() == 0 && _data!=null && null != _data._rowindex) GetSelvatoI().DelRows(_data._rowindex);
             if (_isBinary) _varIndex=null;
         }
         if (expr.GetQuadNum() > 0) {
@@ -794,6 +794,10 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
             ExternalRow er = (ExternalRow)_conIndex;
             er.Clear();
             er._expr = qext._expr;
+            double c = qext._expr.GetConst();
+            if (er._lb > -SelvatoI.Infinity) er._lb -= c;
+            if (er._ub < SelvatoI.Infinity) er._ub -= c;
+            er._expr._lin._const = 0.0;
             if (oldCnt > 0) {
                 InstallCon(cpxi);
                 _conUseCnt = oldCnt;
@@ -805,10 +809,12 @@ public class CpxRange : CpxSubVar, IRange, ISerializable {
                          0,
                          qext._expr.GetLinearNum());
             if (qext._expr.GetConst()!=0.0) {
+                double c = qext._expr.GetConst();
                 double lb = GetLB();
-                if (lb>-SelvatoI.Infinity) SetLB(lb-qext._expr.GetConst());
                 double ub = GetUB();
-                if (ub<SelvatoI.Infinity) SetUB(ub-qext._expr.GetConst());
+                if (c < 0.0 && ub<SelvatoI.Infinity) SetUB(ub-c);
+                if (lb>-SelvatoI.Infinity) SetLB(lb-c);
+                if (c > 0.0 && ub<SelvatoI.Infinity) SetUB(ub-c);
             }
         }
 
