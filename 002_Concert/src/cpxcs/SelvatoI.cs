@@ -605,7 +605,10 @@ namespace ILOG.SELVATO
                     }
                     if (qsense[0] == 76)
                     {
-                      qconstrpen[rowIndex] = rngub[i];
+                      if (rngub != null)
+                      {
+                        qconstrpen[rowIndex] = rngub[i];
+                      }
                     }
                     else
                     {
