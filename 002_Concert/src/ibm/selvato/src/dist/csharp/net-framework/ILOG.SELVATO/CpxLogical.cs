@@ -166,6 +166,7 @@ namespace ILOG.SELVATO
       public CpxLogical(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext ctxt):base(info, ctxt)
       {
 	 _index = (SelvatoIndex)info.GetValue("_index", typeof(SelvatoIndex));
+	 _isAnd = this is IAnd;
       }
 
       [Serializable]
