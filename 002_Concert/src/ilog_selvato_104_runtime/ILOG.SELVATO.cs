@@ -125,6 +125,9 @@ namespace ILOG.SELVATO {
       /// <param name="cuts">array of cuts for each branch</param>
       /// <returns>the node estimate for each branch</returns>
       protected virtual double[] GetBranches(IRange[][] cuts) {
+        if(GetNode ( ).GetIncumbentCallback ( ) != null) {
+          return null;
+        }
         return GetNode ( ).GetBranchCallback ( ).GetBranches(cuts);
       }
     }
