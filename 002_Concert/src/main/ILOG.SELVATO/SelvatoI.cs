@@ -460,7 +460,8 @@ internal virtual void RemoveCallback (CpxCallback cb) {
    case 7:
    case 8:
    case 9:
-      if (_cb[6] == null && 
+      if (_cb[5] == null &&
+         _cb[6] == null && 
          _cb[8] == null &&
          _cb[9] == null &&
          _cb[7] == null
@@ -603,7 +604,7 @@ internal void InitCallbacks () {
       if (_cb[i] != null) {
          _cb[i]._abort = false;
          _cb[i]._exception = null;
-         threadsOK |= _cb[i].InitThreads(maxthreads, GetNcols());
+         threadsOK &= _cb[i].InitThreads(maxthreads, GetNcols());
       }
    }
    if (!threadsOK) {
