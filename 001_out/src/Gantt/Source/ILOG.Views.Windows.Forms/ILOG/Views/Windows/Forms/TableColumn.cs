@@ -961,7 +961,7 @@ namespace ILOG.Views.Windows.Forms
             get
             {
                 if (_headerImage == null && ImageList != null &&
-                    HeaderImageIndex >= 0)
+                    HeaderImageIndex >= 0 && HeaderImageIndex < ImageList.Images.Count)
                     return ImageList.Images[HeaderImageIndex];
                 return _headerImage;
             }

@@ -440,7 +440,7 @@ namespace ILOG.Views.Windows.Forms
             get 
             {
                 if (_collapsedImage == null 
-                    && ImageList != null && CollapsedImageIndex >= 0)
+                    && ImageList != null && CollapsedImageIndex >= 0 && CollapsedImageIndex < ImageList.Images.Count)
                 {
                     return ImageList.Images[CollapsedImageIndex];
                 }
@@ -523,7 +523,7 @@ namespace ILOG.Views.Windows.Forms
             get 
             {
                 if (_expandedImage == null 
-                    && ImageList != null && ExpandedImageIndex >= 0)
+                    && ImageList != null && ExpandedImageIndex >= 0 && ExpandedImageIndex < ImageList.Images.Count)
                 {
                     return ImageList.Images[ExpandedImageIndex];
                 }
@@ -610,7 +610,7 @@ namespace ILOG.Views.Windows.Forms
             get 
             {
                 if (_leafImage == null 
-                    && ImageList != null && LeafImageIndex >= 0)
+                    && ImageList != null && LeafImageIndex >= 0 && LeafImageIndex < ImageList.Images.Count)
                 {
                     return ImageList.Images[LeafImageIndex];
                 }
