@@ -1126,6 +1126,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           SetFlag(FlagInteractionStart, false);
           TimeLine.Adjusting = _oldTimeLineAdjusting;
           InvalidateActivityGhost();
+          _interactionActivity = null;
+          _interactionActivityBarStyleInfo.Reset();
         } else if (GetFlag(FlagCreatingConstraint)) {
           oldFlag = true;
           SetFlag(FlagCreatingConstraint, false);

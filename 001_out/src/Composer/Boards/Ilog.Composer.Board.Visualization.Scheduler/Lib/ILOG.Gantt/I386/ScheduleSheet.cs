@@ -2244,6 +2244,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
 					SetFlag(FlagInteractionStart, false);
 					TimeLine.Adjusting = _oldTimeLineAdjusting;
 					InvalidateActivityGhost();
+					_movedReservation = null;
+					_movedReservationBarStyleInfo.Reset();
+					_toResource = null;
 				}
 				else if (GetFlag(FlagMovingReservation))
 				{
