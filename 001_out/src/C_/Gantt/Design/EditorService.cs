@@ -91,7 +91,7 @@ namespace ILOG.Views.Internal {
         /// </summary>
         bool ITypeDescriptorContext.OnComponentChanging() {
             try {
-                if (_component != null) {
+                if (_component != null && ChangeService != null) {
                     ChangeService.OnComponentChanging(_component, 
                         _targetProperty);
                 }
@@ -109,7 +109,7 @@ namespace ILOG.Views.Internal {
         /// Called to notify the provider that a component has been changed.
         /// </summary>
         void ITypeDescriptorContext.OnComponentChanged() {
-            if (_component != null) {
+            if (_component != null && ChangeService != null) {
                 ChangeService.OnComponentChanged(_component, 
                     _targetProperty, null, null);
             }
