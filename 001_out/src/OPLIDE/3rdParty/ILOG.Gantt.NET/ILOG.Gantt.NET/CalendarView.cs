@@ -5288,6 +5288,15 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 {
                     object s1 = sortProp.GetValue( a.activity );
                     object s2 = sortProp.GetValue( b.activity );
+                    if ( s1 == null || s2 == null )
+                    {
+                        int n = ( s1 == null ? 0 : 1 ) - ( s2 == null ? 0 : 1 );
+                        if ( n == 0 )
+                        {
+                            return a.id.CompareTo( b.id );
+                        }
+                        return ascending ? n : -n;
+                    }
                     if ( s1 is System.IComparable && s2.GetType() == s1.GetType() )
                     {
                         int v = ( (System.IComparable)s1 ).CompareTo( s2 );
