@@ -108,6 +108,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     /// <param name="collection"> Set of new elements.
     /// </param>
     public void Set(ActivityBarStyle[] collection) {
+      OnClear();
       InnerList.Clear();
       AddRange(collection);
     }
@@ -117,6 +118,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     /// <param name="collection"> Set of new elements.
     /// </param>
     public void Set(ActivityBarStyleCollection collection) {
+      OnClear();
       InnerList.Clear();
       AddRange(collection);
     }

@@ -77,6 +77,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// </summary>
         /// <param name="collection">An array.</param>
         public void Set(CalendarViewBarStyle[] collection) {
+            OnClear();
             InnerList.Clear();
             AddRange(collection);
         }
@@ -84,6 +85,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// Set the collection.
         /// </summary>
         public void Set(CalendarViewBarStyleCollection collection) {
+            OnClear();
             InnerList.Clear();
             AddRange(collection);
         }
