@@ -40,6 +40,8 @@ public class EngineFeatureTests
         public override void Main()
         {
             UserCuts = GetNcuts(Selvato.CutType.User);
+            if (!HasIncumbent())
+                Assert.ThrowsAny<ILOG.Concert.Exception>(() => GetIncumbentValue(V[0]));
             Seen.Add(HasIncumbent() ? GetIncumbentObjValue() + " " + string.Join(",", GetIncumbentValues(V)) + " "
                                       + GetBestObjValue() + " " + GetNnodes64() : "none " + GetNremainingNodes64());
         }
@@ -73,6 +75,13 @@ public class EngineFeatureTests
         }
     }
 
+    private class Probing : Selvato.ProbingCallback
+    {
+        public override void Main()
+        {
+        }
+    }
+
     [Fact]
     public void CallsTheCallbacksInUseAndStopsOnAbort()
     {
@@ -87,6 +96,9 @@ public class EngineFeatureTests
             Assert.Equal(new[] { "111:20" }, inc.Seen);
             m.Remove(info);
             m.Use(new Stop());
+            Probing probing = new Probing();
+            m.Use(probing);
+            m.Remove(probing);      // the other MIP callback stays in use
             Assert.False(m.Solve());
             Assert.Equal(Selvato.SelvatoStatus.AbortUser, m.GetSelvatoStatus());
             Assert.Equal(2, info.Seen.Count);

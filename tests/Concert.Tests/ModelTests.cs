@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.Serialization;
 using ILOG.Concert;
 using ILOG.SELVATO;
 using Xunit;
@@ -83,6 +84,31 @@ public class ModelTests
             m.Remove(obj);
             m.AddMaximize(m.Prod(3, x));
             Assert.Equal("0,0,0,0 7,5,1,1 3,0,0,0 CIBC -1", Columns(m));
+        }
+    }
+
+    [Fact]
+    public void RangesKeepTheOtherRowsAndTheirConstants()
+    {
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            INumVar x = m.NumVar(-10, 10, "x"), y = m.NumVar(0, 10, "y");
+            IRange c1 = m.AddLe(x, 4, "c1"), c2 = m.AddLe(m.Sum(x, y), 8, "c2");
+            // serializing an installed range leaves it on its own row
+            ((ISerializable)c1).GetObjectData(new SerializationInfo(typeof(CpxRange), new FormatterConverter()), new StreamingContext());
+            c1.UB = 3;
+            Assert.Equal(new[] { 3.0, 8.0 }, new[] { c1.UB, c2.UB });
+            // removing a disjunction over a quadratic range leaves the other rows
+            IOr or = m.Or(m.Le(m.Sum(m.Square(x), y), 4), m.Ge(y, 20));
+            m.Add(or);
+            m.Remove(or);
+            Assert.Equal(2, m.Nrows);
+            Assert.Equal("(1*x + 1*y)", c2.Expr.ToString());
+            // the constant of a new quadratic expression goes into the bounds: x*x <= 4
+            c1.Expr = m.Sum(m.Square(x), -1.0);
+            m.AddMaximize(x);
+            Assert.True(m.Solve());
+            Assert.Equal(2, m.GetValue(x), 2);
         }
     }
 

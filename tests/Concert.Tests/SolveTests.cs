@@ -42,6 +42,25 @@ public class SolveTests
     }
 
     [Fact]
+    public void AModelBuiltApartKeepsItsConversionsAndItsObjectiveConstant()
+    {
+        SelvatoModeler mod = new SelvatoModeler();
+        INumVar x = mod.NumVar(0, 10, "x");
+        mod.AddLe(mod.Prod(2, x), 5);
+        IObjective obj = mod.AddMaximize(x);
+        mod.Add(mod.Conversion(x, NumVarType.Int));
+        using (Selvato m = new Selvato()) {
+            m.SetOut(null);
+            m.SetModel(mod);
+            Assert.True(m.Solve());
+            Assert.Equal(new[] { 1.0, 2.0 }, new[] { m.NintVars, m.GetObjValue() });
+            ((CpxObjective)obj).Constant = 5;
+            Assert.True(m.Solve());
+            Assert.Equal(7, m.GetObjValue(), 6);
+        }
+    }
+
+    [Fact]
     public void SolvesAMIPAndTheFixedLP()
     {
         using (Selvato m = new Selvato()) {

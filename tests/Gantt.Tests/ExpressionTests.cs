@@ -47,6 +47,7 @@ namespace Gantt.Tests
             Assert.Equal("7", Text("1 + 2 * 3", a));
             Assert.Equal("9", Text("(1 + 2) * 3", a));
             Assert.Equal("-1", Text("2 - 3 ^ 1", a));
+            Assert.Equal("3", Text("SQRT(9)", a));
             Assert.Equal("DESIGN/6", Text("UPPER(Name) + '/' + LEN(Name)", a));
             Assert.Equal("Ann", Text("Resource(0).Name", a));
             Assert.Equal("Activity\n", Text("$activity + '\\n'", a));

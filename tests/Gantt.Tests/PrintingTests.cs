@@ -73,6 +73,18 @@ namespace Gantt.Tests
                     Assert.Equal(new RectangleF(margins.X, margins.Y, margins.Width, header + 4 * h), doc.Frames[p]);
                 }
                 Assert.Equal(margins, Rectangle.Round(doc.Frames[5]));
+
+                // a row taller than two pages goes on over the next pages, a page lower on each
+                int page = margins.Height - header;
+                table.SetRowHeight(5, (int)(2.5 * page));
+                doc = new Doc(chart);
+                doc.TableColumnCount = 0;
+                doc.PagesPerBand = 1;
+                SortedDictionary<int, float> offsets = new SortedDictionary<int, float>();
+                chart.GanttSheet.OwnerDraw = true;
+                chart.GanttSheet.DrawRow += (s, e) => { if (!offsets.ContainsKey(doc.PageIndex)) offsets[doc.PageIndex] = e.Graphics.Transform.Elements[5]; };
+                doc.Preview(margins);
+                Assert.Equal(new[] { offsets[1] - page, offsets[2] - page }, new[] { offsets[2], offsets[3] });
             }
         }
     }

@@ -128,6 +128,19 @@ namespace Gantt.Tests
         }
 
         [Fact]
+        public void LevelingHoldsAnActivityWhosePredecessorIsNotLeveledOnce()
+        {
+            ProjectSchedulingModel m = Model();
+            SchedulingActivity a = Act(m, "A", 16), b = Act(m, "B", 8), c = Act(m, "C", 8), d = Act(m, "D", 8);
+            Link(m, d, b, ConstraintType.EndToStart);
+            Link(m, b, a, ConstraintType.EndToEnd);
+            Res(m, 1, a, c);
+            Res(m, 1, b);
+            m.LevelResources(); // A waits for C, once
+            Assert.Equal(new[] { D(1, 8), D(2, 17), D(0, 8), D(0, 17) }, new[] { a.StartTime, a.EndTime, c.StartTime, c.EndTime });
+        }
+
+        [Fact]
         public void DurationsAndLagsParseAndFormat()
         {
             ProjectSchedulingModel m = Model();

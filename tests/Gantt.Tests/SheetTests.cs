@@ -17,28 +17,44 @@ namespace Gantt.Tests
     // Their rows come from the Gantt tables over the model, as the charts join them.
     public class SheetTests : IDisposable
     {
-        class Activities : ActivitySheet
+        interface IMouse
+        {
+            void Drag(Point from, Point to);
+            void ClickAt(Point p);
+        }
+
+        // A left press at the first point, moves through the others and a release at the last
+        static void Mouse(Action<MouseEventArgs> down, Action<MouseEventArgs> move, Action<MouseEventArgs> up, params Point[] points)
+        {
+            down(new MouseEventArgs(MouseButtons.Left, 1, points[0].X, points[0].Y, 0));
+            foreach (Point p in points.Skip(1))
+                move(new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0));
+            Point last = points.Last();
+            up(new MouseEventArgs(MouseButtons.Left, 1, last.X, last.Y, 0));
+        }
+
+        class Activities : ActivitySheet, IMouse
         {
             public Activities() : base(false) { }
+            public void ClickAt(Point p) { Mouse(OnMouseDown, OnMouseMove, OnMouseUp, p); }
             public void Drag(Point from, Point to)
             {
-                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
-                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, from.X + (to.Y == from.Y ? 8 : 0), from.Y + (to.Y == from.Y ? 0 : 8), 0));
-                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
-                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+                Mouse(OnMouseDown, OnMouseMove, OnMouseUp, from, new Point(from.X + (to.Y == from.Y ? 8 : 0), from.Y + (to.Y == from.Y ? 0 : 8)), to);
             }
         }
 
-        class Schedule : ScheduleSheet
+        class Schedule : ScheduleSheet, IMouse
         {
             public Schedule() : base(false) { }
-            public void Drag(Point from, Point to)
-            {
-                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
-                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, from.X + 8, from.Y, 0));
-                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
-                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
-            }
+            public void ClickAt(Point p) { Mouse(OnMouseDown, OnMouseMove, OnMouseUp, p); }
+            public void Drag(Point from, Point to) { Mouse(OnMouseDown, OnMouseMove, OnMouseUp, from, new Point(from.X + 8, from.Y), to); }
+        }
+
+        class Reservations : ReservationSheet, IMouse
+        {
+            public Reservations() : base(false) { }
+            public void ClickAt(Point p) { Mouse(OnMouseDown, OnMouseMove, OnMouseUp, p); }
+            public void Drag(Point from, Point to) { Mouse(OnMouseDown, OnMouseMove, OnMouseUp, from, new Point(from.X + 8, from.Y), to); }
         }
 
         static readonly DateTime D0 = new DateTime(2024, 1, 1);
@@ -219,11 +235,7 @@ namespace Gantt.Tests
         [Fact]
         public void ScheduleSheetStacksTheReservationsOfEachResourceRow()
         {
-            IResource r1 = _model.NewResource(), r2 = _model.NewResource();
-            r1.ID = "R1";
-            r2.ID = "R2";
-            _model.Resources.Add(r1);
-            _model.Resources.Add(r2);
+            IResource r1 = Resource("R1"), r2 = Resource("R2");
             IReservation ra = Reserve(a, r1), rc = Reserve(c, r1), rb = Reserve(b, r1), rm = Reserve(m, r2);
             Schedule sheet = Show(new Schedule(), new ResourceTable(_model, false));
             sheet.SetRowHeight(0, 60);
@@ -262,6 +274,50 @@ namespace Gantt.Tests
             Assert.Same(r2, rb.Resource);
             Assert.Equal(new[] { "B>R2" }, moves);
             Assert.Equal(y(rm), y(rb));
+        }
+
+        // A click on a bar, then a drag from an empty place of row 1 to row 0, which selects rows
+        static void ClickThenDragAcrossAnEmptyPlace<T>(T sheet, RectangleF bar) where T : GanttSheet, IMouse
+        {
+            sheet.ClickAt(Center(bar));
+            Point from = new Point((int)sheet.GetLocation(D0.AddDays(3.5)), sheet.GetRowPosition(1) + 5);
+            sheet.Drag(from, new Point(from.X - 60, sheet.GetRowPosition(0) + 5));
+        }
+
+        [Fact]
+        public void AnEndedInteractionLeavesNoBarOrResourceForTheNextDrag()
+        {
+            IResource r1 = Resource("R1"), r2 = Resource("R2");
+            IReservation ra = Reserve(a, r1), rb = Reserve(b, r1);
+            DateTimeInterval before = a.TimeInterval;
+            Activities activities = Show(new Activities(), new ActivityTable(_model, false));
+            ClickThenDragAcrossAnEmptyPlace(activities, activities.GetActivityBarBounds(a));
+            Assert.Equal(before, a.TimeInterval);
+            Reservations reservations = Show(new Reservations(), new ReservationTable(_model, false));
+            ClickThenDragAcrossAnEmptyPlace(reservations, reservations.GetActivityBarBounds(ra));
+            Assert.Equal(before, a.TimeInterval);
+            Schedule schedule = Show(new Schedule(), new ResourceTable(_model, false));
+            ClickThenDragAcrossAnEmptyPlace(schedule, schedule.GetActivityBarBounds(ra));
+            Assert.Equal(before, a.TimeInterval);
+
+            // with a ghost, resizing a bar after another moved to another row keeps it on its resource
+            schedule.InstantEditing = false;
+            schedule.MoveReservationMode = MoveReservationMode.Free;
+            Point p = Center(schedule.GetActivityBarBounds(rb));
+            schedule.Drag(p, new Point(p.X + 8, schedule.GetRowPosition(1) + 5));
+            Assert.Same(r2, rb.Resource);
+            float day = (float)(schedule.GetLocation(D0.AddDays(1)) - schedule.GetLocation(D0));
+            RectangleF bar = schedule.GetActivityBarBounds(ra);
+            schedule.Drag(new Point((int)bar.Right - 1, Center(bar).Y), new Point((int)(bar.Right + day * 0.6), Center(bar).Y));
+            Assert.Same(r1, ra.Resource);
+        }
+
+        IResource Resource(string id)
+        {
+            IResource r = _model.NewResource();
+            r.ID = id;
+            _model.Resources.Add(r);
+            return r;
         }
 
         IReservation Reserve(IActivity activity, IResource resource)

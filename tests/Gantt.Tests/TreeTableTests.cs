@@ -126,6 +126,11 @@ namespace Gantt.Tests
             Assert.Equal(new object[] { a, b }, Rows());
             _table.ExpandAll();
             Assert.Equal(new object[] { a, a2, b, b1 }, Rows());
+            // switching AutoExpand off and on keeps the rows expanded or collapsed
+            _table.CollapseRow(b);
+            _table.AutoExpand = false;
+            _table.AutoExpand = true;
+            Assert.Equal(new[] { true, false }, new[] { _table.IsRowExpanded(a), _table.IsRowExpanded(b) });
         }
 
         [Fact]
