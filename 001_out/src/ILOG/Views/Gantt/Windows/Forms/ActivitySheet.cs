@@ -1060,13 +1060,13 @@ namespace ILOG.Views.Gantt.Windows.Forms {
       // We stop the interactions since the control may lose the focus,
       // which can happen for example during a mouse down if the user
       // tries to drag outside of the sheet. 
-      if (m.Msg == 31 /* WM_CANCELMODE */) {
+      if (m.Msg == (int)Msg.WM_CANCELMODE) {
         if (InInteraction()) {
           StopInteraction(false);
           InternalInvalidate();
         }
         _cancelInteraction = true;
-      } else if (m.Msg == 123 /* WM_CONTEXTMENU */ && InInteraction()) {
+      } else if (m.Msg == (int)Msg.WM_CONTEXTMENU && InInteraction()) {
         return;
       }
 
