@@ -719,10 +719,10 @@ namespace ILOG.Views.Gantt.Windows.Forms {
       if (!ConstraintsVisible()) {
         return RectangleF.Empty;
       }
-      int fromRow = GetRowIndex(constraint.ToActivity);
-      if (fromRow != -1) {
-        int toRow = GetRowIndex(constraint.FromActivity);
-        if (toRow != -1) {
+      int toRow = GetRowIndex(constraint.ToActivity);
+      if (toRow != -1) {
+        int fromRow = GetRowIndex(constraint.FromActivity);
+        if (fromRow != -1) {
           RectangleF fromBounds = GetActivityBarBounds(g, constraint.FromActivity);
           RectangleF toBounds = GetActivityBarBounds(g, constraint.ToActivity);
           if (fromBounds.IsEmpty || toBounds.IsEmpty) {
@@ -1120,7 +1120,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 
     void
     StopInteraction(bool validate) {
-      bool oldFlag = false;
+      bool interactionEnded = false;
       try {
         if (GetFlag(FlagInteractionStart)) {
           SetFlag(FlagInteractionStart, false);
@@ -1129,12 +1129,12 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           _interactionActivity = null;
           _interactionActivityBarStyleInfo.Reset();
         } else if (GetFlag(FlagCreatingConstraint)) {
-          oldFlag = true;
+          interactionEnded = true;
           SetFlag(FlagCreatingConstraint, false);
           TimeLine.Adjusting = _oldTimeLineAdjusting;
           RestoreCursor();
-          IActivity activity1 = _interactionActivity;
-          IActivity activity2 = _constraintCreationDestination;
+          IActivity fromActivity = _interactionActivity;
+          IActivity toActivity = _constraintCreationDestination;
           _constraintCreationDestination = null;
           _constraintCreationDestinationBarStyleInfo.Reset();
           _interactionActivity = null;
@@ -1142,11 +1142,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           InternalInvalidate();
           if (validate) {
             IGanttModel model = GanttModel;
-            if (activity1 != null && activity2 != null) {
-              BeforeCreateConstraintEventArgs args = new BeforeCreateConstraintEventArgs(activity1, activity2, ConstraintType.EndToStart);
+            if (fromActivity != null && toActivity != null) {
+              BeforeCreateConstraintEventArgs args = new BeforeCreateConstraintEventArgs(fromActivity, toActivity, ConstraintType.EndToStart);
               OnBeforeCreateConstraint(args);
               if (!args.Cancel) {
-                IConstraint constraint = model.NewConstraint(activity1, activity2, args.ConstraintType);
+                IConstraint constraint = model.NewConstraint(fromActivity, toActivity, args.ConstraintType);
                 if (constraint != null) {
                   model.Constraints.Add(constraint);
                 }
@@ -1154,7 +1154,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
             }
           }
         } else if (GetFlag(FlagMovingActivity)) {
-          oldFlag = true;
+          interactionEnded = true;
           SetFlag(FlagMovingActivity, false);
           TimeLine.Adjusting = _oldTimeLineAdjusting;
           if (!InstantEditing) {
@@ -1184,13 +1184,13 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           _interactionActivity = null;
           _interactionActivityBarStyleInfo.Reset();
         } else if (GetFlag(FlagSelectingRows)) {
-          oldFlag = true;
+          interactionEnded = true;
           _selectionAnchor = -1;
           SetFlag(FlagSelectingRows, false);
         }
       } finally {
         EditingToolTip.HideToolTip(this);
-        if (oldFlag) {
+        if (interactionEnded) {
           OnEndInteraction(System.EventArgs.Empty);
         }
       }
@@ -1328,8 +1328,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
             }
           }
 
-          double s1 = GetLocation(_clickTime);
-          double d1 = e.X - s1;
+          double clickX = GetLocation(_clickTime);
+          double deltaX = e.X - clickX;
           DateTimeInterval interval = InstantEditing ? _interactionActivityBarStyleInfo.Style.GetTimeInterval(_interactionActivity) : _ghostTimeInterval;
           DateTime start;
           DateTime end;
@@ -1337,13 +1337,13 @@ namespace ILOG.Views.Gantt.Windows.Forms {
             case ActivityBarStyle.EditAction.FromAndToProperties:
             case ActivityBarStyle.EditAction.FromProperty: {
               double s = GetLocation(_initialTimeInterval.Start);
-              start = SnapTime(GetTime((int)(s + d1)), _interactionActivity, _interactionActivityBarStyleInfo.Style, _activityInteractionMode);
+              start = SnapTime(GetTime((int)(s + deltaX)), _interactionActivity, _interactionActivityBarStyleInfo.Style, _activityInteractionMode);
               end = start.Add(interval.Duration);
               break;
             }
             case ActivityBarStyle.EditAction.ToProperty: {
               double s = GetLocation(_initialTimeInterval.End);
-              end = SnapTime(GetTime((int)(s + d1)), _interactionActivity, _interactionActivityBarStyleInfo.Style, _activityInteractionMode);
+              end = SnapTime(GetTime((int)(s + deltaX)), _interactionActivity, _interactionActivityBarStyleInfo.Style, _activityInteractionMode);
               start = interval.Start;
               if (!InstantEditing && (end < start)) {
                 end = start;
@@ -1860,7 +1860,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         fromBounds.Offset(0, -offset);
         toBounds.Offset(0, -offset);
       }
-      float cy;
+      float linkX;
       int constraintY = (fromRow < toRow) ? toY : fromY;
       switch (constraint.Type) {
         case ConstraintType.EndToStart: {
@@ -1944,11 +1944,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           if (IsRightToLeft()) {
             PointF fromP = new PointF(fromBounds.X, fromBounds.Y + (float)(Math.Floor(fromBounds.Height / 2)));
             PointF toP = new PointF(toBounds.X, toBounds.Y + (float)(Math.Floor(toBounds.Height / 2)));
-            cy = Math.Min(fromP.X, toP.X);
+            linkX = Math.Min(fromP.X, toP.X);
             points = new PointF[4];
             points[0] = new PointF(fromP.X, fromP.Y);
-            points[1] = new PointF(cy - constraintLinkOffset, fromP.Y);
-            points[2] = new PointF(cy - constraintLinkOffset, toP.Y);
+            points[1] = new PointF(linkX - constraintLinkOffset, fromP.Y);
+            points[2] = new PointF(linkX - constraintLinkOffset, toP.Y);
             points[3] = new PointF(toP.X, toP.Y);
             arrow = new PointF[3];
             arrow[0] = new PointF(toP.X, toP.Y);
@@ -1957,11 +1957,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           } else {
             PointF fromP = new PointF(fromBounds.Right, fromBounds.Y + (float)(Math.Floor(fromBounds.Height / 2)));
             PointF toP = new PointF(toBounds.Right, toBounds.Y + (float)(Math.Floor(toBounds.Height / 2)));
-            cy = Math.Max(fromP.X, toP.X);
+            linkX = Math.Max(fromP.X, toP.X);
             points = new PointF[4];
             points[0] = new PointF(fromP.X, fromP.Y);
-            points[1] = new PointF(cy + constraintLinkOffset, fromP.Y);
-            points[2] = new PointF(cy + constraintLinkOffset, toP.Y);
+            points[1] = new PointF(linkX + constraintLinkOffset, fromP.Y);
+            points[2] = new PointF(linkX + constraintLinkOffset, toP.Y);
             points[3] = new PointF(toP.X, toP.Y);
             arrow = new PointF[3];
             arrow[0] = new PointF(toP.X, toP.Y);
@@ -2024,11 +2024,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           if (IsRightToLeft()) {
             PointF fromP = new PointF(fromBounds.Right, fromBounds.Y + (float)(Math.Floor(fromBounds.Height / 2)));
             PointF toP = new PointF(toBounds.Right, toBounds.Y + (float)(Math.Floor(toBounds.Height / 2)));
-            cy = Math.Max(fromP.X, toP.X);
+            linkX = Math.Max(fromP.X, toP.X);
             points = new PointF[4];
             points[0] = new PointF(fromP.X, fromP.Y);
-            points[1] = new PointF(cy + constraintLinkOffset, fromP.Y);
-            points[2] = new PointF(cy + constraintLinkOffset, toP.Y);
+            points[1] = new PointF(linkX + constraintLinkOffset, fromP.Y);
+            points[2] = new PointF(linkX + constraintLinkOffset, toP.Y);
             points[3] = new PointF(toP.X, toP.Y);
             arrow = new PointF[3];
             arrow[0] = new PointF(toP.X, toP.Y);
@@ -2037,11 +2037,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
           } else {
             PointF fromP = new PointF(fromBounds.X, fromBounds.Y + (float)(Math.Floor(fromBounds.Height / 2)));
             PointF toP = new PointF(toBounds.X, toBounds.Y + (float)(Math.Floor(toBounds.Height / 2)));
-            cy = Math.Min(fromP.X, toP.X);
+            linkX = Math.Min(fromP.X, toP.X);
             points = new PointF[4];
             points[0] = new PointF(fromP.X, fromP.Y);
-            points[1] = new PointF(cy - constraintLinkOffset, fromP.Y);
-            points[2] = new PointF(cy - constraintLinkOffset, toP.Y);
+            points[1] = new PointF(linkX - constraintLinkOffset, fromP.Y);
+            points[2] = new PointF(linkX - constraintLinkOffset, toP.Y);
             points[3] = new PointF(toP.X, toP.Y);
             arrow = new PointF[3];
             arrow[0] = new PointF(toP.X, toP.Y);
