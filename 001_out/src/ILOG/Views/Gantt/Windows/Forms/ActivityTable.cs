@@ -49,23 +49,23 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         protected override TableColumn[] CreateDefaultColumns()
         {
-            TableColumn column = new InfoColumn();
-            TreeColumn column2 = new TreeColumn(GanttResourceManager.GetString(GanttResourceManager.ActivityNameColumnHeader), "Name");
-            TableColumn column3 = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.DurationColumnHeader), "Duration");
-            TableColumn column4 = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.StartTimeColumnHeader), "StartTime");
-            TableColumn column5 = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.EndTimeColumnHeader), "EndTime");
-            TableColumn column6 = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ResourcesColumnHeader), "Reservations");
-            column2.Width = GanttResourceManager.GetInt(GanttResourceManager.ActivityNameColumnSize);
-            column2.WordWrapping = true;
-            column2.ShowToolTip = true;
-            column3.HorizontalTextAlignment = StringAlignment.Far;
-            column3.Width = GanttResourceManager.GetInt(GanttResourceManager.DurationColumnSize);
-            column4.Width = GanttResourceManager.GetInt(GanttResourceManager.StartTimeColumnSize);
-            column4.HorizontalTextAlignment = StringAlignment.Far;
-            column5.Width = GanttResourceManager.GetInt(GanttResourceManager.EndTimeColumnSize);
-            column5.HorizontalTextAlignment = StringAlignment.Far;
-            column6.Width = GanttResourceManager.GetInt(GanttResourceManager.ResourcesColumnSize);
-            return new TableColumn[] { column, column2, column3, column4, column5, column6 };
+            TableColumn infoColumn = new InfoColumn();
+            TreeColumn nameColumn = new TreeColumn(GanttResourceManager.GetString(GanttResourceManager.ActivityNameColumnHeader), "Name");
+            TableColumn durationColumn = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.DurationColumnHeader), "Duration");
+            TableColumn startTimeColumn = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.StartTimeColumnHeader), "StartTime");
+            TableColumn endTimeColumn = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.EndTimeColumnHeader), "EndTime");
+            TableColumn reservationsColumn = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ResourcesColumnHeader), "Reservations");
+            nameColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.ActivityNameColumnSize);
+            nameColumn.WordWrapping = true;
+            nameColumn.ShowToolTip = true;
+            durationColumn.HorizontalTextAlignment = StringAlignment.Far;
+            durationColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.DurationColumnSize);
+            startTimeColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.StartTimeColumnSize);
+            startTimeColumn.HorizontalTextAlignment = StringAlignment.Far;
+            endTimeColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.EndTimeColumnSize);
+            endTimeColumn.HorizontalTextAlignment = StringAlignment.Far;
+            reservationsColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.ResourcesColumnSize);
+            return new TableColumn[] { infoColumn, nameColumn, durationColumn, startTimeColumn, endTimeColumn, reservationsColumn };
         }
 
         protected override void MoveNode(object node, object newParent, int index)
@@ -112,10 +112,10 @@ namespace ILOG.Views.Gantt.Windows.Forms
             List<IActivity> list = new List<IActivity>(selection.Length);
             for (int i = 0; i < selection.Length; i++)
             {
-                IActivity activityAt = this.GetActivityAt(selection[i]);
-                if (activityAt != null)
+                IActivity activity = this.GetActivityAt(selection[i]);
+                if (activity != null)
                 {
-                    list.Add(activityAt);
+                    list.Add(activity);
                 }
             }
             return list.ToArray();
@@ -171,9 +171,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
             }
             else
             {
-                object valueAt = this.GetValueAt(this.CurrentRow);
-                object parent = base.GetParent(valueAt);
-                int indexOfChild = base.GetIndexOfChild(parent, valueAt);
+                object current = this.GetValueAt(this.CurrentRow);
+                object parent = base.GetParent(current);
+                int indexOfChild = base.GetIndexOfChild(parent, current);
                 IActivityCollection childActivities = (parent == null) || !(parent is IActivity) ?
                     base.GanttModel.Activities : (parent as IActivity).ChildActivities;
                 if (base.TreeModelView.NeedsMapping)
@@ -310,13 +310,13 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     }
                     else
                     {
-                        HashSet set = new HashSet();
+                        HashSet activities = new HashSet();
                         foreach (IReservation reservation in e.Reservations)
                         {
-                            set.Add(reservation.Activity);
+                            activities.Add(reservation.Activity);
                         }
-                        object[] children = new object[set.Count];
-                        set.CopyTo(children, 0);
+                        object[] children = new object[activities.Count];
+                        activities.CopyTo(children, 0);
                         this.OnTreeModelChanged(new TreeModelChangeEventArgs(children, "Reservations"));
                     }
                 }
@@ -335,19 +335,19 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     {
                         System.Collections.Generic.ICollection<ILOG.Views.Gantt.Data.IConstraint> collection = 
                             (e.Action != ConstraintsAction.Reset) ? e.Constraints : this._ganttModel.Constraints;
-                        HashSet set = new HashSet();
-                        HashSet set2 = new HashSet();
+                        HashSet fromActivities = new HashSet();
+                        HashSet toActivities = new HashSet();
                         foreach (IConstraint constraint in collection)
                         {
-                            set.Add(constraint.FromActivity);
-                            set2.Add(constraint.ToActivity);
+                            fromActivities.Add(constraint.FromActivity);
+                            toActivities.Add(constraint.ToActivity);
                         }
-                        object[] children = new object[set.Count];
-                        set.CopyTo(children, 0);
-                        object[] objArray2 = new object[set2.Count];
-                        set2.CopyTo(objArray2, 0);
-                        this.OnTreeModelChanged(new TreeModelChangeEventArgs(children, "FromConstraints"));
-                        this.OnTreeModelChanged(new TreeModelChangeEventArgs(objArray2, "ToConstraints"));
+                        object[] fromChildren = new object[fromActivities.Count];
+                        fromActivities.CopyTo(fromChildren, 0);
+                        object[] toChildren = new object[toActivities.Count];
+                        toActivities.CopyTo(toChildren, 0);
+                        this.OnTreeModelChanged(new TreeModelChangeEventArgs(fromChildren, "FromConstraints"));
+                        this.OnTreeModelChanged(new TreeModelChangeEventArgs(toChildren, "ToConstraints"));
                     }
                 }
             }
