@@ -529,7 +529,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             {
                 return;
             }
-            this.SetFlag( 2u, true );
+            this.SetFlag( FlagInitializing, true );
         }
 
         /// <summary>
@@ -541,7 +541,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             {
                 return;
             }
-            this.SetFlag( 2u, false );
+            this.SetFlag( FlagInitializing, false );
         }
 
         /// <summary>
@@ -550,7 +550,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// </summary>
         public bool IsInitializing()
         {
-            return this.GetFlag( 2u );
+            return this.GetFlag( FlagInitializing );
         }
         #endregion Methods
         #region -Properties-
@@ -1429,7 +1429,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         private bool ShouldSerializeBarStyles()
         {
-            return this.GetFlag( 8u );
+            return this.GetFlag( FlagStyleModified );
         }
 
         private void ResetBarStyles()
@@ -1469,12 +1469,12 @@ namespace ILOG.Views.Gantt.Windows.Forms
             milestone.ForeColor = SystemColors.Window;
             milestone.DisplayedText = "Name==\"\"?ID:Name";
             _barStyles.Add( milestone );
-            SetFlag( 8u, false );
+            SetFlag( FlagStyleModified, false );
         }
 
         private void BarStylesCollectionChanged( object sender, EventArgs e )
         {
-            SetFlag( 8u, true );
+            SetFlag( FlagStyleModified, true );
             if ( this.InvokeRequired )
             {
                 this.BeginInvoke( new System.Windows.Forms.MethodInvoker( InvalidateActivityList ) );
@@ -1485,7 +1485,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         private void BarStylesChanged( object sender, EventArgs e )
         {
-            SetFlag( 8u, true );
+            SetFlag( FlagStyleModified, true );
             Invalidate();
         }
 
@@ -2375,7 +2375,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             get
             {
-                return this.GetFlag( 1u );
+                return this.GetFlag( FlagHScrollBarVisible );
             }
         }
 
@@ -2430,7 +2430,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             get
             {
-                return this.GetFlag( 64u );
+                return this.GetFlag( FlagAutoFit );
             }
             set
             {
@@ -2440,7 +2440,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     {
                         _columnWidth = this.ColumnWidth;
                     }
-                    SetFlag( 64u, value );
+                    SetFlag( FlagAutoFit, value );
                     this.UpdateScroll();
                     OnAutoFitChanged( EventArgs.Empty );
                 }
@@ -2485,9 +2485,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         private void UpdateScrollBarVisibility()
         {
-            bool previous = this.GetFlag( 1u );
-            this.SetFlag( 1u, this.IsHorizontalScrollBarNeeded() );
-            if ( previous != this.GetFlag( 1u ) )
+            bool previous = this.GetFlag( FlagHScrollBarVisible );
+            this.SetFlag( FlagHScrollBarVisible, this.IsHorizontalScrollBarNeeded() );
+            if ( previous != this.GetFlag( FlagHScrollBarVisible ) )
             {
                 this._vScrollBar.Width = this.VScrollBarWidth;
                 this._hScrollBar.Height = this.HScrollBarHeight;
@@ -2499,7 +2499,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             get
             {
-                if ( !this.GetFlag( 1u ) )
+                if ( !this.GetFlag( FlagHScrollBarVisible ) )
                 {
                     return 0;
                 }
@@ -2566,7 +2566,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             _vScrollBar.Cursor = Cursors.Default;
             _vScrollBar.LargeChange = 0;
             this.UpdateVerticalScroll();
-            this.SetFlag( 1u, false ); // assume that no scrollbar is needed.
+            this.SetFlag( FlagHScrollBarVisible, false ); // assume that no scrollbar is needed.
             _vScrollBar.Scroll += new ScrollEventHandler( HandleVerticalScrollBarScroll );
 
             Controls.AddRange( new Control[] { _vScrollBar, _hScrollBar } );
@@ -5404,11 +5404,11 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     long delta;
                     if ( IsRightToLeft() )
                     {
-                        delta = (long)( ( -(double)p.X + cr.Right ) / cr.Width * 864000000000 );
+                        delta = (long)( ( -(double)p.X + cr.Right ) / cr.Width * OneDay );
                     }
                     else
                     {
-                        delta = (long)( ( (double)p.X - cr.X ) / cr.Width * 864000000000 );
+                        delta = (long)( ( (double)p.X - cr.X ) / cr.Width * OneDay );
                     }
                     res = startDate.AddDays( i ).AddTicks( delta );
                     int ry = p.Y - cr.Y - CellHeaderHeight;
