@@ -3702,18 +3702,18 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 CalendarView.ActivityData ad = _displayedActivities[ i ];
                 IActivity activity = ad.activity;
                 DateTimeInterval bounds = RoundInterval( activity.TimeInterval, ad.style.BarRounding );
-                System.DateTime startDate = bounds.End;
-                if ( startDate.Date < intervalStart )
+                System.DateTime endDate = bounds.End;
+                if ( endDate.Date < intervalStart )
                 {
                     continue;
                 }
-                System.DateTime endDate = bounds.Start;
-                if ( endDate.Date > intervalEnd )
+                System.DateTime startDate = bounds.Start;
+                if ( startDate.Date > intervalEnd )
                 {
                     break;
                 }
-                int stopIdx = GetCellIndex( startDate );
-                for ( int startIdx = GetCellIndex( endDate ); startIdx <= stopIdx; startIdx++ )
+                int stopIdx = GetCellIndex( endDate );
+                for ( int startIdx = GetCellIndex( startDate ); startIdx <= stopIdx; startIdx++ )
                 {
                     _cells[ startIdx ].tasks.Add( ad );
                 }
@@ -3721,9 +3721,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
             System.Collections.Generic.IComparer<CalendarView.ActivityData>
                 cmp = new CalendarView.PositionComparer();
-            for ( int x = _cells.Length, y = 0; y < x; y++ )
+            for ( int count = _cells.Length, i = 0; i < count; i++ )
             {
-                ILOG.Views.Internal.MergeSort<CalendarView.ActivityData>.Sort( _cells[ y ].tasks, cmp );
+                ILOG.Views.Internal.MergeSort<CalendarView.ActivityData>.Sort( _cells[ i ].tasks, cmp );
             }
 
             SetFlag( FlagCellCacheValid, true );
