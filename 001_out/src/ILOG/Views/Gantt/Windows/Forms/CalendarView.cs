@@ -3100,26 +3100,26 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
                         if ( doIt )
                         {
-                            bool sb = cellInd == firstCell && !startedBefore;
-                            bool ea = lastCell == stopInd && !endAfter;
+                            bool drawingStart = cellInd == firstCell && !startedBefore;
+                            bool drawingEnd = lastCell == stopInd && !endAfter;
                             if ( rightToLeft )
                             {
                                 System.Drawing.Rectangle tmp = start;
                                 start = end;
                                 end = tmp;
-                                bool b = sb;
-                                sb = ea;
-                                ea = b;
+                                bool b = drawingStart;
+                                drawingStart = drawingEnd;
+                                drawingEnd = b;
                             }
                             System.Drawing.Rectangle outline = new System.Drawing.Rectangle( start.X,
                                 start.Y, end.Right - start.Left, start.Height );
                             g.SetClip( outline );
-                            System.Drawing.Rectangle b2 = new System.Drawing.Rectangle( outline.X,
+                            System.Drawing.Rectangle barRect = new System.Drawing.Rectangle( outline.X,
                                 outline.Y + y,
                                 outline.Width,
                                 barHeight );
                             int delta;
-                            if ( sb )
+                            if ( drawingStart )
                             {
                                 System.DateTime t = rightToLeft ? endTime : startTime;
                                 delta = (int)( start.Width * ( t.Subtract( t.Date ) ).Ticks / OneDay );
@@ -3127,10 +3127,10 @@ namespace ILOG.Views.Gantt.Windows.Forms
                                 {
                                     delta = start.Width - delta;
                                 }
-                                b2.X += horizontalTaskMargin + delta;
-                                b2.Width -= ( horizontalTaskMargin + delta );
+                                barRect.X += horizontalTaskMargin + delta;
+                                barRect.Width -= ( horizontalTaskMargin + delta );
                             }
-                            if ( ea )
+                            if ( drawingEnd )
                             {
                                 System.DateTime t = rightToLeft ? startTime : endTime;
                                 delta = (int)( end.Width * ( t.Date.AddDays( 1 ).Subtract( t ) ).Ticks / OneDay );
@@ -3138,26 +3138,26 @@ namespace ILOG.Views.Gantt.Windows.Forms
                                 {
                                     delta = end.Width - delta;
                                 }
-                                b2.Width -= delta + horizontalTaskMargin;
+                                barRect.Width -= delta + horizontalTaskMargin;
                             }
-                            b2.Inflate( -1, -1 );
-                            b2.Height += 1;
-                            b2.Width = System.Math.Max( 1, b2.Width );
-                            if ( sb && ea )
+                            barRect.Inflate( -1, -1 );
+                            barRect.Height += 1;
+                            barRect.Width = System.Math.Max( 1, barRect.Width );
+                            if ( drawingStart && drawingEnd )
                             {
-                                g.DrawRectangle( pen, b2 );
+                                g.DrawRectangle( pen, barRect );
                             }
                             else
                             {
-                                g.DrawLine( pen, b2.X, b2.Y, b2.Right, b2.Y );
-                                g.DrawLine( pen, b2.X, b2.Bottom, b2.Right, b2.Bottom );
-                                if ( sb )
+                                g.DrawLine( pen, barRect.X, barRect.Y, barRect.Right, barRect.Y );
+                                g.DrawLine( pen, barRect.X, barRect.Bottom, barRect.Right, barRect.Bottom );
+                                if ( drawingStart )
                                 {
-                                    g.DrawLine( pen, b2.X, b2.Y, b2.X, b2.Bottom );
+                                    g.DrawLine( pen, barRect.X, barRect.Y, barRect.X, barRect.Bottom );
                                 }
-                                if ( ea )
+                                if ( drawingEnd )
                                 {
-                                    g.DrawLine( pen, b2.Right, b2.Y, b2.Right, b2.Bottom );
+                                    g.DrawLine( pen, barRect.Right, barRect.Y, barRect.Right, barRect.Bottom );
                                 }
                             }
                             g.Clip = rgn;
@@ -3837,11 +3837,11 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         internal IActivity IterateActivities( CalendarView.IterateActivityCallback callback )
         {
-            int r = _cells.Length;
+            int cellCount = _cells.Length;
             int colHeadHeight = this.CellHeaderHeight;
             int barHeight = ActivityBarHeight;
             bool rightToLeft = this.IsRightToLeft();
-            for ( int index = 0; index < r; index++ )
+            for ( int index = 0; index < cellCount; index++ )
             {
                 System.Collections.Generic.List<CalendarView.ActivityData> tasks = _cells[ index ].tasks;
                 int taskSize = tasks.Count;
@@ -3849,7 +3849,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 {
                     continue;
                 }
-                System.Drawing.Rectangle cr = this.GetCellRectangle( index );
+                System.Drawing.Rectangle cellRect = this.GetCellRectangle( index );
                 for ( int taskIndex = 0; taskIndex < taskSize; taskIndex++ )
                 {
                     CalendarView.ActivityData ad = tasks[ taskIndex ];
@@ -3860,7 +3860,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     bool startedBefore = startTime < FirstVisibleDate;
                     bool endAfter = endTime.Date > LastVisibleDate;
                     int y = colHeadHeight + ad.position * ( barHeight + verticalTaskMargin );
-                    if ( y > cr.Height )
+                    if ( y > cellRect.Height )
                     {
                         break;
                     }
@@ -3869,7 +3869,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     {
                         continue;
                     }
-                    int lastLine = GetCellIndex( endTime );
+                    int lastCell = GetCellIndex( endTime );
                     for ( int cellInd = index; true; )
                     {
                         int max;
@@ -3890,7 +3890,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                             max = ( cellInd / 7 ) * 7 + 6;
                         }
 
-                        int stopInd = System.Math.Min( max, lastLine );
+                        int stopInd = System.Math.Min( max, lastCell );
                         System.Drawing.Rectangle start = GetCellRectangle( cellInd );
                         System.Drawing.Rectangle end = GetCellRectangle( stopInd );
                         bool doIt = true;
@@ -3919,16 +3919,16 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
                         if ( doIt )
                         {
-                            bool sb = cellInd == firstCell && !startedBefore;
-                            bool ea = lastLine == stopInd && !endAfter;
+                            bool drawingStart = cellInd == firstCell && !startedBefore;
+                            bool drawingEnd = lastCell == stopInd && !endAfter;
                             if ( rightToLeft )
                             {
                                 System.Drawing.Rectangle tmp = start;
                                 start = end;
                                 end = tmp;
-                                bool b = sb;
-                                sb = ea;
-                                ea = b;
+                                bool b = drawingStart;
+                                drawingStart = drawingEnd;
+                                drawingEnd = b;
                             }
                             System.Drawing.Rectangle outline = new System.Drawing.Rectangle( start.X,
                                 start.Y, end.Right - start.Left,
@@ -3938,7 +3938,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                                 outline.Width,
                                 barHeight );
                             int delta;
-                            if ( sb )
+                            if ( drawingStart )
                             {
                                 System.DateTime t = rightToLeft ? endTime : startTime;
                                 delta = (int)( start.Width * ( t.Subtract( t.Date ) ).Ticks / OneDay );
@@ -3949,7 +3949,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                                 barRect.X += horizontalTaskMargin + delta;
                                 barRect.Width -= ( horizontalTaskMargin + delta );
                             }
-                            if ( ea )
+                            if ( drawingEnd )
                             {
                                 System.DateTime t = rightToLeft ? startTime : endTime;
                                 delta = (int)( end.Width * ( t.Date.AddDays( 1 ).Subtract( t ) ).Ticks / OneDay );
@@ -3963,12 +3963,12 @@ namespace ILOG.Views.Gantt.Windows.Forms
                             //if the width is equal 0 (it actually draws if,
                             //and is very slow).
                             barRect.Width = System.Math.Max( 1, barRect.Width );
-                            if ( !callback( ad, outline, barRect, sb, ea ) )
+                            if ( !callback( ad, outline, barRect, drawingStart, drawingEnd ) )
                             {
                                 return activity;
                             }
                         }
-                        if ( stopInd == lastLine )
+                        if ( stopInd == lastCell )
                         {
                             break;
                         }
