@@ -3325,7 +3325,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
             System.Drawing.Brush background = new System.Drawing.SolidBrush( HeaderBackColor );
             System.Drawing.Brush foreground = new System.Drawing.SolidBrush( HeaderForeColor );
-            System.Drawing.Pen HeaderPen = new Pen( HeaderForeColor );
+            System.Drawing.Pen headerPen = new Pen( HeaderForeColor );
             System.Drawing.StringFormat format = null;
             if ( UseCompatibleTextRendering )
             {
@@ -3341,24 +3341,24 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 for ( col = 0; col < c; col++ )
                 {
                     int width = col == c - 1 ? LastColumnWidth : colWidth;
-                    System.Drawing.Rectangle r2;
+                    System.Drawing.Rectangle headerRect;
                     if ( this.IsRightToLeft() )
                     {
-                        r2 = new System.Drawing.Rectangle( r.Right + _horizontalOffset - colWidth * col - width,
+                        headerRect = new System.Drawing.Rectangle( r.Right + _horizontalOffset - colWidth * col - width,
                             r.Y, width, r.Height );
                     }
                     else
                     {
-                        r2 = new System.Drawing.Rectangle( r.X - _horizontalOffset + ( colWidth * col ), r.Y,
+                        headerRect = new System.Drawing.Rectangle( r.X - _horizontalOffset + ( colWidth * col ), r.Y,
                             width, r.Height );
                     }
-                    Paint3DRect( g, r2, background );
+                    Paint3DRect( g, headerRect, background );
                     if ( FlatMode )
                     {
-                        g.DrawLine( HeaderPen, r2.X, r2.Bottom - 1, r2.Right, r2.Bottom - 1 );
+                        g.DrawLine( headerPen, headerRect.X, headerRect.Bottom - 1, headerRect.Right, headerRect.Bottom - 1 );
                         if ( col != 0 )
                         {
-                            g.DrawLine( HeaderPen, r2.X, r2.Y, r2.X, r2.Bottom - 1 );
+                            g.DrawLine( headerPen, headerRect.X, headerRect.Y, headerRect.X, headerRect.Bottom - 1 );
                         }
                     }
                     string headerText;
@@ -3372,7 +3372,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     }
                     if ( UseCompatibleTextRendering )
                     {
-                        g.DrawString( headerText, HeaderFont, foreground, r2, format );
+                        g.DrawString( headerText, HeaderFont, foreground, headerRect, format );
                     }
                     else
                     {
@@ -3385,7 +3385,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                         TextRenderer.DrawText( g,
                             headerText,
                             HeaderFont,
-                            r2,
+                            headerRect,
                             HeaderForeColor,
                             flags );
                     }
@@ -3393,7 +3393,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             }
             finally
             {
-                HeaderPen.Dispose();
+                headerPen.Dispose();
                 background.Dispose();
                 foreground.Dispose();
                 if ( format != null )
@@ -3452,9 +3452,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
             }
             set
             {
-                System.DateTime od = FirstVisibleDate;
+                System.DateTime oldFirstVisibleDate = FirstVisibleDate;
                 _firstVisibleTime = value;
-                if ( FirstVisibleDate != od )
+                if ( FirstVisibleDate != oldFirstVisibleDate )
                 {
                     UpdateVerticalScroll();
                     InvalidateCellCache();
@@ -4134,16 +4134,16 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 }
             }
 
-            System.Drawing.Brush bf = new System.Drawing.SolidBrush( this.CellHeaderColor );
+            System.Drawing.Brush cellHeaderBrush = new System.Drawing.SolidBrush( this.CellHeaderColor );
             try
             {
-                g.FillRectangle( bf, rect.X, rect.Y, rect.Width, FontHeight );
+                g.FillRectangle( cellHeaderBrush, rect.X, rect.Y, rect.Width, FontHeight );
             }
             finally
             {
-                if ( bf != null )
+                if ( cellHeaderBrush != null )
                 {
-                    bf.Dispose();
+                    cellHeaderBrush.Dispose();
                 }
             }
             if ( UseCompatibleTextRendering )
@@ -4183,9 +4183,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 cell = GetCell( date );
                 if ( cell.tasks.Count != 0 )
                 {
-                    int rs = ( cell.tasks[ cell.tasks.Count - 1 ] ).position;
+                    int lastPosition = ( cell.tasks[ cell.tasks.Count - 1 ] ).position;
                     int availableHeight = rect.Height - CellHeaderHeight;
-                    int requiredHeight = ( rs + 1 ) * ActivityBarHeight + rs * verticalTaskMargin;
+                    int requiredHeight = ( lastPosition + 1 ) * ActivityBarHeight + lastPosition * verticalTaskMargin;
                     if ( availableHeight <= requiredHeight )
                     {
                         int x = rect.X;
@@ -4196,8 +4196,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
                         System.Drawing.Imaging.ColorMap map = new System.Drawing.Imaging.ColorMap();
                         map.OldColor = Color.Black;
                         map.NewColor = ForeColor;
-                        System.Drawing.Imaging.ImageAttributes iattr = new System.Drawing.Imaging.ImageAttributes();
-                        iattr.SetRemapTable( new System.Drawing.Imaging.ColorMap[] { map } );
+                        System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes();
+                        attributes.SetRemapTable( new System.Drawing.Imaging.ColorMap[] { map } );
                         g.DrawImage( OverflowImage,
                             new Rectangle( x,
                                 rect.Y + ( FontHeight - OverflowImage.Height ) / 2,
@@ -4208,7 +4208,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                             OverflowImage.Width,
                             OverflowImage.Height,
                             GraphicsUnit.Pixel,
-                            iattr );
+                            attributes );
                     }
                 }
             }
@@ -4325,8 +4325,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             get
             {
-                int th = System.Windows.Forms.Control.DefaultFont.Height;
-                return th + 4 + 5 * ( th + 2 + verticalTaskMargin );
+                int fontHeight = System.Windows.Forms.Control.DefaultFont.Height;
+                return fontHeight + 4 + 5 * ( fontHeight + 2 + verticalTaskMargin );
             }
         }
 
@@ -5471,11 +5471,11 @@ namespace ILOG.Views.Gantt.Windows.Forms
             {
                 ValidateCellCache();
                 HitTestActivitiesHandler hit = new HitTestActivitiesHandler( point, this );
-                IActivity ia = IterateActivities( new CalendarView.IterateActivityCallback( hit.HitTestActivity ) );
-                if ( ia != null )
+                IActivity activity = IterateActivities( new CalendarView.IterateActivityCallback( hit.HitTestActivity ) );
+                if ( activity != null )
                 {
                     info.type = HitTestType.Activity;
-                    info.activity = ia;
+                    info.activity = activity;
                     info.date = GetDate( point );
                     info.clickAtEnd = hit.ClickAtEnd;
                     return info;
@@ -6124,10 +6124,10 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// <param name="e">The event data</param>
         protected virtual void OnBeforeEditActivity( BeforeEditActivityEventArgs e )
         {
-            BeforeEditActivityEventHandler bc = BeforeEditActivity;
-            if ( bc != null )
+            BeforeEditActivityEventHandler handler = BeforeEditActivity;
+            if ( handler != null )
             {
-                bc( this, e );
+                handler( this, e );
                 return;
             }
         }
@@ -6355,38 +6355,38 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 {
                     ActivityBarStyle.EditAction action = GetFlag( FlagChangingEndTime ) ?
                         ActivityBarStyle.EditAction.ToProperty : ActivityBarStyle.EditAction.FromProperty;
-                    BeforeEditActivityEventArgs beaea =
+                    BeforeEditActivityEventArgs args =
                         new BeforeEditActivityEventArgs( _interactionActivity,
                         this.GetEditionInterval( action ),
                         this.GetEditionInterval( action ),
                         null, action );
-                    OnBeforeEditActivity( beaea );
-                    if ( ( !beaea.Cancel ) && ( beaea.NewTimeInterval != _interactionActivity.TimeInterval ) )
+                    OnBeforeEditActivity( args );
+                    if ( ( !args.Cancel ) && ( args.NewTimeInterval != _interactionActivity.TimeInterval ) )
                     {
                         if ( _interactionActivity is SchedulingActivity )
                         { // Construction invalide: Assignment ne travaille pas sur les propriété start 
                             //et end
-                            SchedulingActivity sa =
+                            SchedulingActivity schedulingActivity =
                                 ( _interactionActivity as SchedulingActivity );
-                            if ( beaea.Action == ActivityBarStyle.EditAction.FromProperty )
+                            if ( args.Action == ActivityBarStyle.EditAction.FromProperty )
                             {
-                                sa.StartTime = beaea.NewTimeInterval.Start;
+                                schedulingActivity.StartTime = args.NewTimeInterval.Start;
                             }
-                            else if ( beaea.Action == ActivityBarStyle.EditAction.ToProperty )
+                            else if ( args.Action == ActivityBarStyle.EditAction.ToProperty )
                             {
-                                WorkCalendar calendar = sa.Calendar;
+                                WorkCalendar calendar = schedulingActivity.Calendar;
                                 if ( calendar == null )
                                 {
-                                    calendar = sa.GanttModel.Calendar;
+                                    calendar = schedulingActivity.GanttModel.Calendar;
                                 }
-                                System.TimeSpan d = calendar.WorkBetween( beaea.NewTimeInterval.Start,
-                                    beaea.NewTimeInterval.End );
-                                sa.Duration = d;
+                                System.TimeSpan d = calendar.WorkBetween( args.NewTimeInterval.Start,
+                                    args.NewTimeInterval.End );
+                                schedulingActivity.Duration = d;
                             }
                         }
                         else
                         {
-                            _interactionActivity.TimeInterval = beaea.NewTimeInterval;
+                            _interactionActivity.TimeInterval = args.NewTimeInterval;
                         }
                     }
                 }
@@ -6645,13 +6645,13 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// <param name="e">The event data</param>
         protected virtual void OnCreateActivity( CreateActivityEventArgs e )
         {
-            CreateActivityEventHandler cae = this.CreateActivity;
-            if ( cae == null )
+            CreateActivityEventHandler handler = this.CreateActivity;
+            if ( handler == null )
             {
                 e.DefaultCreateActivity();
                 return;
             }
-            cae( this, e );
+            handler( this, e );
         }
 
         #endregion creating an activity
