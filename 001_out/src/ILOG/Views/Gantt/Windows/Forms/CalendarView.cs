@@ -5061,21 +5061,21 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 _displayedActivities.Length > 0 )
             {
                 int maxLines = ComputeMaxLines();
-                CalendarView.ActivityData[] ta = new CalendarView.ActivityData[ _displayedActivities.Length ];
-                _displayedActivities.CopyTo( ta, 0 );
-                ILOG.Views.Internal.MergeSort<CalendarView.ActivityData>.Sort( ta,
+                CalendarView.ActivityData[] sorted = new CalendarView.ActivityData[ _displayedActivities.Length ];
+                _displayedActivities.CopyTo( sorted, 0 );
+                ILOG.Views.Internal.MergeSort<CalendarView.ActivityData>.Sort( sorted,
                     new CalendarView.LayoutSorter( this ) );
 
-                int tas = ta.Length;
+                int count = sorted.Length;
                 CalendarView.Row[] rows = new CalendarView.Row[ maxLines ];
                 int rowCount = 0;
-                for ( int taskId = 0; taskId < tas; taskId++ )
+                for ( int taskId = 0; taskId < count; taskId++ )
                 {
                     System.Threading.Thread.Sleep( 0 ); // thread control
-                    CalendarView.ActivityData ad = ta[ taskId ];
-                    IActivity t = ad.activity;
-                    DateTimeInterval ti = t.TimeInterval;
-                    ti = RoundInterval( ti, ad.style.BarRounding );
+                    CalendarView.ActivityData ad = sorted[ taskId ];
+                    IActivity activity = ad.activity;
+                    DateTimeInterval interval = activity.TimeInterval;
+                    interval = RoundInterval( interval, ad.style.BarRounding );
                     int row;
                     int insertIndex = -1;
                     if ( CompactLayout )
@@ -5085,7 +5085,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                         {
                             System.Threading.Thread.Sleep( 0 );
                             CalendarView.Row r = rows[ currRow ];
-                            if ( r.CanInsert( ti, out insertIndex ) )
+                            if ( r.CanInsert( interval, out insertIndex ) )
                             {
                                 row = currRow;
                                 break;
@@ -5100,7 +5100,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                         {
                             System.Threading.Thread.Sleep( 0 );
                             CalendarView.Row r = rows[ lrow ];
-                            if ( !r.CanInsert( ti, out insertIndex ) )
+                            if ( !r.CanInsert( interval, out insertIndex ) )
                             {
                                 row = lrow + 1;
                                 insertIndex = lastInsert;
@@ -5110,28 +5110,28 @@ namespace ILOG.Views.Gantt.Windows.Forms
                         }
                     }
                     bool merge = false;
-                    CalendarView.Row r2;
+                    CalendarView.Row targetRow;
                     if ( row == rowCount )
                     {
                         if ( rowCount == maxLines )
                         {
                             merge = true;
                             SetFlag( FlagNonLayoutedRows, true );
-                            r2 = rows[ rowCount - 1 ];
+                            targetRow = rows[ rowCount - 1 ];
                         }
                         else
                         {
                             insertIndex = 0;
-                            r2 = new CalendarView.Row( this );
-                            rows[ rowCount ] = r2;
+                            targetRow = new CalendarView.Row( this );
+                            rows[ rowCount ] = targetRow;
                             rowCount++;
                         }
                     }
                     else
                     {
-                        r2 = rows[ row ];
+                        targetRow = rows[ row ];
                     }
-                    r2.Add( ti, insertIndex, merge );
+                    targetRow.Add( interval, insertIndex, merge );
                     ad.position = row;
                 } // for each task
             } // if there are activities in the view
@@ -6142,9 +6142,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 if ( _interactionActivityRounded )
                 {
                     // change date accuracy
-                    System.DateTime d = _interactionActivity.StartTime,
-                        time2 = time.Date;
-                    time = time2.AddTicks( d.Ticks - d.Date.Ticks );
+                    System.DateTime activityTime = _interactionActivity.StartTime,
+                        day = time.Date;
+                    time = day.AddTicks( activityTime.Ticks - activityTime.Date.Ticks );
                 }
                 time = SnapTime( time );
                 return new DateTimeInterval( time, _interactionActivity.Duration );
@@ -6155,16 +6155,16 @@ namespace ILOG.Views.Gantt.Windows.Forms
             }
             else
             {
-                System.DateTime time2 = _interactionInterval.End;
+                System.DateTime time = _interactionInterval.End;
                 if ( _interactionActivityRounded )
                 {
                     // change date accuracy
-                    System.DateTime d = _interactionActivity.EndTime,
-                        time = time2.Date;
-                    time2 = time.AddTicks( d.Ticks - d.Date.Ticks );
+                    System.DateTime activityTime = _interactionActivity.EndTime,
+                        day = time.Date;
+                    time = day.AddTicks( activityTime.Ticks - activityTime.Date.Ticks );
                 }
-                time2 = SnapTime( time2 );
-                return new DateTimeInterval( _interactionActivity.StartTime, time2 );
+                time = SnapTime( time );
+                return new DateTimeInterval( _interactionActivity.StartTime, time );
             }
         }
 
