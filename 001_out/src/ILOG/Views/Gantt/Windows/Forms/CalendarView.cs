@@ -3731,7 +3731,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         private CalendarView.Cell GetCell( System.DateTime date )
         {
-            return _cells[ (int)( date - FirstVisibleDate ).Days ];
+            return _cells[ ( date - FirstVisibleDate ).Days ];
         }
 
         private int CellCount
@@ -3743,7 +3743,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         }
         private int GetCellIndex( DateTime date )
         {
-            int day = (int)( date.Date - FirstVisibleDate ).Days;
+            int day = ( date.Date - FirstVisibleDate ).Days;
             if ( day < 0 )
             {
                 return 0;
@@ -5693,7 +5693,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 System.Drawing.Rectangle activityRect, bool drawingStart, bool drawingEnd )
             {
                 CalendarViewBarStyle style = ad.style;
-                if ( (object)_oldStyle != (object)style )
+                if ( _oldStyle != style )
                 {
                     _oldStyle = style;
                     if ( _barback != null )
