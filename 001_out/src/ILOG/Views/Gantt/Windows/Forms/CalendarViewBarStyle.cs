@@ -168,7 +168,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 			_context.FormatInfo = _formatInfo;
 			try
 			{
-				return _dexpression.EvalString(_context);
+				return _displayedTextExpression.EvalString(_context);
 			} catch (FormatException)
 			{
 				return "Bad Format";
@@ -210,8 +210,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				if (value!=_text)
 				{
 					_text=value;
-					_dexpression.Value = value != null ? value : string.Empty;
-					_dexpression.Parse();
+					_displayedTextExpression.Value = value != null ? value : string.Empty;
+					_displayedTextExpression.Parse();
 					OnStyleChanged(EventArgs.Empty);
 				}
 			}
@@ -379,7 +379,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 					_context=new ActivityEvaluationContext(activity);
 				else
 					_context.Object=activity;
-				return _expression.EvalBoolean(_context);
+				return _styleForExpression.EvalBoolean(_context);
 			} catch (FormatException)
 			{
 				return false;
@@ -417,8 +417,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				if (_styleFor!=value)
 				{
 					_styleFor = value;
-					_expression.Value = value != null ? value : "";
-					_expression.Parse();
+					_styleForExpression.Value = value != null ? value : "";
+					_styleForExpression.Parse();
 					OnStyleForChanged(EventArgs.Empty);
 				}
 			}
@@ -438,8 +438,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 		// private fields
 
 		private ActivityEvaluationContext _context=null;
-		private ILOG.Views.Internal.Expressions.Expression _expression=new Expression();
-		private ILOG.Views.Internal.Expressions.Expression _dexpression=new Expression();
+		private ILOG.Views.Internal.Expressions.Expression _styleForExpression=new Expression();
+		private ILOG.Views.Internal.Expressions.Expression _displayedTextExpression=new Expression();
 		private string _styleFor=null;
 		private string _text=null;
 		private Color _color=Color.LightSkyBlue;
