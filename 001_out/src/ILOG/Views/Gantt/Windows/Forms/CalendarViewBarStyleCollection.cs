@@ -109,9 +109,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// </summary>
 		public void AddRange(CalendarViewBarStyleCollection value)
 		{
-			CalendarViewBarStyle[] tvbarstyle = new CalendarViewBarStyle[value.Count];
-			value.CopyTo(tvbarstyle, 0);
-			InsertRange(Count, tvbarstyle);
+			CalendarViewBarStyle[] styles = new CalendarViewBarStyle[value.Count];
+			value.CopyTo(styles, 0);
+			InsertRange(Count, styles);
 		}
         /// <summary>
         /// Test if the collection contains a CalendarViewBarStyle.
@@ -155,11 +155,11 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// </summary>
 		public void RemoveRange(int index, int count)
 		{
-            CalendarViewBarStyle[] tmp = new CalendarViewBarStyle[count];
-            InnerList.CopyTo( index, tmp, 0, count);
-            OnRemoveRange(index, tmp);
+            CalendarViewBarStyle[] removed = new CalendarViewBarStyle[count];
+            InnerList.CopyTo( index, removed, 0, count);
+            OnRemoveRange(index, removed);
 			InnerList.RemoveRange(index, count);
-			OnRemoveRangeComplete(index, tmp);
+			OnRemoveRangeComplete(index, removed);
 		}
         /// <summary>
         /// Insert the specified range of CalendarViewBarStyle at the specified index.
@@ -288,9 +288,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
 		
 		bool ICollection<CalendarViewBarStyle>.Remove(CalendarViewBarStyle item)
 		{
-			bool c = Contains(item);
+			bool contained = Contains(item);
 			this.Remove(item);
-			return c;
+			return contained;
 		}
 		
 		IEnumerator<CalendarViewBarStyle> IEnumerable<CalendarViewBarStyle>.GetEnumerator()
