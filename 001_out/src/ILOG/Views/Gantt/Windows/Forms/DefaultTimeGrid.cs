@@ -219,8 +219,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
                 }
 				int dashpatternSum = 0;
 				foreach( float dashpatternValue in pen.DashPattern ) {
-					float dashpatternSingle = (float) dashpatternValue;
-					dashpatternSum += (int) dashpatternSingle;
+					dashpatternSum += (int) dashpatternValue;
 				}
 				rect.Y      -= TimeControl.VerticalOffset % dashpatternSum;
 				rect.Height += TimeControl.VerticalOffset % dashpatternSum;
