@@ -35,7 +35,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         
         
         protected override GanttTable CreateGanttTable() {
-            return new ActivityTable(((ILOG.Views.Gantt.Data.IGanttModel)(null)), false);
+            return new ActivityTable(null, false);
         }
         
         [Browsable(false)]
@@ -259,23 +259,23 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         }
         
         public int GetRowHeight(ILOG.Views.Gantt.Data.IActivity activity) {
-            return GanttTable.GetRowHeight(((object)(activity)));
+            return GanttTable.GetRowHeight(activity);
         }
 
         public void SetRowHeight(ILOG.Views.Gantt.Data.IActivity activity, int height) {
-            GanttTable.SetRowHeight(((object)(activity)), height);
+            GanttTable.SetRowHeight(activity, height);
         }
 
         public bool IsExpanded(ILOG.Views.Gantt.Data.IActivity activity) {
-            return GanttTable.IsRowExpanded(((object)(activity)));
+            return GanttTable.IsRowExpanded(activity);
         }
 
         public void Expand(ILOG.Views.Gantt.Data.IActivity activity) {
-            GanttTable.ExpandRow(((object)(activity)));
+            GanttTable.ExpandRow(activity);
         }
 
         public void Collapse(ILOG.Views.Gantt.Data.IActivity activity) {
-            GanttTable.CollapseRow(((object)(activity)));
+            GanttTable.CollapseRow(activity);
         }
 
         public bool IsRowVisible(ILOG.Views.Gantt.Data.IActivity activity) {
@@ -283,11 +283,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         }
 
         public void ExpandAll(ILOG.Views.Gantt.Data.IActivity activity) {
-            GanttTable.ExpandAll(((object)(activity)));
+            GanttTable.ExpandAll(activity);
         }
 
         public void CollapseAll(ILOG.Views.Gantt.Data.IActivity activity) {
-            GanttTable.CollapseAll(((object)(activity)));
+            GanttTable.CollapseAll(activity);
         }
 
         public void IndentActivity(ILOG.Views.Gantt.Data.IActivity activity) {
