@@ -494,42 +494,42 @@ namespace ILOG.Views.Gantt.Windows.Forms
 	    return path;
 	}
 	
-	private static GraphicsPath GetDownTriangleShape(int size7)
+	private static GraphicsPath GetDownTriangleShape(int size)
 	{
             GraphicsPath shape = new GraphicsPath();
             Point[] pts = new Point[]
             {
-                new Point(size7, -size7),
-                new Point(0, size7),
-                new Point(-size7, -size7)
+                new Point(size, -size),
+                new Point(0, size),
+                new Point(-size, -size)
             };
             shape.AddPolygon(pts);
             shape.CloseFigure();
 	    return shape;
 	}
 	
-	private static GraphicsPath GetUpTriangleShape(int size7)
+	private static GraphicsPath GetUpTriangleShape(int size)
 	{
             GraphicsPath shape = new GraphicsPath();
             Point[] pts = new Point[]
             {
-                new Point(0, -size7),
-                new Point(size7, size7),
-                new Point(-size7, size7)
+                new Point(0, -size),
+                new Point(size, size),
+                new Point(-size, size)
             };
             shape.AddPolygon(pts);
             shape.CloseFigure();
 	    return shape;
 	}
 
-	private static GraphicsPath GetLeftTriangleShape(int size6)
+	private static GraphicsPath GetLeftTriangleShape(int size)
 	{
             GraphicsPath shape = new GraphicsPath();
             Point[] pts = new Point[]
             {
-                new Point(-size6, 0), 
-                new Point(0, -size6),
-                new Point(0, size6)
+                new Point(-size, 0), 
+                new Point(0, -size),
+                new Point(0, size)
             };
             shape.AddPolygon(pts);
             shape.CloseFigure();
