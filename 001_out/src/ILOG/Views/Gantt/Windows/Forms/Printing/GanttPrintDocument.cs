@@ -209,8 +209,8 @@ namespace ILOG.Views.Gantt.Windows.Forms.Printing
             }
             _actualClipHeight = ComputeActualHeightClip();
             if (_actualClipHeight != _ganttSheetAreaBounds.Height) {
-                int column = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
-                if (column != _vPages - 1) {
+                int band = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
+                if (band != _vPages - 1) {
                     RectangleF r;
                     r = new RectangleF(ClientPrintingArea.Location, ClientPrintingArea.Size);
                     r.Height += (_actualClipHeight - _ganttSheetAreaBounds.Height);
@@ -312,8 +312,8 @@ namespace ILOG.Views.Gantt.Windows.Forms.Printing
                 ApplyGanttSheetTransformer(g);
                 RectangleF r = _ganttSheetBounds;
 
-                int column = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
-                if (column == _vPages - 1) {
+                int band = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
+                if (band == _vPages - 1) {
                     r.Height = clipRect.Height * 2f;
                 }
                 _chart.GanttSheet.Print(ppea, this.TimePrintContext, r);
@@ -749,17 +749,17 @@ namespace ILOG.Views.Gantt.Windows.Forms.Printing
         private float ComputeGanttSheetPageOffsetY()
         {
             float offset = _ganttSheetAreaBounds.Y;
-            int currentColumn = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
-            offset -= ComputeDeltaPageOffsetY(currentColumn);
+            int band = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
+            offset -= ComputeDeltaPageOffsetY(band);
             return offset;
         }
 
         private float ComputeGanttTableGridPageOffsetY()
         {
-            int currentColumn = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
+            int band = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
             float offset = _ganttTableGridAreaBounds.Y;
             offset -= GetFirstRowOffset();
-            offset -= ComputeDeltaPageOffsetY(currentColumn);
+            offset -= ComputeDeltaPageOffsetY(band);
             return offset;
         }
 
@@ -789,11 +789,11 @@ namespace ILOG.Views.Gantt.Windows.Forms.Printing
 
         private float ComputeActualHeightClip()
         {
-            int column = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
+            int band = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
             float actualHeight;
-            int firstRow = (int)_firstRowsIndices[column];
-            if (column + 1 < _firstRowsIndices.Count) {
-                int next = (int)_firstRowsIndices[column + 1];
+            int firstRow = (int)_firstRowsIndices[band];
+            if (band + 1 < _firstRowsIndices.Count) {
+                int next = (int)_firstRowsIndices[band + 1];
                 if (next == firstRow)
                     actualHeight = _chart.GanttTable.GetRowPosition(firstRow) + _ganttTableGridAreaBounds.Height;
                 else
@@ -819,9 +819,9 @@ namespace ILOG.Views.Gantt.Windows.Forms.Printing
 
         private float ComputeGanttSheetClipHeight()
         {
-            int column = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
-            if (column == _vPages - 1) {
-                return _ganttSheetAreaBounds.Height * (column + 1);
+            int band = IsOverThenDownOrder ? PageIndex / PagesPerBand : PageIndex % _vPages;
+            if (band == _vPages - 1) {
+                return _ganttSheetAreaBounds.Height * (band + 1);
             }
             return _actualClipHeight;
         }
