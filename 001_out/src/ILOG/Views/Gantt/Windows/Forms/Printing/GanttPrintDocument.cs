@@ -769,10 +769,10 @@ namespace ILOG.Views.Gantt.Windows.Forms.Printing
             DateTime lastDate = LastDate;
             float width = _ganttSheetBounds.Width;
             _timeContext = new TimePrintContext(new DateTimeInterval(firstDate, lastDate), width);
-            LinearTimeLine ctl = _timeContext.TimeLine as LinearTimeLine;
-            if (ctl != null) {
-                ctl.MinZoom = 0;
-                ctl.MaxZoom = Single.MaxValue;
+            LinearTimeLine timeLine = _timeContext.TimeLine as LinearTimeLine;
+            if (timeLine != null) {
+                timeLine.MinZoom = 0;
+                timeLine.MaxZoom = Single.MaxValue;
             }
             if (PrintAllTimeRange) {
                 int timeMargin = _chart.GanttSheet.TimeMargin;
