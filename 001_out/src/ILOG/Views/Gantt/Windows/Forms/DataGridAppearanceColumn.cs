@@ -13,15 +13,15 @@ namespace ILOG.Views.Gantt.Windows.Forms
 		protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds,
 			bool readOnly, string instantText, bool cellIsVisible)
 		{
-			if (SelectedRow > -1 && SelectedRow<source.List.Count)
+			if (_selectedRow > -1 && _selectedRow<source.List.Count)
 			{
-				DataGridTableStyle.DataGrid.UnSelect (SelectedRow);
+				DataGridTableStyle.DataGrid.UnSelect (_selectedRow);
 			}
-			SelectedRow = rowNum;
-			DataGridTableStyle.DataGrid.Select (SelectedRow);
+			_selectedRow = rowNum;
+			DataGridTableStyle.DataGrid.Select (_selectedRow);
 		}
 
-		private int SelectedRow = -1;
+		private int _selectedRow = -1;
 
 		protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum,
 			Brush backBrush, Brush foreBrush, bool alignToRight)
@@ -40,32 +40,32 @@ namespace ILOG.Views.Gantt.Windows.Forms
 			Region region = g.Clip;
 			try 
 			{
-				int hs = bounds.Height-4;
+				int symbolSize = bounds.Height-4;
 				g.SetClip (bounds);
-				Rectangle bounds2 = new Rectangle (bounds.X +5+hs,
-					bounds.Y+2, bounds.Width-10-(2*hs), bounds.Height-4);
-				if (bounds2.Height%2==0)
-					bounds2.Height-=1;
-				style.Bar.Paint (g, null, bounds2);
-				Rectangle startr = new Rectangle (bounds2.X - bounds2.Height/2,
-					bounds2.Y, bounds2.Height, bounds2.Height);
-				Rectangle endr = new Rectangle (bounds2.Right - bounds2.Height/2,
-					bounds2.Y, bounds2.Height, bounds2.Height);
+				Rectangle barBounds = new Rectangle (bounds.X +5+symbolSize,
+					bounds.Y+2, bounds.Width-10-(2*symbolSize), bounds.Height-4);
+				if (barBounds.Height%2==0)
+					barBounds.Height-=1;
+				style.Bar.Paint (g, null, barBounds);
+				Rectangle startBounds = new Rectangle (barBounds.X - barBounds.Height/2,
+					barBounds.Y, barBounds.Height, barBounds.Height);
+				Rectangle endBounds = new Rectangle (barBounds.Right - barBounds.Height/2,
+					barBounds.Y, barBounds.Height, barBounds.Height);
 				if (alignToRight)
 				{
-					style.StartSymbol.Paint (g, endr, backBrush);
+					style.StartSymbol.Paint (g, endBounds, backBrush);
 				}
 				else 
 				{
-					style.StartSymbol.Paint (g, startr, backBrush);
+					style.StartSymbol.Paint (g, startBounds, backBrush);
 				}
 				if (alignToRight)
 				{
-					style.EndSymbol.Paint (g, startr, backBrush);
+					style.EndSymbol.Paint (g, startBounds, backBrush);
 				}
 				else 
 				{
-					style.EndSymbol.Paint (g, endr, backBrush);
+					style.EndSymbol.Paint (g, endBounds, backBrush);
 				}
 			} 
 			finally 
