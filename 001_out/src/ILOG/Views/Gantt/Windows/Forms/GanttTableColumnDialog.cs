@@ -54,9 +54,9 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         /// <returns>The browsable property descriptors supported for 
         /// the TableRowType property of this dialog.</returns>
         public override PropertyDescriptorCollection GetBrowsableProperties() {
-            Type gtype = GanttDescriptor.GetBaseType(TableRowType);
-            if (gtype != null)
-                return GanttDescriptor.GetBrowsableProperties(gtype, TableRowType, GanttModel);
+            Type baseType = GanttDescriptor.GetBaseType(TableRowType);
+            if (baseType != null)
+                return GanttDescriptor.GetBrowsableProperties(baseType, TableRowType, GanttModel);
 
             return base.GetBrowsableProperties();
         }
@@ -74,31 +74,31 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         /// Implements TableColumnDialog.GetFormatDescriptions
         /// </summary>
         protected override string[] GetFormatDescriptions(PropertyDescriptor pd) {
-            bool TableRowTypeIsBaseGanttType = IsABaseGanttType;
+            bool isBaseGanttType = IsABaseGanttType;
 
             if (pd.PropertyType == typeof(DateTimeInterval)) {
                 return new string[] { GanttResourceManager.GetString("GanttTableColumnDialog.defaultValue"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.startTime"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.endTime") };
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "Reservations") {
+            } else if (isBaseGanttType && pd.Name == "Reservations") {
                 return new string[] { GanttResourceManager.GetString("GanttTableColumnDialog.defaultValue"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.activityNames"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.activityIDs"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.resourceNames"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.resourceIDs")};
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "ChildActivities") {
+            } else if (isBaseGanttType && pd.Name == "ChildActivities") {
                 return new string[] { GanttResourceManager.GetString("GanttTableColumnDialog.activityNames"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.activityIDs")};
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "ChildResources") {
+            } else if (isBaseGanttType && pd.Name == "ChildResources") {
                 return new string[] { GanttResourceManager.GetString("GanttTableColumnDialog.resourceNames"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.resourceIDs")};
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "FromConstraints") {
+            } else if (isBaseGanttType && pd.Name == "FromConstraints") {
 
 
                 return new string[] { GanttResourceManager.GetString("GanttTableColumnDialog.defaultValue"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.toNames"),
                                         GanttResourceManager.GetString("GanttTableColumnDialog.toIDs")};
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "ToConstraints") {
+            } else if (isBaseGanttType && pd.Name == "ToConstraints") {
 
 
                 return new string[] { GanttResourceManager.GetString("GanttTableColumnDialog.defaultValue"),
@@ -111,18 +111,18 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         /// Overrides GetFormats
         /// </summary>
         protected override string[] GetFormats(PropertyDescriptor pd) {
-            bool TableRowTypeIsBaseGanttType = IsABaseGanttType;
+            bool isBaseGanttType = IsABaseGanttType;
 
             if (pd.PropertyType == typeof(DateTimeInterval)) {
                 return new string[] { "", "s", "e" };
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "Reservations") {
+            } else if (isBaseGanttType && pd.Name == "Reservations") {
                 return new string[] { "", "a", "ai", "r", "ri" };
-            } else if (TableRowTypeIsBaseGanttType &&
+            } else if (isBaseGanttType &&
                 (pd.Name == "ChildActivities" || pd.Name == "ChildResources")) {
                 return new string[] { "", "i" };
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "FromConstraints") {
+            } else if (isBaseGanttType && pd.Name == "FromConstraints") {
                 return new string[] { "", "t", "ti" };
-            } else if (TableRowTypeIsBaseGanttType && pd.Name == "ToConstraints") {
+            } else if (isBaseGanttType && pd.Name == "ToConstraints") {
                 return new string[] { "", "f", "fi" };
             }
             return base.GetFormats(pd);
