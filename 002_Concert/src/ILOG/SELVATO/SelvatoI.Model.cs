@@ -35,13 +35,13 @@ namespace ILOG.SELVATO
 
         public virtual void AddNZ(SelvatoIndex row, SelvatoIndex col, double val)
         {
-            double[] numArray = new double[1];
-            int[] numArray2 = new int[1];
-            int[] numArray3 = new int[1];
-            numArray2[0] = row._index;
-            numArray3[0] = col._index;
-            numArray[0] = val;
-            this._addNZs(1, numArray2, numArray3, numArray);
+            double[] vals = new double[1];
+            int[] rows = new int[1];
+            int[] cols = new int[1];
+            rows[0] = row._index;
+            cols[0] = col._index;
+            vals[0] = val;
+            this._addNZs(1, rows, cols, vals);
         }
 
         public virtual void DelColumn(SelvatoIndex ind)
@@ -57,20 +57,20 @@ namespace ILOG.SELVATO
         {
             int index;
             this.FlushNames();
-            int[] numArray = new int[this.GetNcols()];
-            int num2 = beg + num;
-            for (index = beg; index < num2; index++)
+            int[] delstat = new int[this.GetNcols()];
+            int end = beg + num;
+            for (index = beg; index < end; index++)
             {
                 if (((which[index] != null) && (which[index].GetVarIndex() != null)) && (which[index].GetVarIndexValue() >= 0))
                 {
-                    numArray[which[index].GetVarIndexValue()] = 1;
+                    delstat[which[index].GetVarIndexValue()] = 1;
                     which[index].SetIndex(null, null);
                 }
             }
-            this._cols.DeleteIndices(numArray);
-            this._ord.DeleteColumns(numArray);
-            this.RemoveFromFilters(numArray);
-            this._delColumns(numArray);
+            this._cols.DeleteIndices(delstat);
+            this._ord.DeleteColumns(delstat);
+            this.RemoveFromFilters(delstat);
+            this._delColumns(delstat);
         }
 
         public virtual void DelRows(SelvatoIndex ind)
@@ -82,30 +82,30 @@ namespace ILOG.SELVATO
 
         public virtual void DelRows(SelvatoIndex[] ind, int start, int num)
         {
-            int num3;
+            int i;
             this.FlushNames();
-            int num2 = start + num;
-            int[] numArray = new int[this.GetNrows()];
-            for (num3 = start; num3 < num2; num3++)
+            int end = start + num;
+            int[] delstat = new int[this.GetNrows()];
+            for (i = start; i < end; i++)
             {
-                numArray[ind[num3].GetValue()] = 1;
+                delstat[ind[i].GetValue()] = 1;
             }
-            this._rows.DeleteIndices(numArray);
-            this._delRows(numArray);
+            this._rows.DeleteIndices(delstat);
+            this._delRows(delstat);
         }
 
         public virtual void DelRows(CpxRange[] rng, int start, int num)
         {
-            int num3;
+            int i;
             this.FlushNames();
-            int num2 = start + num;
-            int[] numArray = new int[this.GetNrows()];
-            for (num3 = start; num3 < num2; num3++)
+            int end = start + num;
+            int[] delstat = new int[this.GetNrows()];
+            for (i = start; i < end; i++)
             {
-                numArray[rng[num3].GetIndexValue()] = 1;
+                delstat[rng[i].GetIndexValue()] = 1;
             }
-            this._rows.DeleteIndices(numArray);
-            this._delRows(numArray);
+            this._rows.DeleteIndices(delstat);
+            this._delRows(delstat);
         }
 
         public virtual void DelQC(SelvatoIndex ind)
@@ -139,18 +139,18 @@ namespace ILOG.SELVATO
 
         public virtual void DelSOSs(SelvatoIndex[] which, int beg, int num)
         {
-            int num3;
-            int[] numArray = new int[this.GetNSOSs()];
+            int i;
+            int[] delstat = new int[this.GetNSOSs()];
             num += beg;
-            for (num3 = beg; num3 < num; num3++)
+            for (i = beg; i < num; i++)
             {
-                if (which[num3]._index >= 0)
+                if (which[i]._index >= 0)
                 {
-                    numArray[which[num3]._index] = 1;
+                    delstat[which[i]._index] = 1;
                 }
             }
-            this._soss.DeleteIndices(numArray);
-            this._delSOSs(numArray);
+            this._soss.DeleteIndices(delstat);
+            this._delSOSs(delstat);
         }
 
         internal virtual void ClearModel()
@@ -199,24 +199,24 @@ namespace ILOG.SELVATO
 
         public virtual void SetNZs(SelvatoIndex[] row, SelvatoIndex[] col, double[] val, int start, int num)
         {
-            int[] numArray = new int[num];
-            int[] numArray2 = new int[num];
+            int[] rowIndices = new int[num];
+            int[] colIndices = new int[num];
             int index = 0;
             while (index < num)
             {
-                numArray[index] = row[index+start]._index;
-                numArray2[index] = col[index+start]._index;
+                rowIndices[index] = row[index+start]._index;
+                colIndices[index] = col[index+start]._index;
                 index++;
             }
             if (start == 0)
             {
-                this._setNZs(num, numArray, numArray2, val);
+                this._setNZs(num, rowIndices, colIndices, val);
             }
             else
             {
-                double[] numArray3 = new double[num];
-                Array.Copy(val, start, numArray3, 0, num);
-                this._setNZs(num, numArray, numArray2, numArray3);
+                double[] vals = new double[num];
+                Array.Copy(val, start, vals, 0, num);
+                this._setNZs(num, rowIndices, colIndices, vals);
             }
         }
 
@@ -232,20 +232,20 @@ namespace ILOG.SELVATO
 
         public virtual void SetObjCoefs(SelvatoIndex[] col, double[] val, int start, int num)
         {
-            int[] numArray = new int[num];
+            int[] colIndices = new int[num];
             for (int i = 0; i < num; i++)
             {
-                numArray[i] = col[i+start].GetIndex();
+                colIndices[i] = col[i+start].GetIndex();
             }
             if (start > 0)
             {
-                double[] destinationArray = new double[num];
-                Array.Copy(val, start, destinationArray, 0, num);
-                this._setObjCoefs(num, numArray, destinationArray);
+                double[] vals = new double[num];
+                Array.Copy(val, start, vals, 0, num);
+                this._setObjCoefs(num, colIndices, vals);
             }
             else
             {
-                this._setObjCoefs(num, numArray, val);
+                this._setObjCoefs(num, colIndices, val);
             }
         }
 
