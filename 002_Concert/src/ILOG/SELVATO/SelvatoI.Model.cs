@@ -266,15 +266,15 @@ namespace ILOG.SELVATO
 
         public virtual void GetQC(int qc, double[] lb, double[] ub, int[][] ind, double[][] lval, int[][] ind1, int[][] ind2, double[][] qval)
         {
-            int[] numArray = new int[1];
-            int[] numArray2 = new int[1];
-            int[] numArray3 = new int[1];
-            int[] numArray4 = new int[1];
-            double[] numArray5 = new double[1];
-            byte[] numArray6 = new byte[1];
-            int num = numArray[0];
-            int num2 = numArray2[0];
-            int status = SelvatoStubs.CPXgetqconstr(this._env, this._lp, numArray3, numArray4, numArray5, numArray6, null, null, 0, numArray, null, null, null, 0, numArray2, qc);
+            int[] linsurplus = new int[1];
+            int[] quadsurplus = new int[1];
+            int[] linnzcnt = new int[1];
+            int[] quadnzcnt = new int[1];
+            double[] rhs = new double[1];
+            byte[] sense = new byte[1];
+            int linspace = linsurplus[0];
+            int quadspace = quadsurplus[0];
+            int status = SelvatoStubs.CPXgetqconstr(this._env, this._lp, linnzcnt, quadnzcnt, rhs, sense, null, null, 0, linsurplus, null, null, null, 0, quadsurplus, qc);
             if ((status != 0) && (status != 0x4b7))
             {
                 this.CALL(status);
@@ -282,27 +282,27 @@ namespace ILOG.SELVATO
             this.ClearErrorMessage();
             if (((ind != null) || (lval != null)) || ((((ind1 != null) || (ind2 != null)) || (qval != null))))
             {
-                int[] numArray7 = null;
-                int[] numArray8 = null;
-                int[] numArray9 = null;
-                double[] numArray10 = null;
-                double[] numArray11 = null;
-                num = -numArray[0];
-                num2 = -numArray2[0];
-                if (((num > 0) && (ind != null)) && (lval != null))
+                int[] linind = null;
+                int[] quadrow = null;
+                int[] quadcol = null;
+                double[] linval = null;
+                double[] quadval = null;
+                linspace = -linsurplus[0];
+                quadspace = -quadsurplus[0];
+                if (((linspace > 0) && (ind != null)) && (lval != null))
                 {
-                    numArray7 = ind[0] = new int[num];
-                    numArray10 = lval[0] = new double[num];
+                    linind = ind[0] = new int[linspace];
+                    linval = lval[0] = new double[linspace];
                 }
-                if ((((num2 > 0) && (ind1 != null)) && (ind2 != null)) && (qval != null))
+                if ((((quadspace > 0) && (ind1 != null)) && (ind2 != null)) && (qval != null))
                 {
-                    numArray8 = ind1[0] = new int[num2];
-                    numArray9 = ind2[0] = new int[num2];
-                    numArray11 = qval[0] = new double[num2];
+                    quadrow = ind1[0] = new int[quadspace];
+                    quadcol = ind2[0] = new int[quadspace];
+                    quadval = qval[0] = new double[quadspace];
                 }
-                this.CALL(SelvatoStubs.CPXgetqconstr(this._env, this._lp, numArray3, numArray4, numArray5, numArray6, numArray7, numArray10, num, numArray, numArray8, numArray9, numArray11, num2, numArray2, qc));
+                this.CALL(SelvatoStubs.CPXgetqconstr(this._env, this._lp, linnzcnt, quadnzcnt, rhs, sense, linind, linval, linspace, linsurplus, quadrow, quadcol, quadval, quadspace, quadsurplus, qc));
             }
-            if (numArray6[0] == 0x4c)
+            if (sense[0] == 0x4c)
             {
                 if (lb != null)
                 {
@@ -310,14 +310,14 @@ namespace ILOG.SELVATO
                 }
                 if (ub != null)
                 {
-                    ub[0] = numArray5[0];
+                    ub[0] = rhs[0];
                 }
             }
-            else if (numArray6[0] == 0x47)
+            else if (sense[0] == 0x47)
             {
                 if (lb != null)
                 {
-                    lb[0] = numArray5[0];
+                    lb[0] = rhs[0];
                 }
                 if (ub != null)
                 {
@@ -328,11 +328,11 @@ namespace ILOG.SELVATO
             {
                 if (lb != null)
                 {
-                    lb[0] = numArray5[0];
+                    lb[0] = rhs[0];
                 }
                 if (ub != null)
                 {
-                    ub[0] = numArray5[0];
+                    ub[0] = rhs[0];
                 }
             }
         }
@@ -340,30 +340,30 @@ namespace ILOG.SELVATO
         public virtual CpxQC GetCpxQC(CpxRange which)
         {
             CpxQC cqc = new CpxQC();
-            int[][] numArray = null;
-            int[][] numArray2 = null;
-            int[][] numArray3 = null;
+            int[][] linind = null;
+            int[][] quadrow = null;
+            int[][] quadcol = null;
             if ((cqc.lvar != null) && (cqc.lval != null))
             {
-                numArray = new int[1][];
+                linind = new int[1][];
             }
             if (((cqc.var1 != null) && (cqc.var2 != null)) && (cqc.lval != null))
             {
-                numArray2 = new int[1][];
-                numArray3 = new int[1][];
+                quadrow = new int[1][];
+                quadcol = new int[1][];
             }
-            this.GetQC(which, cqc.lb, cqc.ub, numArray, cqc.lval, numArray2, numArray3, cqc.qval);
-            if ((numArray != null) && (numArray[0] != null))
+            this.GetQC(which, cqc.lb, cqc.ub, linind, cqc.lval, quadrow, quadcol, cqc.qval);
+            if ((linind != null) && (linind[0] != null))
             {
-                cqc.lvar[0] = this.GetVars(numArray[0], 0, numArray[0].Length);
+                cqc.lvar[0] = this.GetVars(linind[0], 0, linind[0].Length);
             }
-            if ((numArray2 != null) && (numArray2[0] != null))
+            if ((quadrow != null) && (quadrow[0] != null))
             {
-                cqc.var1[0] = this.GetVars(numArray2[0], 0, numArray2[0].Length);
+                cqc.var1[0] = this.GetVars(quadrow[0], 0, quadrow[0].Length);
             }
-            if ((numArray3 != null) && (numArray3[0] != null))
+            if ((quadcol != null) && (quadcol[0] != null))
             {
-                cqc.var2[0] = this.GetVars(numArray3[0], 0, numArray3[0].Length);
+                cqc.var2[0] = this.GetVars(quadcol[0], 0, quadcol[0].Length);
             }
             return cqc;
         }
@@ -371,97 +371,97 @@ namespace ILOG.SELVATO
         public virtual void GetRows(CpxRange[] which, int start, int num, double[] lb, double[] ub, int[][] ind, CpxNumVar[][] var, double[][] val)
         {
             int index;
-            int num4;
-            int num5;
-            double[] numArray5;
-            int[] numArray6;
-            int[] numArray7;
-            double[] numArray8;
-            double[] numArray9;
-            bool flag = (ind != null) || (var != null);
-            int nrows = this.GetNrows();
-            int num2 = -1;
-            int num3 = start + num;
-            for (index = start; index < num3; index++)
+            int i;
+            int j;
+            double[] rowVal;
+            int[] rowBeg;
+            int[] rowInd;
+            double[] rowLb;
+            double[] rowUb;
+            bool wantIndices = (ind != null) || (var != null);
+            int min = this.GetNrows();
+            int max = -1;
+            int end = start + num;
+            for (index = start; index < end; index++)
             {
                 int indexValue = which[index].GetIndexValue();
                 if (indexValue >= 0)
                 {
-                    if (indexValue < nrows)
+                    if (indexValue < min)
                     {
-                        nrows = indexValue;
+                        min = indexValue;
                     }
-                    if (indexValue > num2)
+                    if (indexValue > max)
                     {
-                        num2 = indexValue;
+                        max = indexValue;
                     }
                 }
             }
-            numArray5 = null;
-            numArray6 = null;
-            numArray7 = null;
-            numArray8 = null;
-            numArray9 = null;
+            rowVal = null;
+            rowBeg = null;
+            rowInd = null;
+            rowLb = null;
+            rowUb = null;
             if ((lb != null) || (ub != null))
             {
-                numArray8 = new double[(num2 - nrows) + 1];
-                numArray9 = new double[(num2 - nrows) + 1];
+                rowLb = new double[(max - min) + 1];
+                rowUb = new double[(max - min) + 1];
             }
-            if (flag && (val != null))
+            if (wantIndices && (val != null))
             {
-                int num9 = this._getRowNZnum(nrows, num2);
-                numArray6 = new int[(num2 - nrows) + 2];
-                numArray7 = new int[num9];
-                numArray5 = new double[num9];
+                int nzcnt = this._getRowNZnum(min, max);
+                rowBeg = new int[(max - min) + 2];
+                rowInd = new int[nzcnt];
+                rowVal = new double[nzcnt];
             }
-            this._getRows(nrows, num2, numArray8, numArray9, numArray6, numArray7, numArray5);
+            this._getRows(min, max, rowLb, rowUb, rowBeg, rowInd, rowVal);
             if (lb != null)
             {
-                for (num4 = start; num4 < num3; num4++)
+                for (i = start; i < end; i++)
                 {
-                    int num10 = which[num4].GetIndexValue();
-                    if (num10 >= 0)
+                    int rowIndex = which[i].GetIndexValue();
+                    if (rowIndex >= 0)
                     {
-                        lb[num4 - start] = numArray8[num10 - nrows];
+                        lb[i - start] = rowLb[rowIndex - min];
                     }
                 }
             }
             if (ub != null)
             {
-                for (num4 = start; num4 < num3; num4++)
+                for (i = start; i < end; i++)
                 {
-                    int num11 = which[num4].GetIndexValue();
-                    if (num11 >= 0)
+                    int rowIndex = which[i].GetIndexValue();
+                    if (rowIndex >= 0)
                     {
-                        ub[num4 - start] = numArray9[num11 - nrows];
+                        ub[i - start] = rowUb[rowIndex - min];
                     }
                 }
             }
-            if (flag && (val != null))
+            if (wantIndices && (val != null))
             {
-                for (int num12 = start; num12 < num3; num12++)
+                for (int k = start; k < end; k++)
                 {
-                    int num14 = which[num12].GetIndexValue() - nrows;
-                    if (num14 >= 0)
+                    int offset = which[k].GetIndexValue() - min;
+                    if (offset >= 0)
                     {
-                        int num15 = numArray6[num14];
-                        int length = numArray6[num14 + 1] - num15;
-                        val[num12 - start] = new double[length];
-                        Array.Copy(numArray5, num15, val[num12 - start], 0, length);
+                        int begin = rowBeg[offset];
+                        int length = rowBeg[offset + 1] - begin;
+                        val[k - start] = new double[length];
+                        Array.Copy(rowVal, begin, val[k - start], 0, length);
                         if (ind != null)
                         {
-                            ind[num12 - start] = new int[length];
-                            for (num5 = 0; num5 < length; num5++)
+                            ind[k - start] = new int[length];
+                            for (j = 0; j < length; j++)
                             {
-                                ind[num12 - start][num5] = numArray7[num5 + num15];
+                                ind[k - start][j] = rowInd[j + begin];
                             }
                         }
                         if (var != null)
                         {
-                            var[num12 - start] = new CpxNumVar[length];
-                            for (num5 = 0; num5 < length; num5++)
+                            var[k - start] = new CpxNumVar[length];
+                            for (j = 0; j < length; j++)
                             {
-                                var[num12 - start][num5] = (CpxNumVar) this._cols.GetObject(numArray7[num5 + num15]);
+                                var[k - start][j] = (CpxNumVar) this._cols.GetObject(rowInd[j + begin]);
                             }
                         }
                     }
@@ -471,42 +471,42 @@ namespace ILOG.SELVATO
 
         internal virtual void GetColumns(int min, int max, int[] beg, int[][] ind, double[][] val)
         {
-            int num2 = this._getColumnNZnum(min, max);
-            ind[0] = new int[num2];
-            val[0] = new double[num2];
+            int nzcnt = this._getColumnNZnum(min, max);
+            ind[0] = new int[nzcnt];
+            val[0] = new double[nzcnt];
             this._getColumns(min, max, beg, ind[0], val[0]);
         }
 
         internal virtual void GetSOSs(int min, int max, byte[] type, int[] beg, int[][] ind, double[][] val)
         {
-            int num2 = this._getSOSNZnum(min, max);
-            ind[0] = new int[num2];
-            val[0] = new double[num2];
+            int nzcnt = this._getSOSNZnum(min, max);
+            ind[0] = new int[nzcnt];
+            val[0] = new double[nzcnt];
             this._getSOSs(min, max, type, beg, ind[0], val[0]);
         }
 
         internal virtual void GetCpxSOSs(int min, int max, byte[] type, CpxNumVar[][] var, double[][] val)
         {
-            int num3;
-            int num = (max - min) + 1;
-            int[] numArray = new int[num + 1];
-            int[][] numArray2 = new int[1][];
-            double[][] numArray3 = new double[1][];
-            this.GetSOSs(min, max, type, numArray, numArray2, numArray3);
-            for (int i = 0; i < num; i++)
+            int size;
+            int count = (max - min) + 1;
+            int[] beg = new int[count + 1];
+            int[][] ind = new int[1][];
+            double[][] vals = new double[1][];
+            this.GetSOSs(min, max, type, beg, ind, vals);
+            for (int i = 0; i < count; i++)
             {
-                num3 = numArray[i + 1] - numArray[i];
+                size = beg[i + 1] - beg[i];
                 if (val != null)
                 {
-                    val[i] = new double[num3];
-                    Array.Copy(numArray3[0], numArray[i], val[i], 0, num3);
+                    val[i] = new double[size];
+                    Array.Copy(vals[0], beg[i], val[i], 0, size);
                 }
                 if (var != null)
                 {
-                    var[i] = new CpxNumVar[num3];
-                    for (int j = 0; j < num3; j++)
+                    var[i] = new CpxNumVar[size];
+                    for (int j = 0; j < size; j++)
                     {
-                        var[i][j] = (CpxNumVar) this._cols.GetObject(numArray2[0][numArray[i] + j]);
+                        var[i][j] = (CpxNumVar) this._cols.GetObject(ind[0][beg[i] + j]);
                     }
                 }
             }
