@@ -709,51 +709,51 @@ namespace ILOG.SELVATO
 
         internal virtual void WriteParameterSet(Selvato.ParameterSet set, string filename)
         {
-            ParamSet set2 = new ParamSet(this);
+            ParamSet nativeSet = new ParamSet(this);
             try
             {
-                set2.Apply(set);
-                set2.Write(filename);
+                nativeSet.Apply(set);
+                nativeSet.Write(filename);
             }
             finally
             {
-                set2.End();
+                nativeSet.End();
             }
         }
 
         internal virtual Selvato.ParameterSet ReadParameterSet(string filename)
         {
             Selvato.ParameterSet set = new Selvato.ParameterSet();
-            ParamSet set2 = new ParamSet(this);
+            ParamSet nativeSet = new ParamSet(this);
             try
             {
-                set2.Read(filename);
-                int[] iDs = set2.GetIDs();
-                foreach (int num in iDs)
+                nativeSet.Read(filename);
+                int[] iDs = nativeSet.GetIDs();
+                foreach (int id in iDs)
                 {
-                    switch (this.GetParamType(num))
+                    switch (this.GetParamType(id))
                     {
                         case 1:
-                            if (this.IsBoolParam(num))
+                            if (this.IsBoolParam(id))
                             {
-                                set._setParam(num, set2.GetBoolean(num));
+                                set._setParam(id, nativeSet.GetBoolean(id));
                             }
                             else
                             {
-                                set._setParam(num, set2.GetInt(num));
+                                set._setParam(id, nativeSet.GetInt(id));
                             }
                             continue;
 
                         case 4:
-                            set._setParam(num, set2.GetLong(num));
+                            set._setParam(id, nativeSet.GetLong(id));
                             continue;
 
                         case 2:
-                            set._setParam(num, set2.GetDouble(num));
+                            set._setParam(id, nativeSet.GetDouble(id));
                             continue;
 
                         case 3:
-                            set._setParam(num, set2.GetString(num));
+                            set._setParam(id, nativeSet.GetString(id));
                             continue;
                     }
                     throw new CpxRuntimeException();
@@ -761,16 +761,16 @@ namespace ILOG.SELVATO
             }
             finally
             {
-                set2.End();
+                nativeSet.End();
             }
             return set;
         }
 
         internal virtual void FillXcache()
         {
-            double[] numArray = new double[1];
-            string str = this._error;
-            if (SelvatoStubs.CPXgetobjval(this._env, this._lp, numArray) == 0)
+            double[] objval = new double[1];
+            string savedError = this._error;
+            if (SelvatoStubs.CPXgetobjval(this._env, this._lp, objval) == 0)
             {
                 int ncols = this.GetNcols();
                 if ((this._xCache == null) || (this._xCache.Length < ncols))
@@ -779,13 +779,13 @@ namespace ILOG.SELVATO
                 }
                 this.CALL(SelvatoStubs.CPXgetx(this._env, this._lp, this._xCache, 0, ncols - 1));
             }
-            this._error = str;
+            this._error = savedError;
         }
 
         internal virtual double[] GetXcache()
         {
-            double[] numArray = new double[1];
-            this.CALL(SelvatoStubs.CPXgetobjval(this._env, this._lp, numArray));
+            double[] objval = new double[1];
+            this.CALL(SelvatoStubs.CPXgetobjval(this._env, this._lp, objval));
             return this._xCache;
         }
 
@@ -909,16 +909,16 @@ namespace ILOG.SELVATO
             CheckInputOutputArrayPair(GetArrayLength<IRange>(rng), GetArrayLength<bool>(rstat), "rng", "rstat");
             int ncols = this.GetNcols();
             int nrows = this.GetNrows();
-            double[] numArray = new double[ncols];
-            double[] numArray2 = new double[ncols];
-            int[] numArray3 = new int[nrows];
-            this.CALL(SelvatoStubs.CPXbasicpresolve(this._env, this._lp, numArray, numArray2, numArray3));
+            double[] allRedlb = new double[ncols];
+            double[] allRedub = new double[ncols];
+            int[] allRstat = new int[nrows];
+            this.CALL(SelvatoStubs.CPXbasicpresolve(this._env, this._lp, allRedlb, allRedub, allRstat));
             if ((var != null) && (redlb != null))
             {
                 for (index = 0; index < var.Length; index++)
                 {
                     int varIndexValue = ((CpxNumVar) var[index]).GetVarIndexValue();
-                    redlb[index] = numArray[varIndexValue];
+                    redlb[index] = allRedlb[varIndexValue];
                 }
             }
             if ((var != null) && (redub != null))
@@ -926,15 +926,15 @@ namespace ILOG.SELVATO
                 for (index = 0; index < var.Length; index++)
                 {
                     int varIndexValue = ((CpxNumVar) var[index]).GetVarIndexValue();
-                    redub[index] = numArray2[varIndexValue];
+                    redub[index] = allRedub[varIndexValue];
                 }
             }
             if ((rng != null) && (rstat != null))
             {
                 for (index = 0; index < rng.Length; index++)
                 {
-                    int num5 = ((CpxRange) rng[index]).GetIndexValue();
-                    rstat[index] = numArray3[num5] != 0;
+                    int rowIndex = ((CpxRange) rng[index]).GetIndexValue();
+                    rstat[index] = allRstat[rowIndex] != 0;
                 }
             }
         }
@@ -982,9 +982,9 @@ namespace ILOG.SELVATO
 
         internal virtual CpxTuneArg GetCpxTuneArg(Selvato.ParameterSet fixedset)
         {
-            int num2;
-            int num3;
-            int num = num2 = num3 = 0;
+            int icnt;
+            int scnt;
+            int dcnt = icnt = scnt = 0;
             if (fixedset != null)
             {
                 foreach (Selvato.Parameter parameter in fixedset)
@@ -992,68 +992,68 @@ namespace ILOG.SELVATO
                     switch (parameter.GetType())
                     {
                         case 1:
-                            num++;
+                            dcnt++;
                             break;
 
                         case 0:
-                            num2++;
+                            icnt++;
                             break;
 
                         case 4:
-                            num2++;
+                            icnt++;
                             break;
 
                         case 2:
-                            num2++;
+                            icnt++;
                             break;
 
                         case 3:
-                            num3++;
+                            scnt++;
                             break;
                     }
                 }
             }
-            CpxTuneArg arg = new CpxTuneArg(num, num2, num3);
-            num = num2 = num3 = 0;
+            CpxTuneArg arg = new CpxTuneArg(dcnt, icnt, scnt);
+            dcnt = icnt = scnt = 0;
             if (fixedset != null)
             {
-                foreach (Selvato.Parameter parameter2 in fixedset)
+                foreach (Selvato.Parameter parameter in fixedset)
                 {
-                    switch (parameter2.GetType())
+                    switch (parameter.GetType())
                     {
                         case 1:
-                            arg.dnum[num] = ((Selvato.DoubleParameter) parameter2).GetKey().GetValue();
-                            arg.dval[num] = ((Selvato.DoubleParameter) parameter2).GetValue();
-                            num++;
+                            arg.dnum[dcnt] = ((Selvato.DoubleParameter) parameter).GetKey().GetValue();
+                            arg.dval[dcnt] = ((Selvato.DoubleParameter) parameter).GetValue();
+                            dcnt++;
                             break;
 
                         case 0:
-                            arg.inum[num2] = ((Selvato.IntParameter) parameter2).GetKey().GetValue();
-                            arg.ival[num2] = ((Selvato.IntParameter) parameter2).GetValue();
-                            num2++;
+                            arg.inum[icnt] = ((Selvato.IntParameter) parameter).GetKey().GetValue();
+                            arg.ival[icnt] = ((Selvato.IntParameter) parameter).GetValue();
+                            icnt++;
                             break;
 
                         case 4:
-                            arg.inum[num2] = ((Selvato.LongParameter) parameter2).GetKey().GetValue();
-                            arg.ival[num2] = TruncateLong(((Selvato.LongParameter) parameter2).GetValue());
-                            num2++;
+                            arg.inum[icnt] = ((Selvato.LongParameter) parameter).GetKey().GetValue();
+                            arg.ival[icnt] = TruncateLong(((Selvato.LongParameter) parameter).GetValue());
+                            icnt++;
                             break;
 
                         case 2:
-                            arg.inum[num2] = ((Selvato.BooleanParameter) parameter2).GetKey().GetValue();
-                            arg.ival[num2] = BoolToInt(((Selvato.BooleanParameter) parameter2).GetValue());
-                            num2++;
+                            arg.inum[icnt] = ((Selvato.BooleanParameter) parameter).GetKey().GetValue();
+                            arg.ival[icnt] = BoolToInt(((Selvato.BooleanParameter) parameter).GetValue());
+                            icnt++;
                             break;
 
                         case 3:
-                            arg.snum[num3] = ((Selvato.StringParameter) parameter2).GetKey().GetValue();
-                            arg.sval[num3] = GetBytes(((Selvato.StringParameter) parameter2).GetValue());
-                            num3++;
+                            arg.snum[scnt] = ((Selvato.StringParameter) parameter).GetKey().GetValue();
+                            arg.sval[scnt] = GetBytes(((Selvato.StringParameter) parameter).GetValue());
+                            scnt++;
                             break;
                     }
                 }
             }
-            if (((arg.dcnt != num) || (arg.icnt != num2)) || (arg.scnt != num3))
+            if (((arg.dcnt != dcnt) || (arg.icnt != icnt)) || (arg.scnt != scnt))
             {
                 throw new CpxRuntimeException();
             }
@@ -1169,54 +1169,54 @@ namespace ILOG.SELVATO
         public virtual double[] GetInfeasibilities(IConstraint[] con, int start, int num)
         {
             int index;
-            int num3 = 0;
+            int j = 0;
             int size = 0;
-            int num7 = 0;
-            double[] numArray3 = new double[num];
+            int i = 0;
+            double[] infeas = new double[num];
             int nrows = this.GetNrows();
-            double[] numArray4 = this.GetRowInfeasibilities(0, nrows - 1);
-            for (num7 = 0; num7 < num; num7++)
+            double[] rowInfeas = this.GetRowInfeasibilities(0, nrows - 1);
+            for (i = 0; i < num; i++)
             {
-                index = num7 + start;
+                index = i + start;
                 IntArray indexArray = new IntArray();
                 ByteArray typeArray = new ByteArray();
                 this.FillGroup(con[index], indexArray, typeArray);
                 size = indexArray.GetSize();
-                numArray3[num7] = 0.0;
-                double[] numArray2 = new double[1];
-                for (num3 = 0; num3 < size; num3++)
+                infeas[i] = 0.0;
+                double[] memberInfeas = new double[1];
+                for (j = 0; j < size; j++)
                 {
-                    if ((typeArray.GetArray()[num3] == 1) || (typeArray.GetArray()[num3] == 2))
+                    if ((typeArray.GetArray()[j] == 1) || (typeArray.GetArray()[j] == 2))
                     {
-                        numArray2 = this.GetColInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                        memberInfeas = this.GetColInfeasibilities(indexArray.GetArray()[j], indexArray.GetArray()[j]);
                     }
-                    else if (typeArray.GetArray()[num3] == 3)
+                    else if (typeArray.GetArray()[j] == 3)
                     {
-                        numArray2[0] = numArray4[indexArray.GetArray()[num3]];
+                        memberInfeas[0] = rowInfeas[indexArray.GetArray()[j]];
                     }
-                    else if (typeArray.GetArray()[num3] == 4)
+                    else if (typeArray.GetArray()[j] == 4)
                     {
-                        numArray2 = this.GetQCInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                        memberInfeas = this.GetQCInfeasibilities(indexArray.GetArray()[j], indexArray.GetArray()[j]);
                     }
-                    else if (typeArray.GetArray()[num3] == 5)
+                    else if (typeArray.GetArray()[j] == 5)
                     {
-                        numArray2 = this.GetSOSInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                        memberInfeas = this.GetSOSInfeasibilities(indexArray.GetArray()[j], indexArray.GetArray()[j]);
                     }
-                    else if (typeArray.GetArray()[num3] == 6)
+                    else if (typeArray.GetArray()[j] == 6)
                     {
-                        numArray2 = this.GetIndInfeasibilities(indexArray.GetArray()[num3], indexArray.GetArray()[num3]);
+                        memberInfeas = this.GetIndInfeasibilities(indexArray.GetArray()[j], indexArray.GetArray()[j]);
                     }
                     if (size > 1)
                     {
-                        numArray3[num7] = Math.Max(Math.Abs(numArray2[0]), numArray3[num7]);
+                        infeas[i] = Math.Max(Math.Abs(memberInfeas[0]), infeas[i]);
                     }
                     else
                     {
-                        numArray3[num7] = numArray2[0];
+                        infeas[i] = memberInfeas[0];
                     }
                 }
             }
-            return numArray3;
+            return infeas;
         }
 
         public virtual double[] GetReducedCosts(int start, int end)
