@@ -728,8 +728,7 @@ namespace ILOG.SELVATO
             try
             {
                 nativeSet.Read(filename);
-                int[] iDs = nativeSet.GetIDs();
-                foreach (int id in iDs)
+                foreach (int id in nativeSet.GetIDs())
                 {
                     switch (this.GetParamType(id))
                     {
