@@ -114,16 +114,16 @@ namespace ILOG.SELVATO {
     }
 
     public static int CPXsetlpcallbackfunc (IntPtr env_, LPCallbackFunction myfunction2_, object cbhandle_) {
-          bool flag = true;
+          bool clearCallback = true;
           object cbh = null;
           IntPtr[] ptrarray = null;
           IntPtr pinteger = System.IntPtr.Zero;
           LPCallbackDelegate user = null;
           if (myfunction2_ != null) {
-            flag = false;
+            clearCallback = false;
             user = new LPCallbackDelegate(SelvatoStubs.CPXPlpcallback0);
           };
-          if (!flag) {
+          if (!clearCallback) {
             object[] mydata = {
               myfunction2_
             };
@@ -137,16 +137,16 @@ namespace ILOG.SELVATO {
           return retval;
         }
     public static int CPXsetnetcallbackfunc (IntPtr env_, NetCallbackFunction myfunction2_, object cbhandle_) {
-          bool flag = true;
+          bool clearCallback = true;
           object cbh = null;
           IntPtr[] ptrarray = null;
           IntPtr pinteger = System.IntPtr.Zero;
           NetCallbackDelegate user = null;
           if (myfunction2_ != null) {
-            flag = false;
+            clearCallback = false;
             user = new NetCallbackDelegate(SelvatoStubs.CPXPnetcallback0);
           };
-          if (!flag) {
+          if (!clearCallback) {
             object[] mydata = {
               myfunction2_
             };
@@ -160,16 +160,16 @@ namespace ILOG.SELVATO {
           return retval;
         }
     public static int CPXsettuningcallbackfunc (IntPtr env_, TuningCallbackFunction myfunction2_, object cbhandle_) {
-          bool flag = true;
+          bool clearCallback = true;
           object cbh = null;
           IntPtr[] ptrarray = null;
           IntPtr pinteger = System.IntPtr.Zero;
           TuningCallbackDelegate user = null;
           if (myfunction2_ != null) {
-            flag = false;
+            clearCallback = false;
             user = new TuningCallbackDelegate(SelvatoStubs.CPXPtuningcallback0);
           };
-          if (!flag) {
+          if (!clearCallback) {
             object[] mydata = {
               myfunction2_
             };
