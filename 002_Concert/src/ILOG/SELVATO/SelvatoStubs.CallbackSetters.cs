@@ -240,16 +240,16 @@ public partial class SelvatoStubs {
   public static int CPXsetbranchcallbackfunc(IntPtr env_,
                                             BranchCallbackFunction myfunction2_,
                                             object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     BranchCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new BranchCallbackDelegate(CPXPbranchcallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -264,16 +264,16 @@ public partial class SelvatoStubs {
   public static int CPXsetbranchnosolncallbackfunc(IntPtr env_,
                                                   BranchNoSolCallbackFunction myfunction2_,
                                                   object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     BranchNoSolCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new BranchNoSolCallbackDelegate(CPXPbranchnosolncallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -288,16 +288,16 @@ public partial class SelvatoStubs {
   public static int CPXsetdeletenodecallbackfunc(IntPtr env_,
                                                 DeleteNodeCallbackFunction myfunction2_,
                                                 object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     DeleteNodeCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new DeleteNodeCallbackDelegate(CPXPdeletecallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -312,16 +312,16 @@ public partial class SelvatoStubs {
   public static int CPXsetheuristiccallbackfunc(IntPtr env_,
                                                 HeuristicCallbackFunction myfunction2_,
                                                 object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     HeuristicCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new HeuristicCallbackDelegate(CPXPheuristiccallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -336,16 +336,16 @@ public partial class SelvatoStubs {
   public static int CPXsetincumbentcallbackfunc(IntPtr env_,
                                                 IncumbentCallbackFunction myfunction2_,
                                                 object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     IncumbentCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new IncumbentCallbackDelegate(CPXPincumbentcallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -360,16 +360,16 @@ public partial class SelvatoStubs {
   public static int CPXsetinfocallbackfunc(IntPtr env_,
                                           MIPInfoCallbackFunction myfunction2_,
                                           object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     MIPInfoCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new MIPInfoCallbackDelegate(CPXPinfocallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -384,16 +384,16 @@ public partial class SelvatoStubs {
   public static int CPXsetlazyconstraintcallbackfunc(IntPtr env_,
                                                     LazyConstraintCallbackFunction myfunction2_,
                                                     object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     LazyConstraintCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new LazyConstraintCallbackDelegate(CPXPlazyconstraintcallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -408,16 +408,16 @@ public partial class SelvatoStubs {
   public static int CPXsetmipcallbackfunc(IntPtr env_,
                                          MIPCallbackFunction myfunction2_,
                                          object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     MIPCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new MIPCallbackDelegate(CPXPmipcallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -432,16 +432,16 @@ public partial class SelvatoStubs {
   public static int CPXsetnodecallbackfunc(IntPtr env_,
                                           NodeCallbackFunction myfunction2_,
                                           object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     NodeCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new NodeCallbackDelegate(CPXPnodecallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -456,16 +456,16 @@ public partial class SelvatoStubs {
   public static int CPXsetsolvecallbackfunc(IntPtr env_,
                                           SolveCallbackFunction myfunction2_,
                                           object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     SolveCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new SolveCallbackDelegate(CPXPsolvecallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
@@ -480,16 +480,16 @@ public partial class SelvatoStubs {
   public static int CPXsetusercutcallbackfunc(IntPtr env_,
                                              UserCutCallbackFunction myfunction2_,
                                              object cbhandle_)  {
-    bool manageHandle = true;
+    bool clearCallback = true;
     object cbhandle = null;
     IntPtr[] cbhandle_ptr = null;
     IntPtr handle = IntPtr.Zero;
     UserCutCallbackDelegate myfunction = null;
     if (myfunction2_ != null) {
-      manageHandle = false;
+      clearCallback = false;
       myfunction = new UserCutCallbackDelegate(CPXPusercutcallback0);
     }
-    if (!manageHandle) {
+    if (!clearCallback) {
       object[] callbackArr = new object[1];
       cbhandle_ptr = new IntPtr[1];
       callbackArr[0] = myfunction2_;
