@@ -934,16 +934,16 @@ namespace ILOG.SELVATO
         public virtual SelvatoIndex[] AddRows(int num, CpxRange[] obj, double[] lb, double[] ub,
                       int[] len, SelvatoIndex[] ind, double[] val, String[] names)
         {
-            int num1 = GetNrows();
-            int num2 = len[num];
-            var cval = new int[num2];
-            for (int i = 0; i < num2; i++)
+            int nextRow = GetNrows();
+            int nzcnt = len[num];
+            var cval = new int[nzcnt];
+            for (int i = 0; i < nzcnt; i++)
                 cval[i] = ind[i]._index;
             _addRows(num, lb, ub, len, cval, val, names);
             var res = new SelvatoIndex[num];
             for (int i = 0; i < num; i++)
             {
-                res[i] = _rows.AddIndex(new SelvatoIndex(num1++), obj[i]);
+                res[i] = _rows.AddIndex(new SelvatoIndex(nextRow++), obj[i]);
             }
             return res;
         }
