@@ -229,7 +229,7 @@ public partial class SelvatoI : SelvatoStubs {
                             ind.Length,
                             surplus, beg, end));
             len[0] = 0;
-            len[num] = (int) nz[0];
+            len[num] = nz[0];
         }
         if (lb != null && ub != null) {
             double[] rhs = new double[num];
@@ -248,7 +248,7 @@ public partial class SelvatoI : SelvatoStubs {
                     lb[i] = rhs[i];
                     ub[i] = CPX_INFBOUND;
                 } else {
-                    CALL(CPXgetrngval(_env, _lp, rngvals, (int) (i + beg), (int) (i + beg)));
+                    CALL(CPXgetrngval(_env, _lp, rngvals, i + beg, i + beg));
                     lb[i] = rhs[i];
                     ub[i] = rhs[i] + rngvals[0];
                 }
