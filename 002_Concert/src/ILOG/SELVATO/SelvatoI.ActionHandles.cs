@@ -306,10 +306,10 @@ namespace ILOG.SELVATO
 
       internal void SetParams(Selvato.ParameterSet[] paramsets)
       {
-        bool flag = cpx.IsMultiObj();
+        bool isMultiObj = cpx.IsMultiObj();
         if (paramsets != null)
         {
-          if (!flag)
+          if (!isMultiObj)
           {
             throw new ILOG.Concert.Exception("the paramsets argument can only be specified for a multi-objective model");
           }
