@@ -62,8 +62,7 @@ namespace ILOG.SELVATO
                     b.Append(' ').Append(expr).Append(section == "rows" ? ";\n" : "");
                 }
                 else if (section == "bou") {
-                    string[] w = line.Split(' ');
-                    foreach (string v in w)
+                    foreach (string v in line.Split(' '))
                         if (_lpName.IsMatch(v) && v != "free" && v != "inf")
                             bounded[v] = true;
                     line = Regex.Replace(line, @"^-inf\s*<=\s*|\s*<=\s*\+?inf$", "");
