@@ -536,16 +536,16 @@ namespace ILOG.SELVATO
         }
 
         // New nonzeros, by row and column: added to what the rows hold.
-        internal static int CPXEcacheNewNZsByNZ(IntPtr env, IntPtr lp, int num, int[] rowind, int[] colind,
+        internal static int CPXEcacheNewNZsByNZ(IntPtr env, IntPtr lp, int nzcnt, int[] rowind, int[] colind,
                                                 double[] val)
         {
             DropSolution(lp);
             SelvatoProblem p = Prob(lp);
             if (p == null)
                 return NoProblem(env);
-            if (!InRange(p.Rows, rowind, num) || !InRange(p.Cols, colind, num))
+            if (!InRange(p.Rows, rowind, nzcnt) || !InRange(p.Cols, colind, nzcnt))
                 return CPXERR_INDEX_RANGE;
-            for (int k = 0; k < num; k++)
+            for (int k = 0; k < nzcnt; k++)
                 AddCoef(p.Row(rowind[k]), p.Col(colind[k]), val[k]);
             return 0;
         }
