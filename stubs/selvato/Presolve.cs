@@ -102,9 +102,9 @@ namespace ILOG.SELVATO
 
         // After a deletion (delstat: -1 deleted), the basis keeps the statuses
         // of what is left while they still form a basis.
-        internal static void KeepBasis(SelvatoProblem p, int[] colstat, int[] rowstat)
+        internal static void KeepBasis(SelvatoProblem p, int[] coldelstat, int[] rowdelstat)
         {
-            int[] c = Kept(p.CStat, colstat), r = Kept(p.RStat, rowstat);
+            int[] c = Kept(p.CStat, coldelstat), r = Kept(p.RStat, rowdelstat);
             int basic = 0;
             if (c != null && r != null && c.Length == p.Cols.Count && r.Length == p.Rows.Count) {
                 foreach (int s in c) if (s == CPX_BASIC) basic++;
