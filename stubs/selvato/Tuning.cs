@@ -163,23 +163,23 @@ namespace ILOG.SELVATO
         {
             if (Env(env) == null)
                 return CPXERR_NO_ENVIRONMENT;
-            ArrayList probs = new ArrayList();
+            ArrayList handles = new ArrayList();
             IntPtr[] lp = new IntPtr[1];
             int[] status = new int[1];
             try {
                 for (int k = 0; k < filecnt && status[0] == 0; k++) {
                     lp[0] = CPXcreateprob(env, status, ParamString(filename[k]));
-                    probs.Add(lp[0]);
+                    handles.Add(lp[0]);
                     status[0] = CPXreadcopyprob(env, lp[0], filename[k], filetype == null ? null : filetype[k]);
                 }
-                ArrayList p = new ArrayList();
-                foreach (IntPtr h in probs)
-                    p.Add(Prob(h));
-                return status[0] != 0 ? status[0] : Tune(env, p, intcnt, intnum, intval, dblcnt, dblnum, dblval,
+                ArrayList probs = new ArrayList();
+                foreach (IntPtr h in handles)
+                    probs.Add(Prob(h));
+                return status[0] != 0 ? status[0] : Tune(env, probs, intcnt, intnum, intval, dblcnt, dblnum, dblval,
                                                             strcnt, strnum, strval, tunestat_p);
             }
             finally {
-                foreach (IntPtr h in probs) {
+                foreach (IntPtr h in handles) {
                     lp[0] = h;
                     CPXfreeprob(env, lp);
                 }
