@@ -35,7 +35,7 @@ namespace ILOG.SELVATO
             bool presolve = IntParam(env, CPX_PARAM_PREIND) != 0;
             if (solver == "glop") {
                 int method = IntParam(env, CPX_PARAM_LPMETHOD);
-                return (method == 1 ? "use_dual_simplex: false " : method == 2 ? "use_dual_simplex: true " : "")
+                return (method == 1 ? "use_dual_simplex: false " : method == CPX_ALG_DUAL ? "use_dual_simplex: true " : "")
                        + (presolve ? "" : "use_preprocessing: false");
             }
             int threads = IntParam(env, CPX_PARAM_THREADS);
@@ -93,7 +93,7 @@ namespace ILOG.SELVATO
                 mip |= p.IsMip();
             int[] ids = mip ? new int[] { CPX_PARAM_PREIND, CPX_PARAM_CUTPASS } : new int[] { CPX_PARAM_LPMETHOD, CPX_PARAM_PREIND };
             long[][] values = mip ? new long[][] { new long[] { 1, 0 }, new long[] { 0, -1 } }
-                                  : new long[][] { new long[] { 0, 2 }, new long[] { 1, 0 } };
+                                  : new long[][] { new long[] { 0, CPX_ALG_DUAL }, new long[] { 1, 0 } };
             long[] least = null;
             Stopwatch clock = Stopwatch.StartNew();
             tunestat_p[0] = 0;
