@@ -265,7 +265,7 @@ namespace ILOG.SELVATO
                 if (indvar[i] >= p.Cols.Count)
                     return CPXERR_INDEX_RANGE;
                 SelvatoIndicator ic = new SelvatoIndicator();
-                ic.Type = type != null ? type[i] : 1;
+                ic.Type = type != null ? type[i] : CPX_INDICATOR_IF;
                 ic.IndVar = indvar[i] >= 0 ? p.Col(indvar[i]) : null;
                 ic.Complemented = complemented[i];
                 ic.Rhs = rhs[i];
