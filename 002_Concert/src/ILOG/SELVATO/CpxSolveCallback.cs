@@ -16,21 +16,21 @@ namespace ILOG.SELVATO
 
 		internal virtual void SetStart(double[] x, INumVar[] var, int xstart, int xnum, double[] pi, IRange[] rng, int cstart, int cnum)
 		{
-			int num = xstart + xnum;
-			int[] array = new int[num];
-			for (int i = xstart; i < num; i++)
+			int xend = xstart + xnum;
+			int[] varIndices = new int[xend];
+			for (int i = xstart; i < xend; i++)
 			{
-				array[i] = GetVarIndexValue(var[i]);
+				varIndices[i] = GetVarIndexValue(var[i]);
 			}
 
-			int num2 = cstart + cnum;
-			int[] array2 = new int[num2];
-			for (int i = cstart; i < num2; i++)
+			int cend = cstart + cnum;
+			int[] rngIndices = new int[cend];
+			for (int i = cstart; i < cend; i++)
 			{
-				array2[i] = GetIndexValue(rng[i]);
+				rngIndices[i] = GetIndexValue(rng[i]);
 			}
 
-			SetStart(x, array, xstart, xnum, pi, array2, cstart, cnum);
+			SetStart(x, varIndices, xstart, xnum, pi, rngIndices, cstart, cnum);
 		}
 
 		internal void UseSolution()
@@ -40,84 +40,84 @@ namespace ILOG.SELVATO
 
 		internal void SetStart(double[] x, int[] var, int xstart, int xnum, double[] pi, int[] rng, int cstart, int cnum)
 		{
-			int num = GetNcols();
-			int num2 = GetNrows();
-			bool flag = GetRedLP() != System.IntPtr.Zero;
-			if (!flag)
+			int ncols = GetNcols();
+			int nrows = GetNrows();
+			bool presolved = GetRedLP() != System.IntPtr.Zero;
+			if (!presolved)
 			{
-				num = SelvatoStubs.CPXgetnumcols(GetEnv(), GetNodeLP());
-				num2 = SelvatoStubs.CPXgetnumrows(GetEnv(), GetNodeLP());
+				ncols = SelvatoStubs.CPXgetnumcols(GetEnv(), GetNodeLP());
+				nrows = SelvatoStubs.CPXgetnumrows(GetEnv(), GetNodeLP());
 			}
 
-			double[] array = new double[num];
-			double[] array2 = new double[num2];
-			for (int i = 0; i < num; i++)
+			double[] origX = new double[ncols];
+			double[] origPi = new double[nrows];
+			for (int i = 0; i < ncols; i++)
 			{
-				array[i] = 0.0;
+				origX[i] = 0.0;
 			}
 
-			for (int i = 0; i < num2; i++)
+			for (int i = 0; i < nrows; i++)
 			{
-				array2[i] = 0.0;
+				origPi[i] = 0.0;
 			}
 
 			if (var != null && x != null && xnum > 0)
 			{
-				int num3 = xstart + xnum;
-				for (int i = xstart; i < num3; i++)
+				int end = xstart + xnum;
+				for (int i = xstart; i < end; i++)
 				{
-					array[var[i]] = x[i];
+					origX[var[i]] = x[i];
 				}
 			}
 
 			if (rng != null && pi != null && cnum > 0)
 			{
-				int num3 = cstart + cnum;
-				for (int i = cstart; i < num3; i++)
+				int end = cstart + cnum;
+				for (int i = cstart; i < end; i++)
 				{
-					array2[rng[i]] = pi[i];
+					origPi[rng[i]] = pi[i];
 				}
 			}
 
-			if (flag)
+			if (presolved)
 			{
-				double[] array3 = null;
-				double[] array4 = null;
+				double[] crushedX = null;
+				double[] crushedPi = null;
 				if (var != null && x != null && xnum > 0)
 				{
-					array3 = new double[SelvatoStubs.CPXgetnumcols(GetEnv(), GetNodeLP())];
-					for (int i2 = 0; i2 < array3.Length; i2++)
+					crushedX = new double[SelvatoStubs.CPXgetnumcols(GetEnv(), GetNodeLP())];
+					for (int i2 = 0; i2 < crushedX.Length; i2++)
 					{
-						array3[i2] = 0.0;
+						crushedX[i2] = 0.0;
 					}
 
 					CALL(
-						SelvatoStubs.CPXcrushx(GetSelvatoI().GetEnv(), GetSelvatoI().GetLP(), array, array3));
+						SelvatoStubs.CPXcrushx(GetSelvatoI().GetEnv(), GetSelvatoI().GetLP(), origX, crushedX));
 				}
 
 				if (rng != null && pi != null && cnum > 0)
 				{
-					array4 = new double[SelvatoStubs.CPXgetnumrows(GetEnv(), GetNodeLP())];
-					for (int i2 = 0; i2 < array4.Length; i2++)
+					crushedPi = new double[SelvatoStubs.CPXgetnumrows(GetEnv(), GetNodeLP())];
+					for (int i2 = 0; i2 < crushedPi.Length; i2++)
 					{
-						array4[i2] = 0.0;
+						crushedPi[i2] = 0.0;
 					}
 
 					CALL(
-						SelvatoStubs.CPXcrushpi(GetSelvatoI().GetEnv(), GetSelvatoI().GetLP(), array2, array4));
+						SelvatoStubs.CPXcrushpi(GetSelvatoI().GetEnv(), GetSelvatoI().GetLP(), origPi, crushedPi));
 				}
 
-				double[] array5 = ((var != null) ? array3 : null);
-				double[] array6 = ((rng != null) ? array4 : null);
+				double[] startX = ((var != null) ? crushedX : null);
+				double[] startPi = ((rng != null) ? crushedPi : null);
 				CALL(
-					SelvatoStubs.CPXcopystart(GetEnv(), GetNodeLP(), null, null, array5, null, null, array6));
+					SelvatoStubs.CPXcopystart(GetEnv(), GetNodeLP(), null, null, startX, null, null, startPi));
 				return;
 			}
 
-			double[] array7 = ((var != null) ? array : null);
-			double[] array8 = ((rng != null) ? array2 : null);
+			double[] origStartX = ((var != null) ? origX : null);
+			double[] origStartPi = ((rng != null) ? origPi : null);
 			CALL(
-				SelvatoStubs.CPXcopystart(GetEnv(), GetNodeLP(), null, null, array7, null, null, array8));
+				SelvatoStubs.CPXcopystart(GetEnv(), GetNodeLP(), null, null, origStartX, null, null, origStartPi));
 		}
 	}
 }
