@@ -38,31 +38,31 @@ namespace ILOG.SELVATO
 
 		internal virtual void SetBounds(INumVar var, double lb, double ub)
 		{
-			int[] array = new int[1] { GetVarIndexValue(var) };
-			double[] array2 = new double[1] { lb };
-			double[] array3 = new double[1] { ub };
-			SetBounds(array, array2, array3, 1);
+			int[] ind = new int[1] { GetVarIndexValue(var) };
+			double[] lbs = new double[1] { lb };
+			double[] ubs = new double[1] { ub };
+			SetBounds(ind, lbs, ubs, 1);
 		}
 
 		internal virtual void SetBounds(INumVar[] var, double[] lb, double[] ub, int start, int num)
 		{
-			int[] array = new int[num];
+			int[] ind = new int[num];
 			for (int i = 0; i < num; i++)
 			{
-				array[i] = GetVarIndexValue(var[i + start]);
+				ind[i] = GetVarIndexValue(var[i + start]);
 			}
 
 			if (start == 0)
 			{
-				SetBounds(array, lb, ub, num);
+				SetBounds(ind, lb, ub, num);
 				return;
 			}
 
-			double[] array2 = new double[num];
-			double[] array3 = new double[num];
-			Array.Copy(lb, start, array2, 0, num);
-			Array.Copy(ub, start, array3, 0, num);
-			SetBounds(array, array2, array3, num);
+			double[] lbPart = new double[num];
+			double[] ubPart = new double[num];
+			Array.Copy(lb, start, lbPart, 0, num);
+			Array.Copy(ub, start, ubPart, 0, num);
+			SetBounds(ind, lbPart, ubPart, num);
 		}
 
 		internal virtual void SetSolution(INumVar[] vars, double[] vals, int start, int num)
@@ -73,14 +73,14 @@ namespace ILOG.SELVATO
 
 		internal virtual void SetSolution(INumVar[] vars, double[] vals, int start, int num, double obj)
 		{
-			int num2 = start + num;
-			int[] array = new int[num2];
-			for (int i = start; i < num2; i++)
+			int end = start + num;
+			int[] ind = new int[end];
+			for (int i = start; i < end; i++)
 			{
-				array[i] = GetVarIndexValue(vars[i]);
+				ind[i] = GetVarIndexValue(vars[i]);
 			}
 
-			SetSolution(array, vals, start, num, obj);
+			SetSolution(ind, vals, start, num, obj);
 		}
 
 		internal void GetSolnInfo(int[] info)
@@ -89,18 +89,18 @@ namespace ILOG.SELVATO
 
 		internal void SetBounds(int[] var, double[] lb, double[] ub, int num)
 		{
-			int[] array = new int[num];
+			int[] ind = new int[num];
 			if (GetRedLP() != IntPtr.Zero)
 			{
-				int[] array2 = new int[GetNcols()];
+				int[] pcstat = new int[GetNcols()];
 				CALL(
-					SelvatoStubs.CPXgetprestat(GetSelvatoI().GetEnv(), GetSelvatoI().GetLP(), null, array2, null, null, null));
+					SelvatoStubs.CPXgetprestat(GetSelvatoI().GetEnv(), GetSelvatoI().GetLP(), null, pcstat, null, null, null));
 				for (int i = 0; i < num; i++)
 				{
-					int num2 = array2[var[i]];
-					if (num2 >= 0)
+					int reducedIndex = pcstat[var[i]];
+					if (reducedIndex >= 0)
 					{
-						array[i] = num2;
+						ind[i] = reducedIndex;
 						continue;
 					}
 					throw new CpxException(1201, GetSelvatoI().GetErrorMessage(1201));
@@ -110,23 +110,23 @@ namespace ILOG.SELVATO
 			{
 				for (int i = 0; i < num; i++)
 				{
-					array[i] = var[i];
+					ind[i] = var[i];
 				}
 			}
 
-			byte[] array3 = new byte[num];
+			byte[] boundTypes = new byte[num];
 			for (int i = 0; i < num; i++)
 			{
-				array3[i] = 76;
+				boundTypes[i] = 76;
 			}
 
-			CALL(SelvatoStubs.CPXchgbds(GetEnv(), GetNodeLP(), num, array, array3, lb));
+			CALL(SelvatoStubs.CPXchgbds(GetEnv(), GetNodeLP(), num, ind, boundTypes, lb));
 			for (int i = 0; i < num; i++)
 			{
-				array3[i] = 85;
+				boundTypes[i] = 85;
 			}
 
-			CALL(SelvatoStubs.CPXchgbds(GetEnv(), GetNodeLP(), num, array, array3, ub));
+			CALL(SelvatoStubs.CPXchgbds(GetEnv(), GetNodeLP(), num, ind, boundTypes, ub));
 		}
 
 		internal void SetSolution(int[] vars, double[] vals, int start, int num, double obj)
@@ -134,8 +134,8 @@ namespace ILOG.SELVATO
 			int ncols = GetNcols();
 			CALL(
 				SelvatoStubs.CPXgetcallbacknodex(GetEnv(), GetCBdata(), GetWherefrom(), _x, 0, ncols - 1));
-			int num2 = start + num;
-			for (int i = start; i < num2; i++)
+			int end = start + num;
+			for (int i = start; i < end; i++)
 			{
 				_x[vars[i]] = vals[i];
 			}
