@@ -51,29 +51,29 @@ namespace ILOG.SELVATO
 		internal virtual double GetX(INumVar var)
 		{
 			int[] ind = new int[1] { GetVarIndexValue(var) };
-			double[] array = new double[1];
-			GetX(array, ind);
-			return array[0];
+			double[] values = new double[1];
+			GetX(values, ind);
+			return values[0];
 		}
 
 		internal virtual double[] GetX(INumVar[] var, int start, int num)
 		{
 			int[] ind = new int[num];
-			double[] array = new double[num];
+			double[] values = new double[num];
 			for (int i = 0; i < num; i++)
 			{
 				ind[i] = GetVarIndexValue(var[i + start]);
 			}
 
-			GetX(array, ind);
-			return array;
+			GetX(values, ind);
+			return values;
 		}
 
 		internal virtual double GetValue(CpxNumExpr expr)
 		{
-			double[] array = new double[GetSelvatoI().GetNcols()];
-			GetX(array);
-			EvalVisitor evalVisitor = new EvalVisitor(array);
+			double[] values = new double[GetSelvatoI().GetNcols()];
+			GetX(values);
+			EvalVisitor evalVisitor = new EvalVisitor(values);
 			expr.Accept(evalVisitor);
 			return evalVisitor.GetValue();
 		}
@@ -85,8 +85,8 @@ namespace ILOG.SELVATO
 
 		internal void GetX(double[] val)
 		{
-			int num = _x.Length;
-			for (int i = 0; i < num; i++)
+			int count = _x.Length;
+			for (int i = 0; i < count; i++)
 			{
 				val[i] = _x[i];
 			}
@@ -94,8 +94,8 @@ namespace ILOG.SELVATO
 
 		internal void GetX(double[] val, int[] ind)
 		{
-			int num = ind.Length;
-			for (int i = 0; i < num; i++)
+			int count = ind.Length;
+			for (int i = 0; i < count; i++)
 			{
 				val[i] = _x[ind[i]];
 			}
