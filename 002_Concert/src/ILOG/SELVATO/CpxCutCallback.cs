@@ -67,13 +67,13 @@ namespace ILOG.SELVATO
 			int linearNum = cpxQLExpr.GetLinearNum();
 			double[] linearVals = cpxQLExpr.GetLinearVals();
 			CpxNumVar[] linearVars = cpxQLExpr.GetLinearVars();
-			int[] array = new int[linearNum];
+			int[] indices = new int[linearNum];
 			for (int i = 0; i < linearNum; i++)
 			{
-				array[i] = linearVars[i].GetModelIndex();
+				indices[i] = linearVars[i].GetModelIndex();
 			}
 
-			ind[0] = array;
+			ind[0] = indices;
 			val[0] = linearVals;
 			return linearNum;
 		}
@@ -82,8 +82,8 @@ namespace ILOG.SELVATO
 		{
 			int[][] ind = new int[1][];
 			double[][] val = new double[1][];
-			int num = Cut2lin((CpxRange)icut, _mark, ind, val);
-			AddCut(icut.LB, num, ind[0], val[0], icut.UB, cutmanagement);
+			int nzcnt = Cut2lin((CpxRange)icut, _mark, ind, val);
+			AddCut(icut.LB, nzcnt, ind[0], val[0], icut.UB, cutmanagement);
 			return icut;
 		}
 
@@ -91,8 +91,8 @@ namespace ILOG.SELVATO
 		{
 			int[][] ind = new int[1][];
 			double[][] val = new double[1][];
-			int num = Cut2lin((CpxRange)icut, _mark, ind, val);
-			AddLocalCut(icut.LB, num, ind[0], val[0], icut.UB);
+			int nzcnt = Cut2lin((CpxRange)icut, _mark, ind, val);
+			AddLocalCut(icut.LB, nzcnt, ind[0], val[0], icut.UB);
 			return icut;
 		}
 
