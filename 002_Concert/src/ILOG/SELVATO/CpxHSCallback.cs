@@ -31,30 +31,30 @@ namespace ILOG.SELVATO
 
 		internal void SolveAlg(int alg)
 		{
-			int num = 0;
+			int status = 0;
 			switch (alg)
 			{
 				case 1:
-					num = SelvatoStubs.CPXprimopt(GetEnv(), GetNodeLP());
+					status = SelvatoStubs.CPXprimopt(GetEnv(), GetNodeLP());
 					break;
 				case 4:
-					num = SelvatoStubs.CPXhybbaropt(GetEnv(), GetNodeLP(), 0);
+					status = SelvatoStubs.CPXhybbaropt(GetEnv(), GetNodeLP(), 0);
 					break;
 				case 3:
-					num = SelvatoStubs.CPXhybnetopt(GetEnv(), GetNodeLP(), 100);
+					status = SelvatoStubs.CPXhybnetopt(GetEnv(), GetNodeLP(), 100);
 					break;
 				default:
-					num = SelvatoStubs.CPXdualopt(GetEnv(), GetNodeLP());
+					status = SelvatoStubs.CPXdualopt(GetEnv(), GetNodeLP());
 					break;
 			}
 
-			switch (num)
+			switch (status)
 			{
 				case 1101:
 				case 0:
 					break;
 				default:
-					throw new CpxException(num, GetSelvatoI().GetErrorMessage(num));
+					throw new CpxException(status, GetSelvatoI().GetErrorMessage(status));
 			}
 		}
 	}
