@@ -99,27 +99,27 @@ namespace ILOG.SELVATO
 		{
 			try
 			{
-				int num = vars[0];
-				int num2 = vars[0];
-				int num3 = vars.Length;
-				for (int i = 1; i < num3; i++)
+				int max = vars[0];
+				int min = vars[0];
+				int count = vars.Length;
+				for (int i = 1; i < count; i++)
 				{
-					if (vars[i] > num)
+					if (vars[i] > max)
 					{
-						num = vars[i];
+						max = vars[i];
 					}
-					else if (vars[i] < num2)
+					else if (vars[i] < min)
 					{
-						num2 = vars[i];
+						min = vars[i];
 					}
 				}
 
-				double[] array = new double[num - num2 + 1];
+				double[] incumbent = new double[max - min + 1];
 				CALL(
-					SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), array, num2, num));
-				for (int i = 0; i < num3; i++)
+					SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), incumbent, min, max));
+				for (int i = 0; i < count; i++)
 				{
-					val[i] = array[vars[i] - num2];
+					val[i] = incumbent[vars[i] - min];
 				}
 			}
 			catch (ILOG.Concert.Exception)
@@ -131,10 +131,10 @@ namespace ILOG.SELVATO
 		internal virtual double[] GetIncumbentX()
 		{
 			int ncols = GetNcols();
-			double[] array = new double[ncols];
+			double[] incumbent = new double[ncols];
 			CALL(
-				SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), array, 0, ncols - 1));
-			return array;
+				SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), incumbent, 0, ncols - 1));
+			return incumbent;
 		}
 
 		internal int GetNcuts(int cut)
