@@ -68,7 +68,7 @@ class CpxBranchCallback : CpxControlCallback {
 
     internal override int GetCBType()
     {
-        return 10;
+        return Type.Branch;
     }
 
     internal override bool InitThreads(int nThreads, int ncols)
