@@ -43,10 +43,10 @@ namespace ILOG.SELVATO
 		{
 			if (!_lazy)
 			{
-				return 11;
+				return Type.UserCut;
 			}
 
-			return 12;
+			return Type.LazyConstraint;
 		}
 
 		internal override bool InitThreads(int nThreads, int ncols)
