@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 8;
+			return Type.DisjunctiveCut;
 		}
 
 		internal double GetProgress()
