@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 20;
+			return Type.DisjunctiveCutInfo;
 		}
 
 		internal double GetProgress()
