@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 9;
+			return Type.FlowMIRCut;
 		}
 
 		internal double GetProgress()
