@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 21;
+			return Type.FlowMIRCutInfo;
 		}
 
 		internal double GetProgress()
