@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 7;
+			return Type.FractionalCut;
 		}
 
 		internal double GetProgress()
