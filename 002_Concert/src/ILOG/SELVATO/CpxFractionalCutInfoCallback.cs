@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 19;
+			return Type.FractionalCutInfo;
 		}
 
 		internal double GetProgress()
