@@ -33,7 +33,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 14;
+			return Type.Heuristic;
 		}
 
 		internal virtual void SetBounds(INumVar var, double lb, double ub)
