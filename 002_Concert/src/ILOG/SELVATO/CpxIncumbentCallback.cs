@@ -45,7 +45,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 15;
+			return Type.Incumbent;
 		}
 
 		internal virtual double GetX(INumVar var)
