@@ -3,7 +3,7 @@ namespace ILOG.SELVATO {
       protected internal CpxMIPCallback(ILOG.SELVATO.Selvato.Callback usercb) : base(usercb) {}
 
       internal override int GetCBType() {
-         return 5;
+         return Type.MIP;
       }
       internal int WhereFrom() {
          return _wherefrom;
