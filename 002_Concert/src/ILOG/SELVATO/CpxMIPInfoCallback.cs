@@ -10,7 +10,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 17;
+			return Type.MIPInfo;
 		}
 
 		internal virtual int GetIntNodeInfo(int which, long node)
