@@ -3,7 +3,7 @@ namespace ILOG.SELVATO {
       internal CpxNetworkCallback(ILOG.SELVATO.Selvato.Callback usercb) : base(usercb) {}
       
       internal override int GetCBType() {
-         return 4;
+         return Type.Network;
       }
       internal double GetObjValue() {
          return GetDoubleInfo(1);
