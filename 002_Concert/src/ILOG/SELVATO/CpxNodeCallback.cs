@@ -33,7 +33,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 13;
+			return Type.Node;
 		}
 
 		internal double GetDoubleNodeInfo(int which, long node)
