@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 6;
+			return Type.Probing;
 		}
 
 		internal int GetPhase()
