@@ -8,7 +8,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 18;
+			return Type.ProbingInfo;
 		}
 
 		internal int GetPhase()
