@@ -11,7 +11,7 @@ namespace ILOG.SELVATO
 
 		internal override int GetCBType()
 		{
-			return 16;
+			return Type.Solve;
 		}
 
 		internal virtual void SetStart(double[] x, INumVar[] var, int xstart, int xnum, double[] pi, IRange[] rng, int cstart, int cnum)
