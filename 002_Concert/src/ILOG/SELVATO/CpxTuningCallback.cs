@@ -9,7 +9,7 @@ class CpxTuningCallback : CpxCallback {
 
   internal override int GetCBType()
   {
-    return 22;
+    return Type.Tuning;
   }
   
   internal double GetProgress()
