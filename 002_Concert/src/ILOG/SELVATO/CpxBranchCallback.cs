@@ -137,7 +137,7 @@ class CpxBranchCallback : CpxControlCallback {
                 switch (status)
                 {
                     case 0:
-                    case 1207:
+                    case SelvatoStubs.CPXERR_NEGATIVE_SURPLUS:
                         break;
                     default:
                         CALL(status);
