@@ -293,7 +293,7 @@ namespace ILOG.SELVATO
                 }
                 else
                 {
-                    if (ub < 1e20)
+                    if (ub < SelvatoStubs.CPX_INFBOUND)
                     {
                         if (local)
                         {
@@ -312,7 +312,7 @@ namespace ILOG.SELVATO
                                                                      ind[0], val[0]);
                         }
                     }
-                    if (lb > -1e20)
+                    if (lb > -SelvatoStubs.CPX_INFBOUND)
                     {
                         if (local)
                         {
@@ -471,7 +471,7 @@ namespace ILOG.SELVATO
                     }
                     else
                     {
-                        if (ub < 1e20)
+                        if (ub < SelvatoStubs.CPX_INFBOUND)
                         {
                             ncons++;
                             cnzcnt += rnzcnt;
@@ -481,7 +481,7 @@ namespace ILOG.SELVATO
                             lbsl.Add(ub);
                             lenl.Add(rnzcnt);
                         }
-                        if (lb > -1e20)
+                        if (lb > -SelvatoStubs.CPX_INFBOUND)
                         {
                             ncons++;
                             cnzcnt += rnzcnt;
@@ -719,7 +719,7 @@ namespace ILOG.SELVATO
                 }
                 else
                 {
-                    if (ub < 1e20)
+                    if (ub < SelvatoStubs.CPX_INFBOUND)
                     {
                         this.cpx._cplexi.CallbackAddUserCuts(this.contextPtr,
                                                              1, nzcnt,
@@ -727,7 +727,7 @@ namespace ILOG.SELVATO
                                                              L, rmatbeg,
                                                              ind[0], val[0], mgmt, lcl);
                     }
-                    if (lb > -1e20)
+                    if (lb > -SelvatoStubs.CPX_INFBOUND)
                     {
                         this.cpx._cplexi.CallbackAddUserCuts(this.contextPtr,
                                                              1, nzcnt,
