@@ -105,13 +105,13 @@ namespace ILOG.SELVATO
 				return;
 			}
 
-			if (ub < 1E+20)
+			if (ub < SelvatoStubs.CPX_INFBOUND)
 			{
 				CALL(SelvatoStubs.CPXcutcallbackadd(GetEnv(), GetCBdata(), GetWherefrom(), num, ub, 76, ind, val, cutmanagement));
 				SetUserAction(2);
 			}
 
-			if (lb > -1E+20)
+			if (lb > -SelvatoStubs.CPX_INFBOUND)
 			{
 				CALL(SelvatoStubs.CPXcutcallbackadd(GetEnv(), GetCBdata(), GetWherefrom(), num, lb, 71, ind, val, cutmanagement));
 				SetUserAction(2);
@@ -127,13 +127,13 @@ namespace ILOG.SELVATO
 				return;
 			}
 
-			if (ub < 1E+20)
+			if (ub < SelvatoStubs.CPX_INFBOUND)
 			{
 				CALL(SelvatoStubs.CPXcutcallbackaddlocal(GetEnv(), GetCBdata(), GetWherefrom(), num, ub, 76, ind, val));
 				SetUserAction(2);
 			}
 
-			if (lb > -1E+20)
+			if (lb > -SelvatoStubs.CPX_INFBOUND)
 			{
 				CALL(SelvatoStubs.CPXcutcallbackaddlocal(GetEnv(), GetCBdata(), GetWherefrom(), num, lb, 71, ind, val));
 				SetUserAction(2);
