@@ -50,7 +50,7 @@ namespace ILOG.SELVATO
 
 			switch (status)
 			{
-				case 1101:
+				case SelvatoStubs.CPXERR_PRESLV_INForUNBD:
 				case 0:
 					break;
 				default:
