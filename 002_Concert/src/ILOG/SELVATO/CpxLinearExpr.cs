@@ -40,7 +40,7 @@ namespace ILOG.SELVATO
                     if (k < i)
                     {
                         _vars[k] = _vars[i];
-                        _vals[k] = (double)_vals[i];
+                        _vals[k] = _vals[i];
                     }
                     k++;
                 }
@@ -52,7 +52,7 @@ namespace ILOG.SELVATO
         {
             MakeSpace(1);
             _vars[_num] = (CpxNumVar)var;
-            _vals[_num] = (double)coef;
+            _vals[_num] = coef;
             _num++;
         }
 
@@ -247,7 +247,7 @@ namespace ILOG.SELVATO
             public virtual void SetCpxValue(double coef)
             {
                 if (0 <= _i && _i < _sp._num)
-                    _sp._vals[_i] = (double)coef;
+                    _sp._vals[_i] = coef;
                 else
                     throw new System.IndexOutOfRangeException();
             }
@@ -311,7 +311,7 @@ namespace ILOG.SELVATO
 
         protected internal CpxLinearExpr(double[] vals, CpxNumVar[] vars, int start, int num, double val)
         {
-            _const = (double)val;
+            _const = val;
             int _size = minSize;
             while (_size < num)
                 _size <<= 1;
@@ -361,14 +361,14 @@ namespace ILOG.SELVATO
 
         public void SetCoef(int i, double coef)
         {
-            _vals[i] = (double)coef;
+            _vals[i] = coef;
         }
 
         internal void AddCoef(CpxNumVar var, double val)
         {
             MakeSpace(1);
             _vars[_num] = var;
-            _vals[_num] = (double)val;
+            _vals[_num] = val;
             _num++;
         }
 
@@ -393,9 +393,9 @@ namespace ILOG.SELVATO
                     break;
 
             if (i == _num) // not found
-                AddCoef(var, (double)val);
+                AddCoef(var, val);
             else
-                _vals[i] = (double)val;
+                _vals[i] = val;
         }
 
         internal virtual void MarkVars()
@@ -600,13 +600,13 @@ namespace ILOG.SELVATO
         public override string ToString()
         {
             if (_num == 0)
-                return ((double)_const).ToString();
+                return _const.ToString();
 
             StringBuilder buf = new StringBuilder();
             buf.Append("(");
             for (int i = 0; i < _num; i++)
             {
-                double coef = (double)_vals[i];
+                double coef = _vals[i];
                 if (i == 0) buf.Append(coef);
                 else if (coef < 0)
                 {
