@@ -99,7 +99,7 @@ namespace ILOG.SELVATO
         {
             EvalVisitor ipe = new EvalVisitor(x);
             ((CpxNumExpr) expr).Accept(ipe);
-            return (double) ipe.GetValue();
+            return ipe.GetValue();
         }
 
         public override long GetId()
@@ -169,7 +169,7 @@ namespace ILOG.SELVATO
         public override double[] GetCandidatePoint(INumVar[] vars, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             int[] inds = Selvato.Var2ind(vars, start, length);
             int[] range = GetVarRange(inds);
@@ -183,7 +183,7 @@ namespace ILOG.SELVATO
         public override double[] GetCandidatePointFromIndices(int[] inds, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
@@ -338,7 +338,7 @@ namespace ILOG.SELVATO
         public override double[] GetRelaxationPointFromIndices(int[] inds, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
@@ -358,7 +358,7 @@ namespace ILOG.SELVATO
         public override double[] GetRelaxationPoint(INumVar[] vars, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             int[] inds = Selvato.Var2ind(vars, start, length);
             int[] range = GetVarRange(inds);
@@ -538,7 +538,7 @@ namespace ILOG.SELVATO
         public override double[] GetIncumbent(INumVar[] vars, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             int[] inds = Selvato.Var2ind(vars, start, length);
             int[] range = GetVarRange(inds);
@@ -552,7 +552,7 @@ namespace ILOG.SELVATO
         public override double[] GetIncumbentFromIndices(int[] inds, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
@@ -576,7 +576,7 @@ namespace ILOG.SELVATO
         public override double[] GetLocalLB(INumVar[] vars, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             int[] inds = Selvato.Var2ind(vars, start, length);
             int[] range = GetVarRange(inds);
@@ -590,7 +590,7 @@ namespace ILOG.SELVATO
         public override double[] GetLocalLBFromIndices(int[] inds, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
@@ -603,7 +603,7 @@ namespace ILOG.SELVATO
         public override double[] GetLocalUB(INumVar[] vars, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             int[] inds = Selvato.Var2ind(vars, start, length);
             int[] range = GetVarRange(inds);
@@ -617,7 +617,7 @@ namespace ILOG.SELVATO
         public override double[] GetLocalUBFromIndices(int[] inds, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
@@ -631,7 +631,7 @@ namespace ILOG.SELVATO
         public override double[] GetGlobalLB(INumVar[] vars, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             int[] inds = Selvato.Var2ind(vars, start, length);
             int[] range = GetVarRange(inds);
@@ -645,7 +645,7 @@ namespace ILOG.SELVATO
         public override double[] GetGlobalLBFromIndices(int[] inds, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
@@ -659,7 +659,7 @@ namespace ILOG.SELVATO
         public override double[] GetGlobalUB(INumVar[] vars, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             int[] inds = Selvato.Var2ind(vars, start, length);
             int[] range = GetVarRange(inds);
@@ -673,7 +673,7 @@ namespace ILOG.SELVATO
         public override double[] GetGlobalUBFromIndices(int[] inds, int start, int length)
         {
             if (length == 0)
-                return (double[])new double[0];
+                return new double[0];
 
             inds = SelectIndices(inds, start, length);
             int[] range = GetVarRange(inds);
