@@ -83,7 +83,7 @@ namespace ILOG.SELVATO
 				while ( nodes.Count > 0 )
 				{
 				    nd = (CpxNode)nodes[0];
-					nd.SetIncumbentCallback((CpxIncumbentCallback)((object)cb));
+					nd.SetIncumbentCallback((CpxIncumbentCallback)cb);
 					nd.PrepareToBranch();      
 					nd.Solve();
 
@@ -115,7 +115,7 @@ namespace ILOG.SELVATO
 							{
 								CpxNode nnd = nd.GetNewNodes()[i];						
 						
-								nnd.SetIncumbentCallback((CpxIncumbentCallback)((object)cb));
+								nnd.SetIncumbentCallback((CpxIncumbentCallback)cb);
 							
 								bool feasible = nnd.CheckFeasibility(_eps);
 							
