@@ -51,7 +51,7 @@ namespace ILOG.SELVATO
 				if ( ( o!=null ) && (o is CpxNode) )
 				{
 					CpxNode nd =(CpxNode) o; 
-					nd.SetNodeCallback((CpxNodeCallback)((object)cb));
+					nd.SetNodeCallback((CpxNodeCallback)cb);
 					nd.Evaluate(n); 
 				
 					if ( (nd.IsPhathomed() != true ) && 
