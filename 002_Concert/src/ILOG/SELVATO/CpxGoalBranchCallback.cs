@@ -23,7 +23,7 @@ public class CpxGoalBranchCallback : Selvato.BranchCallback {
       node.SetBranchCallback((CpxBranchCallback) cb, id._id);
       ArrayList globalCuts = new ArrayList();
       globalCuts.AddRange(node.GetGlobalCuts());      
-      if (node.IsPhathomed() || !node.CheckLimits()) {
+      if (node.IsFathomed() || !node.CheckLimits()) {
 	Prune();
       } else {
 	node.PrepareToBranch();

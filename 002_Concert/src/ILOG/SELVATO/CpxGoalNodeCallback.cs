@@ -54,7 +54,7 @@ namespace ILOG.SELVATO
 					nd.SetNodeCallback((CpxNodeCallback)cb);
 					nd.Evaluate(n); 
 				
-					if ( (nd.IsPhathomed() != true ) && 
+					if ( (nd.IsFathomed() != true ) && 
 						( nd.Subsume(bestnode) == false ) )
 					{
 						bestnode = nd;

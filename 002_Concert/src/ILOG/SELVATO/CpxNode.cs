@@ -60,7 +60,7 @@ namespace ILOG.SELVATO
 		private EvaluatorInfo _nextEval;
 
 		
-		private bool _phathomed;
+		private bool _fathomed;
 	
 		
 		private bool _fail;
@@ -95,7 +95,7 @@ namespace ILOG.SELVATO
 			_evaluators= null;
 			_nextEval  = null;
 
-			_phathomed = false;
+			_fathomed = false;
 			_fail      = false;
 			
 			_ranges = new ArrayList();
@@ -329,7 +329,7 @@ namespace ILOG.SELVATO
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		internal void Evaluate(int nodeId)
 		{
-			while ( ( _nextEval != null ) && ( !_phathomed ) )
+			while ( ( _nextEval != null ) && ( !_fathomed ) )
 			{
                 if ( _nextEval._evaluator.IsInit() == false )
 					_nextEval._evaluator.InitNode(this);
@@ -337,7 +337,7 @@ namespace ILOG.SELVATO
 				_nextEval._evaluation = _nextEval._evaluator.EvaluateNode(this, nodeId);
 
 				if ( _nextEval._evaluation == (Double.MaxValue) )
-					_phathomed = true;
+					_fathomed = true;
 				
 				_nextEval = _nextEval._next;
 			}
@@ -375,9 +375,9 @@ namespace ILOG.SELVATO
 		}
 		
 		
-		internal bool IsPhathomed()
+		internal bool IsFathomed()
 		{
-			return _phathomed;
+			return _fathomed;
 		}
 		
 		internal void AddEvaluator(Selvato.NodeEvaluator newEval)
