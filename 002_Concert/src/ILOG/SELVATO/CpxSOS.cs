@@ -94,8 +94,7 @@ namespace ILOG.SELVATO {
       /// </summary>
       /// <returns>A copy of the variables that are contained in the constraint</returns>
       public virtual INumVar[] GetNumVars() {
-         INumVar[] c = GetCpxNumVars();
-         return c;
+         return GetCpxNumVars();
       }
       
       /// <summary>
