@@ -191,7 +191,7 @@ namespace ILOG.SELVATO
 					which = 137;
 					break;
 				default:
-					throw new CpxException(1003, "Unsupported cut type in getNcuts()");
+					throw new CpxException(SelvatoStubs.CPXERR_BAD_ARGUMENT, "Unsupported cut type in getNcuts()");
 			}
 
 			return GetIntInfo(which);
