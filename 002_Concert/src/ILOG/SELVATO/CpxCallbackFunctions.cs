@@ -20,7 +20,7 @@ public class CpxBranchCallbackFunction
 	    if ( status != 0 )
 		return status;
 
-	    CpxBranchCallback cl = (CpxBranchCallback) cpx.GetCallback (10,
+	    CpxBranchCallback cl = (CpxBranchCallback) cpx.GetCallback (CpxCallback.Type.Branch,
 									contextidP[0]);
 	    if ( cl != null ) {
 		cl.SetEnv (xenv);
@@ -75,7 +75,7 @@ public class CpxUserCutCallbackFunction : SelvatoStubs.UserCutCallbackFunction
 	    if ( status != 0 )
 		return status;
 
-	    CpxCutCallback cl = (CpxCutCallback) cpx.GetCallback( 11,
+	    CpxCutCallback cl = (CpxCutCallback) cpx.GetCallback( CpxCallback.Type.UserCut,
 								  contextidP[0]);
 
 	    if (cl != null) {
@@ -110,7 +110,7 @@ public class CpxLazyConstraintCallbackFunction : SelvatoStubs.LazyConstraintCall
 	    if ( status != 0 )
 		return status;
 
-	    CpxCutCallback cl = (CpxCutCallback) cpx.GetCallback(12,
+	    CpxCutCallback cl = (CpxCutCallback) cpx.GetCallback(CpxCallback.Type.LazyConstraint,
 								 contextidP[0] );
 
 	    if (cl != null) {
@@ -146,7 +146,7 @@ public class CpxHeuristicCallbackFunction : SelvatoStubs.HeuristicCallbackFuncti
 	    if ( status != 0 )
 		return status;
 
-	    CpxHeuristicCallback cl = (CpxHeuristicCallback) cpx.GetCallback(14,
+	    CpxHeuristicCallback cl = (CpxHeuristicCallback) cpx.GetCallback(CpxCallback.Type.Heuristic,
 									     contextidP[0]);
 	    if (cl != null) {
 		cl.SetEnv (xenv);
@@ -187,7 +187,7 @@ public class CpxIncumbentCallbackFunction : SelvatoStubs.IncumbentCallbackFuncti
 	    if ( status != 0 )
 		return status;
 
-	    CpxIncumbentCallback cl = (CpxIncumbentCallback) cpx.GetCallback(15,
+	    CpxIncumbentCallback cl = (CpxIncumbentCallback) cpx.GetCallback(CpxCallback.Type.Incumbent,
 									     contextidP[0]);
 	    if (cl != null) {
 		cl.SetEnv (xenv);
@@ -224,16 +224,16 @@ internal class CpxLPCallbackFunction : SelvatoStubs.LPCallbackFunction
 	    switch (wherefrom) {
 	    case 4:
 	    case 5:
-		cl = cpx.GetCallback( 2, contextid);
+		cl = cpx.GetCallback( CpxCallback.Type.Crossover, contextid);
 		break;
 	    case 1:
 	    case 2:
 	    case 9:
-		cl = cpx.GetCallback( 0, contextid);
+		cl = cpx.GetCallback( CpxCallback.Type.Simplex, contextid);
 		break;
 	    case 6:
 	    case 8:
-		cl = cpx.GetCallback( 1, contextid);
+		cl = cpx.GetCallback( CpxCallback.Type.Barrier, contextid);
 		break;
 	    case 7:
 		break;
@@ -274,19 +274,19 @@ public class CpxMIPCallbackFunction : SelvatoStubs.MIPCallbackFunction
 	    CpxCallback cl;
 	    switch (wherefrom) {
 	    case 107:
-		cl = cpx.GetCallback(6, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.Probing, contextidP[0]);
 		break;
 	    case 109:
-		cl = cpx.GetCallback(8, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.DisjunctiveCut, contextidP[0]);
 		break;
 	    case 108:
-		cl = cpx.GetCallback(7, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.FractionalCut, contextidP[0]);
 		break;
 	    case 110:
-		cl = cpx.GetCallback(9, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.FlowMIRCut, contextidP[0]);
 		break;
 	    default:
-		cl = cpx.GetCallback(5, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.MIP, contextidP[0]);
 		break;
 	    }
 	    
@@ -323,19 +323,19 @@ public class CpxMIPInfoCallbackFunction
 	    CpxCallback cl;
 	    switch (wherefrom) {
 	    case 107:
-		cl = cpx.GetCallback(18, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.ProbingInfo, contextidP[0]);
 		break;
 	    case 109:
-		cl = cpx.GetCallback(20, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.DisjunctiveCutInfo, contextidP[0]);
 		break;
 	    case 108:
-		cl = cpx.GetCallback(19, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.FractionalCutInfo, contextidP[0]);
 		break;
 	    case 110:
-		cl = cpx.GetCallback(21, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.FlowMIRCutInfo, contextidP[0]);
 		break;
 	    default:
-		cl = cpx.GetCallback(17, contextidP[0]);
+		cl = cpx.GetCallback(CpxCallback.Type.MIPInfo, contextidP[0]);
 		break;
 	    }
 	    
@@ -362,7 +362,7 @@ public class CpxNetCallbackFunction : SelvatoStubs.NetCallbackFunction
 	try {
 	    SelvatoI cpx = (SelvatoI)cbhandle;
 	    int   contextid = 0; //unclonable callback
-	    CpxCallback cl = cpx.GetCallback(4, contextid);
+	    CpxCallback cl = cpx.GetCallback(CpxCallback.Type.Network, contextid);
 	    if ( cl != null ) {
 		cl.SetEnv (xenv);
 		cl.SetCBdata (cbdata);
@@ -393,7 +393,7 @@ public class CpxNodeCallbackFunction : SelvatoStubs.NodeCallbackFunction
 	    if ( status != 0 )
 		return status;
 
-	    CpxNodeCallback cl = (CpxNodeCallback) cpx.GetCallback(13,
+	    CpxNodeCallback cl = (CpxNodeCallback) cpx.GetCallback(CpxCallback.Type.Node,
 								   contextidP[0]);
 	    if (cl != null) {
 		cl.SetEnv (xenv);
@@ -432,7 +432,7 @@ public class CpxSolveCallbackFunction : SelvatoStubs.SolveCallbackFunction
 	    if ( status != 0 )
 		return status;
 
-	    CpxSolveCallback cl = (CpxSolveCallback) cpx.GetCallback(16,
+	    CpxSolveCallback cl = (CpxSolveCallback) cpx.GetCallback(CpxCallback.Type.Solve,
 								     contextidP[0]);
 	    if (cl != null) {
 		cl.SetEnv (xenv);
@@ -467,7 +467,7 @@ public class CpxTuningCallbackFunction : SelvatoStubs.TuningCallbackFunction
 	    if ( status != 0 )
 		return status;
 
-	    CpxTuningCallback cl = (CpxTuningCallback) cpx.GetCallback( 22,
+	    CpxTuningCallback cl = (CpxTuningCallback) cpx.GetCallback( CpxCallback.Type.Tuning,
 									contextidP[0]);
 	    if (cl != null) {
 		cl.SetEnv (xenv);
