@@ -22,8 +22,8 @@ namespace ILOG.Views.Gantt {
         private double _minZoom;
         private double _maxZoom;
 
-        private TimeLineChangeEventHandler _listener;
-        private TimeLineChangeEventHandler _listener2;
+        private TimeLineChangeEventHandler _timeLineChanging;
+        private TimeLineChangeEventHandler _timeLineChanged;
         /// <summary>
         /// Constructs a LinearTimeLine.
         /// </summary>
@@ -44,16 +44,16 @@ namespace ILOG.Views.Gantt {
         /// <include file='doc.xml' path='doc/member[@name="E:ILOG.Views.Gantt.ITimeLine.TimeLineChanging"]/*' />
         public event TimeLineChangeEventHandler TimeLineChanging {
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
-            add { _listener += value; }
+            add { _timeLineChanging += value; }
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
-            remove { _listener -= value; }
+            remove { _timeLineChanging -= value; }
         }
         /// <include file='doc.xml' path='doc/member[@name="E:ILOG.Views.Gantt.ITimeLine.TimeLineChanged"]/*' />
         public event TimeLineChangeEventHandler TimeLineChanged {
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
-            add { _listener2 += value; }
+            add { _timeLineChanged += value; }
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
-            remove { _listener2 -= value; }
+            remove { _timeLineChanged -= value; }
         }
         /// <summary>
         /// Gets or sets the minimum zoom. (zoom > epsilon)
@@ -295,8 +295,8 @@ namespace ILOG.Views.Gantt {
         /// Performs the OnTimeLineChanging notification
         /// </summary>
         protected virtual void OnTimeLineChanging(TimeLineChangeEventArgs arg) {
-            if (_listener != null) {
-                _listener(this, arg);
+            if (_timeLineChanging != null) {
+                _timeLineChanging(this, arg);
             }
         }
         /// <summary>
@@ -304,8 +304,8 @@ namespace ILOG.Views.Gantt {
         /// Performs the OnTimeLineChanged notification
         /// </summary>
         protected virtual void OnTimeLineChanged(TimeLineChangeEventArgs arg) {
-            if (_listener2 != null) {
-                _listener2(this, arg);
+            if (_timeLineChanged != null) {
+                _timeLineChanged(this, arg);
             }
         }
     }
