@@ -179,13 +179,13 @@ namespace ILOG.Views.Gantt {
 		internal DateTime NextWorkingTimeFromWT(DateTime dateTime, out bool working) {
 			long ts = dateTime.Ticks;
 			long t = ts - ts % TimeSpan.TicksPerDay;
-			long secs = ts - t;
+			long timeOfDay = ts - t;
 			for (int j = _workingTimes.Count, k = 0; k < j; k++) {
 				WorkingTime wt = _workingTimes[k];
-				if (secs < wt._endTime) {
+				if (timeOfDay < wt._endTime) {
 					working = true;
 					long start = wt._startTime;
-					if (secs < start)
+					if (timeOfDay < start)
 						return new DateTime(t + start);
 					return dateTime;
 				}
@@ -217,16 +217,16 @@ namespace ILOG.Views.Gantt {
 		internal DateTime PreviousWorkingTimeFromWT(DateTime d, out bool working) {
 			long ts = d.Ticks;
 			long t = ts - ts % TimeSpan.TicksPerDay;
-			long secs = ts - t;
-			if (secs == 0) {
-				secs = WorkCalendar.OneDay;
+			long timeOfDay = ts - t;
+			if (timeOfDay == 0) {
+				timeOfDay = WorkCalendar.OneDay;
 				t -= WorkCalendar.OneDay;
 			}
 			for (int j = _workingTimes.Count - 1; j >= 0; j--) {
 				WorkingTime wt = _workingTimes[j];
-				if (secs > wt._startTime) {
+				if (timeOfDay > wt._startTime) {
 					working = true;
-					if (secs >= wt._endTime)
+					if (timeOfDay >= wt._endTime)
 						return new DateTime(t + wt._endTime);
 					return d;
 				}
