@@ -36,10 +36,10 @@ namespace ILOG.Views.Gantt {
 		public WorkingTime[] GetWorkingTimes() {
 			if (_times == null)
 				return new WorkingTime[0];
-			WorkingTime[] array = (WorkingTime[])_times.Clone();
+			WorkingTime[] copy = (WorkingTime[])_times.Clone();
 			for (int i = 0; i < _times.Length; i++)
-				array[i] = (WorkingTime)array[i].Clone();
-			return array;
+				copy[i] = (WorkingTime)copy[i].Clone();
+			return copy;
 		}
 
 		#region Properties
