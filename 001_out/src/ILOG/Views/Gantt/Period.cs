@@ -116,7 +116,7 @@ namespace ILOG.Views.Gantt {
 			if (duration == 0)
 				return time;
 			if (!_isWorking) {
-				return time = _endDate.AddDays(1);
+				return _endDate.AddDays(1);
 			}
 			time = AddWorkInDay(time, ref duration);
 			if (duration == 0)
@@ -195,8 +195,7 @@ namespace ILOG.Views.Gantt {
 		#region ICloneable Members
 
 		public override object Clone() {
-			Period p = (Period)this.MemberwiseClone();
-			return p;
+			return this.MemberwiseClone();
 		}
 
 		#endregion
