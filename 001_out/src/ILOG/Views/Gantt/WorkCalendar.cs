@@ -264,10 +264,10 @@ namespace ILOG.Views.Gantt
           
           foreach(WeakReference wr in weakrefs)
           {
-            WorkCalendar obj = (WorkCalendar)wr.Target;
-            if(obj!=null)
+            WorkCalendar subCalendar = (WorkCalendar)wr.Target;
+            if(subCalendar!=null)
             {
-              obj.OnBaseCalendarChanged();
+              subCalendar.OnBaseCalendarChanged();
             }
             else
             {
@@ -905,25 +905,25 @@ namespace ILOG.Views.Gantt
             {
               // If time is not the next day after end of previous period
               // compute the work and substract it to remaining work
-              long work2 = StandardWorkBetween(p.EndDate.AddDays(1), time);
-              tmpwork = Math.Min(remainingWork, work2);
+              long standardWork = StandardWorkBetween(p.EndDate.AddDays(1), time);
+              tmpwork = Math.Min(remainingWork, standardWork);
             }
             remainingWork -= tmpwork;
             
             // Substract the number of work time each week
             //
             // Compute the number of work obtain by working times
-            long worki = WorkInOneWeek;
+            long weekWork = WorkInOneWeek;
             // substract the work week by week
-            if(tmpwork >= worki)
+            if(tmpwork >= weekWork)
             {
-              long count = tmpwork/worki;
-              if((tmpwork%worki) ==0)
+              long count = tmpwork/weekWork;
+              if((tmpwork%weekWork) ==0)
               {
                 count--;
               }
               time = time.AddDays(-7*count);
-              tmpwork-=count*worki;
+              tmpwork-=count*weekWork;
             }
             // substract the work date after date
             while((tmpwork !=0) && 
@@ -991,21 +991,21 @@ namespace ILOG.Views.Gantt
             // Found out how many work to substract before reaching the next period
             if(p != null)
             {
-              long work2 = StandardWorkBetween(time, p.StartDate);
-              tmpwork=Math.Min(remainingWork, work2);
+              long standardWork = StandardWorkBetween(time, p.StartDate);
+              tmpwork=Math.Min(remainingWork, standardWork);
             }
             remainingWork -= tmpwork;
             // Substract the number of work time each week
-            long worki = WorkInOneWeek;
-            if(worki != 0 && tmpwork >= worki)
+            long weekWork = WorkInOneWeek;
+            if(weekWork != 0 && tmpwork >= weekWork)
             {
-              long count = tmpwork/worki;
-              if((tmpwork%worki) ==0)
+              long count = tmpwork/weekWork;
+              if((tmpwork%weekWork) ==0)
               {
                 count--;
               }
               time = time.AddDays(7*count);
-              tmpwork-=count*worki;
+              tmpwork-=count*weekWork;
             }
             // substract the work date after date
             while(tmpwork != 0)
@@ -1035,7 +1035,7 @@ namespace ILOG.Views.Gantt
         {
           return time;
         }
-        bool o;
+        bool working;
         while(true)
         {
           Period p = GetPeriodBackWard(time);
@@ -1043,8 +1043,8 @@ namespace ILOG.Views.Gantt
           {
             if(p.IsWorking)
             {
-              time = p.PreviousWorkingTimeFromWT(time, out o);
-              if(o)
+              time = p.PreviousWorkingTimeFromWT(time, out working);
+              if(working)
               {
                 return time;
               }
@@ -1061,8 +1061,8 @@ namespace ILOG.Views.Gantt
             WorkingDay wd = GetWorkingDayBackward(time);
             if(wd.IsWorking)
             {
-              time = wd.PreviousWorkingTimeFromWT(time, out o);
-              if(o)
+              time = wd.PreviousWorkingTimeFromWT(time, out working);
+              if(working)
               {
                 return time;
               }
@@ -1102,7 +1102,7 @@ namespace ILOG.Views.Gantt
         {
           return time;
         }
-        bool o;
+        bool working;
         // Find the next working time with modified calendar periods
         // See GetPeriod to see the matching calendar period method
         if(_periods.Count ==0)
@@ -1112,8 +1112,8 @@ namespace ILOG.Views.Gantt
             WorkingDay wd = GetWorkingDay(time.DayOfWeek);
             if(wd.IsWorking)
             {
-              time = wd.NextWorkingTimeFromWT(time, out o);
-              if(o)
+              time = wd.NextWorkingTimeFromWT(time, out working);
+              if(working)
               {
                 return time;
               }
@@ -1132,8 +1132,8 @@ namespace ILOG.Views.Gantt
             // Non working 
             if(p.IsWorking)
             {
-              time = p.NextWorkingTimeFromWT(time, out o);
-              if(o)
+              time = p.NextWorkingTimeFromWT(time, out working);
+              if(working)
               {
                 return time;
               }
@@ -1151,8 +1151,8 @@ namespace ILOG.Views.Gantt
             WorkingDay wd = GetWorkingDay(time.DayOfWeek);
             if(wd.IsWorking)
             {
-              time = wd.NextWorkingTimeFromWT(time, out o);
-              if(o)
+              time = wd.NextWorkingTimeFromWT(time, out working);
+              if(working)
               {
                 return time;
               }
