@@ -559,8 +559,7 @@ namespace ILOG.Views.Gantt
     {
       // Create default working day
       bool isWorking = (d != DayOfWeek.Saturday && d!=DayOfWeek.Sunday);
-      WorkingDay wd = new WorkingDay(cal, isWorking, d);
-      return wd;
+      return new WorkingDay(cal, isWorking, d);
     }
 
     /// <summary>
@@ -568,8 +567,7 @@ namespace ILOG.Views.Gantt
     /// </summary>
     private static WorkCalendar CreateStandard()
     {
-      WorkCalendar cal = new WorkCalendar("Standard", null);
-      return cal;
+      return new WorkCalendar("Standard", null);
     }
 
     /// <summary>
