@@ -23,11 +23,11 @@ namespace ILOG.Views.Gantt.Data
         private Hashtable _computed = new Hashtable();
         private Hashtable _fromConstraints = new Hashtable();
         private Hashtable _toConstraints = new Hashtable();
-        private Hashtable _IDS = new Hashtable();
+        private Hashtable _activityIds = new Hashtable();
         private Hashtable _invalidatedActivities = new Hashtable();
-        private Hashtable _cumululatedPredecessors = new Hashtable();
+        private Hashtable _cumulatedPredecessors = new Hashtable();
         private Hashtable _cumulatedPredComputed = new Hashtable();
-        private Hashtable _cumululatedSucessors = new Hashtable();
+        private Hashtable _cumulatedSuccessors = new Hashtable();
         // demands table (SchedulingActivity -> Hashtable(SchedulingResource -> float))
         private Hashtable _demands = new Hashtable();
 
@@ -210,7 +210,7 @@ namespace ILOG.Views.Gantt.Data
                 return;
             }
             InvalidateEarlyStartRec(a);
-            SchedulingActivity[] sucessors = (SchedulingActivity[])_cumululatedSucessors[a];
+            SchedulingActivity[] sucessors = (SchedulingActivity[])_cumulatedSuccessors[a];
             int n = sucessors.Length;
             for (int i = 0; i < n; ++i)
             {
@@ -687,7 +687,7 @@ namespace ILOG.Views.Gantt.Data
         private void InitLeveling()
         {
             this._model._leveling = true;
-            this._IDS.Clear();
+            this._activityIds.Clear();
             this._demands.Clear();
             int newId = 0;
             IActivityCollection roots = _model.Activities;
@@ -702,7 +702,7 @@ namespace ILOG.Views.Gantt.Data
 
         private void InitLeveling(SchedulingActivity activity, ref int id)
         {
-            this._IDS[activity] = id;
+            this._activityIds[activity] = id;
             id++;
             if (_model.ClearDelaysBeforeLeveling)
             {
@@ -720,10 +720,10 @@ namespace ILOG.Views.Gantt.Data
 
         private void EndLeveling()
         {
-            this._IDS.Clear();
+            this._activityIds.Clear();
             this._demands.Clear();
-            this._cumululatedSucessors.Clear();
-            this._cumululatedPredecessors.Clear();
+            this._cumulatedSuccessors.Clear();
+            this._cumulatedPredecessors.Clear();
             this._invalidatedActivities.Clear();
             this._model._leveling = false;
         }
@@ -826,7 +826,7 @@ namespace ILOG.Views.Gantt.Data
 
         private bool HasNonLeveledPred(SchedulingActivity a, DateTime t, Hashtable levelingActivities)
         {
-            SchedulingActivity[] preds = (SchedulingActivity[])this._cumululatedPredecessors[a];
+            SchedulingActivity[] preds = (SchedulingActivity[])this._cumulatedPredecessors[a];
             if (preds != null)
             {
                 int n = preds.Length;
@@ -1184,7 +1184,7 @@ namespace ILOG.Views.Gantt.Data
 
         private void ComputeSucessors(IActivity a)
         {
-            if (_cumululatedSucessors[a] == null)
+            if (_cumulatedSuccessors[a] == null)
             {
                 List<SchedulingActivity> all = new List<SchedulingActivity>();
                 IActivityCollection children = a.ChildActivities;
@@ -1198,7 +1198,7 @@ namespace ILOG.Views.Gantt.Data
                         all.Add(child);
                     }
                     SchedulingActivity[] sucs =
-                        (SchedulingActivity[])_cumululatedSucessors[child];
+                        (SchedulingActivity[])_cumulatedSuccessors[child];
                     int n2 = sucs.Length;
                     for (int j = 0; j < n2; ++j)
                     {
@@ -1219,7 +1219,7 @@ namespace ILOG.Views.Gantt.Data
                     {
                         all.Add(s);
                     }
-                    SchedulingActivity[] sucs = (SchedulingActivity[])_cumululatedSucessors[s];
+                    SchedulingActivity[] sucs = (SchedulingActivity[])_cumulatedSuccessors[s];
                     int n2 = sucs.Length;
                     for (int j = 0; j < n2; ++j)
                     {
@@ -1230,13 +1230,13 @@ namespace ILOG.Views.Gantt.Data
                         }
                     }
                 }
-                _cumululatedSucessors[a] = all.ToArray();
+                _cumulatedSuccessors[a] = all.ToArray();
             }
         }
 
         private void ComputeSucessors()
         {
-            _cumululatedSucessors.Clear();
+            _cumulatedSuccessors.Clear();
             IActivityCollection roots = _model.Activities;
             int n = roots.Count;
             for (int i = 0; i < n; ++i)
@@ -1260,7 +1260,7 @@ namespace ILOG.Views.Gantt.Data
                     {
                         all.Add(child);
                     }
-                    SchedulingActivity[] preds = (SchedulingActivity[])_cumululatedPredecessors[child];
+                    SchedulingActivity[] preds = (SchedulingActivity[])_cumulatedPredecessors[child];
                     if(preds!=null)
                     {
                         foreach (SchedulingActivity pred in preds)
@@ -1282,7 +1282,7 @@ namespace ILOG.Views.Gantt.Data
                     {
                         all.Add(pred);
                     }
-                    SchedulingActivity[] preds = (SchedulingActivity[])_cumululatedPredecessors[pred];
+                    SchedulingActivity[] preds = (SchedulingActivity[])_cumulatedPredecessors[pred];
                     if(preds!=null)
                     {
                         foreach (SchedulingActivity p in preds)
@@ -1296,13 +1296,13 @@ namespace ILOG.Views.Gantt.Data
                 }
                 this._cumulatedPredComputed[a] = a;
                 if (all.Count != 0)
-                    _cumululatedPredecessors[a] = all.ToArray();
+                    _cumulatedPredecessors[a] = all.ToArray();
             }
         }
 
         private void ComputePredecessors()
         {
-            _cumululatedPredecessors.Clear();
+            _cumulatedPredecessors.Clear();
             _cumulatedPredComputed.Clear();
             foreach (IActivity a in _model.Activities)
             {
@@ -1314,7 +1314,7 @@ namespace ILOG.Views.Gantt.Data
         public bool IsPredecessor(IActivity a, IActivity b)
         {
             SchedulingActivity[] preds =
-                (SchedulingActivity[])_cumululatedPredecessors[b];
+                (SchedulingActivity[])_cumulatedPredecessors[b];
             if (preds == null)
             { return false; }
             int n = preds.Length;
@@ -1389,7 +1389,7 @@ namespace ILOG.Views.Gantt.Data
                 {
                     return -a.Priority.CompareTo(b.Priority);
                 }
-                return ((int)this.scheduler._IDS[a]).CompareTo((int)this.scheduler._IDS[b]);
+                return ((int)this.scheduler._activityIds[a]).CompareTo((int)this.scheduler._activityIds[b]);
             }
         }
         #endregion
