@@ -121,10 +121,10 @@ namespace ILOG.Views.Gantt.Data
                 {
                     if (constraints.Count != 0)
                     {
-                        SchedulingConstraint[] a2 = new SchedulingConstraint[constraints.Count + parentConstraints.Length];
-                        constraints.CopyTo(a2, 0);
-                        parentConstraints.CopyTo(a2, constraints.Count);
-                        all = a2;
+                        SchedulingConstraint[] combined = new SchedulingConstraint[constraints.Count + parentConstraints.Length];
+                        constraints.CopyTo(combined, 0);
+                        parentConstraints.CopyTo(combined, constraints.Count);
+                        all = combined;
                     }
                     else
                         all = parentConstraints;
@@ -154,10 +154,10 @@ namespace ILOG.Views.Gantt.Data
                 {
                     if (constraints.Count != 0)
                     {
-                        SchedulingConstraint[] a2 = new SchedulingConstraint[constraints.Count + parentConstraints.Length];
-                        constraints.CopyTo(a2, 0);
-                        parentConstraints.CopyTo(a2, constraints.Count);
-                        all = a2;
+                        SchedulingConstraint[] combined = new SchedulingConstraint[constraints.Count + parentConstraints.Length];
+                        constraints.CopyTo(combined, 0);
+                        parentConstraints.CopyTo(combined, constraints.Count);
+                        all = combined;
                     }
                     else
                         all = parentConstraints;
@@ -225,11 +225,11 @@ namespace ILOG.Views.Gantt.Data
                 this._partialEarlyStartComputation = true;
                 _earlyStartComputed.Clear();
                 InvalidateEarlyStart(a);
-                ArrayList ss = new ArrayList(_invalidatedActivities.Keys);
-                int n = ss.Count;
+                ArrayList invalidated = new ArrayList(_invalidatedActivities.Keys);
+                int n = invalidated.Count;
                 for (int i = 0; i < n; ++i)
                 {
-                    SchedulingActivity s = (SchedulingActivity)ss[i];
+                    SchedulingActivity s = (SchedulingActivity)invalidated[i];
                     // Recompute early start for leaves
                     if (!s.IsSummary && s.StartTime <= t)
                     {
@@ -304,8 +304,8 @@ namespace ILOG.Views.Gantt.Data
             else
             {
                 bool zeroDur = a.Duration.Ticks == 0;
-                SchedulingConstraint[] data = this.GetToConstraints(a);
-                int n = data.Length;
+                SchedulingConstraint[] constraints = this.GetToConstraints(a);
+                int n = constraints.Length;
                 switch (a.Constraint)
                 {
                     case ActivityConstraintType.AsSoonAsPossible:
@@ -337,9 +337,9 @@ namespace ILOG.Views.Gantt.Data
 
                 for (int i = 0; i < n; ++i)
                 {
-                    SchedulingConstraint data2 = data[i];
-                    SchedulingActivity pred = (SchedulingActivity)data2.FromActivity;
-                    ConstraintType type = data2.Type;
+                    SchedulingConstraint constraint = constraints[i];
+                    SchedulingActivity pred = (SchedulingActivity)constraint.FromActivity;
+                    ConstraintType type = constraint.Type;
                     rescheduleAsLate = ComputeEarlyStart(pred, asLateAsPossible) || rescheduleAsLate;
                     bool predAsLate = pred.Constraint == ActivityConstraintType.AsLateAsPossible;
                     rescheduleAsLate = rescheduleAsLate || predAsLate;
@@ -352,8 +352,8 @@ namespace ILOG.Views.Gantt.Data
                             {
                                 case ConstraintType.EndToStart:
                                     DateTime end;
-                                    if (data2.Lag != 0)
-                                    { end = data2.AddLag(pred.LateFinish); }
+                                    if (constraint.Lag != 0)
+                                    { end = constraint.AddLag(pred.LateFinish); }
                                     else
                                     { end = pred.LateFinish; }
                                     end = zeroDur ? end : a.NextWorkingTime(end);
@@ -368,7 +368,7 @@ namespace ILOG.Views.Gantt.Data
                                     }
                                     break;
                                 case ConstraintType.StartToStart:
-                                    end = data2.AddLag(pred.LateStart);
+                                    end = constraint.AddLag(pred.LateStart);
                                     end = zeroDur ? end : a.NextWorkingTime(end);
                                     if (end > earlyStart)
                                     {
@@ -381,12 +381,12 @@ namespace ILOG.Views.Gantt.Data
                                     }
                                     break;
                                 case ConstraintType.EndToEnd:
-                                    end = data2.AddLag(pred.LateFinish);
+                                    end = constraint.AddLag(pred.LateFinish);
                                     earlyEnd = TimeUtil.Max(earlyEnd, end);
                                     earlyStart = TimeUtil.Max(earlyStart, a.RemoveWorkDuration(end, a.Duration));
                                     break;
                                 case ConstraintType.StartToEnd:
-                                    end = data2.AddLag(pred.LateStart);
+                                    end = constraint.AddLag(pred.LateStart);
                                     earlyEnd = TimeUtil.Max(earlyEnd, end);
                                     earlyStart = TimeUtil.Max(earlyStart, a.RemoveWorkDuration(end, a.Duration));
                                     break;
@@ -398,8 +398,8 @@ namespace ILOG.Views.Gantt.Data
                     {
                         case ConstraintType.EndToStart:
                             DateTime end2;
-                            if (data2.Lag != 0)
-                            { end2 = data2.AddLag(pred.EarlyFinish); }
+                            if (constraint.Lag != 0)
+                            { end2 = constraint.AddLag(pred.EarlyFinish); }
                             else
                             { end2 = pred.EarlyFinish; }
                             end2 = zeroDur ? end2 : a.NextWorkingTime(end2);
@@ -414,18 +414,18 @@ namespace ILOG.Views.Gantt.Data
                             }
                             break;
                         case ConstraintType.StartToStart:
-                            end2 = data2.AddLag(pred.LeveledEarlyStart);
+                            end2 = constraint.AddLag(pred.LeveledEarlyStart);
                             end2 = zeroDur ? end2 : a.NextWorkingTime(end2);
                             earlyStart = TimeUtil.Max(earlyStart, end2);
                             earlyEnd = TimeUtil.Max(earlyEnd, a.AddWorkDuration(end2, a.Duration));
                             break;
                         case ConstraintType.EndToEnd:
-                            end2 = data2.AddLag(pred.EarlyFinish);
+                            end2 = constraint.AddLag(pred.EarlyFinish);
                             earlyEnd = TimeUtil.Max(earlyEnd, end2);
                             earlyStart = TimeUtil.Max(earlyStart, a.RemoveWorkDuration(end2, a.Duration));
                             break;
                         case ConstraintType.StartToEnd:
-                            end2 = data2.AddLag(pred.LeveledEarlyStart);
+                            end2 = constraint.AddLag(pred.LeveledEarlyStart);
                             earlyEnd = TimeUtil.Max(earlyEnd, end2);
                             earlyStart = TimeUtil.Max(earlyStart, a.RemoveWorkDuration(end2, a.Duration));
                             break;
@@ -656,32 +656,32 @@ namespace ILOG.Views.Gantt.Data
                 a.SetCritical(false);
             else
                 a.SetCritical(a.TotalSlack <= _model.CriticalSlackThreshold);
-            TimeSpan sot = a.TotalSlack;
-            SchedulingConstraint[] tos = this.GetFromConstraints(a);
-            int n = tos.Length;
+            TimeSpan freeSlack = a.TotalSlack;
+            SchedulingConstraint[] constraints = this.GetFromConstraints(a);
+            int n = constraints.Length;
             for (int j = 0; j < n; ++j)
             {
-                SchedulingConstraint t = tos[j];
-                SchedulingActivity to = (SchedulingActivity)(t.ToActivity);
-                ConstraintType type = (ConstraintType)t.Type;
+                SchedulingConstraint c = constraints[j];
+                SchedulingActivity to = (SchedulingActivity)(c.ToActivity);
+                ConstraintType type = (ConstraintType)c.Type;
 
                 switch (type)
                 {
                     case ConstraintType.EndToStart:
-                        sot = TimeUtil.Min(sot, Calendar.WorkBetween(t.AddLag(a.EarlyFinish), to.LeveledEarlyStart));
+                        freeSlack = TimeUtil.Min(freeSlack, Calendar.WorkBetween(c.AddLag(a.EarlyFinish), to.LeveledEarlyStart));
                         break;
                     case ConstraintType.StartToStart:
-                        sot = TimeUtil.Min(sot, Calendar.WorkBetween(t.AddLag(a.EarlyStart), to.LeveledEarlyStart));
+                        freeSlack = TimeUtil.Min(freeSlack, Calendar.WorkBetween(c.AddLag(a.EarlyStart), to.LeveledEarlyStart));
                         break;
                     case ConstraintType.EndToEnd:
-                        sot = TimeUtil.Min(sot, Calendar.WorkBetween(t.AddLag(a.EarlyFinish), to.EarlyFinish));
+                        freeSlack = TimeUtil.Min(freeSlack, Calendar.WorkBetween(c.AddLag(a.EarlyFinish), to.EarlyFinish));
                         break;
                     case ConstraintType.StartToEnd:
-                        sot = TimeUtil.Min(sot, Calendar.WorkBetween(t.AddLag(a.LeveledEarlyStart), to.EarlyFinish));
+                        freeSlack = TimeUtil.Min(freeSlack, Calendar.WorkBetween(c.AddLag(a.LeveledEarlyStart), to.EarlyFinish));
                         break;
                 }
             }
-            a.SetFreeSlack(sot);
+            a.SetFreeSlack(freeSlack);
         }
 
         private void InitLeveling()
@@ -942,7 +942,7 @@ namespace ILOG.Views.Gantt.Data
                     {
                         hasTasksToLevel = false;
                         actOnHold.Clear();
-                        float total2 = 0;
+                        float totalDemand = 0;
                         for (int k = 0; k < nbLevelingActivities; ++k)
                         {
                             SchedulingActivity la = (SchedulingActivity)
@@ -958,11 +958,11 @@ namespace ILOG.Views.Gantt.Data
                                 if (demand != 0)
                                 {
                                     actOnHold.Add(la);
-                                    total2 += demand;
+                                    totalDemand += demand;
                                 }
                             }
                         }
-                        if (total2 > nbUnits)
+                        if (totalDemand > nbUnits)
                         {
                             hasTasksToLevel = true;
                             actOnHold.Sort(comp);
@@ -1021,12 +1021,12 @@ namespace ILOG.Views.Gantt.Data
                                 }
                             }
                             int index = 0;
-                            total2 = 0;
+                            totalDemand = 0;
                             for (int k = 0, count = actOnHold.Count; k < count; ++k)
                             {
                                 SchedulingActivity a = (SchedulingActivity)actOnHold[k];
-                                float ad = this.GetDemand(a, resource);
-                                float mm = total2 + ad;
+                                float demand = this.GetDemand(a, resource);
+                                float mm = totalDemand + demand;
                                 if (mm > nbUnits)
                                 {
                                     if (!a.IsStarted)
@@ -1041,7 +1041,7 @@ namespace ILOG.Views.Gantt.Data
                                     index = k;
                                     break;
                                 }
-                                total2 += ad;
+                                totalDemand += demand;
                             }
                             if (!interrupt)
                             {
