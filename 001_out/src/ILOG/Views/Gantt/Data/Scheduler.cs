@@ -529,7 +529,7 @@ namespace ILOG.Views.Gantt.Data
                 {
                     SchedulingConstraint c = constraints[i];
                     SchedulingActivity suc = (SchedulingActivity)(c.ToActivity);
-                    ConstraintType type = (ConstraintType)c.Type;
+                    ConstraintType type = c.Type;
                     this.ComputeLateFinish(suc);
                     switch (type)
                     {
@@ -663,7 +663,7 @@ namespace ILOG.Views.Gantt.Data
             {
                 SchedulingConstraint c = constraints[j];
                 SchedulingActivity to = (SchedulingActivity)(c.ToActivity);
-                ConstraintType type = (ConstraintType)c.Type;
+                ConstraintType type = c.Type;
 
                 switch (type)
                 {
@@ -745,7 +745,7 @@ namespace ILOG.Views.Gantt.Data
             int n = children.Count;
             for (int i = 0; i < n; ++i)
             {
-                ClearLeveling((IActivity)children[i]);
+                ClearLeveling(children[i]);
             }
         }
 
