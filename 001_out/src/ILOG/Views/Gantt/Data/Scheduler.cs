@@ -833,7 +833,7 @@ namespace ILOG.Views.Gantt.Data
                 for (int i = 0; i < n; ++i)
                 {
                     SchedulingActivity pred = preds[i];
-                    if (pred._startTime > t && levelingActivities[pred] != null)
+                    if (pred.StartTime > t && levelingActivities[pred] != null)
                     {
                         return true;
                     }
@@ -1334,8 +1334,8 @@ namespace ILOG.Views.Gantt.Data
         {
             public int Compare(object a, object b)
             {
-                return DateTime.Compare(((SchedulingActivity)a)._startTime,
-                    ((SchedulingActivity)b)._startTime);
+                return DateTime.Compare(((SchedulingActivity)a).StartTime,
+                    ((SchedulingActivity)b).StartTime);
             }
         }
 

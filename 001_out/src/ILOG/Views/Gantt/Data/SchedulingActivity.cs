@@ -333,11 +333,6 @@ namespace ILOG.Views.Gantt.Data
             return _calendar != null ? _calendar : GanttModel.Calendar;
         }
 
-        internal DateTime _startTime
-        {
-            get { return StartTime; }
-        }
-
         // Whether resource leveling may delay the activity
         internal bool CanDelay()
         {
