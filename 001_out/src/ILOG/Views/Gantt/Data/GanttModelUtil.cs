@@ -52,11 +52,11 @@ public sealed class GanttModelUtil {
   /// <param name="activities">the activities</param>
   /// <returns>the union of the intervals of those activities</returns>
   internal static DateTimeInterval MergeActivityIntervals(IActivity[] activities){
-    bool last = true;
+    bool first = true;
     DateTimeInterval ret = DateTimeInterval.Empty;
     foreach (IActivity act in activities){
-      if (last){
-	last = false;
+      if (first){
+	first = false;
 	ret = act.TimeInterval;
       }else{
 	ret.Union(act.TimeInterval);
@@ -74,11 +74,11 @@ public sealed class GanttModelUtil {
   /// <returns>the union of the intervals of those reservations</returns>
   internal static DateTimeInterval MergeReservationIntervals(ICollection<IReservation> reservations) {
     DateTimeInterval ret = DateTimeInterval.Empty;
-    bool last = true;
+    bool first = true;
     foreach (IReservation res in reservations){
       if (res.Resource != null){
-	if (last){
-	  last = false;
+	if (first){
+	  first = false;
 	  ret = res.Activity.TimeInterval;
 	}else{
 	  ret.Union(res.Activity.TimeInterval);
@@ -97,14 +97,14 @@ public sealed class GanttModelUtil {
   internal static DateTimeInterval MergeResourceIntervals(IResource resource)
   {
     DateTimeInterval ret = DateTimeInterval.Empty;
-    bool last = true;
+    bool first = true;
     foreach (IReservation res in resource.Reservations)
     {
       if ((object) res.Resource == (object) resource)
       {
-        if (last)
+        if (first)
         {
-          last = false;
+          first = false;
           ret = res.Activity.TimeInterval;
         }
         else
