@@ -882,18 +882,18 @@ public sealed class GanttModelUtil {
   public static void SortActivities(IActivityCollection activities, System.Collections.IComparer comparer, int depth){
     if (activities.Count == 0){ return; }
     IGanttModel model = activities.GanttModel;
-    IActivity[] array = new IActivity[activities.Count];
-    activities.CopyTo(array, 0);
-    System.Array.Sort(array, comparer);
+    IActivity[] sorted = new IActivity[activities.Count];
+    activities.CopyTo(sorted, 0);
+    System.Array.Sort(sorted, comparer);
     int idx = 0;
-    foreach (IActivity act in array){
+    foreach (IActivity act in sorted){
       if (act != activities[idx]){
         model.MoveActivity(act ,act.Parent, idx);  
       }
       idx++;
     }
     if (depth != 0){
-      foreach (IActivity act in array){
+      foreach (IActivity act in sorted){
         SortActivities(act.ChildActivities, comparer, depth < 0 ? depth : depth - 1);
       }
     }
@@ -931,18 +931,18 @@ public sealed class GanttModelUtil {
   public static void SortResources(IResourceCollection resources, System.Collections.IComparer comparer, int depth){
     if (resources.Count == 0){ return; }
     IGanttModel model = resources.GanttModel;
-    IResource[] array = new IResource[resources.Count];
-    resources.CopyTo(array, 0);
-    System.Array.Sort(array, comparer);
+    IResource[] sorted = new IResource[resources.Count];
+    resources.CopyTo(sorted, 0);
+    System.Array.Sort(sorted, comparer);
     int idx = 0;
-    foreach (IResource res in array){
+    foreach (IResource res in sorted){
       if (res != resources[idx]){
         model.MoveResource(res ,res.Parent, idx); 
       }
       idx++;
     }
     if (depth != 0){
-      foreach (IResource res in array){
+      foreach (IResource res in sorted){
         SortResources(res.ChildResources, comparer, depth < 0 ? depth : depth - 1);
       }
     }
