@@ -1140,8 +1140,7 @@ namespace ILOG.Views.Gantt.Data
             }
             if (reservations.Count != 0)
             {
-                IReservation[] re = reservations.ToArray();
-                _reservations.RemoveReservations(re, false);
+                _reservations.RemoveReservations(reservations.ToArray(), false);
             }
         }
 
@@ -1221,8 +1220,7 @@ namespace ILOG.Views.Gantt.Data
             OnResourcesDeleted(resources, reservations);
             if (reservations.Count != 0)
             {
-                IReservation[] re = reservations.ToArray();
-                _reservations.RemoveReservations(re, false);
+                _reservations.RemoveReservations(reservations.ToArray(), false);
             }
         }
 
@@ -1251,10 +1249,8 @@ namespace ILOG.Views.Gantt.Data
                 BaseConstraint p = (BaseConstraint)constr;
                 p.SetInModel(true);
 
-                BaseReadOnlyConstraintCollection collection1 = (BaseReadOnlyConstraintCollection)p.FromActivity.FromConstraints;
-                collection1.OnConstraintAdded(p);
-                BaseReadOnlyConstraintCollection collection2 = (BaseReadOnlyConstraintCollection)p.ToActivity.ToConstraints;
-                collection2.OnConstraintAdded(p);
+                ((BaseReadOnlyConstraintCollection)p.FromActivity.FromConstraints).OnConstraintAdded(p);
+                ((BaseReadOnlyConstraintCollection)p.ToActivity.ToConstraints).OnConstraintAdded(p);
 
                 OnConstraintAdded(p);
             }
@@ -1267,12 +1263,10 @@ namespace ILOG.Views.Gantt.Data
                 BaseReservation p = (BaseReservation)reserv;
                 p.SetInModel(true);
 
-                BaseReadOnlyReservationCollection collection1 = (BaseReadOnlyReservationCollection)p.Activity.Reservations;
-                collection1.OnReservationAdded(p);
+                ((BaseReadOnlyReservationCollection)p.Activity.Reservations).OnReservationAdded(p);
                 if (p.Resource != null)
                 {
-                    BaseReadOnlyReservationCollection collection2 = (BaseReadOnlyReservationCollection)p.Resource.Reservations;
-                    collection2.OnReservationAdded(p);
+                    ((BaseReadOnlyReservationCollection)p.Resource.Reservations).OnReservationAdded(p);
                 }
                 OnReservationAdded(p);
             }
@@ -1284,10 +1278,8 @@ namespace ILOG.Views.Gantt.Data
             {
                 BaseConstraint p = (BaseConstraint)constr;
                 p.SetInModel(false);
-                BaseReadOnlyConstraintCollection collection1 = (BaseReadOnlyConstraintCollection)p.FromActivity.FromConstraints;
-                collection1.OnConstraintRemoved(p);
-                BaseReadOnlyConstraintCollection collection2 = (BaseReadOnlyConstraintCollection)p.ToActivity.ToConstraints;
-                collection2.OnConstraintRemoved(p);
+                ((BaseReadOnlyConstraintCollection)p.FromActivity.FromConstraints).OnConstraintRemoved(p);
+                ((BaseReadOnlyConstraintCollection)p.ToActivity.ToConstraints).OnConstraintRemoved(p);
 
                 OnConstraintRemoved(p);
             }
@@ -1299,12 +1291,10 @@ namespace ILOG.Views.Gantt.Data
             {
                 BaseReservation p = (BaseReservation)reserv;
                 p.SetInModel(false);
-                BaseReadOnlyReservationCollection collection1 = (BaseReadOnlyReservationCollection)p.Activity.Reservations;
-                collection1.OnReservationRemoved(p);
+                ((BaseReadOnlyReservationCollection)p.Activity.Reservations).OnReservationRemoved(p);
                 if (p.Resource != null)
                 {
-                    BaseReadOnlyReservationCollection collection2 = (BaseReadOnlyReservationCollection)p.Resource.Reservations;
-                    collection2.OnReservationRemoved(p);
+                    ((BaseReadOnlyReservationCollection)p.Resource.Reservations).OnReservationRemoved(p);
                 }
                 OnReservationRemoved(p);
             }
@@ -1325,13 +1315,11 @@ namespace ILOG.Views.Gantt.Data
         {
             if (oldResource != null)
             {
-                BaseReadOnlyReservationCollection collection1 = (BaseReadOnlyReservationCollection)oldResource.Reservations;
-                collection1.OnReservationRemoved(reservation);
+                ((BaseReadOnlyReservationCollection)oldResource.Reservations).OnReservationRemoved(reservation);
             }
             if (newResource != null)
             {
-                BaseReadOnlyReservationCollection collection2 = (BaseReadOnlyReservationCollection)newResource.Reservations;
-                collection2.OnReservationAdded(reservation);
+                ((BaseReadOnlyReservationCollection)newResource.Reservations).OnReservationAdded(reservation);
             }
         }
 
