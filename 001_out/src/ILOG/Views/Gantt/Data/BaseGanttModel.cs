@@ -1019,16 +1019,16 @@ namespace ILOG.Views.Gantt.Data
         // Implementation of the IPropertyDescriptorProvider interface
         PropertyDescriptorCollection IPropertyDescriptorProvider.GetProperties(Type baseType, Type type, Attribute[] attrs)
         {
-            PropertyDescriptorCollection p1 = TypeDescriptor.GetProperties(type, attrs);
-            ICollection<PropertyDescriptor> p2 = GetCustomProperties(baseType, attrs);
-            if (p2 != null && p2.Count != 0)
+            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(type, attrs);
+            ICollection<PropertyDescriptor> customProperties = GetCustomProperties(baseType, attrs);
+            if (customProperties != null && customProperties.Count != 0)
             {
-                PropertyDescriptor[] a = new PropertyDescriptor[p1.Count + p2.Count];
-                p1.CopyTo(a, 0);
-                p2.CopyTo(a, p1.Count);
-                p1 = new PropertyDescriptorCollection(a);
+                PropertyDescriptor[] all = new PropertyDescriptor[properties.Count + customProperties.Count];
+                properties.CopyTo(all, 0);
+                customProperties.CopyTo(all, properties.Count);
+                properties = new PropertyDescriptorCollection(all);
             }
-            return p1;
+            return properties;
         }
 
         // Private methods
@@ -1246,13 +1246,13 @@ namespace ILOG.Views.Gantt.Data
         {
             foreach (IConstraint constr in constraints)
             {
-                BaseConstraint p = (BaseConstraint)constr;
-                p.SetInModel(true);
+                BaseConstraint constraint = (BaseConstraint)constr;
+                constraint.SetInModel(true);
 
-                ((BaseReadOnlyConstraintCollection)p.FromActivity.FromConstraints).OnConstraintAdded(p);
-                ((BaseReadOnlyConstraintCollection)p.ToActivity.ToConstraints).OnConstraintAdded(p);
+                ((BaseReadOnlyConstraintCollection)constraint.FromActivity.FromConstraints).OnConstraintAdded(constraint);
+                ((BaseReadOnlyConstraintCollection)constraint.ToActivity.ToConstraints).OnConstraintAdded(constraint);
 
-                OnConstraintAdded(p);
+                OnConstraintAdded(constraint);
             }
         }
 
@@ -1260,15 +1260,15 @@ namespace ILOG.Views.Gantt.Data
         {
             foreach (IReservation reserv in reservations)
             {
-                BaseReservation p = (BaseReservation)reserv;
-                p.SetInModel(true);
+                BaseReservation reservation = (BaseReservation)reserv;
+                reservation.SetInModel(true);
 
-                ((BaseReadOnlyReservationCollection)p.Activity.Reservations).OnReservationAdded(p);
-                if (p.Resource != null)
+                ((BaseReadOnlyReservationCollection)reservation.Activity.Reservations).OnReservationAdded(reservation);
+                if (reservation.Resource != null)
                 {
-                    ((BaseReadOnlyReservationCollection)p.Resource.Reservations).OnReservationAdded(p);
+                    ((BaseReadOnlyReservationCollection)reservation.Resource.Reservations).OnReservationAdded(reservation);
                 }
-                OnReservationAdded(p);
+                OnReservationAdded(reservation);
             }
         }
 
@@ -1276,12 +1276,12 @@ namespace ILOG.Views.Gantt.Data
         {
             foreach (IConstraint constr in constraints)
             {
-                BaseConstraint p = (BaseConstraint)constr;
-                p.SetInModel(false);
-                ((BaseReadOnlyConstraintCollection)p.FromActivity.FromConstraints).OnConstraintRemoved(p);
-                ((BaseReadOnlyConstraintCollection)p.ToActivity.ToConstraints).OnConstraintRemoved(p);
+                BaseConstraint constraint = (BaseConstraint)constr;
+                constraint.SetInModel(false);
+                ((BaseReadOnlyConstraintCollection)constraint.FromActivity.FromConstraints).OnConstraintRemoved(constraint);
+                ((BaseReadOnlyConstraintCollection)constraint.ToActivity.ToConstraints).OnConstraintRemoved(constraint);
 
-                OnConstraintRemoved(p);
+                OnConstraintRemoved(constraint);
             }
         }
 
@@ -1289,14 +1289,14 @@ namespace ILOG.Views.Gantt.Data
         {
             foreach (IReservation reserv in reservations)
             {
-                BaseReservation p = (BaseReservation)reserv;
-                p.SetInModel(false);
-                ((BaseReadOnlyReservationCollection)p.Activity.Reservations).OnReservationRemoved(p);
-                if (p.Resource != null)
+                BaseReservation reservation = (BaseReservation)reserv;
+                reservation.SetInModel(false);
+                ((BaseReadOnlyReservationCollection)reservation.Activity.Reservations).OnReservationRemoved(reservation);
+                if (reservation.Resource != null)
                 {
-                    ((BaseReadOnlyReservationCollection)p.Resource.Reservations).OnReservationRemoved(p);
+                    ((BaseReadOnlyReservationCollection)reservation.Resource.Reservations).OnReservationRemoved(reservation);
                 }
-                OnReservationRemoved(p);
+                OnReservationRemoved(reservation);
             }
         }
 
@@ -1487,31 +1487,31 @@ namespace ILOG.Views.Gantt.Data
                     throw new InvalidOperationException(msg + "The constraint already belongs to a model !");
                 }
 
-                IActivity activity1 = constraint.FromActivity;
-                IActivity activity2 = constraint.ToActivity;
-                if (!activity1.IsInModel)
+                IActivity fromActivity = constraint.FromActivity;
+                IActivity toActivity = constraint.ToActivity;
+                if (!fromActivity.IsInModel)
                 {
                     throw new InvalidOperationException(msg + "The source activity of the constraint is not part of the model !");
                 }
-                if (!activity2.IsInModel)
+                if (!toActivity.IsInModel)
                 {
                     throw new InvalidOperationException(msg + "The destination activity of the constraint is not part of the model !");
                 }
 
                 if (EnsureValidConstraints)
                 {
-                    if (GanttModelUtil.IsAnAncestorActivity(activity1, activity2))
+                    if (GanttModelUtil.IsAnAncestorActivity(fromActivity, toActivity))
                     {
                         throw new BadConstraintPathException(msg + "The source activity of the constraint cannot be an ancestor of the destination activity !");
                     }
-                    if (GanttModelUtil.IsAnAncestorActivity(activity2, activity1))
+                    if (GanttModelUtil.IsAnAncestorActivity(toActivity, fromActivity))
                     {
                         throw new BadConstraintPathException(msg + "The destination activity of the constraint cannot be an ancestor of the source activity !");
                     }
                     // Check for doublons
-                    foreach (IConstraint cc in activity1.FromConstraints)
+                    foreach (IConstraint cc in fromActivity.FromConstraints)
                     {
-                        if (cc.ToActivity.ID == activity2.ID)
+                        if (cc.ToActivity.ID == toActivity.ID)
                             throw new BadConstraintPathException(msg + "Constraint already present !");
                     }
                     // Will cause lists to be created for each encountered "from" activity
