@@ -1554,7 +1554,7 @@ namespace ILOG.Views.Gantt.Data
                     newParents[activity] = newParent;
                     Hashtable newChildren = new Hashtable();
                     IActivityCollection col = oldParent != null ? oldParent.ChildActivities :
-                        (IActivityCollection)activity.GanttModel.Activities;
+                        activity.GanttModel.Activities;
                     List<IActivity> list = new List<IActivity>(col);
                     list.Remove(activity);
                     if (oldParent != null)
@@ -1562,7 +1562,7 @@ namespace ILOG.Views.Gantt.Data
                         newChildren[oldParent] = list;
                     }
                     col = newParent != null ? newParent.ChildActivities :
-                        (IActivityCollection)activity.GanttModel.Activities;
+                        activity.GanttModel.Activities;
                     list = new List<IActivity>(col);
                     list.Add(activity);
                     if (newParent != null)
