@@ -62,31 +62,31 @@ namespace ILOG.Views.Gantt.Data
 
     public override object GetValue(object component)
     {
-      INamedIndexerProvider category = component as INamedIndexerProvider;
-      if (category == null)
+      INamedIndexerProvider indexer = component as INamedIndexerProvider;
+      if (indexer == null)
         throw new System.InvalidCastException();
-      return category[Name];
+      return indexer[Name];
     }
     public override void SetValue(object component, object value)
     {
-      INamedIndexerProvider category = component as INamedIndexerProvider;
-      if (category == null)
+      INamedIndexerProvider indexer = component as INamedIndexerProvider;
+      if (indexer == null)
         throw new System.InvalidCastException();
-      category[Name] = value;
+      indexer[Name] = value;
     }
     public override void ResetValue(object component)
     {
-      INamedIndexerProvider category = component as INamedIndexerProvider;
-      if (category == null)
+      INamedIndexerProvider indexer = component as INamedIndexerProvider;
+      if (indexer == null)
         throw new System.InvalidCastException();
-      category[Name] = _defaultValue;
+      indexer[Name] = _defaultValue;
     }
     public override bool ShouldSerializeValue(object component)
     {
-      INamedIndexerProvider category = component as INamedIndexerProvider;
-      if (category == null)
+      INamedIndexerProvider indexer = component as INamedIndexerProvider;
+      if (indexer == null)
         throw new System.InvalidCastException();
-      object value = category[Name];
+      object value = indexer[Name];
       if (value == _defaultValue || (value != null && _defaultValue != null && value.Equals(_defaultValue)))
         return false;
       return true;
