@@ -65,20 +65,20 @@ namespace ILOG.Views.Gantt.Data {
 			return false;
 		}
 		
-		private bool CheckResource(SchedulingResource a, WorkCalendar cal) {
-			if ((object)a.Calendar.BaseCalendar == (object)cal)
+		private bool CheckResource(SchedulingResource resource, WorkCalendar cal) {
+			if ((object)resource.Calendar.BaseCalendar == (object)cal)
 				return true;
-			foreach (SchedulingResource child in a.ChildResources) {
+			foreach (SchedulingResource child in resource.ChildResources) {
 				if (CheckResource(child, cal))
 					return true;
 			}
 			return false;
 		}
 		
-		private bool CheckResource(SchedulingResource a, WorkCalendar[] cals) {
-			if (this.ContainsCal(cals, a.Calendar.BaseCalendar))
+		private bool CheckResource(SchedulingResource resource, WorkCalendar[] cals) {
+			if (this.ContainsCal(cals, resource.Calendar.BaseCalendar))
 				return true;
-			foreach (SchedulingResource child in a.ChildResources) {
+			foreach (SchedulingResource child in resource.ChildResources) {
 				if (CheckResource(child, cals))
 					return true;
 			}
@@ -183,9 +183,9 @@ namespace ILOG.Views.Gantt.Data {
 		///<seealso cref="AddRange(ILOG.Views.Gantt.Data.WorkCalendar[])"/>
 		///<seealso cref="Add(ILOG.Views.Gantt.Data.WorkCalendar)"/>
 		public void AddRange(CalendarCollection value) {
-			WorkCalendar[] array = new WorkCalendar[value.Count];
-			value.CopyTo(array, 0);
-			this.InsertRange(this.Count, array);
+			WorkCalendar[] calendars = new WorkCalendar[value.Count];
+			value.CopyTo(calendars, 0);
+			this.InsertRange(this.Count, calendars);
 		}
 		
 		///<summary>
