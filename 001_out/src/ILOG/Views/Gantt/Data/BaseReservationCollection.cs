@@ -20,9 +20,9 @@ namespace ILOG.Views.Gantt.Data {
         }
 
         public string ToString(string format, IFormatProvider formatProvider) {
-            bool id = (format != null) && (format.IndexOfAny(new char[] { 'i', 'I' }) != -1);
-            bool activity = (format == null) || (format.IndexOfAny(new char[] { 'a', 'A' }) == -1);
-            bool capacity = (format == null) || (format.IndexOfAny(new char[] { 'c', 'C' }) == -1);
+            bool useId = (format != null) && (format.IndexOfAny(new char[] { 'i', 'I' }) != -1);
+            bool showResources = (format == null) || (format.IndexOfAny(new char[] { 'a', 'A' }) == -1);
+            bool showUnits = (format == null) || (format.IndexOfAny(new char[] { 'c', 'C' }) == -1);
             StringBuilder sb = new StringBuilder();
             bool first = true;
             foreach (IReservation reservation in this) {
@@ -32,10 +32,10 @@ namespace ILOG.Views.Gantt.Data {
                 else {
                     first = false;
                 }
-                sb.Append(activity ? (id ? reservation.Resource.ID 
-                        : reservation.Resource.ToString()) :  (id ? reservation.Activity.ID :
+                sb.Append(showResources ? (useId ? reservation.Resource.ID 
+                        : reservation.Resource.ToString()) :  (useId ? reservation.Activity.ID :
                         reservation.Activity.ToString()));
-                if (capacity && (reservation.Units != 1.0f)) {
+                if (showUnits && (reservation.Units != 1.0f)) {
                     sb.AppendFormat("({0:p0})", reservation.Units);
                 }
             }
