@@ -222,12 +222,12 @@ namespace ILOG.Views.Gantt.Data {
       string days = ViewsResourceManager.GetString(info,
                                                 ViewsResourceManager.Days);
 
-      Double ms = ts.TotalMinutes;
+      Double minutes = ts.TotalMinutes;
 
-      if (ms == 0) {
+      if (minutes == 0) {
         return "0 " + days;
       }
-      Double n = ms / minutesperday;
+      Double n = minutes / minutesperday;
       string value = n.ToString("0.##", info) + " " + (n == 1 ? day : days);
 
       return value;
