@@ -228,9 +228,7 @@ namespace ILOG.Views.Gantt.Data {
         return "0 " + days;
       }
       Double n = minutes / minutesperday;
-      string value = n.ToString("0.##", info) + " " + (n == 1 ? day : days);
-
-      return value;
+      return n.ToString("0.##", info) + " " + (n == 1 ? day : days);
     }
 
     private static Double _minutesperday = 8 * 60;
