@@ -566,9 +566,9 @@ namespace ILOG.Views.Gantt.Data {
 
                 }
             }
-            IActivity[] array = new IActivity[ remove.Count ];
-            remove.CopyTo( array, 0 );
-            GanttModelUtil.RemoveActivities( array, false, false );
+            IActivity[] activities = new IActivity[ remove.Count ];
+            remove.CopyTo( activities, 0 );
+            GanttModelUtil.RemoveActivities( activities, false, false );
 
             IComparer comparer = GetComparerForActivities();
             if ( comparer != null ) {
@@ -639,9 +639,9 @@ namespace ILOG.Views.Gantt.Data {
 
                 }
             }
-            IResource[] array = new IResource[ remove.Count ];
-            remove.CopyTo( array, 0 );
-            GanttModelUtil.RemoveResources( array, false, false );
+            IResource[] resources = new IResource[ remove.Count ];
+            remove.CopyTo( resources, 0 );
+            GanttModelUtil.RemoveResources( resources, false, false );
 
             IComparer comparer = GetComparerForResources();
             if ( comparer != null ) {
