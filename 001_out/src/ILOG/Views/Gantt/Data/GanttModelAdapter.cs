@@ -164,7 +164,7 @@ namespace ILOG.Views.Gantt.Data {
             r.EndTime = activity.EndTime;
             r.Info = activity.Info;
             r.Milestone = activity.Milestone;
-            r.WorkComplete = Convert.ToSingle(activity.WorkComplete);
+            r.WorkComplete = activity.WorkComplete;
             r.IndexInParent = index;
             r.ParentID = (activity.Parent!=null) ? activity.Parent.ID : "";
             if (activity is BaseActivity) {
@@ -182,7 +182,7 @@ namespace ILOG.Views.Gantt.Data {
             r.ID = resource.ID;
             r.Name = resource.Name;
             r.Info = resource.Info;
-            r.MaxUnits = Convert.ToSingle(resource.MaxUnits);
+            r.MaxUnits = resource.MaxUnits;
             r.IndexInParent = index;
             r.ParentID = (resource.Parent!=null) ? resource.Parent.ID : "";
             GanttModelAdapterEventArgs e =
@@ -228,7 +228,7 @@ namespace ILOG.Views.Gantt.Data {
             }
             activity.Info = r.Info;
             activity.Milestone = r.Milestone;
-            activity.WorkComplete = Convert.ToSingle(r.WorkComplete);
+            activity.WorkComplete = r.WorkComplete;
             if (activity is BaseActivity) {
                 ((BaseActivity)activity).AllowSummary = r.AllowSummary;
             }
@@ -243,7 +243,7 @@ namespace ILOG.Views.Gantt.Data {
             resource.ID = r.ID;
             resource.Name = r.Name;
             resource.Info = r.Info;
-            resource.MaxUnits = Convert.ToSingle(r.MaxUnits);
+            resource.MaxUnits = r.MaxUnits;
             GanttModelAdapterEventArgs e =
                 new GanttModelAdapterEventArgs(row, resource);
             OnRowUpdated(e);
