@@ -143,19 +143,19 @@ namespace ILOG.Views.Gantt.Data {
             {
                 if (value is ColumnMapping)
                 {
-                    ColumnMapping vs = (ColumnMapping)value;
+                    ColumnMapping mapping = (ColumnMapping)value;
                     if (destinationType == typeof(string))
                     {
-                        return vs.ToString();
+                        return mapping.ToString();
                     }
                     if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor))
                     {
                         Type[] types = new Type[] { typeof(string), typeof(string) };
-                        ConstructorInfo con = typeof(ColumnMapping).GetConstructor(types);
-                        if (con != null)
+                        ConstructorInfo constructor = typeof(ColumnMapping).GetConstructor(types);
+                        if (constructor != null)
                         {
-                            object[] args = new object[] { vs.ColumnName, vs.PropertyName };
-                            return new System.ComponentModel.Design.Serialization.InstanceDescriptor(con, args);
+                            object[] args = new object[] { mapping.ColumnName, mapping.PropertyName };
+                            return new System.ComponentModel.Design.Serialization.InstanceDescriptor(constructor, args);
                         }
                     }
                 }
