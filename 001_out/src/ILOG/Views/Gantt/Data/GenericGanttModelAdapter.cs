@@ -1224,18 +1224,18 @@ namespace ILOG.Views.Gantt.Data {
 
         internal static void CheckModifiedRow(DataRow row)
         {
-            bool modif = false;
+            bool modified = false;
             foreach (DataColumn column in row.Table.Columns)
             {
                 object v = (row.HasVersion(DataRowVersion.Original)) ? row[column, DataRowVersion.Original] : null;
                 if (v == null || !v.Equals(row[column]))
                 {
-                    modif = true;
+                    modified = true;
                     break;
                 }
             }
 
-            if (!modif)
+            if (!modified)
             {
                 row.AcceptChanges();
             }
