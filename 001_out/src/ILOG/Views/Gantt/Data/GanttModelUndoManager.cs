@@ -714,12 +714,12 @@ namespace ILOG.Views.Gantt.Data
         SetPropertyValue(e.Activity, e.Property, e.OldValue);
         break;
       case ActivitiesAction.Add:
-        IActivityCollection a = (e.Activity == null) ? GanttModel.Activities : e.Activity.ChildActivities;
-        a.RemoveRange(e.Index, e.Children.Length);
+        IActivityCollection addedTo = (e.Activity == null) ? GanttModel.Activities : e.Activity.ChildActivities;
+        addedTo.RemoveRange(e.Index, e.Children.Length);
         break;
       case ActivitiesAction.Delete:
-        IActivityCollection b = (e.Activity == null) ? GanttModel.Activities : e.Activity.ChildActivities;
-        b.InsertRange(e.Index, e.Children);
+        IActivityCollection deletedFrom = (e.Activity == null) ? GanttModel.Activities : e.Activity.ChildActivities;
+        deletedFrom.InsertRange(e.Index, e.Children);
         break;
       case ActivitiesAction.Move:
         GanttModel.MoveActivity(e.Activity, e.OldParent, e.OldIndex);
@@ -735,12 +735,12 @@ namespace ILOG.Views.Gantt.Data
         SetPropertyValue(e.Resource, e.Property, e.OldValue);
         break;
       case ResourcesAction.Add:
-        IResourceCollection a = (e.Resource == null) ? GanttModel.Resources : e.Resource.ChildResources;
-        a.RemoveRange(e.Index, e.Children.Length);
+        IResourceCollection addedTo = (e.Resource == null) ? GanttModel.Resources : e.Resource.ChildResources;
+        addedTo.RemoveRange(e.Index, e.Children.Length);
         break;
       case ResourcesAction.Delete:
-        IResourceCollection b = (e.Resource == null) ? GanttModel.Resources : e.Resource.ChildResources;
-        b.InsertRange(e.Index, e.Children);
+        IResourceCollection deletedFrom = (e.Resource == null) ? GanttModel.Resources : e.Resource.ChildResources;
+        deletedFrom.InsertRange(e.Index, e.Children);
         break;
       case ResourcesAction.Move:
         GanttModel.MoveResource(e.Resource, e.OldParent, e.OldIndex);
