@@ -34,12 +34,12 @@ namespace ILOG.Views.Gantt.Windows.Forms
 			ActivityBarStylesDialog.DialogBarFillStyle gradientStyle = (ActivityBarStylesDialog.DialogBarFillStyle)e.Value;
 			LinearGradientMode gradientMode = (gradientStyle==ActivityBarStylesDialog.DialogBarFillStyle.GradientH ? LinearGradientMode.Horizontal : LinearGradientMode.Vertical );
 			Rectangle bounds = e.Bounds;
-			Rectangle bounds2 = bounds;
+			Rectangle gradientBounds = bounds;
 			if (gradientStyle == ActivityBarStylesDialog.DialogBarFillStyle.VerticalRelief)
 			{
-				bounds2.Height = bounds2.Height/2;
+				gradientBounds.Height = gradientBounds.Height/2;
 			}
-			LinearGradientBrush brush= new LinearGradientBrush(bounds2, SystemColors.WindowText, SystemColors.Window, gradientMode); 
+			LinearGradientBrush brush= new LinearGradientBrush(gradientBounds, SystemColors.WindowText, SystemColors.Window, gradientMode); 
 			if (gradientStyle == ActivityBarStylesDialog.DialogBarFillStyle.VerticalRelief)
 			{
 				brush.WrapMode = WrapMode.TileFlipX;
