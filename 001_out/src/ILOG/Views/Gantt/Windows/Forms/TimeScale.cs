@@ -677,26 +677,26 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         (PreferredHeight - FixedHeightOffset);
       int separatorSize = SeparatorSize;
 
-      RectangleF New = new RectangleF(r.X, r.Y, r.Width, 0);
+      RectangleF rowBounds = new RectangleF(r.X, r.Y, r.Width, 0);
 
-      int p = Rows.Count;
-      TimeScaleRow last = p == 0 ? null : _rows[p - 1];
+      int rowCount = Rows.Count;
+      TimeScaleRow last = rowCount == 0 ? null : _rows[rowCount - 1];
       Font font = Font;
 
       int j = 0;
-      for (; New.Y <= y && j < p;) {
+      for (; rowBounds.Y <= y && j < rowCount;) {
         TimeScaleRow row = Rows[j++];
-        Font font2 = row.TextFont;
-        int fontHeight2 = font2 == font? FontHeight: 
-          (int)font2.GetHeight();
+        Font rowFont = row.TextFont;
+        int rowFontHeight = rowFont == font? FontHeight: 
+          (int)rowFont.GetHeight();
 
-        New.Height = fontHeight2*heightRatio + _RowMargin*2;
-        if (y >= New.Y && y <= New.Bottom) {
+        rowBounds.Height = rowFontHeight*heightRatio + _RowMargin*2;
+        if (y >= rowBounds.Y && y <= rowBounds.Bottom) {
           return row;
         }
-        New.Y = New.Y + New.Height;
+        rowBounds.Y = rowBounds.Y + rowBounds.Height;
         if (_paintTicks && row != last) {
-          New.Y += separatorSize;
+          rowBounds.Y += separatorSize;
         }
       }
 
@@ -865,7 +865,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     protected virtual void PaintRows(Graphics g) {
       Rectangle rectangle = TimeRectangle;
       int n = Rows.Count;
-      Region r = g.Clip;
+      Region savedClip = g.Clip;
 
       g.IntersectClip(rectangle);
 
@@ -874,33 +874,33 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         (PreferredHeight - FixedHeightOffset);
       int separatorSize = SeparatorSize;
       
-      RectangleF New = new RectangleF(rectangle.X, rectangle.Y, rectangle.Width, 0);
+      RectangleF rowBounds = new RectangleF(rectangle.X, rectangle.Y, rectangle.Width, 0);
       Font font = Font;
       TimeScaleRow last = _rows[n-1];
       Pen separatorPen = new Pen(TickColor);
       try {
         foreach (TimeScaleRow row in _rows) {
-          Font font2 = row.TextFont;
-          int fontHeight = (font2 == font? this.FontHeight: 
-            (int)font2.GetHeight());
-          New.Height = fontHeight*heightRatio + _RowMargin*2;
+          Font rowFont = row.TextFont;
+          int fontHeight = (rowFont == font? this.FontHeight: 
+            (int)rowFont.GetHeight());
+          rowBounds.Height = fontHeight*heightRatio + _RowMargin*2;
           if (OwnerDraw) {
-            _ownerDrawArgs.Initialize(g, row, New);
+            _ownerDrawArgs.Initialize(g, row, rowBounds);
             OnDrawRow(_ownerDrawArgs);
             _ownerDrawArgs.Clean();
           } else {
-            row.Paint(g, New);
+            row.Paint(g, rowBounds);
           }
-          New.Y = New.Y + New.Height;
+          rowBounds.Y = rowBounds.Y + rowBounds.Height;
 
           if (_paintTicks && row != last) {
-            PaintSeparator(g, separatorPen, new PointF(New.X, New.Y), New.Width);
-            New.Y += separatorSize;
+            PaintSeparator(g, separatorPen, new PointF(rowBounds.X, rowBounds.Y), rowBounds.Width);
+            rowBounds.Y += separatorSize;
           }
         }
       } finally {
         separatorPen.Dispose();
-        g.Clip = r;
+        g.Clip = savedClip;
       }
     }
 
