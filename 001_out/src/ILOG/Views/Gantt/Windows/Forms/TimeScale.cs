@@ -1010,7 +1010,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
               DateTime lo = sampler.GetPreviousTime(pos);
               DateTime hi = sampler.GetNextTime(lo);
               if (sampler is IDisposable) {
-                ((IDisposable)sampler).Dispose();
+                sampler.Dispose();
               }
               if (hi > lo) {
                 SetTimeInterval(lo, hi, true);
