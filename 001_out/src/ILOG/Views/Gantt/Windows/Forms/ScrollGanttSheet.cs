@@ -1884,7 +1884,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 DateTime time2 = sampler.GetNextTime(time1);
                 if (sampler is IDisposable)
                 {
-                    ((IDisposable) sampler).Dispose();
+                    sampler.Dispose();
                 }
                 d = time2 - time1;
             }
