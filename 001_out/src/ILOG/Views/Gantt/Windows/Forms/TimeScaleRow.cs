@@ -1261,7 +1261,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             {
                 if ((timeSampler is IDisposable))
                 {
-                    ((IDisposable)timeSampler).Dispose();
+                    timeSampler.Dispose();
                 }
             }
         }
