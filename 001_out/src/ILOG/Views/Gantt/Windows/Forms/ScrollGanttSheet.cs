@@ -1960,8 +1960,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 if (System.Windows.Forms.Application.RenderWithVisualStyles 
                     && BorderStyle == System.Windows.Forms.BorderStyle.Fixed3D)
                 {
-                    result.Style |= 0x00800000; // WS_BORDER
-                    result.ExStyle &= (~0x00000200); //To conform with VS.NET borders
+                    result.Style |= NativeMethods.WS_BORDER;
+                    result.ExStyle &= (~NativeMethods.WS_EX_CLIENTEDGE); //To conform with VS.NET borders
                 }
                 return result;
             }
