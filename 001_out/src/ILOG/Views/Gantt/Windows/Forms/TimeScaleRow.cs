@@ -136,7 +136,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             this._textColor = source._textColor;
             this._font = source._font;
             this._alignment = source._alignment;
-            this._leftopen = source._leftopen;
+            this._additionalString = source._additionalString;
             this._truncateLabels = source._truncateLabels;
             this._formatInfo = source._formatInfo;
             this._displayFormat = source._displayFormat;
@@ -691,7 +691,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             get
             {
-                return this._leftopen;
+                return this._additionalString;
             }
 
             set
@@ -701,9 +701,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     throw new System.ArgumentNullException("AdditionalString");
                 }
 
-                if ((this._leftopen != value))
+                if ((this._additionalString != value))
                 {
-                    this._leftopen = value;
+                    this._additionalString = value;
                     this.OnTimeScaleRowChanged();
                 }
             }
@@ -835,8 +835,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
             }
 
             // We get a display related to the progress, replace variable with the time index.
-            long ndiff = (time.Ticks - _timescale.ReferenceDate.Ticks) / _unitDuration.Ticks;
-            string dfFormat = _displayFormat.Replace("##", ndiff.ToString());
+            long unitIndex = (time.Ticks - _timescale.ReferenceDate.Ticks) / _unitDuration.Ticks;
+            string dfFormat = _displayFormat.Replace("##", unitIndex.ToString());
 
             if (dfFormat.Length == 1)
             {
@@ -1159,14 +1159,14 @@ namespace ILOG.Views.Gantt.Windows.Forms
                     if (first)
                     {
                         first = false;
-                        float diff = (float)this.GetLocation(curTime);
+                        float location = (float)this.GetLocation(curTime);
                         if (isRightToLeft)
                         {
-                            r = new RectangleF(diff, rect.Y, rect.Width - diff, rect.Height);
+                            r = new RectangleF(location, rect.Y, rect.Width - location, rect.Height);
                         }
                         else
                         {
-                            r = new RectangleF(rect.X, rect.Y, diff - rect.X, rect.Height);
+                            r = new RectangleF(rect.X, rect.Y, location - rect.X, rect.Height);
                         }
 
                         if (doPaintText && curTime != startTime)
@@ -1174,11 +1174,11 @@ namespace ILOG.Views.Gantt.Windows.Forms
                             string allText = this.GetDateText(timeSampler, prevTime);
                             if (isRightToLeft)
                             {
-                                allText += this._leftopen;
+                                allText += this._additionalString;
                             }
                             else
                             {
-                                allText = this._leftopen + allText;
+                                allText = this._additionalString + allText;
                             }
                             SizeF szText;
                             if (useCompatibleTextRendering)
@@ -1223,9 +1223,9 @@ namespace ILOG.Views.Gantt.Windows.Forms
                         if (isRightToLeft)
                         {
                             prev = r.Right;
-                            float ntmp = r.X;
+                            float right = r.X;
                             r.X = (float)this.GetLocation(curTime);
-                            r.Width = ntmp - r.X;
+                            r.Width = right - r.X;
                         }
                         else
                         {
@@ -1282,17 +1282,17 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 }
             }
 
-            TimeSpan timeinteval = new TimeSpan(endDate.Subtract(startDate).Ticks / this._subTicksFrequency);
+            TimeSpan subTickInterval = new TimeSpan(endDate.Subtract(startDate).Ticks / this._subTicksFrequency);
 
-            if (timeinteval.Ticks > 0)
+            if (subTickInterval.Ticks > 0)
             {
-                DateTime current = startDate.Add(timeinteval);
+                DateTime current = startDate.Add(subTickInterval);
                 while (current < endDate)
                 {
                     PointF p = new PointF((float)this.GetLocation(current), rect.Y + rect.Height / 2);
                     this.PaintTick(g, tickPen, p, rect.Height / 2);
 
-                    current = current.Add(timeinteval);
+                    current = current.Add(subTickInterval);
                 }
             }
         }
@@ -1579,7 +1579,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
         /// <summary>
         /// The field associated to the property <see cref="AdditionalString"/>.
         /// </summary>
-        private string _leftopen = "";
+        private string _additionalString = "";
 
         /// <summary>
         /// The field associated to the property <see cref="PaintTicks"/>.
