@@ -818,8 +818,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             object value = this._textCache[time];
             if (((value == null)))
             {
-                System.DateTime startDate = time;
-                value = ComputeDateText(startDate);
+                value = ComputeDateText(time);
                 this._textCache[time] = value;
             }
 
@@ -1367,8 +1366,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             if (((style == FlatStyle.Flat)
                         || (style == FlatStyle.Popup)))
             {
-                Pen p = pen;
-                g.DrawLine(p, pos.X, pos.Y, pos.X, pos.Y + height);
+                g.DrawLine(pen, pos.X, pos.Y, pos.X, pos.Y + height);
             }
             else
             {
