@@ -714,7 +714,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 								workingHours.Add(
 									new DateTimeInterval(
 									sampledTime.Date.Add(interval.Start.TimeOfDay),
-									((DateTime)sampledTime.Date.Add(interval.Start.TimeOfDay)).Add(interval.Duration)));
+									sampledTime.Date.Add(interval.Start.TimeOfDay).Add(interval.Duration)));
 							}
 						}
 					}
