@@ -691,27 +691,27 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				DateTime toDate = TimeUtil.AddTimeUnit(TimeControl.LastVisibleTime, TimeUnit.Day, 2);
 				ITimeSampler sampler = new DefaultTimeSampler(fromDate, toDate, TimeUnit.Day);
 
-				// Looking for the working hours for each day of the view
+				// Looking for the nonworking hours for each day of the view
 
-				System.Collections.Generic.List<DateTimeInterval> workingHours =
+				System.Collections.Generic.List<DateTimeInterval> nonWorkingHours =
 					new System.Collections.Generic.List<DateTimeInterval>();
 
-				DateTimeInterval[] workingTimes;
+				DateTimeInterval[] nonWorkingTimes;
 				foreach (DateTime sampledTime in sampler)
 				{
-					// get the working hours for this day of the TimeGrid control visible zone
+					// get the nonworking hours for this day of the TimeGrid control visible zone
 					if ((!PaintOnlyWeekEnds && currentSize >= 100)
 						|| (sampledTime.DayOfWeek == DayOfWeek.Saturday || sampledTime.DayOfWeek == DayOfWeek.Sunday))
 					{
 						// Always paint on weekends,
 						// so paint on workdays && (currentSize >= 100) by default
 						// else, paint weekends only
-						workingTimes = (DateTimeInterval[])_nonWorkingHours[sampledTime.DayOfWeek];
-						if (workingTimes != null)
+						nonWorkingTimes = (DateTimeInterval[])_nonWorkingHours[sampledTime.DayOfWeek];
+						if (nonWorkingTimes != null)
 						{
-							foreach (DateTimeInterval interval in workingTimes)
+							foreach (DateTimeInterval interval in nonWorkingTimes)
 							{
-								workingHours.Add(
+								nonWorkingHours.Add(
 									new DateTimeInterval(
 									sampledTime.Date.Add(interval.Start.TimeOfDay),
 									sampledTime.Date.Add(interval.Start.TimeOfDay).Add(interval.Duration)));
@@ -720,10 +720,10 @@ namespace ILOG.Views.Gantt.Windows.Forms
 					}
 				}
 
-				workingTimes = CompactContinuousWorkingTimes(workingHours);
+				nonWorkingTimes = CompactContinuousWorkingTimes(nonWorkingHours);
 
 				// Paint the intervals
-				foreach (DateTimeInterval interval in workingTimes)
+				foreach (DateTimeInterval interval in nonWorkingTimes)
 				{
 					RectangleF paintRect = TimeControl.GetIntervalBounds(interval);
 					paintRect.Y = rect.Y;
