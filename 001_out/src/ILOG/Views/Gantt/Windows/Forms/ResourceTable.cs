@@ -353,21 +353,21 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 switch (e.Action)
                 {
                     case ResourcesAction.Reset:
-                        l_Event = new TreeModelChangeEventArgs((object)e.Resource);
+                        l_Event = new TreeModelChangeEventArgs(e.Resource);
                         break;
                     case ResourcesAction.PropertyChange:
-                        l_Event = new TreeModelChangeEventArgs((object)e.Resource, e.Property, e.Value);
+                        l_Event = new TreeModelChangeEventArgs(e.Resource, e.Property, e.Value);
                         break;
                     case ResourcesAction.Add:
                         l_Event = new TreeModelChangeEventArgs(TreeModelAction.Add, e.Resource, e.Index,
-                                                                    (object[]) e.Children);
+                                                                    e.Children);
                         break;
                     case ResourcesAction.Delete:
                         l_Event = new TreeModelChangeEventArgs(TreeModelAction.Delete, e.Resource, e.Index,
-                                                                (object[]) e.Children);
+                                                                e.Children);
                         break;
                     case ResourcesAction.Move:
-                        l_Event = new TreeModelChangeEventArgs((object)e.Resource, (object)e.OldParent, e.OldIndex, (object)e.NewParent, e.Index);
+                        l_Event = new TreeModelChangeEventArgs(e.Resource, e.OldParent, e.OldIndex, e.NewParent, e.Index);
                         break;
                 }
                 if (l_Event != null)
