@@ -64,13 +64,13 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         protected override TableColumn[] CreateDefaultColumns()
         {
-            TableColumn r_Column = new InfoColumn();
-            TreeColumn l_Column = new TreeColumn(GanttResourceManager.GetString(GanttResourceManager.ResourceNameColumnHeader),
+            TableColumn infoColumn = new InfoColumn();
+            TreeColumn nameColumn = new TreeColumn(GanttResourceManager.GetString(GanttResourceManager.ResourceNameColumnHeader),
                                                   "Name");
-            l_Column.WordWrapping = true;
-            l_Column.ShowToolTip = true;
-            l_Column.Width = GanttResourceManager.GetInt(GanttResourceManager.ResourceNameColumnSize);
-            return new TableColumn[] { r_Column, l_Column };
+            nameColumn.WordWrapping = true;
+            nameColumn.ShowToolTip = true;
+            nameColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.ResourceNameColumnSize);
+            return new TableColumn[] { infoColumn, nameColumn };
         }
 
         protected override void MoveNode(object node, object newParent, int index)
