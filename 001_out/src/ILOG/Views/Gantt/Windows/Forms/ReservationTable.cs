@@ -48,14 +48,14 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         protected override TableColumn[] CreateDefaultColumns()
         {
-            TableColumn column = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ReservationActivityColumnHeader), "Activity");
-            TableColumn column2 = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ReservationResourceColumnHeader), "Resource");
-            TableColumn column3 = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ReservationUnitsColumnHeader), "Units");
-            column.Width = GanttResourceManager.GetInt(GanttResourceManager.ActivityNameColumnSize);
-            column.ShowToolTip = true;
-            column2.Width = GanttResourceManager.GetInt(GanttResourceManager.ResourceNameColumnSize);
-            column3.HorizontalTextAlignment = System.Drawing.StringAlignment.Far;
-            return new TableColumn[] { column, column2, column3 };
+            TableColumn activityColumn = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ReservationActivityColumnHeader), "Activity");
+            TableColumn resourceColumn = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ReservationResourceColumnHeader), "Resource");
+            TableColumn unitsColumn = new TableColumn(GanttResourceManager.GetString(GanttResourceManager.ReservationUnitsColumnHeader), "Units");
+            activityColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.ActivityNameColumnSize);
+            activityColumn.ShowToolTip = true;
+            resourceColumn.Width = GanttResourceManager.GetInt(GanttResourceManager.ResourceNameColumnSize);
+            unitsColumn.HorizontalTextAlignment = System.Drawing.StringAlignment.Far;
+            return new TableColumn[] { activityColumn, resourceColumn, unitsColumn };
         }
 
         protected override void MoveNode(object node, object newParent, int index)
