@@ -99,35 +99,35 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
         protected override void CreateDefaultBarStyles()
         {
-            ActivityBarStyle ss = new ActivityBarStyle();
-            ss.InsideText.Value = "Name";
-            ss.Name = GanttResourceManager.GetString("ActivityStyleName");
-            ss.StyleFor = "Normal";
-            ActivityBarStyles.Add(ss);
+            ActivityBarStyle style = new ActivityBarStyle();
+            style.InsideText.Value = "Name";
+            style.Name = GanttResourceManager.GetString("ActivityStyleName");
+            style.StyleFor = "Normal";
+            ActivityBarStyles.Add(style);
 
-            ss = new ActivityBarStyle();
-            ss.Name = GanttResourceManager.GetString("SummaryStyleName");
-            ss.StyleFor = "IsSummary";
-            ss.Bar.Color = Color.Black;
-            ss.Bar.BorderColor = Color.Black;
-            ss.Bar.BottomMargin = 0.5f;
-            ss.StartSymbol.Color = Color.Black;
-            ss.StartSymbol.BorderColor = Color.Black;
-            ss.EndSymbol.Color = Color.Black;
-            ss.EndSymbol.BorderColor = Color.Black;
-            ss.StartSymbol.Shape = BarSymbolShape.DownPentagon;
-            ss.EndSymbol.Shape = BarSymbolShape.DownPentagon;
-            ActivityBarStyles.Add(ss);
+            style = new ActivityBarStyle();
+            style.Name = GanttResourceManager.GetString("SummaryStyleName");
+            style.StyleFor = "IsSummary";
+            style.Bar.Color = Color.Black;
+            style.Bar.BorderColor = Color.Black;
+            style.Bar.BottomMargin = 0.5f;
+            style.StartSymbol.Color = Color.Black;
+            style.StartSymbol.BorderColor = Color.Black;
+            style.EndSymbol.Color = Color.Black;
+            style.EndSymbol.BorderColor = Color.Black;
+            style.StartSymbol.Shape = BarSymbolShape.DownPentagon;
+            style.EndSymbol.Shape = BarSymbolShape.DownPentagon;
+            ActivityBarStyles.Add(style);
 
-            ss = new ActivityBarStyle();
-            ss.Name = GanttResourceManager.GetString("MilestoneStyleName");
-            ss.ToProperty = "StartTime";
-            ss.StyleFor = "Milestone";
-            ss.Bar.TopMargin = 1;
-            ss.StartSymbol.Color = Color.Black;
-            ss.StartSymbol.BorderColor = Color.Black;
-            ss.StartSymbol.Shape = BarSymbolShape.Diamond;
-            ActivityBarStyles.Add(ss);
+            style = new ActivityBarStyle();
+            style.Name = GanttResourceManager.GetString("MilestoneStyleName");
+            style.ToProperty = "StartTime";
+            style.StyleFor = "Milestone";
+            style.Bar.TopMargin = 1;
+            style.StartSymbol.Color = Color.Black;
+            style.StartSymbol.BorderColor = Color.Black;
+            style.StartSymbol.Shape = BarSymbolShape.Diamond;
+            ActivityBarStyles.Add(style);
         }
 
         private void FireEvent(object key, EventArgs e)
@@ -515,8 +515,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
             if (CanEditActivities && IsActivityEditable(activity))
             {
-                ActivityBarStyle.EditAction aei = GetStyleEditAction(reservation, style, hti.StyleInfo.Type);
-                Cursor cursor = GetStyleCursor(reservation, style, aei);
+                ActivityBarStyle.EditAction editAction = GetStyleEditAction(reservation, style, hti.StyleInfo.Type);
+                Cursor cursor = GetStyleCursor(reservation, style, editAction);
                 if (cursor != null)
                     SetTemporaryCursor(cursor);
                 else RestoreCursor();
