@@ -953,8 +953,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
             {
                 if (!InstantEditing)
                 {
-                    Rectangle r = GetActivityGhostBounds();
-                    PaintHightLightedRectangle(g, r);
+                    PaintHightLightedRectangle(g, GetActivityGhostBounds());
                 }
             }
         }
