@@ -202,8 +202,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				}
 				else
 				{
-					RectangleF bounds = styles.GetTextBounds(g, _reservation, _sheet, _sheet.Font, (int)(_sheet.GetRowPosition(_sheet.GetRowIndex(_reservation.Resource)) + _offset), top);
-					return bounds;
+					return styles.GetTextBounds(g, _reservation, _sheet, _sheet.Font, (int)(_sheet.GetRowPosition(_sheet.GetRowIndex(_reservation.Resource)) + _offset), top);
 				}
 			}
 			
@@ -221,8 +220,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				}
 				else
 				{
-					RectangleF bounds = styles.GetBarAndSymbolBounds(g, _reservation, _sheet, (int)(_sheet.GetRowPosition(_sheet.GetRowIndex(_reservation.Resource)) + _offset));
-					return bounds;
+					return styles.GetBarAndSymbolBounds(g, _reservation, _sheet, (int)(_sheet.GetRowPosition(_sheet.GetRowIndex(_reservation.Resource)) + _offset));
 				}
 			}
 
@@ -240,8 +238,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				}
 				else
 				{
-					RectangleF bounds = styles.GetBounds(g, _reservation, _sheet, _sheet.Font, (int)(_sheet.GetRowPosition(_sheet.GetRowIndex(_reservation.Resource)) + _offset));
-					return bounds;
+					return styles.GetBounds(g, _reservation, _sheet, _sheet.Font, (int)(_sheet.GetRowPosition(_sheet.GetRowIndex(_reservation.Resource)) + _offset));
 				}
 			}
 
@@ -1160,8 +1157,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 			{
 				StopInteraction();
 			}
-			ResourcesAction action = e.Action;
-			switch (action)
+			switch (e.Action)
 			{
 				case ResourcesAction.PropertyChange:
 					ResetActivityBarStyleCache(e.Resource.Reservations);
@@ -1992,9 +1988,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 			{
 				if (_tooltipObject.HasValue)
 				{
-					HitTestInfo trackStyle = _tooltipObject.Value;
-					ActivityBarStyle.HitTestInfo style2 = trackStyle.StyleInfo;
-					if (style2.Style == style)
+					if (_tooltipObject.Value.StyleInfo.Style == style)
 					{
 						if (_tooltipObject.Value.Reservation == reservation)
 						{
