@@ -428,16 +428,16 @@ namespace ILOG.Views.Gantt.Windows.Forms
 
 				if (Sheet.AutoSizedRows)
 				{
-					float tmp = 0f;
+					float maxOffset = 0f;
 					int n = _graphics.Count;
 					for (int j = 0; j < n; j++)
 					{
 						ReservationGraphicInfo info = _graphics[j];
-						tmp = Math.Max(tmp, info.Offset);
+						maxOffset = Math.Max(maxOffset, info.Offset);
 					}
 					// this is because an activity on the first line lies at the
 					// strict middle of the row height.
-					_preferredHeight = (int)Math.Ceiling(tmp + Sheet.GetStyleHeight(2) + 2);
+					_preferredHeight = (int)Math.Ceiling(maxOffset + Sheet.GetStyleHeight(2) + 2);
 					Sheet.SetRowHeight(Sheet.GetRowIndex(_resource), _preferredHeight);
 				}
 			}
@@ -465,8 +465,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				}
 				else
 				{
-					float tmp = (levels > 1) ? (GetChannelHeight() - sheet.GetStyleHeight()) / (float)(levels - 1) : 0;
-					return Math.Max(0, Math.Min(tmp, sheet.GetStyleHeight(2)));
+					float offset = (levels > 1) ? (GetChannelHeight() - sheet.GetStyleHeight()) / (float)(levels - 1) : 0;
+					return Math.Max(0, Math.Min(offset, sheet.GetStyleHeight(2)));
 				}
 			}
 
@@ -646,8 +646,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				// Performance improvement:
 				//  only consider activities overlapping the visible time interval when painting.
 				// We first precompute the visible interval.
-				int tl = Sheet.ActivityBarStyles.TopLinesCount();
-				int bl = Sheet.ActivityBarStyles.BottomLinesCount();
+				int topLines = Sheet.ActivityBarStyles.TopLinesCount();
+				int bottomLines = Sheet.ActivityBarStyles.BottomLinesCount();
 
 				// The interval to paint
 				DateTimeInterval visible = GetPaintInterval();
@@ -656,13 +656,13 @@ namespace ILOG.Views.Gantt.Windows.Forms
 					ReservationGraphicInfo info = _graphics[i];
 
 					// Search for available empty space within the current row but above the graphic, and below the graphic.
-					object tt = null, bb = null;
-					if (tl > 0 || bl > 0)
+					object aboveTextBounds = null, belowTextBounds = null;
+					if (topLines > 0 || bottomLines > 0)
 					{
 						int r = i + 1;
 						// when false it indicates the area is already taken by text from another activity.
-						bool availableTop = tl == 0;
-						bool availableBottom = bl == 0;
+						bool availableTop = topLines == 0;
+						bool availableBottom = bottomLines == 0;
 						for (; r < count; r++)
 						{
 							ReservationGraphicInfo o = _graphics[r];
@@ -677,12 +677,12 @@ namespace ILOG.Views.Gantt.Windows.Forms
 								ActivityBarStyleCollection otherStyles = o.GetActivityBarStyles();
 								if (!availableTop && otherStyles.HasTopOrBottomText(otherActivity, true))
 								{
-									tt = o.GetTextBounds(g, true);
+									aboveTextBounds = o.GetTextBounds(g, true);
 									availableTop = true;
 								}
 								if (!availableBottom && otherStyles.HasTopOrBottomText(otherActivity, false))
 								{
-									bb = o.GetTextBounds(g, false);
+									belowTextBounds = o.GetTextBounds(g, false);
 									availableBottom = true;
 								}
 							}
@@ -698,7 +698,7 @@ namespace ILOG.Views.Gantt.Windows.Forms
 					}
 
 					if (info.Activity.TimeInterval.Overlaps(visible))
-						info.Paint(g, rowIndex, rowBounds, font, fore, back, tt, bb);
+						info.Paint(g, rowIndex, rowBounds, font, fore, back, aboveTextBounds, belowTextBounds);
 				}
 			}
 		}
@@ -764,15 +764,15 @@ namespace ILOG.Views.Gantt.Windows.Forms
 		{
 			public int Compare(ReservationGraphicInfo x, ReservationGraphicInfo y)
 			{
-				int compare = x.zOrder;
-				int compare2 = y.zOrder;
+				int xZOrder = x.zOrder;
+				int yZOrder = y.zOrder;
 
-				if(compare == compare2)
+				if(xZOrder == yZOrder)
 				{
 					return x.YLevel.CompareTo(y.YLevel);
 				}
 
-				return compare < compare2 ? -1 : 1;
+				return xZOrder < yZOrder ? -1 : 1;
 			}
 		}
 
@@ -1607,26 +1607,26 @@ namespace ILOG.Views.Gantt.Windows.Forms
 				if (row != null)
 				{
 					// Find activity.
-					IReservation elt = row.GetReservation(point);
-					if (elt != null)
+					IReservation reservation = row.GetReservation(point);
+					if (reservation != null)
 					{
-						ActivityBarStyleCollection styles = GetActivityBarStyles(elt);
+						ActivityBarStyleCollection styles = GetActivityBarStyles(reservation);
 						if (styles != null)
 						{
-							ReservationGraphicInfo info2 = GetReservationGraphic(elt);
-							if (info2 != null)
+							ReservationGraphicInfo graphic = GetReservationGraphic(reservation);
+							if (graphic != null)
 							{
 								using (Graphics g = CreateGraphics())
 								{
 									info.styleInfo = styles.HitTest(
-										g, elt, this, info.rowIndex, (int)info2.Offset, point);
+										g, reservation, this, info.rowIndex, (int)graphic.Offset, point);
 								}
 							}
 						}
 						if (info.styleInfo.Type != ActivityBarStyle.HitTestType.None)
 						{
 							info.type = HitTestType.Reservation;
-							info.reservation = elt;
+							info.reservation = reservation;
 						}
 					}
 				}
@@ -2504,8 +2504,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
 						
 							break;
 						case ActivityBarStyle.EditAction.ToProperty:
-							double initPosX2 = GetLocation(_initialTimeInterval.End);
-							end = SnapTime(GetTime((int)(initPosX2 + offsetX)), _movedReservation, _movedReservationBarStyleInfo.Style, _activityInteractionMode);
+							double initEndPosX = GetLocation(_initialTimeInterval.End);
+							end = SnapTime(GetTime((int)(initEndPosX + offsetX)), _movedReservation, _movedReservationBarStyleInfo.Style, _activityInteractionMode);
 							start = interval.Start;
 							if (!InstantEditing && end < start)
 							{
