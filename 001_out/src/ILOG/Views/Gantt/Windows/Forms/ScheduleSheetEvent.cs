@@ -46,8 +46,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     /// <param name="index">the index of a reservation displayed on the resource row.</param> 
     /// <value>the Vertical position of the reservation displayed on the resource row. The returned value should be between <c>0</c> and <c>RowHeight</c> on the ScheduleSheet.</value>
     public float GetYPosition(int index) {
-      ScheduleSheet.ReservationGraphicInfo info = _row.Graphics[index];
-      return info.Offset;
+      return _row.Graphics[index].Offset;
     }
     /// <summary>
     /// Sets the vertical position of a reservation relative to the top of the resource row.
@@ -55,8 +54,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     /// <param name="index">the index of a reservation displayed on the resource row.</param> 
     /// <param name="position">the Vertical position of the reservation displayed on the resource row. The returned value should be between <c>0</c> and <c>RowHeight</c> on the ScheduleSheet.</param> 
     public void SetYPosition(int index, float position) {
-      ScheduleSheet.ReservationGraphicInfo info = _row.Graphics[index];
-      info.Offset = position;
+      _row.Graphics[index].Offset = position;
     }
 
     /// <summary>
@@ -65,8 +63,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     /// <param name="index">the index of a reservation displayed on the resource row.</param> 
     /// <returns>the z order of the reservation dislayed on the resource row.</returns>
     public int GetZOrder(int index) {
-      ScheduleSheet.ReservationGraphicInfo info = _row.Graphics[index];
-      return info.zOrder;
+      return _row.Graphics[index].zOrder;
     }
 
     /// <summary>
@@ -75,8 +72,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     /// <param name="zOrder">the z order of the reservation dislayed on the resource row.</param>
     /// </summary>
     public void SetZOrder(int index, int zOrder) {
-      ScheduleSheet.ReservationGraphicInfo info = _row.Graphics[index];
-      info.zOrder = zOrder;
+      _row.Graphics[index].zOrder = zOrder;
     }
 
     /// <summary>
@@ -139,8 +135,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         public object Current {
 
           get {
-            ScheduleSheet.ReservationGraphicInfo info = _enumerator.Current;
-            return info.Reservation;
+            return _enumerator.Current.Reservation;
           }
         }
 
