@@ -1389,9 +1389,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
         {
             if (e.EventType == TimeLineEventType.FirstVisibleTimeChanged)
             {
-                DateTime nloc = e.FirstVisibleTime;
-                double results = (double)nloc.Ticks + VisibleDuration.Ticks;
-                if (results > DateTime.MaxValue.Ticks)
+                double endTicks = (double)e.FirstVisibleTime.Ticks + VisibleDuration.Ticks;
+                if (endTicks > DateTime.MaxValue.Ticks)
                 {
                     e.FirstVisibleTime = DateTime.MaxValue.Ticks - VisibleDuration.Ticks >= DateTime.MinValue.Ticks ? 
                         DateTime.MaxValue - VisibleDuration : DateTime.MinValue;
@@ -1417,8 +1416,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
                 VisibleDurationChanged(this, e);
             }
             
-            double results = (double)FirstVisibleTime.Ticks + VisibleDuration.Ticks;
-            if (results > DateTime.MaxValue.Ticks) 
+            double endTicks = (double)FirstVisibleTime.Ticks + VisibleDuration.Ticks;
+            if (endTicks > DateTime.MaxValue.Ticks) 
             { 
                 DateTime time = DateTime.MaxValue.Ticks - VisibleDuration.Ticks >= DateTime.MinValue.Ticks ?
                     DateTime.MaxValue - VisibleDuration : DateTime.MinValue;
