@@ -895,12 +895,12 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 
 		private static Color GetDarkerColor(Color c) {
 			float[] hsb = HSBColor.ColortoHSB(c, null);
-			float bri = hsb[3];
-			if (bri > 0.5) {
-				hsb[3] = (float)Math.Min(1.0, (double)bri / 1.4);
+			float brightness = hsb[3];
+			if (brightness > 0.5) {
+				hsb[3] = (float)Math.Min(1.0, (double)brightness / 1.4);
 			}
 			else {
-				hsb[3] = (float)Math.Min(1.0, (double)bri / 1.6);
+				hsb[3] = (float)Math.Min(1.0, (double)brightness / 1.6);
 			}
 			return Color.FromArgb(HSBColor.HSBtoRGB(hsb));
 		}
@@ -984,20 +984,20 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 			if (!_updateScale && _maxScaleValue > 0) {
 				return _maxScaleValue;
 			}
-			DoublePoints P;
+			DoublePoints points;
 			if (_updateScale) {
-				P = _chartPoints;
+				points = _chartPoints;
 			}
 			else if (_res != null) {
-				P = GetDoublePoints(_res.Reservations);
+				points = GetDoublePoints(_res.Reservations);
 			}
 			else {
-				P = null;
+				points = null;
 			}
 
 			double maxResUse = 1;
-			if (P != null) {
-				double[] yVals = P.GetYValues();
+			if (points != null) {
+				double[] yVals = points.GetYValues();
 				for (int i = 0; i < yVals.Length; i++) {
 					if (yVals[i] > maxResUse) {
 						maxResUse = yVals[i];
@@ -1046,11 +1046,11 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 			if (stepUnit == _stepUnit) {
 				return stepUnit;
 			}
-			int lNbStep = (int)Math.Floor(nbStep / stepUnit) + 1;
+			int stepCount = (int)Math.Floor(nbStep / stepUnit) + 1;
 			maxStepCount = GetMaxStepCount(scaleHeight, _stepsSpacing);
-			if (lNbStep > maxStepCount) {
+			if (stepCount > maxStepCount) {
 				if (_stepUnit == 0) {
-					double ratio = lNbStep / (double)maxStepCount;
+					double ratio = stepCount / (double)maxStepCount;
 					if (ratio <= 2) {
 						stepUnit = 2*stepUnitPrecision;
 					}
@@ -1114,14 +1114,14 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 			Graphics g = e.Graphics;
 			
 			_chartPoints = null;
-			IResource R = this.Resource;
+			IResource resource = this.Resource;
 			if (this.TimeLine != null) {
 				// Retrieve all reservations for this resource between start and end
-				DateTime fvt = this.TimeLine.FirstVisibleTime;
-				DateTime end = this.TimeLine.GetTime(fvt, this.TimeRectangle.Width);
-				DateTimeInterval itv = new DateTimeInterval(fvt, end);
-				if (R != null) {
-					_chartPoints = GetDoublePoints(R.GetReservations(itv));
+				DateTime firstVisibleTime = this.TimeLine.FirstVisibleTime;
+				DateTime end = this.TimeLine.GetTime(firstVisibleTime, this.TimeRectangle.Width);
+				DateTimeInterval visibleInterval = new DateTimeInterval(firstVisibleTime, end);
+				if (resource != null) {
+					_chartPoints = GetDoublePoints(resource.GetReservations(visibleInterval));
 				}
 			}
 
@@ -1167,10 +1167,10 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 
 			bool compatMode = UseCompatibleTextRendering;
 
-			Rectangle rr = TimeRectangle;
+			Rectangle timeRect = TimeRectangle;
 			Rectangle rect = ScaleBBox;
 			Rectangle r =
-				new Rectangle(rect.X, rr.Y, ScaleBBox.Width, rr.Height);
+				new Rectangle(rect.X, timeRect.Y, ScaleBBox.Width, timeRect.Height);
 			Pen pen = new Pen(ForeColor);
 			Brush brush = null;
 			StringFormat sf = null;
@@ -1229,16 +1229,16 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 				}
 
 				if (_res != null) {
-					Rectangle tr = _scaleBBox;
-					int @in = 10;
-					tr.Width -= (int)(labelSize + 2 * @in);
-					tr.Height -= 2 * @in;
-					tr.X += @in;
-					tr.Y += @in;
+					Rectangle infoRect = _scaleBBox;
+					int inset = 10;
+					infoRect.Width -= (int)(labelSize + 2 * inset);
+					infoRect.Height -= 2 * inset;
+					infoRect.X += inset;
+					infoRect.Y += inset;
 					if (!leftToRight) {
-						tr.X += (int)(labelSize);
+						infoRect.X += (int)(labelSize);
 					}
-					PaintResourceInformation(g, pen, tr);
+					PaintResourceInformation(g, pen, infoRect);
 				}
 			} finally {
 				if (sf != null) {
@@ -1360,22 +1360,22 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 							y = r.Y + resourceNameHeight;
 							g.DrawString(labelMaxColor, Font, resourceNameBrush, xString, y, resourceNameStringFormat);
 						} else {
-							int resxp = (int)xString;
+							int labelX = (int)xString;
 							if (!leftToRight) {
-								resxp -= TextRenderer.MeasureText(labelChartColor, Font, 
+								labelX -= TextRenderer.MeasureText(labelChartColor, Font, 
 																  new Size(int.MaxValue, int.MaxValue),
 																  rectTFormatFlags).Width;
 							}
 							
-							TextRenderer.DrawText(g, labelChartColor, Font, new Point(resxp, (int)y), ForeColor, rectTFormatFlags);
-							resxp = (int)xString;
+							TextRenderer.DrawText(g, labelChartColor, Font, new Point(labelX, (int)y), ForeColor, rectTFormatFlags);
+							labelX = (int)xString;
 							if (!leftToRight) {
-								resxp -= TextRenderer.MeasureText(labelMaxColor, Font, 
+								labelX -= TextRenderer.MeasureText(labelMaxColor, Font, 
 																  new Size(int.MaxValue, int.MaxValue),
 																  rectTFormatFlags).Width;
 							}
 							y = r.Y + resourceNameHeight;
-							TextRenderer.DrawText(g, labelMaxColor, Font, new Point(resxp, (int)y), ForeColor, rectTFormatFlags);
+							TextRenderer.DrawText(g, labelMaxColor, Font, new Point(labelX, (int)y), ForeColor, rectTFormatFlags);
 						}
 					}
 					finally {
@@ -1478,19 +1478,19 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 
 				Rectangle r = TimeRectangle;
 
-				double[] arx = _chartPoints.GetXValues();
+				double[] xValues = _chartPoints.GetXValues();
 
-				DateTime fvt = TimeLine.FirstVisibleTime;
+				DateTime firstVisibleTime = TimeLine.FirstVisibleTime;
 
 				double h = 0;
-				int prevX = r.X + (int)TimeLine.GetUnits(fvt, fvt);
+				int prevX = r.X + (int)TimeLine.GetUnits(firstVisibleTime, firstVisibleTime);
 				double dy = r.Height / ((_nbStep - 1) * _stepUnit);
 
 				bool leftToRight = RightToLeft == RightToLeft.No;
 				
 				for (int n = 0; n < _chartPoints.Count; n++) {
-					DateTime d = new DateTime((long)(arx[n]));
-					int x = r.X + (int)TimeLine.GetUnits(fvt, d) - prevX;
+					DateTime d = new DateTime((long)(xValues[n]));
+					int x = r.X + (int)TimeLine.GetUnits(firstVisibleTime, d) - prevX;
 					if (prevX < r.X) {
 						x -= r.X - prevX;
 						prevX = r.X;
