@@ -1428,8 +1428,7 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 			if (pen.DashStyle != DashStyle.Solid) {
 				float[] pattern = pen.DashPattern;
 				foreach (float t in pattern) {
-					float v = (float)t;
-					patternWidth += (int)v;
+					patternWidth += (int)t;
 				}
 			}
 			
