@@ -2541,26 +2541,26 @@ namespace ILOG.Views.Gantt.Windows.Forms {
             using (PaintEventArgs e = new PaintEventArgs(g, ClientRectangle))
             {
                 g.Clip = new Region(e.ClipRectangle);
-                Image img = this._scrollSheet.ToImage(format);
+                Image sheetImage = this._scrollSheet.ToImage(format);
                 try{
-                    Image table = _table.Visible ? _table.ToImage(format) : null;
+                    Image tableImage = _table.Visible ? _table.ToImage(format) : null;
                     try{
                         if (RightToLeft == RightToLeft.Yes){
-                            if (img != null) g.DrawImage(img, 0, 0);
-                            if (table != null) g.DrawImage(table, _table.Left, 0);
+                            if (sheetImage != null) g.DrawImage(sheetImage, 0, 0);
+                            if (tableImage != null) g.DrawImage(tableImage, _table.Left, 0);
                         }
                         else{
-                            if (table != null) g.DrawImage(table, 0, 0);
-                            if (img != null) g.DrawImage(img, _scrollSheet.Left, 0);
+                            if (tableImage != null) g.DrawImage(tableImage, 0, 0);
+                            if (sheetImage != null) g.DrawImage(sheetImage, _scrollSheet.Left, 0);
                         }
                         g.FillRectangle(SystemBrushes.Control, _splitter.Bounds);
                     }
                     finally{
-                        if (table != null) table.Dispose();
+                        if (tableImage != null) tableImage.Dispose();
                     }
                 }
                 finally{
-                    if (img != null) img.Dispose();
+                    if (sheetImage != null) sheetImage.Dispose();
                 }
             }
             return bmp;
