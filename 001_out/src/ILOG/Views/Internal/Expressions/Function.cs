@@ -37,44 +37,44 @@ namespace ILOG.Views.Internal.Expressions
         private static Function dayOfWeek = new DayOfWeek("WEEKDAY");
         private static Function minute = new Minute("MINUTE");
         private static Function second = new Second("SECOND");
-        private static Function milli = new MilliSecond("MILLISECOND");
+        private static Function millisecond = new MilliSecond("MILLISECOND");
         private static Function hour = new Hour("HOUR");
         private static Function day = new Day("DAY");
         private static Function month = new Month("MONTH");
-        private static Function y = new Year("YEAR");
+        private static Function year = new Year("YEAR");
 
         // string functions
-        private static Function io = new FindString("FIND");
-        private static Function subs = new Mid("MID");
+        private static Function find = new FindString("FIND");
+        private static Function mid = new Mid("MID");
         private static Function upper = new Upper("UPPER");
         private static Function lower = new Lower("LOWER");
         private static Function trim = new Trim("TRIM");
         private static Function len = new Len("LEN");
 
         // polymorphic functions
-        private static Function f1 = new Concat("CONCATENATE");
-        private static Function f2 = new Max("MAX");
+        private static Function concatenate = new Concat("CONCATENATE");
+        private static Function max = new Max("MAX");
         private static Function type = new TypeFunction("TYPE");
-        private static Function f3 = new Min("MIN");
-        private static Function f4 = new Function4("DATE");
+        private static Function min = new Min("MIN");
+        private static Function date = new Function4("DATE");
 
         // numeric functions
-        private static Function df1 = new Atan2("ATAN2");
-        private static Function df2 = new Sqrt("SQRT");
-        private static Function df3 = new Random("RANDOM");
-        private static Function uf0 = new Abs("ABS");
-        private static Function uf1 = new Acos("ACOS");
-        private static Function uf2 = new Asin("ASIN");
-        private static Function uf3 = new Atan("ATAN");
-        private static Function uf4 = new Ceil("CEILING");
-        private static Function uf5 = new Cos("COS");
-        private static Function uf6 = new Exp("EXP");
-        private static Function uf7 = new Floor("FLOOR");
-        private static Function uf8 = new Log("LOG");
-        private static Function uf9 = new Rint("RINT");
-        private static Function uf10 = new Round("ROUND");
-        private static Function uf11 = new Sin("SIN");
-        private static Function uf13 = new Tan("TAN");
+        private static Function atan2 = new Atan2("ATAN2");
+        private static Function sqrt = new Sqrt("SQRT");
+        private static Function random = new Random("RANDOM");
+        private static Function abs = new Abs("ABS");
+        private static Function acos = new Acos("ACOS");
+        private static Function asin = new Asin("ASIN");
+        private static Function atan = new Atan("ATAN");
+        private static Function ceiling = new Ceil("CEILING");
+        private static Function cos = new Cos("COS");
+        private static Function exp = new Exp("EXP");
+        private static Function floor = new Floor("FLOOR");
+        private static Function log = new Log("LOG");
+        private static Function rint = new Rint("RINT");
+        private static Function round = new Round("ROUND");
+        private static Function sin = new Sin("SIN");
+        private static Function tan = new Tan("TAN");
         
         private class DayOfWeek : Function
         {
