@@ -56,7 +56,7 @@ namespace ILOG.Views.Internal.Expressions
         private static Function max = new Max("MAX");
         private static Function type = new TypeFunction("TYPE");
         private static Function min = new Min("MIN");
-        private static Function date = new Function4("DATE");
+        private static Function date = new DateFunction("DATE");
 
         // numeric functions
         private static Function atan2 = new Atan2("ATAN2");
@@ -503,9 +503,9 @@ namespace ILOG.Views.Internal.Expressions
         }
 
         // Date functions
-        private class Function4 : Function
+        private class DateFunction : Function
         {
-            public Function4(string n)
+            public DateFunction(string n)
                 : base(n)
             { }
 
