@@ -324,7 +324,7 @@ namespace ILOG.Views.Internal.Expressions
 			{
 				object a = GetOperandValue(left, context);
 				object b = GetOperandValue(right, context);
-				return (InternalComparer.Instance.Compare(a, b) == 0 ? 1 : 0) != 0;
+				return InternalComparer.Instance.Compare(a, b) == 0;
 			}
 		}
 
@@ -339,7 +339,7 @@ namespace ILOG.Views.Internal.Expressions
 			{
 				object a = GetOperandValue(left, context);
 				object b = GetOperandValue(right, context);
-				return (InternalComparer.Instance.Compare(a, b) == 0 ? 0 : 1) != 0;
+				return InternalComparer.Instance.Compare(a, b) != 0;
 			}
 		}
 
@@ -380,7 +380,7 @@ namespace ILOG.Views.Internal.Expressions
 			{
 				object a = GetOperandValue(left, context);
 				object b = GetOperandValue(right, context);
-				return (InternalComparer.Instance.Compare(a, b) > 0 ? 1 : 0) != 0;
+				return InternalComparer.Instance.Compare(a, b) > 0;
 			}
 		}
 
@@ -394,7 +394,7 @@ namespace ILOG.Views.Internal.Expressions
 			{
 				object a = GetOperandValue(left, context);
 				object b = GetOperandValue(right, context);
-				return (InternalComparer.Instance.Compare(a, b) < 0 ? 1 : 0) != 0;
+				return InternalComparer.Instance.Compare(a, b) < 0;
 			}
 		}
 
