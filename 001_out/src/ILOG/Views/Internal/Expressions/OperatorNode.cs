@@ -271,8 +271,7 @@ namespace ILOG.Views.Internal.Expressions
 			public object GetOperandValue(IEvaluationNode node, IEvaluationContext context)
 			{
 				IEvaluationNode newNode;
-				object result = node.Eval(context, out newNode);
-				return result;
+				return node.Eval(context, out newNode);
 			}
 		}
 
