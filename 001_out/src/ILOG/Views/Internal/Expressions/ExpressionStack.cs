@@ -6,13 +6,13 @@ namespace ILOG.Views.Internal.Expressions {
 
 		public IEvaluationNode top() {
 			if (!Empty()) {
-				return l[l.Count - 1];
+				return _nodes[_nodes.Count - 1];
 			}
 			return null;
 		}
 
 		public void Push(IEvaluationNode n) {
-			l.Add(n);
+			_nodes.Add(n);
 		}
 
 		public IEvaluationNode Pop() {
@@ -20,12 +20,12 @@ namespace ILOG.Views.Internal.Expressions {
 			if (Empty()) {
 				throw new FormatException("parse error: empty stack");
 			}
-			l.RemoveAt(l.Count - 1);
+			_nodes.RemoveAt(_nodes.Count - 1);
 			return result;
 		}
 		public OperatorNode TopOp() {
-			for (int i = l.Count - 1; i >= 0; i--) {
-				IEvaluationNode n = l[i];
+			for (int i = _nodes.Count - 1; i >= 0; i--) {
+				IEvaluationNode n = _nodes[i];
 				if (n is OperatorNode) {
 					return (OperatorNode)n;
 				}
@@ -33,8 +33,8 @@ namespace ILOG.Views.Internal.Expressions {
 			return null;
 		}
 		public bool Empty() {
-			return l.Count == 0;
+			return _nodes.Count == 0;
 		}
-		List<IEvaluationNode> l = new List<IEvaluationNode>();
+		List<IEvaluationNode> _nodes = new List<IEvaluationNode>();
 	}
 }
