@@ -25,17 +25,17 @@ namespace ILOG.Views.Internal {
 
             EditorService svc = new EditorService(serviceProvider, component, prop);
             UITypeEditor editor = prop.GetEditor(typeof(UITypeEditor)) as UITypeEditor;
-            Object o1 = prop.GetValue(component);
-            Object o2 = editor.EditValue(svc, svc, o1);
-            if (o2 != o1) {
+            Object oldValue = prop.GetValue(component);
+            Object newValue = editor.EditValue(svc, svc, oldValue);
+            if (newValue != oldValue) {
                 try {
-                    prop.SetValue(component, o2);
+                    prop.SetValue(component, newValue);
                 }
                 catch (CheckoutException) {
                     // Don't care!
                 }
             }
-            return o2;
+            return newValue;
         }
         #endregion
 
