@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 
+using ILOG.Views.Internal;
 using ILOG.Views.Internal.Drawing;
 
 namespace ILOG.Views.Windows.Forms {
@@ -504,10 +505,10 @@ namespace ILOG.Views.Windows.Forms {
         
 		[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.LinkDemand,Flags=System.Security.Permissions.SecurityPermissionFlag.UnmanagedCode)]
         protected override void WndProc(ref Message m) {
-            if (m.Msg==(int) 0x85 && Application.RenderWithVisualStyles && _borderStyle==BorderStyle.Fixed3D) {
+            if (m.Msg==0x85 && Application.RenderWithVisualStyles && _borderStyle==BorderStyle.Fixed3D) {
                 DrawUtil.DrawFlatVisualStyleBorder(ref m);
                 return;
-            } else if (m.Msg==(int) 0x1F) {
+            } else if (m.Msg==(int)Msg.WM_CANCELMODE) {
                 SetFlag(FlagMovingColumn, false);
         	    SetFlag(FlagResizingRow, false);
         	    SetFlag(FlagResizingColumn, false);
@@ -522,7 +523,7 @@ namespace ILOG.Views.Windows.Forms {
                 Cursor=_restoreCursor;
                 _restoreCursor=null;
                 InternalInvalidate();
-            } else if ((m.Msg==(int) 0x7B) &&
+            } else if ((m.Msg==(int)Msg.WM_CONTEXTMENU) &&
                     (GetFlag(FlagMovingColumn) || GetFlag(FlagResizingRow) ||
                     GetFlag(FlagResizingColumn) || InMultipleSelection ||
                     _allowEditOnButtonUp)) {
