@@ -350,9 +350,9 @@ namespace ILOG.Views.Windows.Forms {
 			    InternalUpdate();
 			    base.OnMouseMove(e);
 		    } catch (Exception ex) {
-			    UnhandledExceptionEventArgs ex2
+			    UnhandledExceptionEventArgs args
 			    = new UnhandledExceptionEventArgs(ex, false);
-			    OnInteractionException(ex2);
+			    OnInteractionException(args);
 		    }
 	    }
 
@@ -382,9 +382,9 @@ namespace ILOG.Views.Windows.Forms {
 			    }
 			    InternalUpdate();
 		    } catch (Exception ex) {
-			    UnhandledExceptionEventArgs ex2
+			    UnhandledExceptionEventArgs args
 			    = new UnhandledExceptionEventArgs(ex, false);
-			    OnInteractionException(ex2);
+			    OnInteractionException(args);
 		    }
 	    }
         #endregion
@@ -620,9 +620,9 @@ namespace ILOG.Views.Windows.Forms {
 		        InternalUpdate();
                 base.OnMouseDown(e);
             } catch (Exception ex) {
-                UnhandledExceptionEventArgs ex2
+                UnhandledExceptionEventArgs args
                     = new UnhandledExceptionEventArgs(ex, false);
-                OnInteractionException(ex2);
+                OnInteractionException(args);
             }
         }
 
