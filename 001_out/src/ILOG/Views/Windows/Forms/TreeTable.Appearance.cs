@@ -1179,10 +1179,10 @@ namespace ILOG.Views.Windows.Forms
             if (_vScrollBar == null || _hScrollBar == null || !IsHandleCreated)
                 return;
 
-            if (GetFlag(0x00000004))
+            if (GetFlag(FlagUpdatingScroll))
                 return;
 
-            SetFlag(0x00000004, true);
+            SetFlag(FlagUpdatingScroll, true);
             try {
                 if (IsEditing())
                     EnsureVisible(EditingRow, EditingColumn);
@@ -1193,7 +1193,7 @@ namespace ILOG.Views.Windows.Forms
                 if (IsEditing())
                     PlaceEditControl();
             } finally  {
-                SetFlag(0x000000004, false);
+                SetFlag(FlagUpdatingScroll, false);
             }
         }
    }
