@@ -824,7 +824,7 @@ namespace ILOG.Views.Windows.Forms
         Localizable(true),
         Category("Layout"),
         Description("The width of row headers."),
-        DefaultValue(35)
+        DefaultValue(defaultRowHeaderWidth)
         ]
         public int RowHeaderWidth {
             get {
@@ -942,7 +942,7 @@ namespace ILOG.Views.Windows.Forms
         Localizable(true),
         Category("Layout"),
         Description("The preferred column width."),
-        DefaultValue(75)
+        DefaultValue(defaultPreferredColumnWidth)
         ]
         public int PreferredColumnWidth {
             get {
