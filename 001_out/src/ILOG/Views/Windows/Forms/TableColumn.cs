@@ -1043,7 +1043,7 @@ namespace ILOG.Views.Windows.Forms
                     return _width;
                 if (_table != null)
                     return _table.PreferredColumnWidth;
-                return 75;
+                return TreeTable.defaultPreferredColumnWidth;
             }
             set
             {
