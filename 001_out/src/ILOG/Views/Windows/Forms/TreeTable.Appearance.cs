@@ -550,27 +550,27 @@ namespace ILOG.Views.Windows.Forms
             int defaultHeightOld=PreferredRowHeight;
             int defaultHeightNew=(int)Math.Round(coef*(PreferredRowHeight-4));
 
-            int y, y2;
-            for(y=0;y<countRow;y++) {
-                y2=GetRowHeight(y);
-                if(y2==defaultHeightOld)
-                    InternalSetRowHeight(y, defaultHeightNew+4);
+            int row, height;
+            for(row=0;row<countRow;row++) {
+                height=GetRowHeight(row);
+                if(height==defaultHeightOld)
+                    InternalSetRowHeight(row, defaultHeightNew+4);
                 else {
-                    y2=4+(int)((float)(y2-4)*(float)coef);
-                    y2=Math.Max(0, y2);
-                    InternalSetRowHeight(y, y2);
+                    height=4+(int)((float)(height-4)*(float)coef);
+                    height=Math.Max(0, height);
+                    InternalSetRowHeight(row, height);
                 }
             }
             foreach (TableRow trow in _tableRowsCache.Values)
             {
-                y2 = trow.height;
-                if (y2 == defaultHeightOld)
+                height = trow.height;
+                if (height == defaultHeightOld)
                     trow.height = defaultHeightNew + 4;
                 else
                 {
-                    y2 = 4 + (int)((y2 - 4) * coef);
-                    y2 = Math.Max(0, y2);
-                    trow.height = y2;
+                    height = 4 + (int)((height - 4) * coef);
+                    height = Math.Max(0, height);
+                    trow.height = height;
                 }
             }
             RecomputeRowIndexesAndPositions(0);
