@@ -556,7 +556,7 @@ namespace ILOG.Views.Windows.Forms
                 if(height==defaultHeightOld)
                     InternalSetRowHeight(row, defaultHeightNew+4);
                 else {
-                    height=4+(int)((float)(height-4)*(float)coef);
+                    height=4+(int)((height-4)*coef);
                     height=Math.Max(0, height);
                     InternalSetRowHeight(row, height);
                 }
