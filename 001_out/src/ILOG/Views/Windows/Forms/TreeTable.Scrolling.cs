@@ -144,8 +144,8 @@ namespace ILOG.Views.Windows.Forms
             int min = 0;
             int max = GetColumnsWidth();
             int layoutWidth = Math.Max(0, ClientSize.Width
-                - (int) VisibleRowHeaderWidth
-                - (int) VScrollBarWidth);
+                - VisibleRowHeaderWidth
+                - VScrollBarWidth);
             if (layoutWidth > max + 1)
                 layoutWidth = max + 1;
             if (HorizontalOffset < min)
@@ -249,8 +249,8 @@ namespace ILOG.Views.Windows.Forms
             {
                 rect = this.ClientRectangle;
                 if (IsRightToLeft())
-                    rect.X = rect.Right - (int) VisibleRowHeaderWidth;
-                rect.Width = (int) VisibleRowHeaderWidth;
+                    rect.X = rect.Right - VisibleRowHeaderWidth;
+                rect.Width = VisibleRowHeaderWidth;
                 rect.Y = VisibleColumnHeaderHeight;
                 InternalInvalidate(rect);
             }
@@ -410,7 +410,7 @@ namespace ILOG.Views.Windows.Forms
             else
             {
                 int width = this.ClientSize.Width -
-                    (int) VisibleRowHeaderWidth - (int) VScrollBarWidth;
+                    VisibleRowHeaderWidth - VScrollBarWidth;
                 if (positionRight + _columns[columnIndex].Width -
                     this.HorizontalOffset > width)
                 {
@@ -1188,7 +1188,7 @@ namespace ILOG.Views.Windows.Forms
             if (VisibleColumnHeaderHeight != 0)
             {
                 Rectangle r = this.ClientRectangle;
-                r.Height = (int) VisibleColumnHeaderHeight;
+                r.Height = VisibleColumnHeaderHeight;
                 Invalidate(r);
             }
         }
