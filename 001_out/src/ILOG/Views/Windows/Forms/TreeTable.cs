@@ -1124,18 +1124,18 @@ namespace ILOG.Views.Windows.Forms
 			else if (_currentRow > _rows.Count + count - 1)
 				_currentRow = _rows.Count + count - 1;
 			TableRow last = (index == 0) ? null : _rows[index - 1];
-			TableRow[] array = new TableRow[count];
+			TableRow[] newRows = new TableRow[count];
 			for (int i = 0; i < count; i++)
 			{
 				object value = objects[i];
 				TableRow row = FindOrCreateRow(value, useCache);
 				row.index = index + i;
-				array[i] = row;
+				newRows[i] = row;
 				_rowIndexes[value] = row;
 				row.position = (last == null) ? 0 : last.position + last.height;
 				last = row;
 			}
-			_rows.InsertRange(index, array);
+			_rows.InsertRange(index, newRows);
 			RecomputeRowIndexesAndPositions(index + count);
 			if (!GetFlag(FlagLargeExpandCollapse))
 			{
