@@ -159,30 +159,30 @@ namespace ILOG.Views.Windows.Forms {
                 cellRect.X = isRightToLeft ? x - cellWidth : x;
                 if (g.IsVisible(cellRect)) {
                   Brush backgroundBrush;
-                  Brush foreBrush2;
+                  Brush foregroundBrush;
                   if (isSelectedRow && !(IsEditing() && EditingRow == row && EditingColumn == column)) {
                     backgroundBrush = selBackBrush;
-                    foreBrush2 = selForeBrush;
+                    foregroundBrush = selForeBrush;
                   } else if (isGroupRow && !_groupBackColor.IsEmpty) {
                     backgroundBrush = altGroupBrush;
-                    foreBrush2 = foreBrush;
+                    foregroundBrush = foreBrush;
                   } else if (row % 2 != 0) {
                     backgroundBrush = altRowBackBrush;
-                    foreBrush2 = foreBrush;
+                    foregroundBrush = foreBrush;
                   }
                   else {
                     backgroundBrush = backBrush;
-                    foreBrush2 = foreBrush;
+                    foregroundBrush = foreBrush;
                   }
                   if (_ownerDraw) {
-                    _ownerDrawArgs.Initialize(g, this, row, column, cellRect, backgroundBrush, foreBrush2, font, isRightToLeft);
+                    _ownerDrawArgs.Initialize(g, this, row, column, cellRect, backgroundBrush, foregroundBrush, font, isRightToLeft);
                     try {
                       OnDrawTableCell(_ownerDrawArgs);
                     } finally {
                       _ownerDrawArgs.Clean();
                     }
                   } else {
-                    col.Paint(g, cellRect, row, backgroundBrush, foreBrush2, font, isRightToLeft);
+                    col.Paint(g, cellRect, row, backgroundBrush, foregroundBrush, font, isRightToLeft);
                     if (isFocused && row == _currentRow && column == _currentCol) {
                       Rectangle focus = cellRect;
                       if (GridLineStyle != GridLineStyle.None) {
