@@ -440,7 +440,7 @@ namespace ILOG.Views.Windows.Forms {
               GenericColor genericColor = GenericColor.FromColor(HeaderBackColor);
               float lum = genericColor.GetColorComponent(ColorComponentType.Luminance);
               if (lum == 0) lum = 1;
-              genericColor = genericColor.SetColorComponent(ColorComponentType.Luminance, lum > 0.5 ? (float)(lum * .33) : (float)Math.Min(lum * 3, 1));
+              genericColor = genericColor.SetColorComponent(ColorComponentType.Luminance, lum > 0.5 ? (float)(lum * .33) : Math.Min(lum * 3, 1));
               Brush fore = new SolidBrush(Color.FromArgb(50, HeaderForeColor));
               Brush back = new SolidBrush(Color.FromArgb(50, genericColor.ToColor()));
               try {
