@@ -804,8 +804,8 @@ namespace ILOG.Views.Windows.Forms
         protected internal override string GetTextValue(int rowIndex)
         {
             object value = Table.GetValueAt(rowIndex);
-            bool isProblem = !TreeModel.Contains(value);
-            if (!isProblem)
+            bool isGroup = !TreeModel.Contains(value);
+            if (!isGroup)
             {
                 return base.GetTextValue(rowIndex);
             }
