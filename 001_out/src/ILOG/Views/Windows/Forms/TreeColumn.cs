@@ -34,7 +34,7 @@ namespace ILOG.Views.Windows.Forms
         /// <summary>
         /// The spacing in pixels beween the +/- button and the image.
         /// </summary> 
-        private const int _spacing2 = 3;
+        private const int _expandButtonSpacing = 3;
 
         /// <summary>
         /// The left margin in pixels between the beginning of the
@@ -738,7 +738,7 @@ namespace ILOG.Views.Windows.Forms
             {
                 width -= image.Width + _spacing;
             }
-            int expandSize = ShowPlusMinus || LineStyle != GridLineStyle.None ? _expandButtonSize + _spacing2 : 0;
+            int expandSize = ShowPlusMinus || LineStyle != GridLineStyle.None ? _expandButtonSize + _expandButtonSpacing : 0;
             int indentOffset = GetIndentOffset(row);
             width -= indentOffset + _leftmargin + expandSize;
             Size size;
@@ -790,7 +790,7 @@ namespace ILOG.Views.Windows.Forms
             {
                 size.Width += image.Width + _spacing;
             }
-            int expandSize = ShowPlusMinus || LineStyle != GridLineStyle.None ? _expandButtonSize + _spacing2 : 0;
+            int expandSize = ShowPlusMinus || LineStyle != GridLineStyle.None ? _expandButtonSize + _expandButtonSpacing : 0;
             int indentOffset = GetIndentOffset(row);
             size.Width += indentOffset + _leftmargin + expandSize;
             return size.Width + _leftmargin;
@@ -890,7 +890,7 @@ namespace ILOG.Views.Windows.Forms
             {
                 // Draw the borders
                 Pen gridlines = Table.CreateGridPen(LineStyle);
-                int expandSize = ShowPlusMinus || gridlines != null ? _expandButtonSize + _spacing2 : 0;
+                int expandSize = ShowPlusMinus || gridlines != null ? _expandButtonSize + _expandButtonSpacing : 0;
                 int expandOffset = isRightToLeft ? bounds.Right - (x - expandSize) : x - bounds.X + expandSize;
                 if (gridlines != null)
                 {
