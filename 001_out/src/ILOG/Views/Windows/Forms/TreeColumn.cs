@@ -1024,7 +1024,7 @@ namespace ILOG.Views.Windows.Forms
                         }
                         finally
                         {
-                            if (sf != null) ((IDisposable)sf).Dispose();
+                            if (sf != null) sf.Dispose();
                         }
                     }
                     else if (foreground is SolidBrush)
