@@ -723,9 +723,9 @@ namespace ILOG.Views.Windows.Forms
         /// <returns>The preferred height for the column</returns> 
         protected internal override int GetPreferredHeight(Graphics g, int row)
         {
-            string messageText = GetTextValue(row);
+            string textValue = GetTextValue(row);
 
-           if (!this.WordWrapping || String.IsNullOrEmpty(messageText) || this.Width >= GetPreferredWidth(g, row))
+           if (!this.WordWrapping || String.IsNullOrEmpty(textValue) || this.Width >= GetPreferredWidth(g, row))
             {
                 return Table.DefaultRowHeight;
             }
@@ -745,13 +745,13 @@ namespace ILOG.Views.Windows.Forms
             Font font = GetFont(parentRow && UseBoldFontForParent);
             if (Table.UseCompatibleTextRendering)
             {
-                size = Size.Round(g.MeasureString(messageText, font, width, StringFormat));
+                size = Size.Round(g.MeasureString(textValue, font, width, StringFormat));
             }
             else
             {
                 size = TextRenderer.MeasureText(
                     g,
-                    messageText,
+                    textValue,
                     font,
                     new Size(width, Int32.MaxValue),
                     GetTextFormatFlags(Table.RightToLeft == RightToLeft.Yes));               
