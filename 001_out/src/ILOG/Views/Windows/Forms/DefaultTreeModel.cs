@@ -33,7 +33,7 @@ namespace ILOG.Views.Windows.Forms
 		/// <summary>
 		/// Event identifier for the TreeModelChanged event.
 		/// </summary>
-		private TreeModelChangeEventHandler ex;
+		private TreeModelChangeEventHandler treeModelChanged;
 
 		/// <summary>
 		/// Occurs if the content of the model has been modified.
@@ -43,12 +43,12 @@ namespace ILOG.Views.Windows.Forms
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add 
 			{
-				ex = (TreeModelChangeEventHandler)Delegate.Combine (ex, value);
+				treeModelChanged = (TreeModelChangeEventHandler)Delegate.Combine (treeModelChanged, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				ex = (TreeModelChangeEventHandler)Delegate.Remove (ex, value);
+				treeModelChanged = (TreeModelChangeEventHandler)Delegate.Remove (treeModelChanged, value);
 			}
 		}
 #pragma warning restore 864
@@ -99,9 +99,9 @@ namespace ILOG.Views.Windows.Forms
 		/// </summary>
 		protected virtual void OnModelChanged (TreeModelChangeEventArgs e)
 		{
-			if (ex != null)
+			if (treeModelChanged != null)
 			{
-				ex (this, e);
+				treeModelChanged (this, e);
 			}
 		}
 
