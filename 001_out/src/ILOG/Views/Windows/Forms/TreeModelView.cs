@@ -564,27 +564,27 @@ namespace ILOG.Views.Windows.Forms {
               Node htNewParentNode = _tree.GetNode(newParent);
               if (htParentNode != htNewParentNode) {
                 // The node is not in the good group, remove it first
-                Node t = GetFirstFilteredParent(o);
-                Node oldParent = _tree.GetNodeInParentHierarchy(t, htRealNode);
-                int index = t.Subnodes.IndexOf(oldParent);
+                Node filteredParent = GetFirstFilteredParent(o);
+                Node oldParent = _tree.GetNodeInParentHierarchy(filteredParent, htRealNode);
+                int index = filteredParent.Subnodes.IndexOf(oldParent);
                 _tree.RemoveNode(oldParent);
                 OnTreeModelChanged(new TreeModelChangeEventArgs(TreeModelAction.Delete,
-                                                                t.Value, index,
+                                                                filteredParent.Value, index,
                                                                 new Object[] { oldParent.Value }));
                 // Then re-add it to its good group
-                Node tt = GetFirstVisibleParent(o);
+                Node visibleParent = GetFirstVisibleParent(o);
                 index = AddNode(newParent, o);
                 htRealNode = _tree.GetNode(o);
                 htNewParentNode = htRealNode.Parent;
                 Node realNode;
-                if (tt != htNewParentNode) {
-                  realNode = _tree.GetNodeInParentHierarchy(tt, htNewParentNode);
-                  index = tt.Subnodes.IndexOf(realNode);
+                if (visibleParent != htNewParentNode) {
+                  realNode = _tree.GetNodeInParentHierarchy(visibleParent, htNewParentNode);
+                  index = visibleParent.Subnodes.IndexOf(realNode);
                 } else {
                   realNode = htRealNode;
                 }
                 OnTreeModelChanged(new TreeModelChangeEventArgs(TreeModelAction.Add,
-                                                                tt.Value, index,
+                                                                visibleParent.Value, index,
                                                                 new Object[] { realNode.Value }));
               } else {
                 // The node is well displayed
@@ -748,7 +748,7 @@ namespace ILOG.Views.Windows.Forms {
                                                             new Object[] { parent.Value }));
             reportDelete = true;
           }
-          Node parentNode2 = GetFirstVisibleParent(e.Node);
+          Node visibleParent = GetFirstVisibleParent(e.Node);
           PopulateNode(e.Node);
           n = _tree.GetNode(e.Node);
           nodeVisible = (n != null);
@@ -756,13 +756,13 @@ namespace ILOG.Views.Windows.Forms {
             Node parent = _tree.GetNode(e.NewParent);
             if (reportDelete) {
               // We have a remove/add instead of a move
-              Node realNode = _tree.GetNodeInParentHierarchy(parentNode2, n);
-              int index = parentNode2.Subnodes.IndexOf(realNode);
+              Node realNode = _tree.GetNodeInParentHierarchy(visibleParent, n);
+              int index = visibleParent.Subnodes.IndexOf(realNode);
               OnTreeModelChanged(new TreeModelChangeEventArgs(TreeModelAction.Add,
-                                                              parentNode2.Value,
+                                                              visibleParent.Value,
                                                               index,
                                                               new Object[] { realNode.Value }));
-            } else if (parentNode2 != parent) {
+            } else if (visibleParent != parent) {
               OnTreeModelChanged(new TreeModelChangeEventArgs()); // Invalidate all nodes
             } else {
               int index = parent.Subnodes.IndexOf(n);
