@@ -119,9 +119,9 @@ namespace ILOG.Views.Windows.Forms
          if (children.Length == 0)
             return;
 
-         int rowIndex1;
+         int firstRow;
          if (children[0] != null)
-            rowIndex1 = IndexOfRow(children[0]);
+            firstRow = IndexOfRow(children[0]);
          else
          {
             object prev;
@@ -136,7 +136,7 @@ namespace ILOG.Views.Windows.Forms
                 if (lastChild != null)
                    prev = lastChild;
                }
-               rowIndex1 = (prev != null) ? (IndexOfRow(prev) + 1) : 0;
+               firstRow = (prev != null) ? (IndexOfRow(prev) + 1) : 0;
          }
 
          object next;
@@ -164,9 +164,9 @@ namespace ILOG.Views.Windows.Forms
          }
          else
             next = null;
-         int rowIndex2 = (next != null) ? (IndexOfRow(next) - 1) : (RowCount - 1);
+         int lastRow = (next != null) ? (IndexOfRow(next) - 1) : (RowCount - 1);
 
-         RemoveRows(rowIndex1, rowIndex2 - rowIndex1 + 1, false);
+         RemoveRows(firstRow, lastRow - firstRow + 1, false);
       }
 
       #region Current cell
