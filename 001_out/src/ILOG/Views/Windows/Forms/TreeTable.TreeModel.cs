@@ -919,9 +919,9 @@ namespace ILOG.Views.Windows.Forms
       private int GetColumnsWidth()
       {
          int width = 0;
-         foreach(TableColumn ite in Columns)
+         foreach(TableColumn column in Columns)
          {
-            width += ite.Width;
+            width += column.Width;
          }
 		 return width;
       }
