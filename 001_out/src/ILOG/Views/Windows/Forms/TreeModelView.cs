@@ -1041,10 +1041,6 @@ namespace ILOG.Views.Windows.Forms {
         }
       }
 
-      public void RemoveChildren() {
-        _subnodes = null;
-      }
-
       private System.Collections.Generic.List<Node> _subnodes;
       private Node _parent;
       private Object _value;
