@@ -403,17 +403,11 @@ namespace ILOG.Views.Windows.Forms
 
 		private void RecomputeExpandedCollapsedRow(object node, HashSet expandedCollapsedRows)
 		{
-			bool nodeExpanded = _expandedCollapsedRows.Contains(node);
-			if (!AutoExpand)
-			{
-				if(!nodeExpanded && !IsLeaf(node))
-					expandedCollapsedRows.Add(node);			
-			}
-			else
-			{
-				if(!nodeExpanded && !IsLeaf(node))
-					expandedCollapsedRows.Add(node);
-			}
+			// AutoExpand has just changed, so the old set holds the expanded nodes where the new one holds
+			// the collapsed ones, or the other way round
+			bool inOldSet = _expandedCollapsedRows.Contains(node);
+			if(!inOldSet && !IsLeaf(node))
+				expandedCollapsedRows.Add(node);
 		}
 
 		private void RecomputeExpandedCollapsedRows()
