@@ -83,48 +83,33 @@ namespace ILOG.SELVATO
 
 		internal double GetIncumbentValue(int col)
 		{
-			try
-			{
-				CALL(SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), _doubleAux, col, col));
-				return _doubleAux[0];
-			}
-			catch (ILOG.Concert.Exception)
-			{
-				throw;
-			}
-			return 0.0;
+			CALL(SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), _doubleAux, col, col));
+			return _doubleAux[0];
 		}
 
 		internal void GetIncumbentValues(double[] val, int[] vars)
 		{
-			try
+			int max = vars[0];
+			int min = vars[0];
+			int count = vars.Length;
+			for (int i = 1; i < count; i++)
 			{
-				int max = vars[0];
-				int min = vars[0];
-				int count = vars.Length;
-				for (int i = 1; i < count; i++)
+				if (vars[i] > max)
 				{
-					if (vars[i] > max)
-					{
-						max = vars[i];
-					}
-					else if (vars[i] < min)
-					{
-						min = vars[i];
-					}
+					max = vars[i];
 				}
-
-				double[] incumbent = new double[max - min + 1];
-				CALL(
-					SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), incumbent, min, max));
-				for (int i = 0; i < count; i++)
+				else if (vars[i] < min)
 				{
-					val[i] = incumbent[vars[i] - min];
+					min = vars[i];
 				}
 			}
-			catch (ILOG.Concert.Exception)
+
+			double[] incumbent = new double[max - min + 1];
+			CALL(
+				SelvatoStubs.CPXgetcallbackincumbent(GetEnv(), GetCBdata(), GetWherefrom(), incumbent, min, max));
+			for (int i = 0; i < count; i++)
 			{
-				throw;
+				val[i] = incumbent[vars[i] - min];
 			}
 		}
 
