@@ -252,6 +252,26 @@ public class SolveTests
             m.Solve();
             Assert.Equal(log, out1.ToString());
         }
+        // A destination added to a channel is deleted again.
+        IntPtr env = SelvatoStubs.CPXopenSELVATO(new int[1]);
+        IntPtr[] channel = new IntPtr[1];
+        SelvatoStubs.CPXgetchannels(env, null, null, null, channel);
+        Lines lines = new Lines();
+        SelvatoStubs.CPXaddfuncdest(env, channel[0], this, lines);
+        SelvatoStubs.CPXmsg(channel[0], "kept");
+        Assert.Equal(0, SelvatoStubs.CPXdelfuncdest(env, channel[0], this, lines));
+        SelvatoStubs.CPXmsg(channel[0], "dropped");
+        Assert.Equal("kept", lines.Text);
+        SelvatoStubs.CPXcloseSELVATO(ref env);
+    }
+
+    private class Lines : SelvatoStubs.MsgFunction
+    {
+        internal string Text = "";
+        public void CallIt(object handle, byte[] bytes)
+        {
+            Text += System.Text.Encoding.Unicode.GetString(bytes);
+        }
     }
 
     // The stand-in tells infeasible from unbounded problems (the package may

@@ -215,7 +215,8 @@ namespace ILOG.SELVATO {
                         GCHandle callbackHandle = (GCHandle)ptr;
                         Callback cb = (Callback)callbackHandle.Target;
                         if (cb.compare(function, handle, channel)) {
-                            realFunction = cb.getFunction(0);
+                            // the delegate handed to the engine, not the user's function
+                            realFunction = ((GCHandle)((IntPtr[])cb.getCallback())[0]).Target;
                             cb.cleanGC();
                             callbackList.RemoveAt(i);
                             callbackHandle.Free();
