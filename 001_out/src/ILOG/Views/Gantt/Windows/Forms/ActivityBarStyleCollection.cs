@@ -255,8 +255,8 @@ namespace ILOG.Views.Gantt.Windows.Forms {
       if (ListenToStylesModifications) {
         ActivityBarStyle style = (ActivityBarStyle)value;
         style.StyleChanged += StyleHasChanged;
-        OnCollectionChanged(EventArgs.Empty);
       }
+      OnCollectionChanged(EventArgs.Empty);
     }
 
     /// <summary> OnRemoveComplete event override.
