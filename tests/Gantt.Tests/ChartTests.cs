@@ -200,6 +200,11 @@ namespace Gantt.Tests
                     Assert.StartsWith("Activity : A\nStart : 01/01/2024 06:00:00\n", c.GetActivityToolTip(a));
                     c.BarStyles.Insert(0, new CalendarViewBarStyle { StyleFor = "ID == 'B'", DisplayedText = "'<' + ID + '>'" });
                     Assert.Equal("5-6@0 <B>|7-8@0 <B>", bars(b));
+                    CalendarViewBarStyleCollection own = new CalendarViewBarStyleCollection();
+                    int changes = 0;
+                    own.CollectionChanged += (x, y) => changes++;
+                    own.Add(new CalendarViewBarStyle());
+                    Assert.Equal(1, changes);
                     c.Resource = r;
                     Assert.Equal("", bars(a) + bars(b));
                     Assert.Equal("1-1@0 A2,06:00:00", bars(a2));

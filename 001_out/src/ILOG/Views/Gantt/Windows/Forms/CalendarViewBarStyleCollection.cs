@@ -199,8 +199,8 @@ namespace ILOG.Views.Gantt.Windows.Forms
             {
                 CalendarViewBarStyle s = (CalendarViewBarStyle)value;
                 RegisterEvent(s);
-                OnCollectionChanged(EventArgs.Empty);
             }
+            OnCollectionChanged(EventArgs.Empty);
         }
         /// <summary>
         /// Called when an element is removed.
