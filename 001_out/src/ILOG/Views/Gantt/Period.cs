@@ -195,7 +195,7 @@ namespace ILOG.Views.Gantt {
 		#region ICloneable Members
 
 		public override object Clone() {
-			return this.MemberwiseClone();
+			return base.Clone();
 		}
 
 		#endregion
