@@ -21,7 +21,6 @@ namespace ILOG.Views.Gantt.Windows.Forms
       DefaultProperty ("TimeLine"),
       LicenseProvider(typeof(ILOG.Views.Internal.ILOGGanttLicenseProvider))
     ]
-    [SecurityPermission(SecurityAction.Assert, Unrestricted=true)]
     public abstract class TimeControl 
         : System.Windows.Forms.Control, 
           System.ComponentModel.ISupportInitialize,
