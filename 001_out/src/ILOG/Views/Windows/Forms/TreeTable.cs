@@ -18,10 +18,6 @@ namespace ILOG.Views.Windows.Forms
 	[DefaultProperty("Columns")]
 	[Designer("ILOG.Views.Windows.Forms.Design.TreeTableDesigner, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", typeof(System.ComponentModel.Design.IDesigner))]
 	[LicenseProvider(typeof(ILOG.Views.Internal.ILOGGanttLicenseProvider))]
-#if !WindowsCE && !PocketPC
-	[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Assert, Unrestricted=true)]
-	[System.Security.Permissions.UIPermission(System.Security.Permissions.SecurityAction.Assert, Unrestricted=true)]
-#endif
 	public partial class TreeTable : System.Windows.Forms.Control, IRowController,
 		ISupportInitialize
 	{

@@ -12,7 +12,6 @@ namespace ILOG.Views.Gantt.Windows.Forms
     using System.Security.Permissions;
 
     [
-        SecurityPermission(SecurityAction.Assert, Unrestricted=true), 
         DefaultProperty("GanttModel"), 
         Designer("ILOG.Views.Gantt.Windows.Forms.Design.GanttTableDesigner, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", typeof(IDesigner))
     ]

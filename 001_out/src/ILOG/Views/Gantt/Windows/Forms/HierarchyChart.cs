@@ -40,8 +40,6 @@ namespace ILOG.Views.Gantt.Windows.Forms {
     [DefaultProperty("GanttModel")]
     [DefaultEvent("GanttSheetClick")]
     [Designer("ILOG.Views.Gantt.Windows.Forms.Design.HierarchyChartDesigner, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", typeof(System.ComponentModel.Design.IDesigner))]
-    [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Assert, Unrestricted = true)]
-    [System.Security.Permissions.UIPermission(System.Security.Permissions.SecurityAction.Assert, Unrestricted = true)]
     public abstract class HierarchyChart : Control, ISupportInitialize, ITimeScrollable, ITimeLine, IGanttRowController, IRowController, IGanttModelProvider {
 
         private GanttTable _table;

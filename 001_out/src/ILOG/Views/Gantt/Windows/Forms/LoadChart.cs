@@ -23,8 +23,6 @@ namespace ILOG.Views.Gantt.Windows.Forms {
 	[Description("Displays the load of a resource along the time.")]
 	[Designer("ILOG.Views.Gantt.Windows.Forms.Design.LoadChartDesigner, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", typeof (IDesigner))]
 	[LicenseProvider(typeof(ILOG.Views.Internal.ILOGGanttLicenseProvider))]
-	[SecurityPermission(SecurityAction.Assert, Unrestricted=true)]
-	[UIPermission(SecurityAction.Assert, Unrestricted=true)]
 	[DefaultProperty("GanttModel")]
 	public class LoadChart : TimeControl, ILOG.Views.Gantt.Data.IGanttModelProvider {
 		private const ushort FlagTimeRectangleValid = 1;

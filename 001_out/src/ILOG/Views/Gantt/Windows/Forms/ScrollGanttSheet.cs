@@ -18,7 +18,6 @@ namespace ILOG.Views.Gantt.Windows.Forms
     [Designer("ILOG.Views.Gantt.Windows.Forms.Design.ScrollGanttSheetDesigner, ILOG.Gantt.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=7906592bc7cc7340", typeof (IDesigner))]
     [DefaultEvent("GanttSheetClick")]
     [DefaultProperty("RowController")]
-    [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Assert, Unrestricted = true)]
     public abstract class ScrollGanttSheet
         : System.Windows.Forms.Panel,
         ITimeScrollable, ITimeLine, ISupportInitialize, ILOG.Views.Gantt.Data.IGanttModelProvider

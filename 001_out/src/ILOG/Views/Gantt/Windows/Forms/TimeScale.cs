@@ -33,7 +33,6 @@ namespace ILOG.Views.Gantt.Windows.Forms {
         typeof(IDesigner))]
   [LicenseProvider(typeof(ILOG.Views.Internal.ILOGGanttLicenseProvider))]
   [DefaultProperty("RowPolicy"), Description("Displays a time scale with several rows.")]
-  [SecurityPermission(SecurityAction.Assert, Unrestricted = true)]
   public class TimeScale : TimeControl {
 
     #region Events
