@@ -9,7 +9,6 @@ namespace ILOG.Views.Gantt.Windows.Forms
     using System.ComponentModel.Design;
     using System.Collections.Generic;
     using System.Security;
-    using System.Security.Permissions;
 
     [
         DefaultProperty("GanttModel"), 

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Globalization;
-using System.Security.Permissions;
 using System.Windows.Forms;
 
 using ILOG.Views;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Text;
 using System.Runtime.CompilerServices;
-using System.Security.Permissions;
 
 using System.Drawing;
 using System.Drawing.Drawing2D;
