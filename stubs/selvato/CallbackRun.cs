@@ -334,7 +334,7 @@ namespace ILOG.SELVATO
                 return Answer(d, d.X != null ? d.Obj : 0.0, ref result);
             case 3: {                                           // primal infeasibility, past the tolerance
                 double infeas = d.X != null ? Measure(p, d.X, 3, null) : 1.0;
-                return Answer(d, infeas <= 1e-6 ? 0.0 : infeas, ref result);
+                return Answer(d, infeas <= DblParam(env, CPX_PARAM_EPRHS) ? 0.0 : infeas, ref result);
             }
             case 4:                                             // dual infeasibility
                 return Answer(d, s != null && s.Pi != null ? Measure(p, s.X, 7, null) : 1.0, ref result);
