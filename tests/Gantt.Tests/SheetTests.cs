@@ -141,12 +141,12 @@ namespace Gantt.Tests
             ActivityBarStyle late = new ActivityBarStyle { Name = "Late", StyleFor = "Name == 'B'" };
             sheet.ActivityBarStyles.Add(late);
             Assert.Equal("Activity,Progress,Late", styles(b));
+            Assert.Equal("Activity,Progress", styles(a));
             ActivityBarStyleCollection own = new ActivityBarStyleCollection();
             int changes = 0;
             own.CollectionChanged += (x, y) => changes++;
             own.Add(new ActivityBarStyle());
             Assert.Equal(1, changes);
-            Assert.Equal("Activity,Progress", styles(a));
 
             // a change of the reservations chooses the styles again
             IResource plumber = _model.NewResource();
